@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the base list-row behaviour unchanged.
+/// </summary>
+public class BargainListIn : GachaBoxPrizeListIn {
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using Api;
+
+/// <summary>
+/// Holds the recommendation for one slot button.
+/// </summary>
+public class GalaxyRecommendData : MonoBehaviour
+{
+	public GalaxyRecommend recommend;
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Marker base; the generic argument only ties each record class to itself and the base adds no
+/// members.
+/// </summary>
+public abstract class RecordBase<Type>
+{
+	protected RecordBase()
+	{
+	}
+}

@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Aspects;
+
+public class SessionAtlasSettings : AtlasLoaderBase
+{
+    /// <summary>
+    /// Each path may be added only once, because Add throws on a duplicate.
+    /// </summary>
+    protected override Dictionary<string, string> GetAtlasFromResources()
+    {
+        var atlasList = new Dictionary<string, string>();
+
+        atlasList.Add("Atlas/L10n/jp1", L10n.Get("jp1"));
+        atlasList.Add("Atlas/L10n/jp2", L10n.Get("jp2"));
+        atlasList.Add("Atlas/L10n/jp4", L10n.Get("jp4"));
+        atlasList.Add("Atlas/L10n/MainMenuJp", L10n.Get("MainMenuJp"));
+        atlasList.Add("Atlas/L10n/ModalMenuJp", L10n.Get("ModalMenuJp"));
+        atlasList.Add("Atlas/L10n/Battle/Battle_jp", L10n.Get("Battle_jp"));
+        atlasList.Add("Atlas/L10n/Battle/Garapon_jp", L10n.Get("Garapon_jp"));
+        atlasList.Add("Atlas/L10n/Battle/Session_jp", L10n.Get("Session_jp"));
+        atlasList.Add("Atlas/L10n/Ranking/RankingClass", L10n.Get("RankingClass"));
+        atlasList.Add("Atlas/L10n/Session/BattleTutorial", L10n.Get("BattleTutorial"));
+        atlasList.Add("Atlas/L10n/Skill/Icon_Skill", L10n.Get("Icon_Skill"));
+        atlasList.Add("Atlas/L10n/Skill/skill_jp", L10n.Get("skill_jp"));
+        return atlasList;
+    }
+
+	protected override Loader LoaderFactory(AssetBundleVersion abv)
+	{
+		switch (abv.type_id)
+		{
+			case AssetBundleVersion.TYPE.CosplayImage:
+				// Cosplay packages load only their icon sheet, e.g. no 9 maps
+				// "Atlas/Cosplay/Cosplay_9_Ico" to "cosplay_9_ico".
+				return CreateLoader(abv, new Dictionary<string, string>
+				{
+					{ string.Format("Atlas/Cosplay/Cosplay_{0}_Ico", abv.no), string.Format("cosplay_{0}_ico", abv.no) }
+				}
+				);
+			case AssetBundleVersion.TYPE.SupporterImage:
+				// Supporter packages get an empty map rather than null.
+				return CreateLoader(abv, new Dictionary<string, string>() );
+			case AssetBundleVersion.TYPE.AdultHiroshiImage:
+				// The adult kinds differ only in the leading number 1000, 2000 or 3000 before the
+				// package number.
+				return CreateLoader(abv, new Dictionary<string, string>
+				{
+					{ string.Format("Atlas/Adult/AdultAtlas_{0}_{1}_Ico", 1000, abv.no), string.Format("adult_{0}_{1}_ico", 1000, abv.no) }
+				}
+				);
+			case AssetBundleVersion.TYPE.AdultMisaeImage:
+				return CreateLoader(abv, new Dictionary<string, string>
+				{
+					{ string.Format("Atlas/Adult/AdultAtlas_{0}_{1}_Ico", 2000, abv.no), string.Format("adult_{0}_{1}_ico", 2000, abv.no) }
+				}
+				);
+			case AssetBundleVersion.TYPE.AdultActionKamenImage:
+				return CreateLoader(abv, new Dictionary<string, string>
+				{
+					{ string.Format("Atlas/Adult/AdultAtlas_{0}_{1}_Ico", 3000, abv.no), string.Format("adult_{0}_{1}_ico", 3000, abv.no) }
+				}
+				);
+		}
+		// Other kinds yield null.
+		return null;
+	}
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class SupporterLevel : RecordBase<SupporterLevel>
+{
+	/// <summary>
+	/// Row per character and level; effect params 1 to 6 line up with the effect slots in
+	/// SupporterEffect, and all are required floats parsed with the current culture.
+	/// </summary>
+	public SupporterLevel(Dictionary<string, string> record)
+	{
+		this.character_id = int.Parse( record["character_id"] );
+		this.lv           = int.Parse( record["lv"] );
+		this.price        = int.Parse( record["price"] );
+		this.effect1_param= float.Parse( record["effect1_param"] );
+		this.effect2_param= float.Parse( record["effect2_param"] );
+		this.effect3_param= float.Parse( record["effect3_param"] );
+		this.effect4_param= float.Parse( record["effect4_param"] );
+		this.effect5_param= float.Parse( record["effect5_param"] );
+		this.effect6_param= float.Parse( record["effect6_param"] );
+	}
+
+	public int character_id { get; private set; }
+	public int lv { get; private set; }
+	public int price { get; private set; }
+	public float effect1_param { get; private set; }
+	public float effect2_param { get; private set; }
+	public float effect3_param { get; private set; }
+	public float effect4_param { get; private set; }
+	public float effect5_param { get; private set; }
+	public float effect6_param { get; private set; }
+
+	public static implicit operator SupporterLevel( Dictionary<string, string> record )
+	{
+		return new SupporterLevel( record );
+	}
+}
