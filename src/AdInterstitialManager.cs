@@ -2,10 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Popup;
-using Common;
-using Api;
-using Model;
+using static Api;
 using Conversion;
 
 public class AdInterstitialManager

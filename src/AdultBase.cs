@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 
 public class AdultBase : RecordBase<AdultBase>{
+	/// <summary>Value of a user adult's "equip" field.</summary>
+	public enum Equip { Off = 0, On = 1 }
+
 	public AdultBase (Dictionary<string, string> record){
 		// The id is cast to the enum without checking, so an unknown id is kept and the sprite
 		// lookups below fall to their defaults.

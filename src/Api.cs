@@ -134,6 +134,9 @@ public class Api {
         //購入失敗
         ReceiptFailed,
 
+        // 通信時間の送信
+        ElapsedTime,
+
         /// <summary>
         /// Factory has no case for this member and returns null for it.
         /// </summary>
@@ -592,7 +595,7 @@ public class Api {
             if(GamePlayerPrefs.KeyExists(GamePlayerPrefs.Language)){
                 hash.Add("app_language", GamePlayerPrefs.Get(GamePlayerPrefs.Language));
             }else{
-                hash.Add("app_language", ((int)Language.LangType.ENGLISH).ToString());
+                hash.Add("app_language", ((int)LanguageSelectBase.Lang.En).ToString());
             }
 
             hash.Add("check_auth_code", GameData.checkAuthCode);
@@ -608,11 +611,11 @@ public class Api {
         /// </summary>
         protected Hashtable SetSimInfo(Hashtable sendParams)
         {
-            sendParams.Add("android_id", GameData.simInfo[AndroidSimInfo.SimInfoKey.ID]);
-            sendParams.Add("android_iccid", GameData.simInfo[AndroidSimInfo.SimInfoKey.ICCID]);
-            sendParams.Add("android_imei", GameData.simInfo[AndroidSimInfo.SimInfoKey.IMEI]);
-            sendParams.Add("android_imsi", GameData.simInfo[AndroidSimInfo.SimInfoKey.IMSI]);
-            sendParams.Add("android_macAddress", GameData.simInfo[AndroidSimInfo.SimInfoKey.MAC]);
+            sendParams.Add("android_id", GameData.simInfo[AndroidSimInfo.SimInfoKey.AndroidID]);
+            sendParams.Add("android_iccid", GameData.simInfo[AndroidSimInfo.SimInfoKey.IccId]);
+            sendParams.Add("android_imei", GameData.simInfo[AndroidSimInfo.SimInfoKey.Imei]);
+            sendParams.Add("android_imsi", GameData.simInfo[AndroidSimInfo.SimInfoKey.Imsi]);
+            sendParams.Add("android_macAddress", GameData.simInfo[AndroidSimInfo.SimInfoKey.MacAddress]);
 
             return sendParams;
         }
@@ -2103,7 +2106,7 @@ public class Api {
             Hashtable hash = new Hashtable();
             // The country is always sent as the JAPAN CountryType value, as an integer string,
             // regardless of device settings.
-            hash.Add("country", ((int)Language.CountryType.JAPAN).ToString());
+            hash.Add("country", ((int)Language.Country.JP).ToString());
 
             return hash;
         }
@@ -2514,6 +2517,25 @@ public class Api {
     }
 
     /**
+     * API通信時間の送信 (api_name, msec)
+     * */
+    public class ApiElapsedTime : ApiBase
+    {
+        protected override string EndPoint()
+        {
+            return "research/elapsed_time";
+        }
+
+        protected override Hashtable PostData()
+        {
+            Hashtable hash = new Hashtable();
+            hash.Add("api_name", dataObjSet["api_name"].ToString());
+            hash.Add("msec", dataObjSet["msec"].ToString());
+            return hash;
+        }
+    }
+
+    /**
      * ガチャ統合　ガチャ実行開始リクエスト
      * */
     public class ApiSceneGachaStart : ApiBase
@@ -2759,6 +2781,7 @@ public class Api {
             case RequestApi.SceneGachaPrize:            return new ApiSceneGachaPrize();
             case RequestApi.SceneGachaEvent:            return new ApiSceneGachaEvent();
             case RequestApi.ReceiptFailed:              return new ApiReceiptFailed();
+            case RequestApi.ElapsedTime:                return new ApiElapsedTime();
 		}
         return null;
     }

@@ -473,7 +473,7 @@ public class AudioUtil : MonoBehaviour {
 	public static void PlaySingleVoice(string voiceName) {
 	}
 
-	public static void PlayDelayedVoice(string voiceName, float delayedTime) {
+	public static void PlayDelayedVoice(string voiceName, float delayedTime = 0f) {
 	}
 
 	/// <summary>

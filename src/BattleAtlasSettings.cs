@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Aspects;
 
 /// <summary>
 /// Battle screen settings: fixed localized sheets, plus sheets named from the number of each

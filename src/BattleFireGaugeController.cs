@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniJSON;
 
 public class BattleFireGaugeController : MonoBehaviour {
 	public int playerSlot = 1;

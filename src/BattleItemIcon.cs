@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniJSON;
 
 public class BattleItemIcon : MonoBehaviour {
 	public GameObject itemButton;

@@ -1,5 +1,4 @@
-using Api;
-using GameDataEditor;
+using static Api;
 using System;
 using System.Collections;
 using System.Collections.Generic;

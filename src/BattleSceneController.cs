@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System;
+using OnlineRunner;
 
 /// <summary>
 /// ゲーム中のルールを管理するスクリプトです.
@@ -184,6 +185,8 @@ public class BattleSceneController : MonoBehaviour
 		GameMiddleResult,	///	途中集計.
 		GameFinalResult,	///	終了,
 	}
+	/// <summary>Play mode compared with gameModeType: RUN is the phase of a round being played.</summary>
+	public enum ModeType { RUN = (int)GameModeType.GamePlay }
 	public int gameModeType { get; set;}
 
 	public bool initialized { get; private set;}

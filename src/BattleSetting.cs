@@ -2,6 +2,9 @@ using System.Collections.Generic;
 
 public class BattleSetting : RecordBase<BattleSetting>
 {
+    /// <summary>Battle play mode; equals the battle scene's gameModeType while a round is played.</summary>
+    public static class GameMode { public const int Practice = (int)BattleSceneController.GameModeType.GamePlay; }
+
     /// <summary>
     /// マスタwdbのbattle_settingIDに関する定数
     /// </summary>

@@ -5,7 +5,7 @@ using QuaveRio.Tapjoy;
 /// Coin balance dialog. It shows paid and free coins separately and hosts the Tapjoy offer wall.
 /// </summary>
 public class Buy : DialogBase {
-	private TapjoyOfferWall tapjoyOfferWall;
+	private QuaveRio.Tapjoy.TapjoyOfferWall tapjoyOfferWall;
 
 	protected override void Awake()
 	{
@@ -24,7 +24,7 @@ public class Buy : DialogBase {
 		cLabel2.text = L10n.Get ("無償：");
 
 		// Added in Awake so that OnClickFreeItemGet always has an instance to use.
-		tapjoyOfferWall = gameObject.AddComponent<TapjoyOfferWall>();
+		tapjoyOfferWall = gameObject.AddComponent<QuaveRio.Tapjoy.TapjoyOfferWall>();
 	}
 	
 	public void OnClickOptionButton () {		//設定ボタン

@@ -88,8 +88,8 @@ public class Config
 				{
 					"AES", new Dictionary<string, string>
 					{
-						{ "Iv", "YOUR_AES_IV" },
-						{ "Key", "YOUR_AES_KEY" },
+						{ "Iv", "StandInAesIv__0123456789abcdefgh" },
+						{ "Key", "StandInAesKey_0123456789abcdefgh" },
 					}
 				},
 				{
@@ -284,8 +284,8 @@ public class Config
 				{
 					"AES", new Dictionary<string, string>
 					{
-						{ "Iv", "YOUR_AES_IV" },
-						{ "Key", "YOUR_AES_KEY" },
+						{ "Iv", "StandInAesIv__0123456789abcdefgh" },
+						{ "Key", "StandInAesKey_0123456789abcdefgh" },
 					}
 				},
 				{
@@ -567,8 +567,8 @@ public class Config
 				{
 					"AES", new Dictionary<string, string>
 					{
-						{ "Iv", "YOUR_AES_IV" },
-						{ "Key", "YOUR_AES_KEY" },
+						{ "Iv", "StandInAesIv__0123456789abcdefgh" },
+						{ "Key", "StandInAesKey_0123456789abcdefgh" },
 					}
 				},
 				{
@@ -813,19 +813,19 @@ public class Config
 		{
 			if (paramName.Equals("Api"))
 			{
-				return instance.config_.GetApiUrl();
+				return ApiUrl();
 			}
 			else if (paramName.Equals("CDN"))
 			{
-				return instance.config_.GetCdnUrl();
+				return CdnUrl();
 			}
 			else if (paramName.Equals("AssetBundle"))
 			{
-				return string.Format("{0}{1}", instance.config_.GetCdnUrl(), instance.config_.ConfigGet(dictionaryName, "AssetBundlePath"));
+				return string.Format("{0}{1}", CdnUrl(), instance.config_.ConfigGet(dictionaryName, "AssetBundlePath"));
 			}
 			else if (paramName.Equals("FacebookPostImagePath"))
 			{
-				return string.Format("{0}{1}", instance.config_.GetCdnUrl(), instance.config_.GetFacebookPostImagePath());
+				return string.Format("{0}{1}", CdnUrl(), instance.config_.GetFacebookPostImagePath());
 			}
 			else if (paramName.Equals("Inquiry"))
 			{
@@ -857,5 +857,24 @@ public class Config
 	public static string GetDevNo()
 	{
 		return Debug.isDebugBuild ? instance.config_.GetDevNo() : string.Empty;
+	}
+
+	// The environment variable GAME_SERVER_URL (e.g. "http://127.0.0.1:8080/") points the game at
+	// another server: the API at that base and the CDN at "<base>cdn/". Unset, the config's hosts apply.
+	static string ServerUrl()
+	{
+		var url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+		return string.IsNullOrEmpty(url) ? null : url.TrimEnd('/') + "/";
+	}
+
+	static string ApiUrl()
+	{
+		return ServerUrl() ?? instance.config_.GetApiUrl();
+	}
+
+	static string CdnUrl()
+	{
+		var url = ServerUrl();
+		return url != null ? url + "cdn/" : instance.config_.GetCdnUrl();
 	}
 }

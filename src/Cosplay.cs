@@ -468,8 +468,8 @@ public class Cosplay : DialogBase
 		var sortDialog = DialogController.Open (gameObject, "SortChange", false);
 		sortDialog.transform.FindChild (childName).gameObject.AddComponent<SortChange> ();
 		SortChange sortChange = sortDialog.transform.FindChild (childName).GetComponent <SortChange>();
-		sortChange.delegateClickClose = new DelegateClickClose(OnClickViewScroll);
-		sortChange.delegateClickRefresh = new DelegateClickRefresh(OnClickSortClose);
+		sortChange.delegateClickClose = new SortChange.DelegateClickClose(OnClickViewScroll);
+		sortChange.delegateClickRefresh = new SortChange.DelegateClickRefresh(OnClickSortClose);
 		sortChange.Draw (SortChange.SortType.Cosplay);
 	}
 	

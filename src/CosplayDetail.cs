@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnedex.CommonData;
 
 /// <summary>
 /// Detail dialog for one costume card, with buttons to equip it or set it as the transform costume

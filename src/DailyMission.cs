@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnedex.CommonData;
 
 /// <summary>
 /// Daily mission board: one mount tab per rival above a sheet showing the selected mission.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnedex.CommonData;
 
 /// <summary>
 /// Row view for one mission, showing the rival, reward and type, hidden when isHidden.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnedex.CommonData;
 
 /// <summary>
 /// Large mission card showing the rival, the type, the reward and the condition text.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnedex.CommonData;
 
 /// <summary>
 /// One tab on the mission board; clicking reports its rank to onClickDailyMount.

@@ -135,5 +135,14 @@ public static class Debug
         }
     }
 
+    [Conditional("DEVELOPMENT_BUILD")]
+    public static void LogAssertion(object message)
+    {
+        if (IsEnable())
+        {
+            UnityEngine.Debug.LogAssertion(message);
+        }
+    }
+
     #endregion
 }

@@ -299,7 +299,7 @@ public class DebugController : DebugBase
 		//ralbenorID(主に紐付けを行う次画面管理用)
 		GamePlayerPrefs.Delete("ralbenorId");
 		//デバッグ用URL
-		GamePlayerPrefs.Delete("DebugApiUrl");
+		GamePlayerPrefs.Delete(GamePlayerPrefs.DebugApiUrl);
 
 		//年齢制限初期化
 		GamePlayerPrefs.Delete("AgeVerifyCulc");

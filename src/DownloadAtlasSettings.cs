@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Aspects;
 
 /// <summary>
 /// Download screen settings: the longest fixed list, plus full and icon sheets for cosplay and

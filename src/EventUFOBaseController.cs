@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using RunSetting;
 
 /// <summary>
 /// Shared logic for UFO enemies. It maps the UFO level to an enemy type for scoring and provides

@@ -1,4 +1,3 @@
-using FlipWebApiClient;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -196,7 +195,7 @@ public class Gacha : GachaDialog {
 			List<Dictionary<string, string>> list = GameData.masterData.GetList("bargain_point");
 
 			// ガシャ(NORMAL)（RARE） = 1
-			Dictionary<string, string> masterNormal = list.Find(d => d["type"].ToInt() == (int)BargainPoint.TYPE.GachaNormal);
+			Dictionary<string, string> masterNormal = list.Find(d => d["type"].ToInt() == (int)BargainPoint.PointType.GachaNormal);
 			bool displayNormal = false;
 			int num = 0;
 			if(masterNormal != null) {
@@ -229,7 +228,7 @@ public class Gacha : GachaDialog {
 			// ガシャ(PREMIUM)（SSR）= 13
 			bool displayPremium = false;
 			num = 0;
-			Dictionary<string, string> masterPremium = list.Find(d => d["type"].ToInt() == (int)BargainPoint.TYPE.GachaPremium);
+			Dictionary<string, string> masterPremium = list.Find(d => d["type"].ToInt() == (int)BargainPoint.PointType.GachaPremium);
 			if(masterPremium != null) {
 				BargainPoint bp = new BargainPoint(masterPremium);
 				if(bp.daily_limit == 0) {

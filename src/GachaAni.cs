@@ -1,5 +1,4 @@
 using System;
-using FlipWebApiClient;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MiniJSON;
-using Tetris;
 
 /// <summary>
 /// Result dialog for one draw. Update builds the view on the first frame that has data, then waits

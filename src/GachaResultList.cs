@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Tetris;
 
 /// <summary>
 /// ガシャ結果リストダイアログ.

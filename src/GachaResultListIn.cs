@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Tetris;
-using MiniJSON;
 
 /// <summary>
 /// ガシャ結果リストの一行を設定するデータ

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Api;
 
 /// <summary>
 /// Holds the recommendation for one slot button.

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using Api;
+using static Api;
 
 
 /// <summary>

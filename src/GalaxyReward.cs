@@ -126,8 +126,8 @@ public class GalaxyReward : DialogBase {
 				imageA.SetRewardNum(rewardNum);
 				
 				// レアのON/OFF
-				rare.SetActive(reward.kind == (int)ItemKind.COSPLAY);
-				if (reward.kind == (int)ItemKind.COSPLAY) {
+				rare.SetActive(reward.kind == (int)ItemType.Kind.Cosplay);
+				if (reward.kind == (int)ItemType.Kind.Cosplay) {
 					this.bestRewardCosplayId = ItemType.convertItemIdFromKind(reward.itemId, reward.kind);
 				}
 				break;
@@ -155,8 +155,8 @@ public class GalaxyReward : DialogBase {
 				imageA.SetRewardNum(rewardNum);
 				
 				// レアのON/OFF
-				rare.SetActive(reward.kind == (int)ItemKind.COSPLAY);
-				if (reward.kind == (int)ItemKind.COSPLAY) {
+				rare.SetActive(reward.kind == (int)ItemType.Kind.Cosplay);
+				if (reward.kind == (int)ItemType.Kind.Cosplay) {
 					this.bestRewardCosplayId = ItemType.convertItemIdFromKind(reward.itemId, reward.kind);
 				}
 				break;				

@@ -4,12 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using GalmeNo;
-using L10n;
-using L10n.Text;
-using Battle.Control;
-using UnitBehavior;
-using QuaveRio.UIUtil;
-using Network;
 using QuaveRio.Tapjoy;
 using System.Text.RegularExpressions;
 using Facebook.Unity;
@@ -26,6 +20,10 @@ public class GameData : MonoBehaviour
     public static int seSetting;          // SE音量 0:ミュート 1:有効
     public static int voiceSetting;       // ボイス音量 0:ミュート 1:有効
     public static int effectSetting;      // エフェクト 0:なし 1:あり
+    /// <summary>Values of effectSetting.</summary>
+    public static class EffectSetting { public const int off = 0; public const int on = 1; }
+    /// <summary>Battle play mode; equals the battle scene's gameModeType while a round is played.</summary>
+    public static class GameMode { public const int Story = (int)BattleSceneController.GameModeType.GamePlay; }
     public static int otherEffectSetting; // ほかのプレイヤーのエフェクト表示 0:なし 1:あり
     public static int allLowSpecSetting;  // 演出を全て省く 0:デモあり 1:デモなし
     public static int pushSetting;        // プッシュ情報 0:なし 1:あり
@@ -864,7 +862,7 @@ public class GameData : MonoBehaviour
 		masterData.UpdateMasterData("asset_bundle_version", req.apiResult["asset_bundle_version"]);
 		// スキンベースはスキンデータと共にUPDATEするためlocalStorageへの保存前のデータ(updateData)を此方で直接更新しておく
 		masterData.UpdateMasterData("cosplay_base", req.apiResult["cosplay_base"]);
-		L10n.SystemText.L10n.Initialize((Dictionary<string, object>)req.apiResult["dictionary"]);
+		L10n.Initialize((Dictionary<string, object>)req.apiResult["dictionary"]);
 
 		yield return null;
 	}

@@ -27,7 +27,7 @@ public class GamePlayerPrefs {
 	public static string MasterDataIv2 = "masterData1_2";
 	public static string MasterDataIv3 = "masterData1_3";
 	public static string DebugApiUrl = "debug_api_url";
-	public static string AgeVerifyCulc = "age_verify_culc";				// 年齢確認計算値
+	public static string AgeVerifyCulc = "AgeVerifyCulc";				// 年齢確認計算値
 
 	public static string CosplaySortRare = "cosplay_sort_rare";
 	public static string CosplaySortSkill = "cosplay_sort_skill";

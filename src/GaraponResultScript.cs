@@ -1,6 +1,4 @@
 using UnityEngine;
-using SGNFW.Common;
-using M4u;
 
 /// <summary>
 /// Shows the prize results in a row: makePrefab adds each one, initWithPosition lays them out, and

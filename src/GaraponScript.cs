@@ -2,10 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using System;
-using SGNFW.Common;
-using Api;
-using SGNFW.Common.Constants;
-using M4u;
+using static Api;
 
 /// <summary>
 /// Runs one prize-drum draw: gets the server result, updates owned cards and items, drives the drum

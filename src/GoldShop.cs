@@ -51,7 +51,7 @@ public class GoldShop : DialogBase
 	/// <summary>
 	/// Tapjoyのオファーウォール
 	/// </summary>
-	private TapjoyOfferWall				tapjoyOfferWall;
+	private QuaveRio.Tapjoy.TapjoyOfferWall				tapjoyOfferWall;
 
 	/// <summary>
 	/// Hides the legal-notice icon on open; the handler regal() stays public.
@@ -62,7 +62,7 @@ public class GoldShop : DialogBase
 		regal.SetActive(false);
 
 		// Tapjoy
-		tapjoyOfferWall = gameObject.AddComponent<TapjoyOfferWall>();
+		tapjoyOfferWall = gameObject.AddComponent<QuaveRio.Tapjoy.TapjoyOfferWall>();
 	}
 
 	protected override void Start() {

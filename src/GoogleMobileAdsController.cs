@@ -99,7 +99,7 @@ public class GoogleMobileAdsController : MonoBehaviour
 	
 	#region Ad Banner
 	
-	public static void ShowBanner(AdTypeBanner adType, Action AdClosed, Action AdFailed)
+	public static void ShowBanner(AdTypeBanner adType, Action AdClosed = null, Action AdFailed = null)
 	{
 		if(isInitialize == false){
 			if(AdFailed != null){ AdFailed(); }

@@ -1,10 +1,6 @@
 using UnityEngine;
 
 using System;
-using Popup;
-using Common;
-using Api;
-using Model;
 
 /// <summary>
 /// Bridges the Google Mobile Ads controller to the common interstitial interface as a lazily

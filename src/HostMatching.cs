@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-using Api;
 
 public class HostMatching : DialogBase
 {

@@ -1,4 +1,3 @@
-using Database;
 
 /// <summary>
 /// 画像情報

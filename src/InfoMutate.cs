@@ -17,7 +17,7 @@ public class InfoMutate : DialogBase {
 		// parse as an int.
 		int lang = int.Parse(GamePlayerPrefs.Get(GamePlayerPrefs.Language));
 		string imgPath;
-		if (lang == Language.Spanish) {
+		if (lang == (int)LanguageSelectBase.Lang.Es) {
 			imgPath = "Sprites/Info/transmodeEs";
 		} else {
 			imgPath = "Sprites/Info/transmodeEn";

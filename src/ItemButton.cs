@@ -1,4 +1,3 @@
-using Commons;
 using UnityEngine;
 using GalmeNo;
 using System;

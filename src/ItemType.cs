@@ -9,6 +9,7 @@ using System;
 public class ItemType : RecordBase<ItemType>
 {
 	public enum Kind{
+		None		=	0,
 		Bag			=	1,
 		GoldBall	=	2,
 		Medal		=	3,
@@ -18,7 +19,9 @@ public class ItemType : RecordBase<ItemType>
 		Adult		=	7,
 		Tension		=	8,
 		UfoPoint	=	9,
-		Exp			=	19
+		Exp			=	19,
+		// Usable run items (StartDash, Barrier, 4003) of the menu's item panel.
+		RECOVERY_HP	=	Item
 	}
 
 	public enum Item{

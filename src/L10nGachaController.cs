@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Kuchen;
 
 /// <summary>
 /// Drives the prize draw screen: applies draw data from the server, keeps the last seen draw ids in

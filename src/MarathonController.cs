@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Kuchen;
 
 /// <summary>
 /// Loads the marathon event data, hands it to the scene's parts through Temp topics, then builds

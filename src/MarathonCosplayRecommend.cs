@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Kuchen;
 
 /// <summary>
 /// Shows the recommended costumes one at a time, switching every 15 seconds in a loop.

@@ -38,7 +38,7 @@ public class MarathonMainRanking : MonoBehaviour {
 
     // Subscriber登録
     void SetSubscribe() {
-		this.Subscribe<MarathonData>(Topic.Temp.MakeTopicResult("MarathonMainRanking"), delegate(MarathonData marathonData){
+		this.Subscribe<MarathonData>(GalmeNo.Topic.Temp.MakeTopicResult("MarathonMainRanking"), delegate(MarathonData marathonData){
 			SetView(marathonData);
 		});
     }

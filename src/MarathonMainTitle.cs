@@ -26,7 +26,7 @@ public class MarathonMainTitle : MonoBehaviour {
 	/// </summary>
 	void SetSubscribe() {
 		// マラソンデータ
-		this.Subscribe<MarathonData>(Topic.Temp.MakeTopicResult("MarathonMainTitle"), delegate(MarathonData data) {
+		this.Subscribe<MarathonData>(GalmeNo.Topic.Temp.MakeTopicResult("MarathonMainTitle"), delegate(MarathonData data) {
 			marathonData = data;
 			if ( marathonData.IsViewTutorial() ) {
 				OpenDetail();

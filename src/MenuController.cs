@@ -357,7 +357,7 @@ public class MenuController : MonoBehaviour {
 		// Only HP-recovery item types get a row. Each row is looked up by the child name "Item"
 		// plus the item ID.
 		foreach (var v in listItemType) {
-			if (v.kind != ItemType.Kind.RECOVERY_HP) {
+			if (v.kind != (int)ItemType.Kind.RECOVERY_HP) {
 				continue;
 			}
 
@@ -1066,7 +1066,7 @@ public class MenuController : MonoBehaviour {
 		int required = 0;
 		UIToggle batteryTog;
 		foreach (var v in listItemType) {
-			if (v.kind != ItemType.Kind.RECOVERY_HP) {
+			if (v.kind != (int)ItemType.Kind.RECOVERY_HP) {
 				continue;
 			}
 			// Every HP item is reset first, so an item that was checked earlier but is unchecked
@@ -1402,7 +1402,7 @@ public class MenuController : MonoBehaviour {
 		// if the load fails, because the game goes back to Title.
 		buttonEnable = false;
 
-		Api.RequestApi apiType = Api.RequestApi.PresentList;
+		Api.RequestApi apiType = Api.RequestApi.GetPresentData;
 
 		Dictionary<string, string> apiParam = new Dictionary<string, string>();
 		// Only the first 50 presents are fetched, so the badge counts at most 50 presents.
@@ -1541,13 +1541,13 @@ public class MenuController : MonoBehaviour {
 	/// <summary>
 	/// オファーウォールインスタンス
 	/// </summary>
-	private TapjoyOfferWall tapjoyOfferWall;
+	private QuaveRio.Tapjoy.TapjoyOfferWall tapjoyOfferWall;
 
 	/// <summary>
 	/// パーシャル広告初期化
 	/// </summary>
 	private void InitializePartialAd() {
-		tapjoyOfferWall = gameObject.AddComponent<TapjoyOfferWall>();
+		tapjoyOfferWall = gameObject.AddComponent<QuaveRio.Tapjoy.TapjoyOfferWall>();
 
 	}
 
@@ -1747,7 +1747,7 @@ public class MenuController : MonoBehaviour {
 		    GameData.masterData.GetList ("galaxy_achieve_rewards_self") == null
 		) {
 			req.errorType = RequestError.Type.ApiFailed;
-			req.errorCode = ((int)Api.FailedCode.IllegalParam).ToString ();
+			req.errorCode = ((int)Api.FailedCode.RequestParamIllegal).ToString ();
 			req.OpenErrorDailog ();
 			yield break;
 		}

@@ -9,6 +9,9 @@ using UnityEngine;
 /// </summary>
 public class PlayerController : MonoBehaviourExtends
 {
+	/// <summary>Tag of the player's GameObject.</summary>
+	public const string Tag = "Player";
+
 	/// <summary>
 	/// Countdown shared by every timed mode. A duration of 0 means idle. isActive holds while
 	/// elapsed &lt; duration, and an optional leading wait is folded into the duration.

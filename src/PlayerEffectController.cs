@@ -1,4 +1,3 @@
-using ElnoRo;
 using UnityEngine;
 
 /// <summary>

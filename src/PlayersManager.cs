@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MiniJSON;
 using System;
 
 // Playerがゲーム終了時に持っているデータを渡す

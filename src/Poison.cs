@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ElnoRo;
 
 /// <summary>
 /// Applies one point of damage every 30 seconds after an initial 180-second grace period until the

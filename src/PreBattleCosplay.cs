@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Network;
 
 public class PreBattleCosplay : MonoBehaviour {
     
@@ -17,14 +16,14 @@ public class PreBattleCosplay : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        cosPlayID = GameData.userData.GetInt(Network.Api.Key.EquipCardID);
+        cosPlayID = GameData.userData.GetInt(Api.Key.EquipCardID);
         beforCosPlayID = cosPlayID;
         UpdateCosPlay();
     }
 	
 	// Update is called once per frame
 	void Update () {
-        cosPlayID = GameData.userData.GetInt(Network.Api.Key.EquipCardID);
+        cosPlayID = GameData.userData.GetInt(Api.Key.EquipCardID);
         // Polls the equipped card id every frame and redraws only when it changes.
         if (cosPlayID == beforCosPlayID) return;
         UpdateCosPlay();

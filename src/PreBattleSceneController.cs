@@ -289,7 +289,7 @@ public class PreBattleSceneController : MonoBehaviour {
 		PlayersManager manager = PlayersManager.instance;
 		// ミッション取得
 		if (manager.btlMissionData == null || manager.btlMissionData.initialized == false ) {
-			int api = (int)Api.RequestApi.GetMissionSetting;
+			int api = (int)Api.RequestApi.GetBattleMission;
 			Dictionary<String,String> form = new Dictionary<String,String>();
 			// This reads missionMaxCount from the btlMissionData set in Start, so it assumes Start
 			// ran first.

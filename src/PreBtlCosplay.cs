@@ -1,4 +1,3 @@
-using Network;
 using UnityEngine;
 
 public class PreBtlCosplay : Cosplay {
@@ -49,8 +48,8 @@ public class PreBtlCosplay : Cosplay {
         // through its SortChange base type.
         targetChangeObj.transform.FindChild(DialogBase.childName).gameObject.AddComponent<SortChangeBattle>();
         SortChange sortChangeObjCS = targetChangeObj.transform.FindChild(DialogBase.childName).GetComponent<SortChangeBattle>();
-        sortChangeObjCS.delegateClickClose = new DelegateClickClose(OnClickViewScroll);
-        sortChangeObjCS.delegateClickRefresh = new DelegateClickRefresh(OnClickSortClose);
+        sortChangeObjCS.delegateClickClose = new SortChange.DelegateClickClose(OnClickViewScroll);
+        sortChangeObjCS.delegateClickRefresh = new SortChange.DelegateClickRefresh(OnClickSortClose);
         sortChangeObjCS.Draw(SortChange.SortType.Cosplay);
     }
 

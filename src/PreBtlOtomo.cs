@@ -1,4 +1,3 @@
-using Network;
 using UnityEngine;
 
 public class PreBtlOtomo : Otomo {
@@ -40,8 +39,8 @@ public class PreBtlOtomo : Otomo {
 
         targetChangeObj.transform.FindChild(DialogBase.childName).gameObject.AddComponent<SortChangeBattle>();
         SortChange sortChangeObjCS = targetChangeObj.transform.FindChild(DialogBase.childName).GetComponent<SortChangeBattle>();
-        sortChangeObjCS.delegateClickClose = new DelegateClickClose(OnClickViewScroll);
-        sortChangeObjCS.delegateClickRefresh = new DelegateClickRefresh(OnClickSortClose);
+        sortChangeObjCS.delegateClickClose = new SortChange.DelegateClickClose(OnClickViewScroll);
+        sortChangeObjCS.delegateClickRefresh = new SortChange.DelegateClickRefresh(OnClickSortClose);
         sortChangeObjCS.Draw(SortChange.SortType.Supporter);
     }
 

@@ -7,4 +7,8 @@ public abstract class RecordBase<Type>
 	protected RecordBase()
 	{
 	}
+
+	protected RecordBase(System.Collections.Generic.Dictionary<string, string> record)
+	{
+	}
 }

@@ -287,7 +287,7 @@ public class RunSceneController : MonoBehaviour
 		yield return 0;
 
 		RequestController request = RequestController.Create(
-			Api.RequestApi.SupporterLevel,
+			Api.RequestApi.GetSupporterLevel,
 			new Dictionary<string, string> { { "id", id }, { "level", lv } });
 		request.errorDialogParent = RefCache.Get<GameObject>("UI Root");
 		yield return StartCoroutine( request.SendRequest());

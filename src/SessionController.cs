@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using System.Text;
+using OnlineRunner;
 
 public class SessionController : MonoBehaviour, IMultipeerDelegater
 {

@@ -730,7 +730,7 @@ public class SessionSceneController : MonoBehaviour {
 		// Waits one frame before sending the supporter request.
 		yield return 0;
 
-        int api_number = (int)Api.RequestApi.GetSupporter;
+        int api_number = (int)Api.RequestApi.GetSupporterLevel;
         Dictionary<string, string> requestParameters = new Dictionary<string, string>();
         requestParameters.Add("id", id);
         requestParameters.Add("level", lv);

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ElnoRo;
-using ElnoRo.Tools;
 
 /// <summary>
 /// シャドー制御用

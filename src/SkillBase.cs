@@ -125,7 +125,7 @@ public class SkillBase : MonoBehaviour
         // opens.
         this.onClickSkillList(false);
 		GameObject dialog = DialogController.Open(this.parentObj, "Yell/SkillDetail", false);
-		SkillDetail compo = dialog.transform.FindChild(childName).GetComponent<SkillDetail>();
+		SkillDetail compo = dialog.transform.FindChild(DialogBase.childName).GetComponent<SkillDetail>();
 		compo.adultEffect = this.adultEffect;
 		compo.userAdultEffect = this.userAdultEffect;
         compo.onClickSetEquip = this.onClickSetEquip;

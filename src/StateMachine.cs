@@ -40,7 +40,7 @@ public class StateMachine<Type> {
   /// <param name="enter">Enter delegate.</param>
   /// <param name="update">Update delegate.</param>
   /// <param name="exit">Exit delegate.</param>
-  public void Add(Type key, Action enter, Action update, Action exit) {
+  public void Add(Type key, Action enter = null, Action update = null, Action exit = null) {
     stateTable[key] = new State(enter, update, exit);
   }
 

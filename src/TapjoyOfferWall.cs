@@ -2,11 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using CommonSupport;
 
 #region import namespace
-using JsonData = JsonData;
-using UnityActionFlag = UnityActionFlag;
 #endregion
 
 /// <summary>

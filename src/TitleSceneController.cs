@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Modal;
-using Cute;
 using Kuchen;
 
 /// <summary>
@@ -188,7 +187,7 @@ public class TitleSceneController : DownloadBase
 	{
 		// With no saved language the title falls back to Jp, which the switch below maps to the En
 		// image.
-		LanguageSelectBase.Lang lang = (LanguageSelectBase.Lang)((GamePlayerPrefs.KeyExists(GamePlayerPrefs.Language))? GamePlayerPrefs.Get(GamePlayerPrefs.Language).ToInt() : (int)LanguageSelectBase.Lang.Jp);
+		LanguageSelectBase.Lang lang = (LanguageSelectBase.Lang)((GamePlayerPrefs.KeyExists(GamePlayerPrefs.Language))? GamePlayerPrefs.Get(GamePlayerPrefs.Language).ToInt() : (int)LanguageSelectBase.Lang.Ja);
 		string imgName = "title_image{0}";
 		switch (lang) {
 		case LanguageSelectBase.Lang.Es:

@@ -20,6 +20,28 @@ public class TouchAI_DEFAULT: ITouch {
 	private int waitFrame;
 
 	/// <summary>
+	/// Taps (true for one frame, then at least WAIT frames released) when an enemy or meteo lies
+	/// within PARAM1 seconds of run ahead, or when no ground or cloud lies under the point PARAM2
+	/// seconds ahead while grounded.
+	/// </summary>
+	bool ITouch.IsTouch(out Vector2 position) {
+		position = Vector2.zero;
+		PlayerController player = RunCommon.player;
+		if (player == null || waitFrame-- > 0) {
+			return false;
+		}
+		Vector2 origin = player.transform.position;
+		playerZ = player.transform.position.z;
+		float speed = Mathf.Max(player.velocityX, 0f);
+		bool tap = IsHitBox(origin, Vector2.right, speed * PARAM1, METEO_LAYER | ENEMY_LAYER)
+			|| (player.isGrounded && !IsHitBox(origin + Vector2.right * (speed * PARAM2), Vector2.down, BOX.y, GROUND_LAYER | CLOUD_LAYER));
+		if (tap) {
+			waitFrame = WAIT;
+		}
+		return tap;
+	}
+
+	/// <summary>
 	/// Box-casts a 1.4 by 3.2 box into the shared four-slot buffer at depth playerZ only. Hits past
 	/// the fourth are dropped.
 	/// </summary>

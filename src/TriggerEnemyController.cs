@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using RunSetting;
 
 /// <summary>
 /// An enemy defeated on any contact with the player. The player is damaged unless dashing or

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Cute;
 
 public class UserData {
     public enum MissionKind

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Cute;
 
 /// <summary>
 /// Confirmation dialog for the chosen name; sends registration, then waits for the re-login to load

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Cute;
 using Kuchen;
-using Api;
 
 /// <summary>
 /// New player flow: language check, terms that must be scrolled to the end, name entry, banned word

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Api;
+using static Api;
 using Kuchen;
 using UnityEngine;
 

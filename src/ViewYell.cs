@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 public delegate void DelegateRefreshYellList();
 public delegate void DelegateOnClickSeatList();
-public delegate void DelegateOnClickSkillList(AdultBase adultBase);
 
 /// <summary>
 /// Screen controller for the cheer-seat list; rebuilds one ViewYellList row per entry in the user's

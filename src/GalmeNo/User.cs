@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using GalmeNo.Topic.API;
-using GalmeNo.Generic;
 using Hashtable = System.Collections.Hashtable;
 
 namespace GalmeNo

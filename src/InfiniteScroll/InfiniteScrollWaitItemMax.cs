@@ -8,7 +8,7 @@ namespace InfiniteScroll
     /// InfiniteScrollビュー内コンテンツ最下部間での待機する処理
     /// 一番下のコンテンツの読み込みを遅延する
     /// </summary>
-    public class InfiniteScrollWaitItemMax : InfiniteScroll
+    public class InfiniteScrollWaitItemMax : global::InfiniteScroll.InfiniteScroll
     {
         protected override void Start()
         {

@@ -1,6 +1,5 @@
 namespace Modal {
     using UnityEngine;
-    using DateTimeExtension;
 
     [RequireComponent (typeof (ModalGachaConfirmMedal))]
     public class ModalGachaConfirmMedalMany : MonoBehaviour

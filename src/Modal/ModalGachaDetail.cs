@@ -4,7 +4,6 @@ namespace Modal
 	using UnityEngine.UI;
 	using System.Collections;
     using System.Collections.Generic;
-    using DateTimeExtension;
     using Kuchen;
 
 

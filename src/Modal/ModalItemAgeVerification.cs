@@ -5,7 +5,7 @@ using Kuchen;
 using UnityEngine.UI;
 using UnityEngine;
 using System.Collections;
-using Api;
+using static Api;
 
 namespace Modal
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Api;
 using Kuchen;
 using UnityEngine;
 using UnityEngine.UI;

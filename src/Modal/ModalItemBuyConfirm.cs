@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Api;
+using static Api;
 using Kuchen;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Api;
+using static Api;
 using Kuchen;
 using UnityEngine;
 using UnityEngine.UI;

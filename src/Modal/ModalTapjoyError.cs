@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Kuchen;
-using Extensions;
-using MasterData;
 
 namespace Modal
 {

@@ -41,7 +41,7 @@ namespace GalmeNo.Internal
 				case "Request.ConsumeMedal":			return new ConsumeMedal(data);
 				case "Request.DebugUpdate":				return new DebugUpdate(data);
 				case "Request.EnterAuthorizationCode":	return new EnterAuthorizationCode(data);
-				case "Request.FriendDetail":			return new FriendDetail(data);
+				case "Request.FriendDetail":			return new API.FriendDetail(data);
 				case "Request.FriendInquiry":			return new FriendInquiry(data);
 				case "Request.FriendRequest":			return new FriendRequest(data);
 				case "Request.FriendSearch":			return new FriendSearch(data);
@@ -49,7 +49,7 @@ namespace GalmeNo.Internal
 				case "Request.GachaCoin":				return new GachaCoin(data);
 				case "Request.GachaData":				return new GachaData(data);
 				case "Request.GachaMedal":				return new GachaMedal(data);
-				case "Request.GalaxyData":				return new GalaxyData(data);
+				case "Request.GalaxyData":				return new API.GalaxyData(data);
 				case "Request.GalaxyExtraClear":		return new GalaxyExtraClear(data);
 				case "Request.GalaxyMasters":			return new GalaxyMasters(data);
 				case "Request.GalaxyScoreRegister":		return new GalaxyScoreRegister(data);
@@ -72,7 +72,7 @@ namespace GalmeNo.Internal
 				case "Request.HistoryMedal":			return new HistoryMedal(data);
 				case "Request.InviteCode":				return new InviteCode(data);
 				case "Request.ItemBuy":					return new ItemBuy(data);
-				case "Request.Language":				return new Language(data);
+				case "Request.Language":				return new API.Language(data);
 				case "Request.LoadingAnnounce":			return new LoadingAnnounce(data);
 				case "Request.LoadingAnnounceList":		return new LoadingAnnounceList(data);
 				case "Request.LocalizeDictionary":		return new LocalizeDictionary(data);
@@ -90,7 +90,7 @@ namespace GalmeNo.Internal
 				case "Request.PushStatus":				return new PushStatus(data);
 				case "Request.ReceivePresent":			return new ReceivePresent(data);
 				case "Request.Register":				return new Register(data);
-				case "Request.Rename":					return new Rename(data);
+				case "Request.Rename":					return new API.Rename(data);
 				case "Request.ResearchLog":				return new ResearchLog(data);
 				case "Request.ResearchResponse":		return new ResearchResponse(data);
 				case "Request.RunDataUpdate":			return new RunDataUpdate(data);
@@ -107,7 +107,7 @@ namespace GalmeNo.Internal
 				case "Request.SceneMarathonEnd":		return new SceneMarathonEnd(data);
 				case "Request.TakeoverRalbenor":			return new TakeoverRalbenor(data);
 				case "Request.TransferUser":			return new TransferUser(data);
-				case "Request.Terms":					return new Terms(data);
+				case "Request.Terms":					return new API.Terms(data);
 				case "Request.TermsResult":				return new TermsResult(data);
 				case "Request.UserEquipUpdate":			return new UserEquipUpdate(data);
 				case "Request.UserInfoGet":				return new UserInfoGet(data);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using GalmeNo.Topic;
+using Kuchen;
 
 /// <summary>
 /// Shows stamina as icons, a count of the extra above the icon count, or a refill countdown.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GalmeNo.Communication;
 
 namespace GalmeNo.Internal.API
 {

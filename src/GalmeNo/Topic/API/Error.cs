@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Hashtable = System.Collections.Hashtable;
-using GalmeNo.Generic;
 using GalmeNo.Topic.API;
 
 namespace GalmeNo.Topic.API

@@ -1,0 +1,4 @@
+/// <summary>
+/// コスプレ詳細を閉じた後の処理.
+/// </summary>
+public delegate void ClickCloseCosplayDetail();

@@ -1,0 +1,4 @@
+/// <summary>
+/// ガシャ結果を閉じた.
+/// </summary>
+public delegate void ClickCloseGachaResult();

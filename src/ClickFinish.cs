@@ -1,0 +1,4 @@
+/// <summary>
+/// エラーダイアログの「終了」.
+/// </summary>
+public delegate void ClickFinish();

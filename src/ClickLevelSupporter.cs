@@ -1,0 +1,4 @@
+/// <summary>
+/// サポーターのレベルアップ.
+/// </summary>
+public delegate void ClickLevelSupporter(SupporterBase supporterBase, bool unlockCondition);

@@ -1,0 +1,4 @@
+/// <summary>
+/// 通信エラーダイアログの「リトライ」.
+/// </summary>
+public delegate void ClickRetry();

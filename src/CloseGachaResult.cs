@@ -1,0 +1,4 @@
+/// <summary>
+/// ガシャ演出からのコールバック.
+/// </summary>
+public delegate void CloseGachaResult();

@@ -1,0 +1,4 @@
+/// <summary>
+/// スキルを装備する.
+/// </summary>
+public delegate void DelegateOnClickSetEquip(AdultEffect adultEffect);

@@ -1,0 +1,4 @@
+/// <summary>
+/// スキル一覧の再描画.
+/// </summary>
+public delegate void DelegateOnClickSkillListRefresh();

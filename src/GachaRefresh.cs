@@ -1,0 +1,4 @@
+/// <summary>
+/// ガシャ情報の更新.
+/// </summary>
+public delegate void GachaRefresh();

@@ -1,0 +1,4 @@
+/// <summary>
+/// ボタンを押せる状態か (モーダルが開いていないか) を返す.
+/// </summary>
+public delegate bool IsModalOpen();

@@ -1,0 +1,4 @@
+/// <summary>
+/// 復活 (ミュテート) をやめる.
+/// </summary>
+public delegate void OnClickMutateCancel();

@@ -1,0 +1,4 @@
+/// <summary>
+/// プレゼント一覧のスクロールビューの表示切り替え.
+/// </summary>
+public delegate void OnClickSetScrollView(bool isView);

@@ -1,0 +1,4 @@
+/// <summary>
+/// フレンド申請を送った後の処理.
+/// </summary>
+public delegate void RequesetSendFunc(bool flg);
