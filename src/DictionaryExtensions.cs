@@ -16,6 +16,15 @@ public static class DictionaryExtensions
 	}
 
 	/// <summary>
+	/// The value under key, or default(TValue) when key is absent.
+	/// </summary>
+	public static TValue GetValueOrDefault<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key)
+	{
+		TValue value;
+		return dictionary.TryGetValue(key, out value) ? value : default(TValue);
+	}
+
+	/// <summary>
 	/// The first entry that matches, or default(KeyValuePair) when none does.
 	/// </summary>
 	public static KeyValuePair<TKey, TValue> Find<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, Func<KeyValuePair<TKey, TValue>, bool> match)

@@ -191,7 +191,7 @@ public class OtonaList : DialogBase
 
         List<Dictionary<string, System.Object>> adultCharacterList = GameData.userData.GetList(Api.Key.AdultCharacter);
         // Only the adult's equipped character can be seated; without one the press is ignored.
-        Dictionary<string, System.Object> userAdultChara = adultCharacterList.Find((Dictionary<string, System.Object> s) => s["adult_id"].ToInt() == adultBase.adult_id && s["equip"].ToInt() == (int)AdultBase.Equip.On);
+        Dictionary<string, System.Object> userAdultChara = adultCharacterList.Find((Dictionary<string, System.Object> s) => s["adult_id"].ToInt() == (int)adultBase.adult_id && s["equip"].ToInt() == (int)AdultBase.Equip.On);
         if (userAdultChara == null || userAdultChara == null) {
 			this.isExec = false;
             return;

@@ -106,9 +106,9 @@ public class OtonaStatus : MonoBehaviour
 
         // Falls back to the first owned character for this adult when none is equipped, and marks
         // it equipped as "1" directly in the user data list.
-        Dictionary<string, System.Object> userAdultChara = adultCharacterList.Find((Dictionary<string, System.Object> s) => s["adult_id"].ToInt() == adultBase.adult_id && s["equip"].ToInt() == (int)AdultBase.Equip.On);
+        Dictionary<string, System.Object> userAdultChara = adultCharacterList.Find((Dictionary<string, System.Object> s) => s["adult_id"].ToInt() == (int)adultBase.adult_id && s["equip"].ToInt() == (int)AdultBase.Equip.On);
         if (userAdultChara == null || userAdultChara == null) {
-            List<Dictionary<string, System.Object>> hasCharaList = adultCharacterList.FindAll((Dictionary<string, System.Object> s) => s["adult_id"].ToInt() == adultBase.adult_id);
+            List<Dictionary<string, System.Object>> hasCharaList = adultCharacterList.FindAll((Dictionary<string, System.Object> s) => s["adult_id"].ToInt() == (int)adultBase.adult_id);
             if (hasCharaList == null || hasCharaList.Count == 0) {
                 this.isSeatSitDown = false;
                 return;

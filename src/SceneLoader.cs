@@ -4,7 +4,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 
-using Debug = UnityEngine.Debug;
 
 public class SceneLoader
 {

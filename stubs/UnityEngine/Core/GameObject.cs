@@ -14,6 +14,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset, keepOnLoad;
         bool dying;
+        static readonly List<Type> adding = new List<Type>();
         bool active = true;
         Transform tr;
 
@@ -87,9 +88,14 @@ namespace UnityEngine
         {
             if (type == typeof(Transform)) return tr;
             if (type == typeof(RectTransform)) return MakeRect();
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+            adding.Add(type);   // components that require each other are added once
+            try
+            {
+                foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+                    foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                        if (req != null && !req.IsAbstract && !adding.Exists(req.IsAssignableFrom) && GetComponent(req) == null) AddComponent(req);
+            }
+            finally { adding.RemoveAt(adding.Count - 1); }
             if (type.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(type) != null)
             {
                 Debug.LogWarning("Can't add component '" + type.Name + "' to " + name + " because such a component is already added to the game object!");
