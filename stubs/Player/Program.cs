@@ -1,2 +1,550 @@
-// Player: placeholder until its own issue lands.
-public static class Program { public static int Main(string[] args) { return 0; } }
+// The start: does the Unity player's part. A Unity player loads the first scene, Title, from a scene file;
+// the scene files are not in the project, so this program builds each scene the game loads from the scene's
+// own components (a small table below) with blank placeholders where the scene file would hold UI objects
+// and art, then runs frames at a fixed step, printing the game's log, scene changes and errors, and plays a
+// small script of player actions. Usage: see Usage below and the README.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+public static class Program
+{
+	const string Usage =
+@"usage: mono Player.exe [--until SCENE] [--time SECONDS] [--step SECONDS] [--wait-timeout SECONDS]
+                       [--script FILE] [--do 'ACTION; ACTION; ...']
+Runs the game from its first scene (Title). Stops when the script has ended (if given, and no --until),
+when SCENE has been loaded, or after SECONDS of game time (default 600). Actions, one a line in FILE
+(# starts a comment) or separated by ';' in --do:
+  tap PATH [Type.Method]   tap the object (NGUI OnClick / uGUI Button); Type.Method = the handler the
+                           scene file wires to that button, when the code does not wire it itself
+  type PATH TEXT           type TEXT into the input field (UIInput / InputField) at PATH
+  submit PATH              submit the input field at PATH
+  drag PATH DX DY          drag the scroll view at PATH by DX,DY and let go
+  wait SECONDS             let SECONDS of game time pass
+  wait scene NAME          until scene NAME is loaded
+  wait object PATH         until an active object at PATH exists
+  wait text TEXT           until an active label shows TEXT
+  wait log TEXT            until a log line with TEXT is printed (counted from the previous action)
+  show [PATH]              print the active label texts under PATH (default all), open dialogs and modals
+  tree [PATH]              print the active objects under PATH with their components
+PATH: an object name, or names joined by '/' matching the end of the object's path ('/' first: from a
+root); the newest active match is used.";
+
+	static float step = 1f / 30f, timeLimit = 600f, waitTimeout = 120f;
+	static string untilScene;
+	static readonly List<string> actions = new List<string>();
+	static Tee tee;
+	static int errors;
+
+	public static int Main(string[] args)
+	{
+		Console.OutputEncoding = new UTF8Encoding(false);
+		tee = new Tee(Console.Out);
+		Console.SetOut(tee);
+		try { ParseArgs(args); }
+		catch (Exception e) { Console.Error.WriteLine(e.Message); Console.Error.WriteLine(Usage); return 2; }
+
+		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert) errors++; };
+		EngineLoop.SceneBuilder = BuildScene;
+		EngineLoop.PlaceholderFill = Fill;
+		SceneManager.LoadScene("Title");
+
+		int result = Run();
+		Say(string.Format("end: scene {0}, {1:0.0} s game time, {2} frames, {3} errors", SceneManager.GetActiveScene().name, Time.time, Time.frameCount, errors));
+		tee.Flush();
+		return result;
+	}
+
+	static void ParseArgs(string[] args)
+	{
+		for (int i = 0; i < args.Length; i++)
+		{
+			string a = args[i];
+			Func<string> next = () => { if (++i >= args.Length) throw new ArgumentException(a + " needs a value"); return args[i]; };
+			switch (a)
+			{
+				case "--until": untilScene = next(); break;
+				case "--time": timeLimit = Num(next()); break;
+				case "--step": step = Num(next()); break;
+				case "--wait-timeout": waitTimeout = Num(next()); break;
+				case "--script": actions.AddRange(File.ReadAllLines(next())); break;
+				case "--do": actions.AddRange(next().Split(';')); break;
+				case "-h": case "--help": throw new ArgumentException("");
+				default: throw new ArgumentException("unknown argument " + a);
+			}
+		}
+		actions.RemoveAll(s => s.Trim().Length == 0 || s.TrimStart().StartsWith("#"));
+	}
+
+	static float Num(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
+
+	static void Say(string text) { Console.Out.WriteLine("[Player] " + text); }
+
+	// ---------------- frame loop and script ----------------
+
+	// Runs frames of `step` game seconds. While HTTP requests are under way, game time is held to real
+	// time (so the game's timeouts mean what they say); otherwise frames run as fast as they can.
+	static int Run()
+	{
+		var clock = Stopwatch.StartNew();
+		int next = 0;
+		Func<bool> waiting = null;
+		float waitEnd = 0f;
+		string waitText = null;
+		while (true)
+		{
+			if (untilScene != null && SceneReady(untilScene)) { Say("reached scene " + untilScene); return 0; }
+			if (waiting != null)
+			{
+				if (waiting()) waiting = null;
+				else if (Time.time > waitEnd) { Say("FAILED: " + waitText + " (timed out)"); return 1; }
+			}
+			while (waiting == null && next < actions.Count)
+			{
+				string act = actions[next++].Trim();
+				Say("> " + act);
+				tee.Mark();
+				try
+				{
+					waiting = Act(act);
+				}
+				catch (Exception e) { Say("FAILED: " + act + ": " + e.Message); return 1; }
+				if (waiting != null)
+				{
+					waitText = act;
+					waitEnd = Time.time + waitTimeout;
+					if (waiting()) waiting = null;
+				}
+				else break;   // one frame after each tap/type, as a player's hand would need
+			}
+			if (waiting == null && next >= actions.Count && actions.Count > 0 && untilScene == null) return 0;
+			if (Time.time >= timeLimit)
+			{
+				Say("time limit of " + timeLimit + " s reached" + (untilScene != null ? ", scene " + untilScene + " not reached" : ""));
+				return untilScene != null || next < actions.Count || waiting != null ? 1 : 0;
+			}
+			double frameStart = clock.Elapsed.TotalSeconds;
+			EngineLoop.Step(step);
+			if (EngineLoop.PendingRequests > 0)
+			{
+				double rest = frameStart + step - clock.Elapsed.TotalSeconds;
+				if (rest > 0) System.Threading.Thread.Sleep((int)(rest * 1000) + 1);
+			}
+		}
+	}
+
+	static bool SceneReady(string name)
+	{
+		return string.Equals(SceneManager.GetActiveScene().name, name, StringComparison.OrdinalIgnoreCase) && !SceneLoader.isLoading;
+	}
+
+	// Does one action; returns the condition to wait for, or null.
+	static Func<bool> Act(string act)
+	{
+		string[] w = act.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		string verb = w[0].ToLowerInvariant();
+		string rest = act.Substring(w[0].Length).Trim();
+		switch (verb)
+		{
+			case "tap":
+			{
+				// A last word like Type.Method names the handler; the path may hold spaces.
+				string last = w[w.Length - 1];
+				bool handler = w.Length > 2 && last.Contains(".") && !last.Contains("/");
+				return Tap(handler ? rest.Substring(0, rest.LastIndexOf(' ')).Trim() : rest, handler ? last : null);
+			}
+			case "type":
+			{
+				// The path is the longest leading part naming an object; the rest is the text.
+				for (int n = w.Length - 1; n >= 2; n--)
+				{
+					string path = string.Join(" ", w, 1, n - 1);
+					var go = Find(path);
+					if (go == null) continue;
+					string text = string.Join(" ", w, n, w.Length - n);
+					var input = go.GetComponent<UIInput>();
+					if (input != null) input.value = text;
+					else SetInputField(go, text);
+					Say("typed \"" + text + "\" into " + PathOf(go));
+					return null;
+				}
+				throw new Exception("no input field found");
+			}
+			case "submit":
+			{
+				var go = Need(rest);
+				var input = go.GetComponent<UIInput>();
+				if (input != null) input.Submit();
+				else
+				{
+					var f = InputField(go);
+					var ev = f.GetType().GetProperty("onEndEdit")?.GetValue(f, null);
+					ev?.GetType().GetMethod("Invoke")?.Invoke(ev, new object[] { f.GetType().GetProperty("text").GetValue(f, null) });
+				}
+				return null;
+			}
+			case "drag":
+			{
+				var go = Need(string.Join(" ", w, 1, w.Length - 3));
+				var sv = go.GetComponent<UIScrollView>();
+				if (sv == null) throw new Exception("no UIScrollView on " + PathOf(go));
+				sv.MoveRelative(new Vector3(Num(w[w.Length - 2]), Num(w[w.Length - 1]), 0f));
+				sv.Press(false);
+				return null;
+			}
+			case "wait":
+			{
+				if (w.Length == 2 && float.TryParse(w[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float secs))
+				{
+					float until = Time.time + secs;
+					return () => Time.time >= until;
+				}
+				string what = w.Length > 1 ? w[1].ToLowerInvariant() : "";
+				string arg = w.Length > 2 ? act.Substring(act.IndexOf(w[1]) + w[1].Length).Trim() : "";
+				switch (what)
+				{
+					case "scene": return () => SceneReady(arg);
+					case "object": return () => Find(arg) != null;
+					case "text": return () => Labels(null).Any(l => l.Value.Contains(arg));
+					case "log": return () => tee.SeenSinceMark(arg);
+				}
+				throw new Exception("wait what?");
+			}
+			case "show": Show(rest.Length > 0 ? Need(rest) : null); return null;
+			case "tree":
+				foreach (var go in rest.Length > 0 ? new[] { Need(rest) } : Roots()) Tree(go, 1);
+				return null;
+		}
+		throw new Exception("unknown action");
+	}
+
+	static Func<bool> Tap(string path, string handler)
+	{
+		var go = Find(path) ?? (handler != null ? MakeAt(path) : null);
+		if (go == null) throw new Exception("no active object " + path);
+		if (handler != null) Wire(go, handler);
+		var button = go.GetComponent<UnityEngine.UI.Button>();
+		if (button != null) button.onClick.Invoke();
+		else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Say("tapped " + PathOf(go));
+		return null;
+	}
+
+	static void SetInputField(GameObject go, string text)
+	{
+		var f = InputField(go);
+		f.GetType().GetProperty("text").SetValue(f, text, null);
+	}
+
+	static Component InputField(GameObject go)
+	{
+		var f = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == "InputField");
+		if (f == null) throw new Exception("no UIInput or InputField on " + PathOf(go));
+		return f;
+	}
+
+	// ---------------- finding and printing objects ----------------
+
+	static IEnumerable<GameObject> Roots() { return EngineLoop.AllObjects.Where(g => g.transform.parent == null && g.activeInHierarchy); }
+
+	static string PathOf(GameObject go)
+	{
+		var parts = new List<string>();
+		for (var t = go.transform; t != null; t = t.parent) parts.Add(t.name);
+		parts.Reverse();
+		return string.Join("/", parts);
+	}
+
+	static GameObject Find(string path)
+	{
+		bool anchored = path.StartsWith("/");
+		path = path.TrimStart('/');
+		GameObject found = null;
+		foreach (var g in EngineLoop.AllObjects)
+		{
+			if (!g.activeInHierarchy) continue;
+			string p = PathOf(g);
+			if (p == path || !anchored && p.EndsWith("/" + path)) found = g;
+		}
+		return found;
+	}
+
+	static GameObject Need(string path)
+	{
+		var go = Find(path);
+		if (go == null) throw new Exception("no active object " + path);
+		return go;
+	}
+
+	// An object the scene file would hold but no code has touched yet: made below the nearest placeholder.
+	static GameObject MakeAt(string path)
+	{
+		var parts = path.Trim('/').Split('/');
+		for (int n = parts.Length - 1; n >= 1; n--)
+		{
+			var parent = Find((path.StartsWith("/") ? "/" : "") + string.Join("/", parts, 0, n));
+			if (parent != null && EngineLoop.IsPlaceholder(parent))
+				return parent.transform.Find(string.Join("/", parts, n, parts.Length - n)).gameObject;
+		}
+		return null;
+	}
+
+	// Active label texts (NGUI UILabel, uGUI Text) under `root` (all scenes when null): path -> text.
+	static List<KeyValuePair<string, string>> Labels(GameObject root)
+	{
+		var list = new List<KeyValuePair<string, string>>();
+		foreach (var go in root != null ? new[] { root } : Roots().ToArray())
+		{
+			foreach (var l in go.GetComponentsInChildren<UILabel>())
+				if (l.enabled && !string.IsNullOrEmpty(l.text)) list.Add(new KeyValuePair<string, string>(PathOf(l.gameObject), l.text));
+			foreach (var t in go.GetComponentsInChildren<UnityEngine.UI.Text>())
+				if (t.enabled && !string.IsNullOrEmpty(t.text)) list.Add(new KeyValuePair<string, string>(PathOf(t.gameObject), t.text));
+		}
+		return list;
+	}
+
+	static void Show(GameObject root)
+	{
+		Say("shows (scene " + SceneManager.GetActiveScene().name + "):");
+		foreach (var l in Labels(root)) Console.Out.WriteLine("    " + l.Key + ": " + Quote(l.Value));
+		var all = EngineLoop.AllObjects.Where(g => g.activeInHierarchy).ToList();
+		foreach (var d in all.Where(g => g.name == "DialogChild"))
+			Console.Out.WriteLine("    dialog " + PathOf(d) + " [" + Comps(d) + "]");
+		foreach (var m in all.Where(g => g.transform.parent == null && (g.name.Contains("Modal") || g.GetComponents<MonoBehaviour>().Any(IsModal))))
+			if (!SceneObject(m)) Console.Out.WriteLine("    modal " + PathOf(m) + " [" + Comps(m) + "]");
+	}
+
+	static bool SceneObject(GameObject go) { return built.Contains(go); }
+
+	static bool IsModal(MonoBehaviour b)
+	{
+		for (var t = b.GetType(); t != null; t = t.BaseType) if (t.Name.StartsWith("ModalBase")) return true;
+		return false;
+	}
+
+	static string Quote(string s) { return "\"" + s.Replace("\n", "\\n") + "\""; }
+
+	static string Comps(GameObject go)
+	{
+		return string.Join(" ", go.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
+	}
+
+	static void Tree(GameObject go, int depth)
+	{
+		string comps = Comps(go);
+		Console.Out.WriteLine(new string(' ', depth * 2) + go.name + (comps.Length > 0 ? " [" + comps + "]" : ""));
+		foreach (Transform ch in go.transform) if (ch.gameObject.activeSelf) Tree(ch.gameObject, depth + 1);
+	}
+
+	// ---------------- scenes ----------------
+
+	// What each scene file holds, as far as the game's code needs it. One object a line:
+	//   [!]PATH [: Component ...] [=> Type.Method]
+	// '!' = inactive; components by type name; '=>' wires the object's UIButton click to a method of the
+	// scene's component of that type (as the scene file's inspector does). Objects are built in order,
+	// each component's Awake running as it is added, so UI goes before the controllers that look it up.
+	// Every scene also gets the scene-placed singletons of `Common`.
+	const string UI = "UI Root : UIRoot\nUI Root/Camera/Anchor/PanelMain\n";
+	const string Common = @"
+APIProxy : GalmeNo.APIProxy
+ModalController : Modal.ModalController
+ErrorModalController : GalmeNo.ErrorModalController
+TemporayParameterController : TemporayParameterController
+";
+
+	static readonly Dictionary<string, string> Scenes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+	{
+		["Title"] = @"
+UI Root : UIRoot
+UI Root/Camera/PanelMain/Texture : UITexture
+!UI Root/PanelError/TitleErrorDialog
+GameData : GameData
+TitleSceneController : TitleSceneController TitleSceneQuit
+",
+		["LanguageSelect"] = UI + @"
+UI Root/Camera/Anchor/PanelMain/LanguageSelect : LanguageSelect
+",
+		["UserRegist"] = UI + @"
+UI Root/Camera/Anchor/PanelMain/Sprite
+UI Root/Camera/Anchor/PanelMain/Kiyaku/BG/2D Sprite/ScrollView : UIPanel UIScrollView ScrollViewController
+UI Root/Camera/Anchor/PanelMain/Kiyaku/BG/2D Sprite/ScrollView/LabelBody : UILabel
+UI Root/Camera/Anchor/PanelMain/Kiyaku/BG/ButtonAgree : UIButton => UserRegistController.OnClickAgree
+UI Root/Camera/Anchor/PanelMain/Regist/BG/2D Sprite/InputName : UIInput
+UI Root/Camera/Anchor/PanelMain/Regist/BG/NgWordAlert : UILabel
+UI Root/Camera/Anchor/PanelMain/Regist/BG/ButtonOk : UIButton => UserRegistController.OnSubmitRegist
+UserRegistController : UserRegistController UserRegistSceneQuit
+",
+		["Tutorial"] = UI + @"
+TutorialController : TutorialRunSceneController TutorialController GoToMenu SkipController
+",
+		["Download"] = UI + @"
+DownloadSceneController : DownloadSceneController
+",
+		["Menu"] = UI + @"
+UI Root/Camera/Anchor/PanelMenu
+MenuController : MenuSceneController MenuController MenuSceneQuit TransitionManager ShopApiController
+",
+		["Game"] = UI + "RunSceneController : RunSceneController AdultRunController SupporterRunController\n",
+		["Session"] = UI + "SessionSceneController : SessionSceneController SessionController\n",
+		["PreBattle"] = UI + "PreBattleSceneController : PreBattleSceneController\n",
+		["Battle"] = UI + "BattleSceneController : BattleSceneController\n",
+		["BattleResult"] = UI + "BattleResult : BattleResultList GaraponController GaraponScript\n",
+		["Gacha"] = UI + "GachaController : GachaController GachaApiController\n",
+		["Marathon"] = UI + "MarathonController : MarathonController MarathonStartRun\n",
+		["EventUfo"] = UI + "GalaxySceneController : GalaxySceneController GalaxyPanelMain\n",
+		["Tapjoy"] = "",
+	};
+
+	// Objects the Player built for the scene being loaded, by normalised name (for field binding).
+	static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
+	static readonly HashSet<GameObject> built = new HashSet<GameObject>();
+
+	static void BuildScene(string scene)
+	{
+		if (!Scenes.TryGetValue(scene, out string text)) { Debug.LogError("[Player] no such scene: " + scene); return; }
+		named.Clear();
+		built.RemoveWhere(g => !g);
+		var wires = new List<KeyValuePair<GameObject, string>>();
+		foreach (string raw in (text + (text.Length > 0 ? Common : "")).Split('\n'))
+		{
+			string line = raw.Trim();
+			if (line.Length == 0) continue;
+			string wire = null;
+			int arrow = line.IndexOf("=>");
+			if (arrow >= 0) { wire = line.Substring(arrow + 2).Trim(); line = line.Substring(0, arrow).Trim(); }
+			int colon = line.IndexOf(':');
+			string path = (colon >= 0 ? line.Substring(0, colon) : line).Trim();
+			bool inactive = path.StartsWith("!");
+			var go = Make(path.TrimStart('!'));
+			if (inactive) go.SetActive(false);
+			if (colon >= 0)
+				foreach (string tn in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					var t = TypeOf(tn);
+					if (t == null) Debug.LogError("[Player] scene " + scene + ": no component type " + tn);
+					else if (go.GetComponent(t) == null) go.AddComponent(t);
+				}
+			if (wire != null) wires.Add(new KeyValuePair<GameObject, string>(go, wire));
+		}
+		foreach (var w in wires) Wire(w.Key, w.Value);
+	}
+
+	// The object at a path of the scene, making the missing parts as placeholders.
+	static GameObject Make(string path)
+	{
+		var parts = path.Split('/');
+		var root = built.FirstOrDefault(g => g && g.transform.parent == null && g.name == parts[0]);
+		if (root == null)
+		{
+			root = new GameObject(parts[0]);
+			EngineLoop.MarkPlaceholder(root);
+			built.Add(root);
+		}
+		var go = parts.Length == 1 ? root : root.transform.Find(string.Join("/", parts, 1, parts.Length - 1)).gameObject;
+		for (var t = go.transform; t != null; t = t.parent) named[Norm(t.name)] = t.gameObject;
+		built.Add(go);
+		return go;
+	}
+
+	// Adds the handler `Type.Method` (a method of the scene's component of that type) to the object's UIButton.
+	static void Wire(GameObject go, string handler)
+	{
+		int dot = handler.LastIndexOf('.');
+		var t = TypeOf(handler.Substring(0, dot));
+		var target = t != null ? Object.FindObjectOfType(t) as MonoBehaviour : null;
+		if (target == null) throw new Exception("no " + handler.Substring(0, dot) + " in the scene");
+		var button = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
+		button.onClick.Add(new EventDelegate(target, handler.Substring(dot + 1)));
+	}
+
+	static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+	static Type TypeOf(string name)
+	{
+		if (types.TryGetValue(name, out Type t)) return t;
+		var asms = new[] { typeof(GameData).Assembly, typeof(UILabel).Assembly, typeof(GameObject).Assembly };
+		t = asms.Select(a => a.GetType(name)).FirstOrDefault(x => x != null)
+			?? asms.SelectMany(a => SafeTypes(a)).FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
+		return types[name] = t;
+	}
+
+	static IEnumerable<Type> SafeTypes(Assembly a)
+	{
+		try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); }
+	}
+
+	static string Norm(string name) { return name.Replace(" ", "").Replace("_", "").ToLowerInvariant(); }
+
+	// ---------------- placeholder fields ----------------
+
+	// Called by the engine for each component added to a placeholder object, before its Awake: fills the
+	// null serialized fields of the game's own components as a scene or prefab file would have them: arrays
+	// and lists empty, strings "", and object references to the scene's object of that name (or of that
+	// game type), else to a placeholder child (a blank prefab for fields named *prefab*).
+	static int fillDepth;
+	static void Fill(Component c)
+	{
+		if (c.GetType().Assembly != typeof(GameData).Assembly || fillDepth > 3) return;
+		fillDepth++;
+		try
+		{
+			for (var t = c.GetType(); t != null && t.Assembly == typeof(GameData).Assembly; t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+					if (f.GetValue(c) != null) continue;
+					var ft = f.FieldType;
+					object v = null;
+					if (ft == typeof(string)) v = "";
+					else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+					else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) v = Ref(c, f.Name, ft);
+					if (v != null) f.SetValue(c, v);
+				}
+		}
+		finally { fillDepth--; }
+	}
+
+	static object Ref(Component c, string field, Type ft)
+	{
+		if (named.TryGetValue(Norm(field), out GameObject go) && go)
+		{
+			if (ft == typeof(GameObject)) return go;
+			var comp = go.GetComponent(ft);
+			if (comp != null) return comp;
+		}
+		if (ft != typeof(GameObject) && ft.Assembly == typeof(GameData).Assembly)
+		{
+			var o = Object.FindObjectOfType(ft);
+			if (o != null) return o;
+		}
+		if (ft.IsAbstract || ft.IsInterface) return null;
+		if (field.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
+			return Resources.Load("Player/Placeholder/" + c.GetType().Name + "." + field, ft);
+		var child = c.transform.Find(field).gameObject;
+		return ft == typeof(GameObject) ? (object)child : child.GetComponent(ft);
+	}
+
+	// ---------------- stdout ----------------
+
+	// Passes everything to stdout and remembers the lines since the last Mark (for `wait log`).
+	sealed class Tee : TextWriter
+	{
+		readonly TextWriter inner;
+		readonly StringBuilder since = new StringBuilder();
+		public Tee(TextWriter inner) { this.inner = inner; }
+		public override Encoding Encoding { get { return inner.Encoding; } }
+		public override void Write(char value) { lock (since) { inner.Write(value); since.Append(value); } }
+		public override void Write(string value) { lock (since) { inner.Write(value); since.Append(value); } }
+		public override void WriteLine(string value) { lock (since) { inner.WriteLine(value); since.Append(value).Append('\n'); inner.Flush(); } }
+		public override void Flush() { lock (since) inner.Flush(); }
+		public void Mark() { lock (since) since.Clear(); }
+		public bool SeenSinceMark(string text) { lock (since) return since.ToString().Contains(text); }
+	}
+}

@@ -51,6 +51,7 @@ namespace UnityEngine
         int frame;
         float until;
         object on;   // Coroutine, CustomYieldInstruction or AsyncOperation waited on
+        Coroutine waiter;   // resumed in the same frame when this one ends, as in Unity
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
@@ -94,7 +95,7 @@ namespace UnityEngine
                 object cur;
                 try
                 {
-                    if (!routine.MoveNext()) { done = true; return; }
+                    if (!routine.MoveNext()) { done = true; ResumeWaiter(); return; }
                     cur = routine.Current;
                 }
                 catch (Exception e)
@@ -112,8 +113,17 @@ namespace UnityEngine
                 else if (cur is IEnumerator nested) on = owner.StartCoroutine(nested);
                 if (on == null || guard > 10000) { wait = Wait.Frame; return; }
                 wait = Wait.Other;
-                if (!OtherDone()) return;
+                if (OtherDone()) continue;
+                if (on is Coroutine c) c.waiter = this;
+                return;
             }
+        }
+
+        void ResumeWaiter()
+        {
+            var w = waiter;
+            waiter = null;
+            if (w != null && !w.done && w.on == this && w.owner && w.owner.gameObject.activeInHierarchy) w.Advance();
         }
     }
 }

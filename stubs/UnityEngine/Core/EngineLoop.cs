@@ -10,6 +10,19 @@ namespace UnityEngine
         // Set by the Player: builds the named scene's objects after the old ones are gone.
         public static Action<string> SceneBuilder;
 
+        // The Player's scene-file emulation. The scene and prefab files are not in the project, so the
+        // Player builds scenes from blank placeholder objects, and missing prefabs load as placeholders.
+        // A placeholder stands for an object of such a file: Transform.Find on it makes a missing child
+        // placeholder, GetComponent on it adds a missing concrete component, and each component added to
+        // it is first handed to PlaceholderFill (set by the Player: fills its null serialized fields) before
+        // its Awake. Clones of placeholders are placeholders.
+        public static Action<Component> PlaceholderFill;
+        public static void MarkPlaceholder(GameObject go) { go.placeholder = true; }
+        public static bool IsPlaceholder(GameObject go) { return go.placeholder; }
+
+        // HTTP transfers under way (the Player holds game time to real time while there are any).
+        public static int PendingRequests { get { return HttpJob.pending; } }
+
         internal sealed class Invocation { public MonoBehaviour owner; public string name; public float at, rate; }
 
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();

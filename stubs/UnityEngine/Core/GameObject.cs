@@ -13,6 +13,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> live = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset, keepOnLoad;
+        internal bool placeholder;   // the Player's scene-file emulation: see EngineLoop.MarkPlaceholder
         bool dying;
         static readonly List<Type> adding = new List<Type>();
         bool active = true;
@@ -93,16 +94,17 @@ namespace UnityEngine
             {
                 foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
                     foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                        if (req != null && !req.IsAbstract && !adding.Exists(req.IsAssignableFrom) && GetComponent(req) == null) AddComponent(req);
+                        if (req != null && !req.IsAbstract && !adding.Exists(req.IsAssignableFrom) && FindComponent(req) == null) AddComponent(req);
             }
             finally { adding.RemoveAt(adding.Count - 1); }
-            if (type.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(type) != null)
+            if (type.IsDefined(typeof(DisallowMultipleComponent), true) && FindComponent(type) != null)
             {
                 Debug.LogWarning("Can't add component '" + type.Name + "' to " + name + " because such a component is already added to the game object!");
                 return null;
             }
             var c = (Component)Activator.CreateInstance(type, true);
             AttachComponent(c);
+            if (placeholder) EngineLoop.PlaceholderFill?.Invoke(c);   // the Player's scene-file emulation
             if (!isAsset && activeInHierarchy) (c as MonoBehaviour)?.OnBecameActive();
             return c;
         }
@@ -126,6 +128,14 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type)
+        {
+            var found = FindComponent(type);
+            // The Player's scene-file emulation: a placeholder holds whatever concrete component is asked of it.
+            if (found == null && placeholder && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && !type.ContainsGenericParameters)
+                found = AddComponent(type);
+            return found;
+        }
+        Component FindComponent(Type type)
         {
             foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
@@ -240,7 +250,7 @@ namespace UnityEngine
         // ---- clone / destroy ----
         internal GameObject CloneHierarchy(Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(name, false, tr is RectTransform) { tag = tag, layer = layer, active = active };
+            var copy = new GameObject(name, false, tr is RectTransform) { tag = tag, layer = layer, active = active, placeholder = placeholder };
             map[this] = copy;
             map[tr] = copy.tr;
             copy.tr.CopyFrom(tr);

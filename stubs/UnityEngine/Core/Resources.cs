@@ -62,10 +62,10 @@ namespace UnityEngine
         // A blank asset of type t named `name`; a ScriptableObject is filled from jsonFile when given.
         public static Object Make(Type t, string name, string jsonFile = null)
         {
-            if (t == typeof(GameObject) || t == typeof(Object)) return new GameObject(name, true);
+            if (t == typeof(GameObject) || t == typeof(Object)) return new GameObject(name, true) { placeholder = true };
             if (typeof(Component).IsAssignableFrom(t))
             {
-                var go = new GameObject(name, true);
+                var go = new GameObject(name, true) { placeholder = true };
                 return t == typeof(Transform) ? go.transform : go.AddComponent(t);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(t))

@@ -63,10 +63,18 @@ namespace UnityEngine
                 if (part.Length == 0) continue;
                 Transform next = null;
                 foreach (var c in t.children) if (c.name == part) { next = c; break; }
+                if (next == null && t.gameObject.placeholder) next = PlaceholderChild(t, part);
                 if (next == null) return null;
                 t = next;
             }
             return t;
+        }
+        // The Player's scene-file emulation: a placeholder has every child the code looks up (made blank on first use).
+        static Transform PlaceholderChild(Transform parent, string name)
+        {
+            var go = new GameObject(name, parent.gameObject.isAsset, parent is RectTransform) { placeholder = true };
+            go.transform.SetParentRaw(parent);
+            return go.transform;
         }
         [Obsolete("FindChild has been deprecated. Use Find instead")]
         public Transform FindChild(string name) { return Find(name); }

@@ -29,6 +29,7 @@ namespace UnityEngine
         // Done when the transfer ended or was aborted (an aborted job reports the error at once, like Unity).
         public bool done { get { return finished || aborted; } }
 
+        internal static int pending;   // transfers under way, for EngineLoop.PendingRequests
         static HttpJob() { ServicePointManager.Expect100Continue = false; }
 
         public HttpJob(string url, string method, byte[] body, Dictionary<string, string> headers, int timeoutSeconds)
@@ -38,6 +39,7 @@ namespace UnityEngine
             this.body = body;
             this.headers = headers ?? new Dictionary<string, string>();
             timeoutMs = timeoutSeconds > 0 ? timeoutSeconds * 1000 : Timeout.Infinite;
+            Interlocked.Increment(ref pending);
             ThreadPool.QueueUserWorkItem(_ => Run());
         }
 
@@ -92,6 +94,7 @@ namespace UnityEngine
             {
                 Console.Out.WriteLine("[HTTP] " + method + " " + url + " -> " + (Error ?? status.ToString()));
                 finished = true;
+                Interlocked.Decrement(ref pending);
             }
         }
 
