@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Builds everything, starts the game-server stand-in on a free local port and runs the game (the Player)
-# against it; the arguments go to the Player (e.g. ./run.sh --until Menu, or --script FILE; see README).
+# against it; the arguments go to the Player (e.g. ./run.sh --until Menu, or --script FILE; see README);
+# '--then' starts the game again after the Player before it has ended.
 # Game data (PlayerPrefs, cache) lives in $UNITY_DATA_PATH (default ~/.local/share/DalreZo); delete it to
 # start as a new player.
 set -euo pipefail
@@ -22,4 +23,10 @@ for i in $(seq 100); do
   sleep 0.1
 done
 echo "[run.sh] server on port $port, log $log" >&2
-GAME_SERVER_URL="http://127.0.0.1:$port/" mono --debug "$art/bin/Player/release/Player.exe" "$@"
+# "--then" between two sets of arguments closes the game and starts it again (same server, same data).
+args=()
+run() { GAME_SERVER_URL="http://127.0.0.1:$port/" mono --debug "$art/bin/Player/release/Player.exe" "${args[@]+"${args[@]}"}"; }
+for a in "$@"; do
+  if [ "$a" = --then ]; then run; args=(); else args+=("$a"); fi
+done
+run

@@ -154,14 +154,13 @@ public class MasterData {
 
 
 	public AssetBundleVersion GetAssetBundleVersion(string bundleName) {
-		// Lookups are lower-cased, so bundle_name values in the table must be stored in lower case
-		// to be found.
+		// Lookups are lower-cased, and so are the keys of the table's bundle_name values.
 		bundleName = bundleName.ToLower();
 		// 初めて呼ばれたときマスタデータからスキャン
 		if (this.dictAssetBundleVersion.Count == 0) {
 			List<Dictionary<string, string>> list = this.GetList("asset_bundle_version");
 			foreach (AssetBundleVersion record in list) {
-				this.dictAssetBundleVersion[record.bundle_name] = record;
+				this.dictAssetBundleVersion[record.bundle_name.ToLower()] = record;
 			}
 		}
 

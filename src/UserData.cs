@@ -35,16 +35,15 @@ public class UserData {
         apiResult["card"] = CastArrObjToDictionary((List<object>)apiResult["card"]);
         apiResult["item"] = CastArrObjToDictionary((List<object>)apiResult["item"]);
         apiResult["character"] = CastArrObjToDictionary((List<object>)apiResult["character"]);
-                            // AdultCharacter is optional in the login result. When it is absent, a
-                            // List<object> is stored, and GetList's "as" cast then returns null
-                            // for this key.
+                            // AdultCharacter is optional in the login result. When it is absent, an
+                            // empty list is stored.
                             if(apiResult.ContainsKey(Api.Key.AdultCharacter))
                             {
                                 apiResult[Api.Key.AdultCharacter] = CastArrObjToDictionary((List<object>)apiResult[Api.Key.AdultCharacter]);
                             }
                             else
                             {
-                                apiResult[Api.Key.AdultCharacter] = new List<object>();
+                                apiResult[Api.Key.AdultCharacter] = new List<Dictionary<string, object>>();
                             }
 
         // （API通信の度に書き換えられるため）参照渡しで渡っているUserDataオブジェクトを書き換えている。

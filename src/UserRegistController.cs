@@ -38,7 +38,7 @@ public class UserRegistController : MonoBehaviour
 	IEnumerator LanguageSelectCheck ()
 	{
 		//シーン遷移中なら1フレーム待つ
-		if (SceneLoader.isLoading) yield return null;
+		while (SceneLoader.isLoading) yield return null;
 		
 		//未設定の場合は言語設定へ
 		if (!GamePlayerPrefs.KeyExists (GamePlayerPrefs.Language)) {

@@ -54,9 +54,11 @@ root); the newest active match is used.";
 		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert) errors++; };
 		EngineLoop.SceneBuilder = BuildScene;
 		EngineLoop.PlaceholderFill = Fill;
+		ShapePrefabs();
 		SceneManager.LoadScene("Title");
 
 		int result = Run();
+		tee.Finish();
 		Say(string.Format("end: scene {0}, {1:0.0} s game time, {2} frames, {3} errors", SceneManager.GetActiveScene().name, Time.time, Time.frameCount, errors));
 		tee.Flush();
 		return result;
@@ -85,7 +87,8 @@ root); the newest active match is used.";
 
 	static float Num(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 
-	static void Say(string text) { Console.Out.WriteLine("[Player] " + text); }
+	// The Player's own lines (not seen by `wait log`).
+	static void Say(string text) { tee.Own("[Player] " + text); }
 
 	// ---------------- frame loop and script ----------------
 
@@ -169,7 +172,7 @@ root); the newest active match is used.";
 					var go = Find(path);
 					if (go == null) continue;
 					string text = string.Join(" ", w, n, w.Length - n);
-					var input = go.GetComponent<UIInput>();
+					var input = Has<UIInput>(go);
 					if (input != null) input.value = text;
 					else SetInputField(go, text);
 					Say("typed \"" + text + "\" into " + PathOf(go));
@@ -180,7 +183,7 @@ root); the newest active match is used.";
 			case "submit":
 			{
 				var go = Need(rest);
-				var input = go.GetComponent<UIInput>();
+				var input = Has<UIInput>(go);
 				if (input != null) input.Submit();
 				else
 				{
@@ -193,7 +196,7 @@ root); the newest active match is used.";
 			case "drag":
 			{
 				var go = Need(string.Join(" ", w, 1, w.Length - 3));
-				var sv = go.GetComponent<UIScrollView>();
+				var sv = Has<UIScrollView>(go);
 				if (sv == null) throw new Exception("no UIScrollView on " + PathOf(go));
 				sv.MoveRelative(new Vector3(Num(w[w.Length - 2]), Num(w[w.Length - 1]), 0f));
 				sv.Press(false);
@@ -230,12 +233,15 @@ root); the newest active match is used.";
 		var go = Find(path) ?? (handler != null ? MakeAt(path) : null);
 		if (go == null) throw new Exception("no active object " + path);
 		if (handler != null) Wire(go, handler);
-		var button = go.GetComponent<UnityEngine.UI.Button>();
+		var button = Has<UnityEngine.UI.Button>(go);
 		if (button != null) button.onClick.Invoke();
 		else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Say("tapped " + PathOf(go));
 		return null;
 	}
+
+	// The component if the object has it (GetComponent would add it to a placeholder).
+	static T Has<T>(GameObject go) where T : Component { return go.GetComponents<T>().FirstOrDefault(); }
 
 	static void SetInputField(GameObject go, string text)
 	{
@@ -313,12 +319,12 @@ root); the newest active match is used.";
 	static void Show(GameObject root)
 	{
 		Say("shows (scene " + SceneManager.GetActiveScene().name + "):");
-		foreach (var l in Labels(root)) Console.Out.WriteLine("    " + l.Key + ": " + Quote(l.Value));
+		foreach (var l in Labels(root)) tee.Own("    " + l.Key + ": " + Quote(l.Value));
 		var all = EngineLoop.AllObjects.Where(g => g.activeInHierarchy).ToList();
 		foreach (var d in all.Where(g => g.name == "DialogChild"))
-			Console.Out.WriteLine("    dialog " + PathOf(d) + " [" + Comps(d) + "]");
+			tee.Own("    dialog " + PathOf(d) + " [" + Comps(d) + "]");
 		foreach (var m in all.Where(g => g.transform.parent == null && (g.name.Contains("Modal") || g.GetComponents<MonoBehaviour>().Any(IsModal))))
-			if (!SceneObject(m)) Console.Out.WriteLine("    modal " + PathOf(m) + " [" + Comps(m) + "]");
+			if (!SceneObject(m)) tee.Own("    modal " + PathOf(m) + " [" + Comps(m) + "]");
 	}
 
 	static bool SceneObject(GameObject go) { return built.Contains(go); }
@@ -339,7 +345,7 @@ root); the newest active match is used.";
 	static void Tree(GameObject go, int depth)
 	{
 		string comps = Comps(go);
-		Console.Out.WriteLine(new string(' ', depth * 2) + go.name + (comps.Length > 0 ? " [" + comps + "]" : ""));
+		tee.Own(new string(' ', depth * 2) + go.name + (comps.Length > 0 ? " [" + comps + "]" : ""));
 		foreach (Transform ch in go.transform) if (ch.gameObject.activeSelf) Tree(ch.gameObject, depth + 1);
 	}
 
@@ -382,16 +388,23 @@ UI Root/Camera/Anchor/PanelMain/Regist/BG/ButtonOk : UIButton => UserRegistContr
 UserRegistController : UserRegistController UserRegistSceneQuit
 ",
 		["Tutorial"] = UI + @"
+RunUICamera
 TutorialController : TutorialRunSceneController TutorialController GoToMenu SkipController
 ",
 		["Download"] = UI + @"
 DownloadSceneController : DownloadSceneController
 ",
 		["Menu"] = UI + @"
-UI Root/Camera/Anchor/PanelMenu
+UI Root/Camera/Anchor/PanelMenu/PanelTop
+UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonNext
+UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonRunSolo
+UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonRunVS/BG_Open
+UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonRunVS/BG_Close
+UI Root/Camera/Anchor/PanelMenu/PanelRight
+UI Root/Camera/Anchor/PanelMenu/ViewCharacter
 MenuController : MenuSceneController MenuController MenuSceneQuit TransitionManager ShopApiController
 ",
-		["Game"] = UI + "RunSceneController : RunSceneController AdultRunController SupporterRunController\n",
+		["Game"] = UI + "RunUICamera\nRunSceneController : RunSceneController AdultRunController SupporterRunController\n",
 		["Session"] = UI + "SessionSceneController : SessionSceneController SessionController\n",
 		["PreBattle"] = UI + "PreBattleSceneController : PreBattleSceneController\n",
 		["Battle"] = UI + "BattleSceneController : BattleSceneController\n",
@@ -401,6 +414,31 @@ MenuController : MenuSceneController MenuController MenuSceneQuit TransitionMana
 		["EventUfo"] = UI + "GalaxySceneController : GalaxySceneController GalaxyPanelMain\n",
 		["Tapjoy"] = "",
 	};
+
+	// What a prefab file holds where the code finds its objects by name from elsewhere (GameObject.Find),
+	// which a placeholder cannot make on demand. Resources path -> lines as in Scenes, relative to the prefab.
+	static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
+	{
+		["Prefabs/Dialog/UserRegist/Confirm"] = "BG/2D Sprite/LabelInputName : UILabel",
+		["Prefabs/Dialog/Bonus"] = "BonusImage : UISprite\nComment : UILabel",
+	};
+
+	// Missing prefabs load as placeholders (kept by Resources); this gives them the objects above.
+	static void ShapePrefabs()
+	{
+		foreach (var p in Prefabs)
+		{
+			var prefab = Resources.Load<GameObject>(p.Key);
+			foreach (string line in p.Value.Split('\n'))
+			{
+				int colon = line.IndexOf(':');
+				var go = prefab.transform.Find((colon >= 0 ? line.Substring(0, colon) : line).Trim()).gameObject;
+				if (colon >= 0)
+					foreach (string tn in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+						go.GetComponent(TypeOf(tn));
+			}
+		}
+	}
 
 	// Objects the Player built for the scene being loaded, by normalised name (for field binding).
 	static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
@@ -454,8 +492,10 @@ MenuController : MenuSceneController MenuController MenuSceneQuit TransitionMana
 	}
 
 	// Adds the handler `Type.Method` (a method of the scene's component of that type) to the object's UIButton.
+	static readonly HashSet<string> wired = new HashSet<string>();
 	static void Wire(GameObject go, string handler)
 	{
+		if (!wired.Add(go.GetInstanceID() + handler)) return;
 		int dot = handler.LastIndexOf('.');
 		var t = TypeOf(handler.Substring(0, dot));
 		var target = t != null ? Object.FindObjectOfType(t) as MonoBehaviour : null;
@@ -533,7 +573,7 @@ MenuController : MenuSceneController MenuController MenuSceneQuit TransitionMana
 
 	// ---------------- stdout ----------------
 
-	// Passes everything to stdout and remembers the lines since the last Mark (for `wait log`).
+	// Passes everything to stdout and remembers the lines since the Mark before the last (for `wait log`).
 	sealed class Tee : TextWriter
 	{
 		readonly TextWriter inner;
@@ -542,9 +582,27 @@ MenuController : MenuSceneController MenuController MenuSceneQuit TransitionMana
 		public override Encoding Encoding { get { return inner.Encoding; } }
 		public override void Write(char value) { lock (since) { inner.Write(value); since.Append(value); } }
 		public override void Write(string value) { lock (since) { inner.Write(value); since.Append(value); } }
-		public override void WriteLine(string value) { lock (since) { inner.WriteLine(value); since.Append(value).Append('\n'); inner.Flush(); } }
+		string last;
+		int repeats;
+		// An error printed again and again, frame after frame, is shown once with a count.
+		public override void WriteLine(string value)
+		{
+			lock (since)
+			{
+				if (value == last && value != null && (value.StartsWith("[Exception]") || value.StartsWith("[Error]"))) { repeats++; return; }
+				if (repeats > 0) inner.WriteLine("[Player] (the message above was repeated " + repeats + " more times)");
+				repeats = 0;
+				last = value;
+				inner.WriteLine(value);
+				since.Append(value).Append('\n');
+				inner.Flush();
+			}
+		}
 		public override void Flush() { lock (since) inner.Flush(); }
-		public void Mark() { lock (since) since.Clear(); }
+		public void Own(string line) { lock (since) { WriteLine(line); since.Length -= line.Length + 1; } }
+		public void Finish() { lock (since) { if (repeats > 0) WriteLine(""); repeats = 0; inner.Flush(); } }
+		int markAt, prevMarkAt;
+		public void Mark() { lock (since) { since.Remove(0, prevMarkAt); markAt -= prevMarkAt; prevMarkAt = markAt; markAt = since.Length; } }
 		public bool SeenSinceMark(string text) { lock (since) return since.ToString().Contains(text); }
 	}
 }

@@ -228,9 +228,11 @@ namespace UnityEngine
                 var path = name.TrimStart('/');
                 int i = path.IndexOf('/');
                 string rootName = i < 0 ? path : path.Substring(0, i);
+                // A leading '/' anchors the path at a root; otherwise, as in Unity, it may start at any object.
+                bool anchored = name.StartsWith("/");
                 foreach (var go in live.ToArray())
                 {
-                    if (go.tr.parent != null || go.name != rootName || !go.activeInHierarchy) continue;
+                    if (anchored && go.tr.parent != null || go.name != rootName || !go.activeInHierarchy) continue;
                     var t = i < 0 ? go.tr : go.tr.Find(path.Substring(i + 1));
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                 }
