@@ -37,7 +37,7 @@ public class UserRegistController : MonoBehaviour
 
 	IEnumerator LanguageSelectCheck ()
 	{
-		//シーン遷移中なら1フレーム待つ
+		// Waits while a scene change is under way: LoadLevel is ignored until it ends.
 		while (SceneLoader.isLoading) yield return null;
 		
 		//未設定の場合は言語設定へ

@@ -176,6 +176,7 @@ public static class Program
 		case "master/loading_announce_list":
 			return With(Ok(), "tips_list", data["tips"]);
 		case "research/log":
+		case "research/elapsed_time":
 		case "receipt/item_buy_failed":
 		case "option/push_status":
 			return Ok();
