@@ -9,7 +9,7 @@ cd "$(dirname "$0")"
 art=${ARTIFACTS:-artifacts}
 dotnet build Game.sln -c Release -nologo -clp:ErrorsOnly --artifacts-path "$art" >&2
 port=
-for p in $(shuf -i 20000-60000 -n 50); do
+for p in $(shuf -i 20000-32000 -n 50); do
   if ! (exec 3<>/dev/tcp/127.0.0.1/$p) 2>/dev/null; then port=$p; break; fi
 done
 [ -n "$port" ] || { echo "no free port" >&2; exit 1; }

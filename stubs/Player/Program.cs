@@ -104,12 +104,13 @@ root); the newest active match is used.";
 		while (true)
 		{
 			if (untilScene != null && SceneReady(untilScene)) { Say("reached scene " + untilScene); return 0; }
+			bool settle = false;   // a frame passes after a wait ends, as a player's eye and hand would need
 			if (waiting != null)
 			{
-				if (waiting()) waiting = null;
+				if (waiting()) { waiting = null; settle = true; }
 				else if (Time.time > waitEnd) { Say("FAILED: " + waitText + " (timed out)"); return 1; }
 			}
-			while (waiting == null && next < actions.Count)
+			while (!settle && waiting == null && next < actions.Count)
 			{
 				string act = actions[next++].Trim();
 				Say("> " + act);
@@ -123,7 +124,7 @@ root); the newest active match is used.";
 				{
 					waitText = act;
 					waitEnd = Time.time + waitTimeout;
-					if (waiting()) waiting = null;
+					if (waiting()) { waiting = null; break; }
 				}
 				else break;   // one frame after each tap/type, as a player's hand would need
 			}
