@@ -1,8 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using NUnit.Framework;
 
@@ -18,14 +15,11 @@ namespace Game.Tests
     [TestFixture]
     public class JobsTests
     {
-        static readonly string Dir = TestContext.CurrentContext.TestDirectory;
-        string dataPath;
-        Process server;
-        string serverLog = "";
+        JobRun run;
         string newPlayer, returning;
         int newPlayerExit, returningExit;
 
-        const string NewPlayerScript = @"
+        public const string NewPlayerScript = @"
 wait scene LanguageSelect
 tap EnglishBtn
 tap DialogChild/BG/ButtonOk
@@ -58,52 +52,15 @@ show
         [OneTimeSetUp]
         public void RunNewAndReturningPlayer()
         {
-            dataPath = Path.Combine(Path.GetTempPath(), "game-jobs-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataPath);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
-            server = Start("Server.exe", port.ToString(), null);
-            server.OutputDataReceived += (s, e) => { lock (this) serverLog += e.Data + "\n"; };
-            server.BeginOutputReadLine();
-            string url = "http://127.0.0.1:" + port + "/";
-            newPlayerExit = Play(url, NewPlayerScript, out newPlayer);
-            returningExit = Play(url, ReturningScript, out returning);
+            run = new JobRun();
+            newPlayerExit = run.Play(NewPlayerScript, out newPlayer);
+            returningExit = run.Play(ReturningScript, out returning);
         }
 
         [OneTimeTearDown]
         public void StopServer()
         {
-            if (server != null && !server.HasExited) server.Kill();
-            if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
-        }
-
-        Process Start(string exe, string args, string serverUrl)
-        {
-            var info = new ProcessStartInfo("mono", "--debug \"" + Path.Combine(Dir, exe) + "\" " + args)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-                WorkingDirectory = Dir,
-            };
-            info.EnvironmentVariables["UNITY_DATA_PATH"] = dataPath;
-            if (serverUrl != null) info.EnvironmentVariables["GAME_SERVER_URL"] = serverUrl;
-            return Process.Start(info);
-        }
-
-        int Play(string url, string script, out string output)
-        {
-            string file = Path.Combine(dataPath, "script.txt");
-            File.WriteAllText(file, script);
-            var player = Start("Player.exe", "--time 120 --script \"" + file + "\"", url);
-            var error = player.StandardError.ReadToEndAsync();
-            output = player.StandardOutput.ReadToEnd();
-            player.WaitForExit();
-            output += error.Result;
-            return player.ExitCode;
+            run.Dispose();
         }
 
         static int Count(string text, string pattern)
@@ -135,7 +92,7 @@ show
         public void Register_RefusesNgWordThenRecordsPlayer()
         {
             Assert.That(Count(newPlayer, "NgWordAlert: "), Is.EqualTo(1));
-            StringAssert.IsMatch(@"(?s)user/ngword player=0 failed=33101.*user/ngword player=0 failed=0.*registered player 1 ""Shin"".*user/register player=0 failed=0", serverLog);
+            StringAssert.IsMatch(@"(?s)user/ngword player=0 failed=33101.*user/ngword player=0 failed=0.*registered player 1 ""Shin"".*user/register player=0 failed=0", run.ServerLog);
             StringAssert.IsMatch(@"(?s)user/register.*user/login\?player_id=1 -> 200.*user/info_get\?player_id=1", newPlayer);
             Assert.That(newPlayerExit, Is.EqualTo(0), newPlayer);
         }
@@ -153,7 +110,7 @@ show
         public void Download_CachesBundlesBeforeMenu()
         {
             StringAssert.IsMatch(@"(?s)GET \S+/cdn/unity55x/assetbundle/bg1\.android\.unity3d\?v=1&p=l -> 200.*\[Scene\] Loading Menu", returning);
-            Assert.That(File.Exists(Path.Combine(dataPath, "cache", "bg1.ab")));
+            Assert.That(File.Exists(Path.Combine(run.DataPath, "cache", "bg1.ab")));
         }
 
         // J7: the menu's daily sync completes and the menu shows the player and the login bonus.
