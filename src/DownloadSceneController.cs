@@ -58,8 +58,9 @@ public class DownloadSceneController : DownloadBase
 
 	void Update ()
 	{
-        // Nothing advances while the atlas loader runs or after the error dialog opens.
-        if( AtlasLoaderBase.isRunning )
+        // Nothing advances while the atlas loader runs or after the error dialog opens, nor while
+        // this scene's own load is still finishing (LoadLevel would ignore the move to Menu).
+        if( AtlasLoaderBase.isRunning || SceneLoader.isLoading )
         {
             return;
         }

@@ -353,8 +353,9 @@ root); the newest active match is used.";
 	// ---------------- scenes ----------------
 
 	// What each scene file holds, as far as the game's code needs it. One object a line:
-	//   [!]PATH [: Component ...] [=> Type.Method]
-	// '!' = inactive; components by type name; '=>' wires the object's UIButton click to a method of the
+	//   [!]PATH [: Component [name=value ...] ... #Tag] [=> Type.Method]
+	// '!' = inactive; components by type name, each followed by settings of its fields or properties; '#' the
+	// object's tag; '=>' wires the object's UIButton click to a method of the
 	// scene's component of that type (as the scene file's inspector does). Objects are built in order,
 	// each component's Awake running as it is added, so UI goes before the controllers that look it up.
 	// Every scene also gets the scene-placed singletons of `Common`.
@@ -372,7 +373,7 @@ TemporayParameterController : TemporayParameterController
 UI Root : UIRoot
 UI Root/Camera/PanelMain/Texture : UITexture
 !UI Root/PanelError/TitleErrorDialog
-GameData : GameData
+GameData : GameData #GameData
 TitleSceneController : TitleSceneController TitleSceneQuit
 ",
 		["LanguageSelect"] = UI + @"
@@ -389,10 +390,17 @@ UI Root/Camera/Anchor/PanelMain/Regist/BG/ButtonOk : UIButton => UserRegistContr
 UserRegistController : UserRegistController UserRegistSceneQuit
 ",
 		["Tutorial"] = UI + @"
-RunUICamera
+RunUICamera : Camera
+RunUICamera/PauseButton : PauseButtonController
+RunUICamera/ButtonSkip : UIButton => SkipController.OnClickSkipToMenu
+SubCamera : Rigidbody2D bodyType=Kinematic CameraController #SubCamera
+SubCamera/BackgroundSprite
+AreaSettings : AreaSettings
+TutorialController/loadingUI : Loading
 TutorialController : TutorialRunSceneController TutorialController GoToMenu SkipController
 ",
 		["Download"] = UI + @"
+AtlasSettings : DownloadAtlasSettings
 DownloadSceneController : DownloadSceneController
 ",
 		["Menu"] = UI + @"
@@ -401,11 +409,22 @@ UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonNext
 UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonRunSolo
 UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonRunVS/BG_Open
 UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonRunVS/BG_Close
+UI Root/Camera/Anchor/PanelMenu/PanelLeft/ViewFriend/InputSearch : UIInput
 UI Root/Camera/Anchor/PanelMenu/PanelRight
 UI Root/Camera/Anchor/PanelMenu/ViewCharacter
 MenuController : MenuSceneController MenuController MenuSceneQuit TransitionManager ShopApiController
 ",
-		["Game"] = UI + "RunUICamera\nRunSceneController : RunSceneController AdultRunController SupporterRunController\n",
+		["Game"] = UI + @"
+RunUICamera : Camera
+RunUICamera/PauseButton : PauseButtonController
+SubCamera : Rigidbody2D bodyType=Kinematic CameraController #SubCamera
+SubCamera/BackgroundSprite
+AreaSettings : AreaSettings
+SetBonusPoint : SetBonusPoint
+SupporterScorePoint : SupporterScorePoint
+RunSceneController/loadingUI : Loading
+RunSceneController : RunSceneController AdultRunController SupporterRunController
+",
 		["Session"] = UI + "SessionSceneController : SessionSceneController SessionController\n",
 		["PreBattle"] = UI + "PreBattleSceneController : PreBattleSceneController\n",
 		["Battle"] = UI + "BattleSceneController : BattleSceneController\n",
@@ -417,11 +436,43 @@ MenuController : MenuSceneController MenuController MenuSceneQuit TransitionMana
 	};
 
 	// What a prefab file holds where the code finds its objects by name from elsewhere (GameObject.Find),
-	// which a placeholder cannot make on demand. Resources path -> lines as in Scenes, relative to the prefab.
+	// which a placeholder cannot make on demand, or needs a component's Awake or a setting (name=value
+	// after the component; N blank assets for an array). Resources path -> lines as in Scenes, relative to the prefab.
 	static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
 	{
 		["Prefabs/Dialog/UserRegist/Confirm"] = "BG/2D Sprite/LabelInputName : UILabel",
 		["Prefabs/Dialog/Bonus"] = "BonusImage : UISprite\nComment : UILabel",
+		["Player/Placeholder/TutorialRunSceneController.poolContainerPrefabs"] = ": PoolContainer",
+		["Player/Placeholder/RunSceneController.poolContainerPrefabs"] = ": PoolContainer",
+		["Player/Placeholder/TutorialRunSceneController.groundGeneratorPrefabs"] = ": GroundController maxGroups=3 filePrefix=Tutorial",
+		["Player/Placeholder/RunSceneController.groundGeneratorPrefabs"] = ": GroundController maxGroups=3",
+		["Prefabs/Dialog/RunDialog/Result"] = string.Join("\n", new[] { "RecordPoint", "list1/ScorePoint", "list2/RankBonusRate", "list2/RankBonusPoint",
+			"list3/ExpAmount", "list3/PlusExpAmount", "list4/MedalAmount", "list4/PlusMedalAmount" }.Select(n => n + " : SpriteCountNumber numberSprite=10"))
+			+ "\nMaxRecordPoint : SpriteNumber numberSprite=10\n : ResultController",
+		// J16-J18 shops (X3)
+		["Prefabs/Dialog/Gold/GoldShop"] = " : GoldShop",
+		["Prefabs/Dialog/Gold/GoldShortage"] = " : GoldShortage",
+		["Prefabs/Dialog/Medal/MedalShop"] = " : MedalShop",
+		["Prefabs/Dialog/Bag/BagShop"] = " : BagShop",
+		// J14 gacha dialog and its uGUI modals (X3)
+		["Prefabs/Dialog/Gacha/LocalizeGacha"] = " : GachaApiController L10nGachaController\nButtonCoinOnce : PartsButtonGachaCoin gachaTypeExec=Once\nButtonMedalOnce : PartsButtonGachaMedal gachaTypeExec=Once",
+		["Prefab/ModalGachaConfirmCoin"] = " : Modal.ModalGachaConfirmCoin",
+		["Prefab/ModalGachaConfirmMedal"] = " : Modal.ModalGachaConfirmMedal",
+		["Prefab/ModalGachaAni"] = "!uwTweenAlphaFinishedNormal : Image ELSARIA.UWTweenAlpha\n!uwTweenAlphaFinishedRare : Image ELSARIA.UWTweenAlpha\n : Modal.ModalGachaAni",
+		["Prefab/ModalGachaResult"] = " : Modal.ModalGachaResult\nresultOnce : Parts.PartsGachaResultOnce\nresultMany : Parts.PartsGachaResultMany\nbuttonOk : ButtonModalCloseAll",
+		["Prefab/ModalItemShortage"] = " : Modal.ModalItemShortage",
+		["Prefabs/Dialog/InBox/Present"] = " : InBoxPresent",
+		["Prefabs/Dialog/Rename"] = " : Rename\nBG/2D Sprite/InputName : UIInput\nBG/NgWordAlert : UILabel",
+		["Prefabs/Dialog/RenameConfirm"] = " : RenameConfirm\nBG/2D Sprite/LabelInputName : UILabel",
+		["Prefabs/Dialog/Option/Option"] = " : Option",
+		["Prefabs/Dialog/Option/Configuration"] = " : Configuration",
+		["Prefabs/Dialog/Option/Cacheclear"] = " : CacheClear",
+		["Prefabs/Dialog/InBox/Friend"] = " : InBoxFriend",
+		["Prefabs/Dialog/FriendList/FriendSearchResult"] = " : FriendSearchResult",
+		["Prefabs/Dialog/FriendList/FriendInfoDetail"] = " : FriendInfoDetail",
+		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
+		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
+		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
 	};
 
 	// Missing prefabs load as placeholders (kept by Resources); this gives them the objects above.
@@ -433,22 +484,50 @@ MenuController : MenuSceneController MenuController MenuSceneQuit TransitionMana
 			foreach (string line in p.Value.Split('\n'))
 			{
 				int colon = line.IndexOf(':');
-				var go = prefab.transform.Find((colon >= 0 ? line.Substring(0, colon) : line).Trim()).gameObject;
+				string path = (colon >= 0 ? line.Substring(0, colon) : line).Trim();
+				var go = prefab.transform.Find(path.TrimStart('!')).gameObject;
+				if (path.StartsWith("!")) go.SetActive(false);   // '!' = inactive, as in Scenes
+				Component last = null;
 				if (colon >= 0)
 					foreach (string tn in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-						go.GetComponent(TypeOf(tn));
+					{
+						if (tn.Contains("=")) Set(last, tn);
+						else last = go.GetComponent(TypeOf(tn));
+					}
 			}
 		}
+	}
+
+	// name=value: a setting the scene or prefab file gives the component before it (a field or property).
+	static void Set(Component c, string assignment)
+	{
+		int eq = assignment.IndexOf('=');
+		string name = assignment.Substring(0, eq), text = assignment.Substring(eq + 1);
+		var f = c.GetType().GetField(name);
+		var p = f == null ? c.GetType().GetProperty(name) : null;
+		var t = f != null ? f.FieldType : p.PropertyType;
+		object v;
+		if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
+		{
+			// name=N for an array of assets (e.g. digit sprites): N blank assets
+			var a = Array.CreateInstance(t.GetElementType(), int.Parse(text));
+			for (int i = 0; i < a.Length; i++) a.SetValue(Resources.Load("Player/Placeholder/" + c.GetType().Name + "." + name + i, t.GetElementType()), i);
+			v = a;
+		}
+		else v = t.IsEnum ? Enum.Parse(t, text) : Convert.ChangeType(text, t, System.Globalization.CultureInfo.InvariantCulture);
+		if (f != null) f.SetValue(c, v); else p.SetValue(c, v, null);
 	}
 
 	// Objects the Player built for the scene being loaded, by normalised name (for field binding).
 	static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
 	static readonly HashSet<GameObject> built = new HashSet<GameObject>();
+	static readonly List<GameObject> roots = new List<GameObject>();
 
 	static void BuildScene(string scene)
 	{
 		if (!Scenes.TryGetValue(scene, out string text)) { Debug.LogError("[Player] no such scene: " + scene); return; }
 		named.Clear();
+		roots.Clear();
 		built.RemoveWhere(g => !g);
 		var wires = new List<KeyValuePair<GameObject, string>>();
 		foreach (string raw in (text + (text.Length > 0 ? Common : "")).Split('\n'))
@@ -463,12 +542,15 @@ MenuController : MenuSceneController MenuController MenuSceneQuit TransitionMana
 			bool inactive = path.StartsWith("!");
 			var go = Make(path.TrimStart('!'));
 			if (inactive) go.SetActive(false);
+			Component last = null;
 			if (colon >= 0)
 				foreach (string tn in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 				{
+					if (tn.StartsWith("#")) { go.tag = tn.Substring(1); continue; }
+					if (tn.Contains("=")) { Set(last, tn); continue; }
 					var t = TypeOf(tn);
 					if (t == null) Debug.LogError("[Player] scene " + scene + ": no component type " + tn);
-					else if (go.GetComponent(t) == null) go.AddComponent(t);
+					else last = go.GetComponent(t) ?? go.AddComponent(t);
 				}
 			if (wire != null) wires.Add(new KeyValuePair<GameObject, string>(go, wire));
 		}
@@ -479,12 +561,15 @@ MenuController : MenuSceneController MenuController MenuSceneQuit TransitionMana
 	static GameObject Make(string path)
 	{
 		var parts = path.Split('/');
-		var root = built.FirstOrDefault(g => g && g.transform.parent == null && g.name == parts[0]);
+		// A root of this scene file: an object kept from an earlier scene (DontDestroyOnLoad, e.g. GameData
+		// when Title is loaded again) is not reused; the scene's own copy is made, as Unity loads it.
+		var root = roots.FirstOrDefault(g => g && g.name == parts[0]);
 		if (root == null)
 		{
 			root = new GameObject(parts[0]);
 			EngineLoop.MarkPlaceholder(root);
 			built.Add(root);
+			roots.Add(root);
 		}
 		var go = parts.Length == 1 ? root : root.transform.Find(string.Join("/", parts, 1, parts.Length - 1)).gameObject;
 		for (var t = go.transform; t != null; t = t.parent) named[Norm(t.name)] = t.gameObject;

@@ -25,9 +25,12 @@ public static class Program
 		public Dictionary<int, int> items = new Dictionary<int, int>();       // item id -> count
 		public List<Dictionary<string, object>> presents = new List<Dictionary<string, object>>();
 		public List<int> friends = new List<int>();
+		public List<int> requests = new List<int>();   // players this one asked to be friends (J24)
+		public int pushOk = 1;                          // push notices wanted (J37)
+		public long runKey;                             // onetime_key of the run under way (J10)
 	}
 
-	const int MaxHp = 5, HealSeconds = 900, NameMax = 12;
+	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
 	static Dictionary<string, object> data;        // master.json
 	static List<object> bundles;                   // asset_bundle_version rows
 	static readonly Dictionary<string, Player> byUuid = new Dictionary<string, Player>();
@@ -178,7 +181,6 @@ public static class Program
 		case "research/log":
 		case "research/elapsed_time":
 		case "receipt/item_buy_failed":
-		case "option/push_status":
 			return Ok();
 		}
 
@@ -192,7 +194,7 @@ public static class Program
 			var newUuid = Field(req, "new_uuid");
 			if (newUuid != "") { byUuid.Remove(p.uuid); byUuid[p.uuid = newUuid] = p; }
 			p.lastLogin = DateTime.Now;
-			return With(Ok(), "push_ok", 1, "app_start_date", p.lastLogin.ToString("yyyy-MM-dd HH:mm:ss"),
+			return With(Ok(), "push_ok", p.pushOk, "app_start_date", p.lastLogin.ToString("yyyy-MM-dd HH:mm:ss"),
 				"is_terms_update", p.termsVersion < ToInt(data["terms_version"]), "is_galaxy_enable", "0",
 				"is_scene_gacha", false, "review_version", "0", "mutated_enable", "0", "inquiry_permit", "0");
 		case "user/info_get":
@@ -208,7 +210,30 @@ public static class Program
 			int offset = ToInt(req["offset"]), limit = ToInt(req["limit"]);
 			return With(Ok(), "records", p.presents.Skip(offset).Take(limit).Cast<object>().ToList());
 		case "friend/Inquiry":
-			return With(Ok(), "friend", p.friends.Select(id => Friend(p, byId[id])).ToList(), "send", new List<object>(), "receive", new List<object>(), "friend_max", 30);
+			return With(Ok(), "friend", p.friends.Select(id => Friend(p, byId[id], 3)).ToList(), "send", p.requests.Select(id => Friend(p, byId[id], 1)).ToList(),
+				"receive", byId.Values.Where(f => f.requests.Contains(p.id)).Select(f => Friend(p, f, 2)).ToList(), "friend_max", FriendMax);
+		case "friend/search":
+			return With(Ok(), "users", byId.Values.Where(f => f != p && f.nickname == Field(req, "param")).Take(ToInt(req["limit"])).Select(User).ToList());
+		case "friend/detail":
+			Player other;
+			byId.TryGetValue(ToInt(req["player_id"]), out other);
+			return With(Ok(), "user", other == null ? null : User(other), "friend_count", other == null ? 0 : other.friends.Count);
+		case "friend/request":
+		case "friend/update":
+			return FriendUpdate(p, endpoint == "friend/request" ? "request" : Field(req, "type"), (List<object>)req["user_ids"]);
+		case "present/get_present":
+			return GetPresent(p, ToInt(req["present_id"]));
+		case "user/rename":
+			var newName = Field(req, "nickname").Trim();
+			if (newName.Length == 0 || newName.Length > NameMax) return Fail(30102, "name must be 1 to " + NameMax + " characters");
+			if (NgWord(newName)) return Fail(30401, "This name can't be used.");
+			Console.WriteLine("renamed player {0} \"{1}\" to \"{2}\"", p.id, p.nickname, newName);
+			p.nickname = newName;
+			return Ok();
+		case "option/push_status":
+			p.pushOk = ToInt(req["push_ok"]);
+			Console.WriteLine("player {0} push {1}", p.id, p.pushOk);
+			return Ok();
 		case "user/package_deal":
 			return Ok();   // no offer on sale
 		case "user/check_over_date":
@@ -219,6 +244,30 @@ public static class Program
 				return Fail(1, "equipment not owned");
 			p.equipCard = card; p.equipCharacter = chara; p.mutateCard = mutate;
 			return Ok();
+		case "run/start":
+			return RunStart(p, req);
+		case "run/run_finish":
+			return RunFinish(p, req);
+		case "user/get_effects":
+			// The equipped outfit's effects (cosplay_effect rows), param = base + per level above 1.
+			return With(Ok(), "cosplay", Table("cosplay_effect").Cast<Dictionary<string, object>>().Where(e => ToInt(e["card_id"]) == p.equipCard)
+				.ToDictionary(e => e["effect_id"].ToString(), e => (object)new Dictionary<string, object> { { "param", ToInt(e["effect_param_base"]) + ToInt(e["effect_param_lv"]) * (p.cards[p.equipCard] - 1) } }));
+		}
+		// J14 gacha, J16 coin store, J17 medal shop, J18 bag shop (X3)
+		switch (endpoint)
+		{
+		case "maintenance/status":
+			return With(Ok(), "message", "");   // the store is open
+		case "user/coin_addition":
+			return Ok();   // no coin bonus campaign
+		case "video/start":
+			return With(Ok(), "video_ad_enable", 0, "video_ad_limit", 0, "video_ads_list", new List<object>());
+		case "history/consume_coin":
+			return ConsumeCoin(p, ToInt(req["id"]));
+		case "scene/gacha/start":
+			return With(Ok(), GachaDatas(p));
+		case "scene/gacha/type_exec":
+			return GachaExec(p, req);
 		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
 	}
@@ -238,6 +287,7 @@ public static class Program
 			lastHealTime = Now(), lastLogin = DateTime.Now,
 		};
 		p.cards[p.equipCard] = 1;
+		foreach (var c in (List<object>)s["cards"]) p.cards[ToInt(c)] = 1;
 		p.supporters[p.equipCharacter] = 1;
 		foreach (Dictionary<string, object> i in (List<object>)s["items"]) p.items[ToInt(i["id"])] = ToInt(i["num"]);
 		byUuid[uuid] = byId[p.id] = p;
@@ -248,6 +298,15 @@ public static class Program
 	static Dictionary<string, object> LoginCheck(Player p)
 	{
 		var reply = With(With(Ok(), Status(p)), "battle_enable", false, "gacha_pack_enable", false, "item", Owned(p.items, false));
+		// The weekly league room (J25) and today's daily missions (J26).
+		var start = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
+		var room = byId.Values.Where(f => League(f) == League(p)).OrderByDescending(f => f.hiPoint).ThenBy(f => f.id).ToList();
+		reply = With(reply, "user_league", League(p), "ranking", room.ToDictionary(f => f.id.ToString(), f => (object)With(Status(f),
+			"player_id", f.id, "nickname", f.nickname, "last_login_date", f.lastLogin.ToString("yyyy-MM-dd HH:mm:ss"), "league", League(f),
+			"rank", room.IndexOf(f) + 1, "start_at", start.ToString("yyyy-MM-dd HH:mm:ss"), "end_at", start.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss"))));
+		reply = With(reply, "mission_kind", "3", "current_mission_rank", 1, "mission_reset_time", "0:00",
+			"mission_reset_datetime", DateTime.Today.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"),
+			"mission_list", ((List<object>)data["daily_mission"]).Cast<Dictionary<string, object>>().ToDictionary(m => m["mission_rank"].ToString(), m => (object)With(new Dictionary<string, object>(m), "is_cleared", 0)));
 		// The first check of a day hands out the next login_reward row into the present box.
 		if (p.lastBonus.Date != DateTime.Now.Date)
 		{
@@ -263,6 +322,54 @@ public static class Program
 			}
 		}
 		return reply;
+	}
+
+	// run/start (J10): a run costs one HP (34101 when none is left) and the rocket or barrier item the
+	// player takes along; the onetime_key it hands out must come back with the result.
+	static Dictionary<string, object> RunStart(Player p, Dictionary<string, object> req)
+	{
+		Status(p);
+		if (p.hp <= 0) return With(Fail(34101, "no HP left"), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString());
+		foreach (var use in new[] { new { key = "use_rocket", item = 4001 }, new { key = "use_barrier", item = 4002 } })
+		{
+			int have;
+			if (Field(req, use.key) != "1") continue;
+			if (!p.items.TryGetValue(use.item, out have) || have <= 0) return Fail(1, "item " + use.item + " not owned");
+			p.items[use.item] = have - 1;
+		}
+		if (p.hp >= MaxHp) p.lastHealTime = Now();
+		p.hp--;
+		p.runKey = new Random().Next(1, int.MaxValue);
+		Console.WriteLine("run started player {0}: hp {1}", p.id, p.hp);
+		return With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
+	}
+
+	// run/run_finish (J10): the run's score, distance, exp and medals are recorded once per onetime_key;
+	// the high score, rank (user_rank by need_exp) and the previous high score come back.
+	static Dictionary<string, object> RunFinish(Player p, Dictionary<string, object> req)
+	{
+		if (p.runKey == 0 || Field(req, "onetime_key") != p.runKey.ToString()) return Fail(1, "no run under way with this onetime_key");
+		p.runKey = 0;
+		int point = ToInt(req["point"]), distance = ToInt(req["distance"]), exp = ToInt(req["exp"]) + ToInt(req["run_exp"]);
+		int medal = ToInt(req["medal"]) + ToInt(req["run_medal"]), prevHi = p.hiPoint, prevLevel = p.level;
+		p.exp += exp;
+		p.medal += medal;
+		p.totalPlay++;
+		p.hiPoint = Math.Max(p.hiPoint, point);
+		p.hiDistance = Math.Max(p.hiDistance, distance);
+		p.hiMedal = Math.Max(p.hiMedal, medal);
+		var rank = Table("user_rank").Cast<Dictionary<string, object>>().Where(r => ToInt(r["need_exp"]) <= p.exp).OrderBy(r => ToInt(r["no"])).LastOrDefault();
+		if (rank != null) p.level = Math.Max(p.level, ToInt(rank["no"]));
+		Console.WriteLine("run finished player {0}: point {1} distance {2} exp +{3} medal +{4}, level {5}", p.id, point, distance, exp, medal, p.level);
+		var reply = With(With(Ok(), Status(p)), "prev_hi_point", prevHi.ToString(), "is_score_update", point > prevHi ? 1 : 0, "is_level_up", p.level > prevLevel ? 1 : 0);
+		if (p.level > prevLevel) reply["user_rank_new_record"] = rank;
+		return reply;
+	}
+
+	// The league_base row with the highest hi_point the player's high score reaches.
+	static int League(Player p)
+	{
+		return Table("league_base").Cast<Dictionary<string, object>>().Where(l => ToInt(l["hi_point"]) <= p.hiPoint).Select(l => ToInt(l["id"])).DefaultIfEmpty(1).Max();
 	}
 
 	// The scalars user/info_get and user/login_check share, as strings (UserData casts them to string).
@@ -287,11 +394,156 @@ public static class Program
 		return s;
 	}
 
-	static Dictionary<string, object> Friend(Player owner, Player f)
+	// A row of the friend lists: status 1 request sent, 2 request received, 3 friends (Friend.FriendStatus).
+	static Dictionary<string, object> Friend(Player owner, Player f, int status = 3)
 	{
 		var at = f.lastLogin.ToString("yyyy-MM-dd HH:mm:ss");
-		return With(Status(f), "id", f.id, "owner_user_id", owner.id, "friend_user_id", f.id, "status", 1, "user_id", f.id,
-			"player_id", f.id, "nickname", f.nickname, "last_login_date", at, "send_open_at", at, "created_at", at, "updated_at", at);
+		return With(User(f), "id", f.id, "owner_user_id", owner.id, "friend_user_id", f.id, "status", status,
+			"send_open_at", at, "created_at", at, "updated_at", at);
+	}
+
+	// Another player's profile as search and detail show it (FriendDetail).
+	static Dictionary<string, object> User(Player f)
+	{
+		return With(Status(f), "user_id", f.id, "player_id", f.id, "nickname", f.nickname, "last_login_date", f.lastLogin.ToString("yyyy-MM-dd HH:mm:ss"), "league", League(f));
+	}
+
+	// friend/request and friend/update (permission, reject, remove), one result a user: detail 0 done,
+	// 30901 the player's own list is full, 30902 the other's is.
+	static Dictionary<string, object> FriendUpdate(Player p, string type, List<object> ids)
+	{
+		var details = new List<object>();
+		foreach (var o in ids)
+		{
+			Player f;
+			if (!byId.TryGetValue(ToInt(o), out f) || f == p) return Fail(1, "unknown user " + o);
+			int detail = 0;
+			if (type == "request" || type == "permission")
+			{
+				if (p.friends.Contains(f.id)) detail = 0;
+				else if (p.friends.Count >= FriendMax) detail = 30901;
+				else if (f.friends.Count >= FriendMax) detail = 30902;
+				else if (type == "request") { if (!p.requests.Contains(f.id)) p.requests.Add(f.id); }
+				else if (f.requests.Remove(p.id)) { p.requests.Remove(f.id); p.friends.Add(f.id); f.friends.Add(p.id); }
+				else return Fail(1, "no request from user " + f.id);
+			}
+			else if (type == "reject") f.requests.Remove(p.id);
+			else if (type == "remove") { p.friends.Remove(f.id); f.friends.Remove(p.id); }
+			else return Fail(1, "unknown type " + type);
+			Console.WriteLine("friend {0} player {1} -> {2}: {3}", type, p.id, f.id, detail);
+			details.Add(new Dictionary<string, object> { { "user_id", f.id }, { "detail", detail } });
+		}
+		return With(Ok(), "user_details", details);
+	}
+
+	// present/get_present: the present's item goes to the player, who gets the changed balances back.
+	static Dictionary<string, object> GetPresent(Player p, int presentId)
+	{
+		var present = p.presents.FirstOrDefault(x => ToInt(x["id"]) == presentId);
+		if (present == null) return Fail(32303, "present not found");
+		int item = ToInt(present["item_id"]), num = ToInt(present["item_num"]), have;
+		if (item > 100000 && item <= 300000) { p.cards.TryGetValue(item - 100000, out have); p.cards[item - 100000] = have + num; }
+		else if (item == 1001) p.hp += num;
+		else if (item == 2001) p.coinGive += num;
+		else if (item == 2002) p.coinPurchase += num;
+		else if (item == 3001) p.medal += num;
+		else if (item == 4001 || item == 4002) { p.items.TryGetValue(item, out have); p.items[item] = have + num; }
+		else return Fail(1, "the stand-in keeps no item " + item);
+		p.presents.Remove(present);
+		Console.WriteLine("player {0} received present {1}: {2} x{3}", p.id, presentId, item, num);
+		return With(With(Ok(), Status(p)), "coin_give", p.coinGive.ToString(), "coin_purchase", p.coinPurchase.ToString(),
+			"coin_sum", (p.coinPurchase + p.coinGive).ToString(), "card", Owned(p.cards, true), "item", Owned(p.items, false), "adult_character", new List<object>());
+	}
+
+	static Dictionary<string, object> Coins(Player p)
+	{
+		return With(new Dictionary<string, object>(), "coin_give", p.coinGive.ToString(), "coin_purchase", p.coinPurchase.ToString(),
+			"coin_sum", (p.coinPurchase + p.coinGive).ToString(), "medal", p.medal.ToString());
+	}
+
+	// Spends coins, free ones first (paidOnly: bought ones only); false when there are not enough.
+	static bool Spend(Player p, int coins, bool paidOnly = false)
+	{
+		if ((paidOnly ? 0 : p.coinGive) + p.coinPurchase < coins) return false;
+		int free = paidOnly ? 0 : Math.Min(p.coinGive, coins);
+		p.coinGive -= free;
+		p.coinPurchase -= coins - free;
+		return true;
+	}
+
+	// history/consume_coin: a coin_item row (shop 1000 medals, 2000 bags) bought with coins.
+	static Dictionary<string, object> ConsumeCoin(Player p, int id)
+	{
+		var row = Table("coin_item").Cast<Dictionary<string, object>>().FirstOrDefault(r => ToInt(r["id"]) == id);
+		if (row == null) return Fail(31401, "no such coin item " + id);
+		int shop = ToInt(row["shop_id"]), num = ToInt(row["num"]);
+		if (!Spend(p, ToInt(row["coin_price"]))) return Fail(31401, "not enough coins");
+		if (shop == 1000) p.medal += num;
+		else { Status(p); p.hp += num; }
+		Console.WriteLine("player {0} bought coin item {1}: {2} {3} for {4} coins", p.id, id, num, shop == 1000 ? "medals" : "bags", row["coin_price"]);
+		return With(With(Ok(), Status(p)), Coins(p));
+	}
+
+	// scene/gacha: the player's state of each gacha tab (GachaUserData), keyed by GachaMaster.GachaType.
+	static Dictionary<string, object> GachaDatas(Player p)
+	{
+		var datas = new Dictionary<string, object>();
+		foreach (var type in new[] { "coin", "medal", "event" })
+		{
+			var row = Table("gacha_master").Cast<Dictionary<string, object>>().FirstOrDefault(r => r["gacha_type"].ToString() == type);
+			int price = row == null ? 0 : ToInt(row["price"]), have = type == "medal" ? p.medal : p.coinGive + p.coinPurchase;
+			bool on = row != null && DateTime.Parse(row["start_at"].ToString()) <= DateTime.Now && DateTime.Now < DateTime.Parse(row["end_at"].ToString());
+			datas[(datas.Count + 1).ToString()] = new Dictionary<string, object> {
+				{ "gachaId", row == null ? 0 : row["id"] }, { "gachaType", datas.Count + 1 }, { "gachaTitle", row == null ? "" : row["name"] },
+				{ "gachaTabName", row == null ? "" : row["name"] }, { "gachaPurchaseDescription", "" },
+				{ "gachaPrice", price }, { "gachaManyPrice", price * GachaMany }, { "gachaPurchasePrice", price },
+				{ "gachaManyLastCount", GachaMany }, { "gachaLastCount", 999 }, { "gachaPrizeCount", GachaPool(row).Count },
+				{ "isGachaEnable", on }, { "isGachaExec", on }, { "isGachaManyExec", on },
+				{ "isGachaPriceExec", on && have >= price }, { "isGachaManyPriceExec", on && have >= price * GachaMany },
+				{ "isGachaPurchaseExec", on && type == "coin" }, { "isGachaPurchasePriceExec", on && type == "coin" && p.coinPurchase >= price },
+				{ "assetBundleName", "cosplayimage1" }, { "textureName", "gacha_" + type }, { "spriteName", "gacha_" + type },
+				{ "gachaStartAt", row == null ? "2000-01-01 00:00:00" : row["start_at"] }, { "gachaEndAt", row == null ? "2000-01-01 00:00:00" : row["end_at"] } };
+		}
+		return datas;
+	}
+
+	const int GachaMany = 10;
+
+	// The prize rows {card_id, weight} of a gacha_master row (master.json "gacha_prizes", by gacha id).
+	static List<Dictionary<string, object>> GachaPool(Dictionary<string, object> row)
+	{
+		var all = (Dictionary<string, object>)data["gacha_prizes"];
+		object pool;
+		return row != null && all.TryGetValue(row["id"].ToString(), out pool) ? ((List<object>)pool).Cast<Dictionary<string, object>>().ToList() : new List<Dictionary<string, object>>();
+	}
+
+	static readonly Random random = new Random();
+
+	// scene/gacha/type_exec: draws gachaNum cards (GachaTypeExec 1 paid coins only, 2 once, 3 bundle) for the price.
+	static Dictionary<string, object> GachaExec(Player p, Dictionary<string, object> req)
+	{
+		var row = Table("gacha_master").Cast<Dictionary<string, object>>().FirstOrDefault(r => ToInt(r["id"]) == ToInt(req["gachaId"]));
+		var datas = GachaDatas(p);
+		var mine = row == null ? null : datas.Values.Cast<Dictionary<string, object>>().FirstOrDefault(d => ToInt(d["gachaId"]) == ToInt(row["id"]));
+		if (mine == null || !(bool)mine["isGachaEnable"]) return With(Ok(), "gachaDataUpdate", 1);
+		int exec = ToInt(req["gachaTypeExec"]), num = exec == 3 ? GachaMany : 1, price = ToInt(row["price"]) * num;
+		bool medal = row["gacha_type"].ToString() == "medal";
+		if (medal ? p.medal < price : !Spend(p, price, exec == 1)) return Fail(medal ? 31301 : 31201, "not enough " + (medal ? "medals" : "coins"));
+		if (medal) p.medal -= price;
+		var pool = GachaPool(row);
+		var prizes = new List<object>();
+		for (int i = 0; i < num; i++)
+		{
+			int roll = random.Next(pool.Sum(r => ToInt(r["weight"]))), card = 0, level;
+			foreach (var r in pool) if ((roll -= ToInt(r["weight"])) < 0) { card = ToInt(r["card_id"]); break; }
+			p.cards.TryGetValue(card, out level);
+			p.cards[card] = level + 1;
+			var cosplay = Table("cosplay_base").Cast<Dictionary<string, object>>().First(c => ToInt(c["card_id"]) == card);
+			prizes.Add(new Dictionary<string, object> { { "cosplayId", card }, { "level", level }, { "levelAfter", level + 1 }, { "isNew", level == 0 }, { "rare", cosplay["rare"] } });
+			Console.WriteLine("player {0} drew card {1} (lv {2} -> {3}) from gacha {4}; {5} medals, {6} coins left", p.id, card, level, level + 1, row["id"], p.medal, p.coinGive + p.coinPurchase);
+		}
+		return With(With(Ok(), Coins(p)), "gachaUserDatas", GachaDatas(p), "gachaResultPrizes", prizes, "cardAll", Owned(p.cards, true),
+			"gachaType", mine["gachaType"], "gachaTypeExec", exec);
 	}
 
 	static List<object> Owned(Dictionary<int, int> owned, bool levels)

@@ -1,5 +1,8 @@
 // Stand-in for the Unity engine: 2D physics types (Rigidbody2D, colliders, effector, Physics2D).
-// There is no simulation: bodies and colliders keep what callers set, queries hit nothing.
+// There is no collision: colliders keep what callers set and queries hit nothing; bodies only move by
+// their velocity, under gravity when dynamic (Simulate, each fixed step).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
@@ -8,6 +11,21 @@ namespace UnityEngine
     public sealed class Rigidbody2D : Component
     {
         bool awake = true;
+        static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+
+        public Rigidbody2D() { bodies.Add(this); }
+
+        // One fixed step of motion for every live, active, simulated body that is not static.
+        internal static void Simulate(float dt)
+        {
+            bodies.RemoveAll(b => !b);
+            foreach (var b in bodies.ToArray())
+            {
+                if (!b.simulated || b.bodyType == RigidbodyType2D.Static || !b.gameObject.activeInHierarchy) continue;
+                if (b.bodyType == RigidbodyType2D.Dynamic) b.velocity += Physics2D.gravity * b.gravityScale * dt;
+                if (b.velocity != Vector2.zero) b.position += b.velocity * dt;
+            }
+        }
 
         public Vector2 velocity { get; set; }
         public float gravityScale { get; set; } = 1f;

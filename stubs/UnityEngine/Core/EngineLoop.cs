@@ -49,6 +49,7 @@ namespace UnityEngine
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.inFixed = true;
                 Broadcast("FixedUpdate");
+                Rigidbody2D.Simulate(Time.fixedDeltaTime);
                 Time.inFixed = false;
             }
             if (fixedAccumulator > Time.fixedDeltaTime) fixedAccumulator = 0f;

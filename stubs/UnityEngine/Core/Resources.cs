@@ -79,7 +79,9 @@ namespace UnityEngine
                 }
                 return so;
             }
-            var o = t.IsAbstract ? null : (Object)Activator.CreateInstance(t, true);
+            // A blank sprite is a sprite of a blank texture, as imported art always has one.
+            var o = t == typeof(Sprite) ? Sprite.Create(new Texture2D(), new Rect(0f, 0f, 2f, 2f), new Vector2(0.5f, 0.5f))
+                : t.IsAbstract ? null : (Object)Activator.CreateInstance(t, true);
             if (o == null) return null;
             o.name = name;
             return o;

@@ -1,0 +1,95 @@
+using System.Text.RegularExpressions;
+using NUnit.Framework;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The Menu's collection jobs run as a player would: a new player registers (JobsTests'
+    /// script), then returns to the Menu and ranks in the league tab (J25), opens the daily
+    /// missions (J26) and chooses another owned cosplay (J27).
+    /// </summary>
+    [TestFixture]
+    public class JobsCollectionTests
+    {
+        JobRun run;
+        string menu;
+        int menuExit;
+
+        const string MenuScript = @"
+wait scene Menu
+wait log friend/Inquiry
+wait object DialogChild/ButtonClose
+tap DialogChild/ButtonClose
+wait 2
+tap TabsNormal/ButtonTabFriend
+wait 1
+tap TabsNormal/ButtonTabRanking
+wait 1
+show PanelLeft
+tap GridMenu/Button2/Button2Mission
+wait 2
+show DialogChild
+tap DialogChild/BG/Button
+wait 1
+tap PanelLeft/GridMenu/Button1Cosplay MenuController.OnClickCosplay
+wait 2
+tap BG/Sort/SortRareR
+wait 2
+tap GridR/Cosplay2
+wait 1
+show DialogChild/PanelDialog(Clone)/DialogChild
+tap DialogChild/PanelDialog(Clone)/DialogChild/BG/ButtonCosplay
+wait 1
+tap DialogChild/PanelDialog(Clone)/DialogChild/BG/ButtonClose
+wait 1
+tap DialogChild/BG/ButtonClose
+wait 1
+show ViewCharacter
+";
+
+        [OneTimeSetUp]
+        public void RegisterThenVisitMenu()
+        {
+            run = new JobRun();
+            string registration;
+            run.Play(JobsTests.NewPlayerScript, out registration);
+            menuExit = run.Play(MenuScript, out menu);
+        }
+
+        [OneTimeTearDown]
+        public void StopServer()
+        {
+            run.Dispose();
+        }
+
+        // J25: the ranking tab lists the league room from user/login_check, with the player's row,
+        // the league's name and the time left in the week.
+        [Test]
+        public void Ranking_ShowsLeagueRoomFromServer()
+        {
+            StringAssert.IsMatch(@"Ranking/RankingList/Grid/1001_Friend/Nickname: ""Shin""", menu);
+            StringAssert.IsMatch(@"ViewFriend/Ranking/Name: ""Bronze""", menu);
+            StringAssert.IsMatch(@"ViewFriend/Ranking/Interval: ""ランキング締切 あと\d+日""", menu);
+        }
+
+        // J26: the mission button counts the open daily missions and opens the daily board on the
+        // current rival's sheet.
+        [Test]
+        public void Missions_DailyBoardShowsCurrentMission()
+        {
+            StringAssert.IsMatch(@"Button2Mission/Feed/Label: ""3""", menu);
+            StringAssert.IsMatch(@"(?s)> tap GridMenu/Button2/Button2Mission.*BG/inner/note2: ""ライバルと3本勝負しよう！"".*Sheet/MissionCondition: ""Run 500 m in one run."".*RivalName: ""ミッション1 Pip"".*dialog .*\[DailyMission\]", menu);
+        }
+
+        // J27: the detail of another owned card equips it, and the Menu shows the new card and
+        // loads its model.
+        [Test]
+        public void Cosplay_EquipOwnedCardShowsInMenu()
+        {
+            StringAssert.IsMatch(@"(?s)> tap GridR/Cosplay2.*BG/Player_Name: ""Runner Sport"".*dialog .*\[CosplayDetail\]", menu);
+            StringAssert.IsMatch(@"(?s)> tap \S+/BG/ButtonCosplay.*player2\.android\.unity3d.*ViewCharacter/LabelCharaName: ""Runner Sport""", menu);
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", menu);
+            Assert.That(menuExit, Is.EqualTo(0), menu);
+        }
+    }
+}

@@ -1,0 +1,152 @@
+using System.Text.RegularExpressions;
+using NUnit.Framework;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Shop jobs run as a player would (server stand-in and Player, see JobsTests): J18 a stamina bag
+    /// and J17 medals bought with coins, J16 coins bought with real money (the store stand-in answers
+    /// unpaid, so nothing is granted), J14 gacha draws with medals and with coins, then a medal draw
+    /// the player can no longer pay for. One registration, then one run from the Menu.
+    /// </summary>
+    [TestFixture]
+    public class ShopJobTests
+    {
+        JobRun run;
+        string output;
+        int exit;
+
+        // The animation clips and tweens of the draw are not run: their events (card fly-out, finish)
+        // are tapped in as the clips would call them.
+        const string Draw = @"
+wait object ModalGachaAni/ImageBackground
+tap ModalGachaAni/touchButton
+tap ModalGachaAni/ImageBackground/ToyBox_jump Modal.ModalGachaAni.CardFlyOut
+wait 1
+tap ModalGachaAni/ImageBackground Modal.ModalGachaAni.ShowCard
+wait object ModalGachaResult/buttonOk
+show ModalGachaResult
+tap ModalGachaResult/buttonOk
+wait 1
+";
+
+        const string Script = MenuScripts.FirstMenu + @"
+tap PanelTop/StatusBag/ButtonPay
+wait object DialogChild/button1
+tap DialogChild/button1 BagShop.OnClickButton1
+wait 1
+tap PanelDialog(Clone)/PanelDialog(Clone)/DialogChild/button2 BagBuyConfirm.OnClickButton2
+wait log history/consume_coin
+wait 1
+show
+tap PanelDialog(Clone)/PanelDialog(Clone)/DialogChild/button1
+tap DialogChild/medalButton BagShop.OnClickMedalButton
+wait object DialogChild/button1
+tap DialogChild/button1 MedalShop.OnClickButton1
+wait 1
+tap PanelDialog(Clone)/PanelDialog(Clone)/DialogChild/button2 MedalBuyConfirm.OnClickButton2
+wait log history/consume_coin
+wait 1
+show
+tap PanelDialog(Clone)/PanelDialog(Clone)/DialogChild/button1
+tap DialogChild/goldButton MedalShop.OnClickGoldButton
+wait object DialogChild/button1
+tap DialogChild/button1
+wait log maintenance/status
+wait 1
+tap PanelDialog(Clone)/PanelDialog(Clone)/DialogChild/button2 GoldBuyConfirm.OnClickButton2
+wait log receipt/item_buy_failed
+wait 1
+show
+tap DialogChild/ButtonClose
+tap DialogChild/BG/Button
+wait 1
+tap PanelLeft/GridMenu/Button1Gacha MenuController.OnClickGacha
+wait log video/start
+wait 1
+tap DialogChild/ButtonMedalOnce
+wait object ModalGachaConfirmMedal/ImageBackground/ButtonOk
+show ModalGachaConfirmMedal
+tap ModalGachaConfirmMedal/ImageBackground/ButtonOk
+" + Draw + @"
+tap DialogChild/ButtonCoinOnce
+wait object ModalGachaConfirmCoin/ImageBackground/ButtonOk
+show ModalGachaConfirmCoin
+tap ModalGachaConfirmCoin/ImageBackground/ButtonOk
+" + Draw + @"
+tap DialogChild/ButtonMedalOnce
+wait object ModalItemShortage
+wait 0.5
+show ModalItemShortage
+";
+
+        [OneTimeSetUp]
+        public void Play()
+        {
+            run = new JobRun();
+            string registration;
+            Assert.That(run.Play(JobsTests.NewPlayerScript, out registration), Is.EqualTo(0), registration);
+            exit = run.Play(Script, out output);
+        }
+
+        [OneTimeTearDown]
+        public void Stop() { run.Dispose(); }
+
+        string Between(string from, string to)
+        {
+            return Regex.Match(output, "(?s)" + Regex.Escape(from) + ".*?" + Regex.Escape(to)).Value;
+        }
+
+        // J18: a bag for one coin; the top bar shows the bag above the full five.
+        [Test]
+        public void BagShop_BuysStaminaBag()
+        {
+            Assert.That(run.ServerLog, Does.Contain("player 1 bought coin item 2001: 1 bags for 1 coins"));
+            string after = Between("BagBuyConfirm.OnClickButton2", "> tap");
+            Assert.That(after, Does.Contain("StatusBag/LabelBag: \"(+1)\""));
+            Assert.That(after, Does.Contain("LabelGold: \"9\""));
+            Assert.That(after, Does.Contain("バッグ [ffd800]1[-]こを購入しました！"));
+        }
+
+        // J17: 100 medals for one coin.
+        [Test]
+        public void MedalShop_ExchangesCoinsForMedals()
+        {
+            Assert.That(run.ServerLog, Does.Contain("player 1 bought coin item 1001: 100 medals for 1 coins"));
+            string after = Between("MedalBuyConfirm.OnClickButton2", "> tap");
+            Assert.That(after, Does.Contain("LabelGold: \"8\""));
+            Assert.That(after, Does.Contain("LabelMedal: \"1100\""));
+            Assert.That(after, Does.Contain("メダル [ffd800]100[-]枚を購入しました！"));
+        }
+
+        // J16: the store does not take the payment: the failure is reported, shown as cancelled, and
+        // no coins are granted.
+        [Test]
+        public void GoldShop_UnpaidPurchaseGrantsNothing()
+        {
+            string after = Between("GoldBuyConfirm.OnClickButton2", "> tap");
+            Assert.That(after, Does.Contain("PurchaseController: purchase of coin_pack_1 not paid"));
+            Assert.That(after, Does.Contain("購入手続きがキャンセルされました"));
+            Assert.That(after, Does.Contain("LabelGold: \"8\""));
+            StringAssert.IsMatch(@"(?s)master/server.*receipt/item_buy_failed player=1 failed=0", run.ServerLog);
+            Assert.That(run.ServerLog, Does.Not.Contain("POST receipt/item_buy "));
+        }
+
+        // J14: a medal draw and a coin draw each show the drawn card and charge the price on the
+        // server; a second medal draw is refused on the client as a medal shortage.
+        [Test]
+        public void Gacha_DrawsWithMedalsAndCoinsThenShortage()
+        {
+            var medal = Regex.Match(run.ServerLog, @"player 1 drew card (\d) \(lv (\d) -> \d\) from gacha 2; 100 medals, 8 coins left");
+            var coin = Regex.Match(run.ServerLog, @"player 1 drew card (\d) \(lv (\d) -> \d\) from gacha 1; 100 medals, 3 coins left");
+            Assert.That(medal.Success && coin.Success, run.ServerLog);
+            Assert.That(Regex.Matches(output, @"ModalGachaResult/resultOnce/textGetCosplay: "".+(をゲットしたゾ！|にレベルアップ！)""").Count, Is.EqualTo(2));
+            Assert.That(Between("show ModalGachaConfirmMedal", "> tap"), Does.Contain("ModalGachaConfirmMedal/amount: \"1100\""));
+            Assert.That(Between("show ModalGachaConfirmCoin", "> tap"), Does.Contain("ModalGachaConfirmCoin/amount: \"8\""));
+            Assert.That(Between("show ModalItemShortage", "end:"), Does.Contain("ModalItemShortage/textShortage: \"メダルが足りません。\""));
+            Assert.That(Regex.Matches(run.ServerLog, "POST scene/gacha/type_exec").Count, Is.EqualTo(2));
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
+            Assert.That(exit, Is.EqualTo(0), output);
+        }
+    }
+}
