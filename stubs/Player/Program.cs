@@ -449,12 +449,12 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Prefabs/Dialog/RunDialog/Result"] = string.Join("\n", new[] { "RecordPoint", "list1/ScorePoint", "list2/RankBonusRate", "list2/RankBonusPoint",
 			"list3/ExpAmount", "list3/PlusExpAmount", "list4/MedalAmount", "list4/PlusMedalAmount" }.Select(n => n + " : SpriteCountNumber numberSprite=10"))
 			+ "\nMaxRecordPoint : SpriteNumber numberSprite=10\n : ResultController",
-		// J16-J18 shops (X3)
+		// J16-J18 shops
 		["Prefabs/Dialog/Gold/GoldShop"] = " : GoldShop",
 		["Prefabs/Dialog/Gold/GoldShortage"] = " : GoldShortage",
 		["Prefabs/Dialog/Medal/MedalShop"] = " : MedalShop",
 		["Prefabs/Dialog/Bag/BagShop"] = " : BagShop",
-		// J14 gacha dialog and its uGUI modals (X3)
+		// J14 gacha dialog and its uGUI modals
 		["Prefabs/Dialog/Gacha/LocalizeGacha"] = " : GachaApiController L10nGachaController\nButtonCoinOnce : PartsButtonGachaCoin gachaTypeExec=Once\nButtonMedalOnce : PartsButtonGachaMedal gachaTypeExec=Once",
 		["Prefab/ModalGachaConfirmCoin"] = " : Modal.ModalGachaConfirmCoin",
 		["Prefab/ModalGachaConfirmMedal"] = " : Modal.ModalGachaConfirmMedal",

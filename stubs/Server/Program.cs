@@ -253,7 +253,7 @@ public static class Program
 			return With(Ok(), "cosplay", Table("cosplay_effect").Cast<Dictionary<string, object>>().Where(e => ToInt(e["card_id"]) == p.equipCard)
 				.ToDictionary(e => e["effect_id"].ToString(), e => (object)new Dictionary<string, object> { { "param", ToInt(e["effect_param_base"]) + ToInt(e["effect_param_lv"]) * (p.cards[p.equipCard] - 1) } }));
 		}
-		// J14 gacha, J16 coin store, J17 medal shop, J18 bag shop (X3)
+		// J14 gacha, J16 coin store, J17 medal shop, J18 bag shop
 		switch (endpoint)
 		{
 		case "maintenance/status":

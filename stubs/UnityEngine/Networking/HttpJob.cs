@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the real HTTP transfer behind WWW and UnityWebRequest. It runs on a pool thread;
+// Stand-in for the Unity engine: the real HTTP transfer behind WWW and UnityWebRequest. It runs on a thread of its own;
 // the frame loop sees the result through `done`.
 using System;
 using System.Collections.Generic;
@@ -40,7 +40,8 @@ namespace UnityEngine
             this.headers = headers ?? new Dictionary<string, string>();
             timeoutMs = timeoutSeconds > 0 ? timeoutSeconds * 1000 : Timeout.Infinite;
             Interlocked.Increment(ref pending);
-            ThreadPool.QueueUserWorkItem(_ => Run());
+            // A thread of its own: the game caps the pool (AssetLoader.InitializeThreadPool), as Unity's transfers don't use it.
+            new Thread(Run) { IsBackground = true }.Start();
         }
 
         void Run()
