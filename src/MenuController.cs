@@ -2273,7 +2273,7 @@ public class MenuController : MonoBehaviour {
 
 		this.buttonEnable = false;
 
-		Api.RequestApi api_type = Api.RequestApi.PresentSend;
+		Api.RequestApi api_type = Api.RequestApi.PresentSendFriendAll;
 		Dictionary<string, string> apiParam = new Dictionary<string, string>();
 		apiParam.Add ("id", "1001");
 		apiParam.Add ("num", "1");
