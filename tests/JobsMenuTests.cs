@@ -9,7 +9,7 @@ namespace Game.Tests
     /// J36 rename, J37 options, J24 friends (two devices against one server). Each fixture registers
     /// its players with JobsTests.NewPlayerScript and then plays its own script from the Menu.
     /// </summary>
-    static class MenuScripts
+    public static class MenuScripts
     {
         // The first visit of the day shows the login bonus; buttons answer once the opening is over.
         public const string FirstMenu = @"
@@ -169,7 +169,7 @@ wait log friend/Inquiry
         string asking, accepting;
         int askingExit, acceptingExit;
 
-        const string Ask = MenuScripts.FirstMenu + @"
+        public const string Ask = MenuScripts.FirstMenu + @"
 tap TabsNormal/ButtonTabFriend
 type ViewFriend/InputSearch Shin
 tap ViewFriend/InputSearch MenuController.OnSubmitFriendSearch
@@ -184,7 +184,7 @@ wait 1
 show DialogChild
 ";
 
-        const string Accept = MenuScripts.FirstMenu + @"
+        public const string Accept = MenuScripts.FirstMenu + @"
 show PanelLeft/GridMenu
 tap PanelLeft/GridMenu/Button3Present MenuController.OnClickPresent
 wait object InnerBG/ButtonFriend

@@ -26,6 +26,7 @@ public static class Program
 		public List<Dictionary<string, object>> presents = new List<Dictionary<string, object>>();
 		public List<int> friends = new List<int>();
 		public List<int> requests = new List<int>();   // players this one asked to be friends (J24)
+		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed (J23)
 		public int pushOk = 1;                          // push notices wanted (J37)
 		public long runKey;                             // onetime_key of the run under way (J10)
 	}
@@ -210,8 +211,12 @@ public static class Program
 			int offset = ToInt(req["offset"]), limit = ToInt(req["limit"]);
 			return With(Ok(), "records", p.presents.Skip(offset).Take(limit).Cast<object>().ToList());
 		case "friend/Inquiry":
-			return With(Ok(), "friend", p.friends.Select(id => Friend(p, byId[id], 3)).ToList(), "send", p.requests.Select(id => Friend(p, byId[id], 1)).ToList(),
-				"receive", byId.Values.Where(f => f.requests.Contains(p.id)).Select(f => Friend(p, f, 2)).ToList(), "friend_max", FriendMax);
+			return With(Ok(), FriendLists(p));
+		case "present/send":
+			return SendBag(p, ToInt(req["send_user_id"]), ToInt(req["id"]), ToInt(req["num"]));
+		case "present/send_friend_all":
+			foreach (var id in p.friends.ToList()) SendBag(p, id, ToInt(req["id"]), ToInt(req["num"]));   // those not yet open are skipped
+			return With(Ok(), "friend", FriendLists(p));
 		case "friend/search":
 			return With(Ok(), "users", byId.Values.Where(f => f != p && f.nickname == Field(req, "param")).Take(ToInt(req["limit"])).Select(User).ToList());
 		case "friend/detail":
@@ -269,7 +274,45 @@ public static class Program
 		case "scene/gacha/type_exec":
 			return GachaExec(p, req);
 		}
+		// J28 supporters
+		switch (endpoint)
+		{
+		case "user/supporter_condition":   // unlock condition met (medal route) for each supporter not owned
+			return With(Ok(), "supporter_condition", Table("supporter_base").Cast<Dictionary<string, object>>().Where(b => !p.supporters.ContainsKey(ToInt(b["character_id"])))
+				.ToDictionary(b => b["character_id"].ToString(), b => (object)true));
+		case "master/otomo":
+			return SupporterLevel(ToInt(req["id"]), ToInt(req["level"]));
+		case "history/consume_medal":
+		case "history/consume_coin_supporter":
+			return UnlockSupporter(p, ToInt(req["id"]), endpoint == "history/consume_medal");
+		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
+	}
+
+	// master/otomo (Otomolevel.GetSupporterLevel): effect params at a level (supporter_effect
+	// param_base + param_lv per level above 1), the level-up price, the top level and the next level.
+	static Dictionary<string, object> SupporterLevel(int id, int level)
+	{
+		var e = Table("supporter_effect").Cast<Dictionary<string, object>>().FirstOrDefault(r => ToInt(r["character_id"]) == id);
+		if (e == null) return Fail(1, "unknown supporter " + id);
+		int max = ToInt(e["max_lv"]);
+		Func<int, Dictionary<string, object>> at = lv => Enumerable.Range(1, 6).Where(i => ToInt(e["effect" + i]) > 0)
+			.Aggregate(With(new Dictionary<string, object>(), "lv", lv, "price", ToInt(e["price"]) * lv), (d, i) => With(d, "effect" + i + "_param", ToInt(e["param_base"]) + ToInt(e["param_lv"]) * (lv - 1)));
+		var reply = With(Ok(), "current", at(level), "max", at(max));
+		return level < max ? With(reply, "next", at(level + 1)) : reply;
+	}
+
+	// history/consume_medal, history/consume_coin_supporter (Otomo.OtomoUnlockExe): pays the
+	// supporter_base price and adds the supporter at level 1.
+	static Dictionary<string, object> UnlockSupporter(Player p, int id, bool medal)
+	{
+		var b = Table("supporter_base").Cast<Dictionary<string, object>>().FirstOrDefault(r => ToInt(r["character_id"]) == id);
+		if (b == null || p.supporters.ContainsKey(id)) return Fail(1, "supporter unknown or owned");
+		int price = ToInt(b[medal ? "medal_price" : "coin_price"]);
+		if (medal ? p.medal < price : !Spend(p, price)) return Fail(2, "not enough " + (medal ? "medals" : "coins"));
+		if (medal) p.medal -= price;
+		p.supporters[id] = 1;
+		return With(With(Ok(), Coins(p)), "id", id, "lv", 1);
 	}
 
 	static Dictionary<string, object> Register(string uuid, Dictionary<string, object> req, Player p)
@@ -289,6 +332,7 @@ public static class Program
 		p.cards[p.equipCard] = 1;
 		foreach (var c in (List<object>)s["cards"]) p.cards[ToInt(c)] = 1;
 		p.supporters[p.equipCharacter] = 1;
+		if (s.ContainsKey("characters")) foreach (var c in (List<object>)s["characters"]) p.supporters[ToInt(c)] = 1;
 		foreach (Dictionary<string, object> i in (List<object>)s["items"]) p.items[ToInt(i["id"])] = ToInt(i["num"]);
 		byUuid[uuid] = byId[p.id] = p;
 		Console.WriteLine("registered player {0} \"{1}\"", p.id, name);
@@ -398,8 +442,31 @@ public static class Program
 	static Dictionary<string, object> Friend(Player owner, Player f, int status = 3)
 	{
 		var at = f.lastLogin.ToString("yyyy-MM-dd HH:mm:ss");
+		DateTime open;
 		return With(User(f), "id", f.id, "owner_user_id", owner.id, "friend_user_id", f.id, "status", status,
-			"send_open_at", at, "created_at", at, "updated_at", at);
+			"send_open_at", owner.bagOpen.TryGetValue(f.id, out open) ? open.ToString("yyyy-MM-dd HH:mm:ss") : at, "created_at", at, "updated_at", at);
+	}
+
+	// The friend/Inquiry lists (UserData.SetFriendInfo): friends, requests sent and received.
+	static Dictionary<string, object> FriendLists(Player p)
+	{
+		return With(new Dictionary<string, object>(), "friend", p.friends.Select(id => Friend(p, byId[id], 3)).ToList(), "send", p.requests.Select(id => Friend(p, byId[id], 1)).ToList(),
+			"receive", byId.Values.Where(f => f.requests.Contains(p.id)).Select(f => Friend(p, f, 2)).ToList(), "friend_max", FriendMax);
+	}
+
+	// present/send (J23): a bag to a friend's present box, once a day per friend (send_open_at);
+	// 32301 when no longer friends, 32302 before the next send opens.
+	static Dictionary<string, object> SendBag(Player p, int friendId, int item, int num)
+	{
+		DateTime open;
+		if (!p.friends.Contains(friendId)) return Fail(32301, "not a friend");
+		if (p.bagOpen.TryGetValue(friendId, out open) && DateTime.Now <= open) return Fail(32302, "already sent");
+		p.bagOpen[friendId] = open = DateTime.Now.AddDays(1);
+		byId[friendId].presents.Add(new Dictionary<string, object> {
+			{ "id", nextPresentId++ }, { "item_id", item }, { "item_num", num },
+			{ "mes", "A bag from " + p.nickname }, { "created_at", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } });
+		Console.WriteLine("player {0} sent bag to {1}", p.id, friendId);
+		return With(Ok(), "send_open_at", open.ToString("yyyy-MM-dd HH:mm:ss"));
 	}
 
 	// Another player's profile as search and detail show it (FriendDetail).

@@ -1,0 +1,80 @@
+using System.Text.RegularExpressions;
+using NUnit.Framework;
+
+namespace Game.Tests
+{
+    // J23 with two devices against one server: after the friends fixture's request and accept, Shin
+    // sends Masao a bag from the friend list row (then that row waits for its next send and send-all
+    // has no one left); Masao finds the bag in the present box and sends bags to all friends.
+    [TestFixture]
+    public class BagJobTests
+    {
+        JobRun run;
+        string sending, receiving;
+        int sendingExit, receivingExit;
+
+        const string Send = FriendsJobTests.Accept + @"
+tap BG/ButtonClose
+wait 1
+show ViewFriend/Friend
+tap ViewFriend/Friend/FriendList/Grid/100_Friend/BagButton FriendList.OnClickSendBag
+wait log present/send
+wait 1
+show ViewFriend/Friend
+tap ViewFriend/Friend/ButtonSendAll MenuController.OnClickPresentSendFriendAll
+wait 1
+";
+
+        const string Receive = @"
+wait scene Menu
+wait log friend/Inquiry
+wait 3
+show PanelLeft/GridMenu
+tap PanelLeft/GridMenu/Button3Present MenuController.OnClickPresent
+wait object ButtonReceive
+show DialogChild
+tap DialogChild/ButtonClose InBoxPresent.OnClickClose
+wait 1
+tap TabsNormal/ButtonTabFriend
+wait 1
+tap ViewFriend/Friend/ButtonSendAll MenuController.OnClickPresentSendFriendAll
+wait log present/send_friend_all
+wait 1
+show ViewFriend/Friend
+";
+
+        [OneTimeSetUp]
+        public void Play()
+        {
+            run = new JobRun();
+            string output;
+            Assert.That(run.Play(JobsTests.NewPlayerScript, out output), Is.EqualTo(0), output);
+            Assert.That(run.Play(JobsTests.NewPlayerScript.Replace("InputName Shin", "InputName Masao"), out output, run.SecondDevice), Is.EqualTo(0), output);
+            Assert.That(run.Play(FriendsJobTests.Ask, out output, run.SecondDevice), Is.EqualTo(0), output);
+            sendingExit = run.Play(Send, out sending);
+            receivingExit = run.Play(Receive, out receiving, run.SecondDevice);
+        }
+
+        [OneTimeTearDown]
+        public void Stop() { run.Dispose(); }
+
+        // Shin's tap on Masao's row sends the bag and the row then counts down to the next send;
+        // with no friend left to send to, send-all asks nothing. Masao's box holds the bag, and
+        // Masao's send-all reaches Shin and updates the list from the reply.
+        [Test]
+        public void SendOneThenAll()
+        {
+            StringAssert.IsMatch(@"(?s)> tap ViewFriend/Friend/FriendList/Grid/100_Friend/BagButton.*present/send\?player_id=1.*100_Friend/BagButton/LabelLastTime: ""24時間0分"".*> tap ViewFriend/Friend/ButtonSendAll", sending);
+            Assert.That(Regex.Match(sending, @"(?s)> tap ViewFriend/Friend/ButtonSendAll.*").Value, Does.Not.Contain("present/send"));
+            StringAssert.IsMatch(@"(?s)present/send player=1 failed=0.*player 2 sent bag to 1.*present/send_friend_all player=2 failed=0", run.ServerLog);
+            Assert.That(run.ServerLog, Does.Contain("player 1 sent bag to 2"));
+            Assert.That(run.ServerLog, Does.Not.Contain("present/send_friend_all player=1"));
+            StringAssert.IsMatch(@"presentListPrefab\(Clone\)/Label1: ""A bag from Shin""\n[^\n]*presentListPrefab\(Clone\)/Label2: ""Bag 1こ""", receiving);
+            StringAssert.IsMatch(@"(?s)> wait log present/send_friend_all.*100_Friend/BagButton/LabelLastTime: ""24時間0分"".*100_Friend/Nickname: ""Shin""", receiving);
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", sending);
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", receiving);
+            Assert.That(sendingExit, Is.EqualTo(0), sending);
+            Assert.That(receivingExit, Is.EqualTo(0), receiving);
+        }
+    }
+}
