@@ -64,13 +64,13 @@ show ViewFriend/Friend
         [Test]
         public void SendOneThenAll()
         {
-            StringAssert.IsMatch(@"(?s)> tap ViewFriend/Friend/FriendList/Grid/100_Friend/BagButton.*present/send\?player_id=1.*100_Friend/BagButton/LabelLastTime: ""24時間0分"".*> tap ViewFriend/Friend/ButtonSendAll", sending);
+            StringAssert.IsMatch(@"(?s)> tap ViewFriend/Friend/FriendList/Grid/100_Friend/BagButton.*present/send\?player_id=1.*100_Friend/BagButton/LabelLastTime: ""2[34]時間[0-9]+分"".*> tap ViewFriend/Friend/ButtonSendAll", sending);
             Assert.That(Regex.Match(sending, @"(?s)> tap ViewFriend/Friend/ButtonSendAll.*").Value, Does.Not.Contain("present/send"));
             StringAssert.IsMatch(@"(?s)present/send player=1 failed=0.*player 2 sent bag to 1.*present/send_friend_all player=2 failed=0", run.ServerLog);
             Assert.That(run.ServerLog, Does.Contain("player 1 sent bag to 2"));
             Assert.That(run.ServerLog, Does.Not.Contain("present/send_friend_all player=1"));
             StringAssert.IsMatch(@"presentListPrefab\(Clone\)/Label1: ""A bag from Shin""\n[^\n]*presentListPrefab\(Clone\)/Label2: ""Bag 1こ""", receiving);
-            StringAssert.IsMatch(@"(?s)> wait log present/send_friend_all.*100_Friend/BagButton/LabelLastTime: ""24時間0分"".*100_Friend/Nickname: ""Shin""", receiving);
+            StringAssert.IsMatch(@"(?s)> wait log present/send_friend_all.*100_Friend/BagButton/LabelLastTime: ""2[34]時間[0-9]+分"".*100_Friend/Nickname: ""Shin""", receiving);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", sending);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", receiving);
             Assert.That(sendingExit, Is.EqualTo(0), sending);

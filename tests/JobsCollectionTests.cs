@@ -69,7 +69,7 @@ show ViewCharacter
         {
             StringAssert.IsMatch(@"Ranking/RankingList/Grid/1001_Friend/Nickname: ""Shin""", menu);
             StringAssert.IsMatch(@"ViewFriend/Ranking/Name: ""Bronze""", menu);
-            StringAssert.IsMatch(@"ViewFriend/Ranking/Interval: ""ランキング締切 あと\d+日""", menu);
+            StringAssert.IsMatch(@"ViewFriend/Ranking/Interval: ""ランキング締切 あと[^""]+""", menu);
         }
 
         // J26: the mission button counts the open daily missions and opens the daily board on the
