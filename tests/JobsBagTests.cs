@@ -47,9 +47,9 @@ show ViewFriend/Friend
         public void Play()
         {
             run = new JobRun();
+            run.Register();
+            run.Register("Masao", run.SecondDevice);
             string output;
-            Assert.That(run.Play(JobsTests.NewPlayerScript, out output), Is.EqualTo(0), output);
-            Assert.That(run.Play(JobsTests.NewPlayerScript.Replace("InputName Shin", "InputName Masao"), out output, run.SecondDevice), Is.EqualTo(0), output);
             Assert.That(run.Play(FriendsJobTests.Ask, out output, run.SecondDevice), Is.EqualTo(0), output);
             sendingExit = run.Play(Send, out sending);
             receivingExit = run.Play(Receive, out receiving, run.SecondDevice);

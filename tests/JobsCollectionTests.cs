@@ -51,8 +51,7 @@ show ViewCharacter
         public void RegisterThenVisitMenu()
         {
             run = new JobRun();
-            string registration;
-            run.Play(JobsTests.NewPlayerScript, out registration);
+            run.Register();
             menuExit = run.Play(MenuScript, out menu);
         }
 

@@ -61,8 +61,7 @@ show PanelMenu/ViewCharacter
         public void Play()
         {
             run = new JobRun();
-            string registration;
-            Assert.That(run.Play(JobsTests.NewPlayerScript, out registration), Is.EqualTo(0), registration);
+            run.Register();
             exit = run.Play(Script, out output);
         }
 
@@ -130,8 +129,7 @@ wait log friend/Inquiry
         public void Play()
         {
             run = new JobRun();
-            string registration;
-            Assert.That(run.Play(JobsTests.NewPlayerScript, out registration), Is.EqualTo(0), registration);
+            run.Register();
             exit = run.Play(Script, out output);
         }
 
@@ -213,9 +211,8 @@ show DialogChild
         public void Play()
         {
             run = new JobRun();
-            string registration;
-            Assert.That(run.Play(JobsTests.NewPlayerScript, out registration), Is.EqualTo(0), registration);
-            Assert.That(run.Play(JobsTests.NewPlayerScript.Replace("InputName Shin", "InputName Masao"), out registration, run.SecondDevice), Is.EqualTo(0), registration);
+            run.Register();
+            run.Register("Masao", run.SecondDevice);
             askingExit = run.Play(Ask, out asking, run.SecondDevice);
             acceptingExit = run.Play(Accept, out accepting);
         }

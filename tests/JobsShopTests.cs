@@ -84,8 +84,7 @@ show ModalItemShortage
         public void Play()
         {
             run = new JobRun();
-            string registration;
-            Assert.That(run.Play(JobsTests.NewPlayerScript, out registration), Is.EqualTo(0), registration);
+            run.Register();
             exit = run.Play(Script, out output);
         }
 

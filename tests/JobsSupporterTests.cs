@@ -36,8 +36,7 @@ show ViewCharacter
         public void Play()
         {
             run = new JobRun();
-            string registration;
-            Assert.That(run.Play(JobsTests.NewPlayerScript, out registration), Is.EqualTo(0), registration);
+            run.Register();
             exit = run.Play(Script, out output);
         }
 
