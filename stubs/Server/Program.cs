@@ -10,7 +10,7 @@ using System.Net;
 using System.Text;
 using Conversion;
 
-public static class Program
+public static partial class Program
 {
 	class Player
 	{
