@@ -19,6 +19,13 @@ wait object DialogChild/ButtonClose
 tap DialogChild/ButtonClose
 wait 3
 ";
+
+        // From the idle Menu to a solo run: the right panel, then its start button.
+        public const string StartRun = @"
+tap PanelLeft/ButtonNext MenuController.OnClickToNext
+wait 2
+tap PanelRight/ButtonStart MenuController.OnClickToStart
+";
     }
 
     // J22 and J36 on one device: the login bonus present is received, then the player is renamed.

@@ -30,9 +30,7 @@ wait scene Menu
 wait log friend/Inquiry
 wait 2
 show
-tap PanelLeft/ButtonNext MenuController.OnClickToNext
-wait 2
-tap PanelRight/ButtonStart MenuController.OnClickToStart
+" + MenuScripts.StartRun + @"
 wait scene Game
 wait log run/run_finish
 wait object Result(Clone)
