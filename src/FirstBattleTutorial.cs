@@ -32,9 +32,6 @@ public class FirstBattleTutorial : MonoBehaviour {
             return;
         }
         StartCoroutine("OpenDialogDelayed");
-        // The flag is saved when the tutorial opens, not when it is finished, so quitting midway
-        // does not bring it back.
-        this.tutorialFirst = 1;
 	}
     private IEnumerator OpenDialogDelayed()
     {

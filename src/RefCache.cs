@@ -17,12 +17,14 @@ public static class RefCache
 	}
 
 	/// <summary>
-	/// The value under key as T; default(T) when nothing is stored, so callers may look again later.
+	/// The value under key as T; default(T) when nothing is stored or the value is not a T yet (e.g.
+	/// the plain object BattleSceneController stores while it creates the players), so callers may
+	/// look again later.
 	/// </summary>
 	public static T Get<T>(string key)
 	{
 		object value;
-		if (!store.TryGetValue(key, out value)) {
+		if (!store.TryGetValue(key, out value) || !(value is T)) {
 			return default(T);
 		}
 		return (T)value;

@@ -20,9 +20,10 @@ tap DialogChild/ButtonClose
 wait 3
 ";
 
-        // From the idle Menu to a solo run: the right panel, then its start button.
+        // From the idle Menu to a solo run: the right panel (the solo button, the battle being on), then
+        // its start button.
         public const string StartRun = @"
-tap PanelLeft/ButtonNext MenuController.OnClickToNext
+tap PanelLeft/ButtonRunSolo MenuController.OnClickToNext
 wait 2
 tap PanelRight/ButtonStart MenuController.OnClickToStart
 ";

@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
@@ -92,8 +93,9 @@ root); the newest active match is used.";
 
 	// ---------------- frame loop and script ----------------
 
-	// Runs frames of `step` game seconds. While HTTP requests are under way, game time is held to real
-	// time (so the game's timeouts mean what they say); otherwise frames run as fast as they can.
+	// Runs frames of `step` game seconds. While HTTP requests or other links (a peer-to-peer session) are
+	// under way, game time is held to real time (so the game's timeouts mean what they say); otherwise
+	// frames run as fast as they can.
 	static int Run()
 	{
 		var clock = Stopwatch.StartNew();
@@ -136,7 +138,7 @@ root); the newest active match is used.";
 			}
 			double frameStart = clock.Elapsed.TotalSeconds;
 			EngineLoop.Step(step);
-			if (EngineLoop.PendingRequests > 0)
+			if (EngineLoop.PendingRequests > 0 || EngineLoop.OpenLinks > 0)
 			{
 				double rest = frameStart + step - clock.Elapsed.TotalSeconds;
 				if (rest > 0) System.Threading.Thread.Sleep((int)(rest * 1000) + 1);
@@ -425,10 +427,51 @@ SupporterScorePoint : SupporterScorePoint
 RunSceneController/loadingUI : Loading
 RunSceneController : RunSceneController AdultRunController SupporterRunController
 ",
-		["Session"] = UI + "SessionSceneController : SessionSceneController SessionController\n",
-		["PreBattle"] = UI + "PreBattleSceneController : PreBattleSceneController\n",
-		["Battle"] = UI + "BattleSceneController : BattleSceneController\n",
-		["BattleResult"] = UI + "BattleResult : BattleResultList GaraponController GaraponScript\n",
+		// J12 online battle
+		["Session"] = UI + @"
+UI Root/Camera/Anchor/PanelMain/LoginPanel
+SessionController : SessionController
+SessionSceneController : SessionSceneController
+",
+		["PreBattle"] = UI + @"
+PreBattleSceneController : PreBattleSceneController challengePlayerYou=1P/You,2P/You,3P/You,4P/You challengePlayerOff=1P/Off,2P/Off,3P/Off,4P/Off challengePlayerOn=1P/On,2P/On,3P/On,4P/On challengePlayerOk=1P/Ok,2P/Ok,3P/Ok,4P/Ok missionList=Mission1,Mission2,Mission3
+",
+		["Battle"] = UI + @"
+RunUICamera : Camera
+RunUICamera/FireGauge/unrivalModeSprite : SpriteRenderer sprite=""UnrivalMode""
+RunUICamera/FireGauge : GaugeController BattleFireGaugeController
+RunUICamera/playerGauge_1p
+RunUICamera/playerGauge_2p
+RunUICamera/playerGauge_3p
+RunUICamera/playerGauge_4p
+RunUICamera/name1p : UILabel
+RunUICamera/name2p : UILabel
+RunUICamera/name3p : UILabel
+RunUICamera/name4p : UILabel
+RunUICamera/CosplayIcon_1
+RunUICamera/CosplayIcon_2
+RunUICamera/CosplayIcon_3
+RunUICamera/CosplayIcon_4
+SubCamera : Rigidbody2D bodyType=Kinematic BattleCameraController #SubCamera
+ExiterTrigger : ObjectFollower #ExiterTrigger
+CreaterTrigger : ObjectFollower #CreaterTrigger
+SweetsFactory : SweetsFactory
+BananaFactory : BananaFactory
+AreaSettings : BattleAreaSettings
+BG
+BattleSceneController : BattleSceneController speedList=[10,11,12]
+",
+		// J13 garapon: the battle's total result, then the garapon whose clips (art) send the events the code waits for
+		["BattleResult"] = UI + @"
+UI Root/Camera/Anchor/PanelMain/ResultDialog
+GaraponController : GaraponController
+UI Root/Camera/Anchor/PanelMain/ResultDialog : BattleTotalResult
+UI Root/Camera/GaraponCamera/Garapon/GaraponResultPanel : UIPanel GaraponResultScript
+UI Root/Camera/GaraponCamera/Garapon/tama : UISprite Animator TamaScript
+UI Root/Camera/GaraponCamera/Garapon/GaraponMain : UISprite Animator clipLoops=true clipEvents=tamaOut@0.5,tamaEndCheak@1 GaraponMainScript
+UI Root/Camera/GaraponCamera/Garapon/garapon_stamp_bg : Animator clipEvents=endAnimation@1 GaraponStampScript
+UI Root/Camera/GaraponCamera/Garapon : GaraponScript
+",
 		["Gacha"] = UI + "GachaController : GachaController GachaApiController\n",
 		["Marathon"] = UI + "MarathonController : MarathonController MarathonStartRun\n",
 		["EventUfo"] = UI + "GalaxySceneController : GalaxySceneController GalaxyPanelMain\n",
@@ -473,6 +516,15 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
 		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
 		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
+		// J12 online battle
+		["Player/Placeholder/BattleSceneController.poolContainerPrefabs"] = ": PoolContainer",
+		["Player/Placeholder/BattleSceneController.groundGeneratorPrefabs"] = @": BattleGroundController firstGroupSettings={""groups"":[{""prefabs"":""Ground"",""weight"":1}]} settings=[{""missionTypeID"":20,""groups"":[{""prefabs"":""Ground"",""weight"":1,""required"":true}],""requiredCount"":1}]",
+		["Prefabs/Battle/PlayerTag"] = " : TagController tags=5",
+		["Prefabs/Battle/CameraRtag"] = " : TagController cameraRMode=true tags=5",
+		["Prefabs/Battle/CameraLtag"] = " : TagController cameraLMode=true tags=5",
+		["Prefabs/Battle/BattleStartAni"] = string.Join("\n", new[] { "shoubWindow", "num1", "num2", "num3", "startImg", "starSet" }.Select(n => n + " : UIWidget")),
+		["Prefabs/Dialog/Battle/BattlePartResult"] = " : BattlePartResult PlayersRanking=Rank1,Rank2,Rank3,Rank4",
+		["Prefabs/Dialog/Session/HostMatching"] = " : HostMatching runnerList=SessionUserList1,SessionUserList2,SessionUserList3,SessionUserList4",
 	};
 
 	// Missing prefabs load as placeholders (kept by Resources); this gives them the objects above.
@@ -503,19 +555,36 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 	{
 		int eq = assignment.IndexOf('=');
 		string name = assignment.Substring(0, eq), text = assignment.Substring(eq + 1);
-		var f = c.GetType().GetField(name);
+		var f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 		var p = f == null ? c.GetType().GetProperty(name) : null;
 		var t = f != null ? f.FieldType : p.PropertyType;
 		object v;
 		if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
 		{
-			// name=N for an array of assets (e.g. digit sprites): N blank assets
-			var a = Array.CreateInstance(t.GetElementType(), int.Parse(text));
-			for (int i = 0; i < a.Length; i++) a.SetValue(Resources.Load("Player/Placeholder/" + c.GetType().Name + "." + name + i, t.GetElementType()), i);
+			// name=N for an array of assets (e.g. digit sprites): N blank assets; name=A,B,... the objects at
+			// those paths below the component's (e.g. a dialog's rows)
+			var et = t.GetElementType();
+			string[] paths = int.TryParse(text, out int n) ? null : text.Split(',');
+			var a = Array.CreateInstance(et, paths != null ? paths.Length : n);
+			for (int i = 0; i < a.Length; i++)
+			{
+				var child = paths != null ? c.transform.Find(paths[i]).gameObject : null;
+				a.SetValue(child == null ? Resources.Load("Player/Placeholder/" + c.GetType().Name + "." + name + i, et) : et == typeof(GameObject) ? child : (object)child.GetComponent(et), i);
+			}
 			v = a;
 		}
+		else if (t.IsArray || t.IsClass && t != typeof(string))
+			v = JsonConvert.DeserializeObject(text, t, new BlankAsset());   // name=JSON: a list or a [Serializable] class
 		else v = t.IsEnum ? Enum.Parse(t, text) : Convert.ChangeType(text, t, System.Globalization.CultureInfo.InvariantCulture);
 		if (f != null) f.SetValue(c, v); else p.SetValue(c, v, null);
+	}
+
+	// In a name=JSON setting, a string where an asset goes names a blank asset (e.g. a ground part prefab).
+	sealed class BlankAsset : JsonConverter
+	{
+		public override bool CanConvert(Type t) { return typeof(Object).IsAssignableFrom(t); }
+		public override object ReadJson(JsonReader r, Type t, object existing, JsonSerializer s) { return Resources.Load("Player/Placeholder/" + r.Value, t); }
+		public override void WriteJson(JsonWriter w, object value, JsonSerializer s) { throw new NotSupportedException(); }
 	}
 
 	// Objects the Player built for the scene being loaded, by normalised name (for field binding).

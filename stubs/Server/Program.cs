@@ -29,6 +29,8 @@ public static partial class Program
 		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed (J23)
 		public int pushOk = 1;                          // push notices wanted (J37)
 		public long runKey;                             // onetime_key of the run under way (J10)
+		public int battleCount;                         // battles played (J12)
+		public int garaponCoupons;                      // garapon draws won in battles, not yet drawn (J12, J13)
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
@@ -286,6 +288,24 @@ public static partial class Program
 		case "history/consume_coin_supporter":
 			return UnlockSupporter(p, ToInt(req["id"]), endpoint == "history/consume_medal");
 		}
+		// J12 online battle, J13 garapon
+		switch (endpoint)
+		{
+		case "master/battle_coupon":
+			return With(Ok(), "battle_coupon", data["battle_coupon"]);
+		case "battle/mission_get":   // num missions drawn from battle_mission_setting
+			return With(Ok(), "mission_setting", Table("battle_mission_setting").OrderBy(m => random.Next()).Take(ToInt(req["num"])).ToList());
+		case "battle/start":
+			return BattleStart(p, req);
+		case "battle/history":
+			return BattleRound(p, req);
+		case "battle/finish":
+			return BattleFinish(p, req);
+		case "garapon/start":
+			return GaraponStart(p);
+		case "garapon/prize":
+			return With(Ok(), "prize", data["garapon_prizes"]);
+		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
 	}
 
@@ -341,7 +361,8 @@ public static partial class Program
 
 	static Dictionary<string, object> LoginCheck(Player p)
 	{
-		var reply = With(With(Ok(), Status(p)), "battle_enable", false, "gacha_pack_enable", false, "item", Owned(p.items, false));
+		var reply = With(With(Ok(), Status(p)), "gacha_pack_enable", false, "item", Owned(p.items, false));
+		reply = With(reply, BattleLoginCheck(p));
 		// The weekly league room (J25) and today's daily missions (J26).
 		var start = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
 		var room = byId.Values.Where(f => League(f) == League(p)).OrderByDescending(f => f.hiPoint).ThenBy(f => f.id).ToList();

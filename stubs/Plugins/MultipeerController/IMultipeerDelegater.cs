@@ -11,6 +11,6 @@ public interface IMultipeerDelegater
     void OnPeerDisconnected(string peerID);
     void OnPeerConnected(string peerID);
     void OnReceiveData(string peerID, byte[] data);
-    /// <summary>Result of the native buy-tickets dialog; this machine has none, so it never comes.</summary>
+    /// <summary>Result of the device's Bluetooth dialog on hosting (greater than 0: OK).</summary>
     void ReceiveBTDialogResult(string resultCode);
 }

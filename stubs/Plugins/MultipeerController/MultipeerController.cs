@@ -5,12 +5,15 @@
 //   available, advertises itself by a small file <temp>/multipeer-<serviceType>/<peerID>
 //   holding its process id, port and display name.
 // - A guest looks at those files twice a second: new ones are OnPeerAvailable, vanished ones
-//   (or ones whose process is gone) OnPeerUnavailable.
+//   (or ones whose process is gone) OnPeerUnavailable, unless the guest is linked to that host.
 // - ConnectRequest opens a TCP connection to the host and sends the guest's id and name; the host
 //   gets OnReceiveRequest, ConnectAccept answers with its own and both get OnPeerConnected;
 //   ConnectDeny ends the connection and the guest gets OnConnectFailed (OnPeerDisconnected if it
 //   was already connected).
 // - SendData sends one frame to every connected peer; it arrives whole in OnReceiveData.
+// - A host's BeginSession is answered with ReceiveBTDialogResult as a device with Bluetooth on
+//   answers its dialog; while a session is under way it counts in EngineLoop.OpenLinks (the
+//   Player then holds game time to real time).
 // Callbacks are queued by the network threads and delivered in the Update of a hidden
 // DontDestroyOnLoad object, so they run on the frame loop's thread.
 using System;
@@ -71,6 +74,8 @@ public static class MultipeerController
             var go = new GameObject("MultipeerController");
             UnityEngine.Object.DontDestroyOnLoad(go);
             pump = go.AddComponent<Pump>();
+            // a host's advert goes with its process, also when the game ends without ending the session
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => SetSessionAvailable(false);
         }
         int id = ++session;
         MultipeerController.asServer = asServer;
@@ -79,6 +84,7 @@ public static class MultipeerController
         myPeerID = string.Format("{0}-{1}-{2}", System.Diagnostics.Process.GetCurrentProcess().Id, id, Environment.TickCount & 0xffff);
         directory = Path.Combine(Path.GetTempPath(), "multipeer-" + serviceType);
         Directory.CreateDirectory(directory);
+        EngineLoop.OpenLinks++;
         if (asServer)
         {
             listener = new TcpListener(IPAddress.Loopback, 0);
@@ -87,6 +93,8 @@ public static class MultipeerController
             var l = listener;
             new Thread(() => AcceptLoop(l, id)) { IsBackground = true }.Start();
             SetSessionAvailable(true);
+            // The device's Bluetooth dialog (be discoverable) answers OK with its duration in seconds.
+            Post(id, d => d.ReceiveBTDialogResult("300"));
         }
         Debug.Log("MultipeerController: session " + myPeerID + (asServer ? " hosting on 127.0.0.1:" + port : " browsing"));
         return myPeerID;
@@ -96,6 +104,7 @@ public static class MultipeerController
     {
         if (delegater == null) return;
         session++;
+        EngineLoop.OpenLinks--;
         SetSessionAvailable(false);
         if (listener != null) listener.Stop();
         listener = null;
@@ -322,7 +331,8 @@ public static class MultipeerController
         }
         foreach (string peerID in new List<string>(available))
         {
-            if (seen.Contains(peerID)) continue;
+            // A host stops advertising once its lobby is full: one this guest joins or joined is not lost.
+            if (seen.Contains(peerID) || links.ContainsKey(peerID)) continue;
             available.Remove(peerID);
             delegater.OnPeerUnavailable(peerID);
             if (delegater == null) return;

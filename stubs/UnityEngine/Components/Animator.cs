@@ -1,7 +1,11 @@
 // Stand-in for the Unity engine: Animator, AnimatorStateInfo, RuntimeAnimatorController.
 // No clips exist, so the animator keeps the state it was told to play, its parameters and layer
 // weights; a state's normalized time runs with game time at one second per cycle, scaled by speed.
+// Where the code waits for a clip's animation events, the Player's prefab lines give them
+// (clipEvents "Function@seconds,...", clipLoops): they are sent to the object's scripts as the
+// clip's time (game time scaled by speed) passes them.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -50,6 +54,36 @@ namespace UnityEngine
         float m_Speed = 1f;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        internal string clipEvents;
+        internal bool clipLoops;
+        float clipTime;
+        static readonly List<Animator> animators = new List<Animator>();
+
+        public Animator() { animators.Add(this); }
+
+        // Once a frame: the clip events each animator's time passed since the last frame.
+        internal static void RunClipEvents()
+        {
+            animators.RemoveAll(a => !a);
+            foreach (var a in animators.ToArray())
+            {
+                if (a.clipEvents == null || !a.isActiveAndEnabled) continue;
+                var events = new List<KeyValuePair<string, float>>();
+                foreach (var e in a.clipEvents.Split(','))
+                    events.Add(new KeyValuePair<string, float>(e.Split('@')[0], float.Parse(e.Split('@')[1], System.Globalization.CultureInfo.InvariantCulture)));
+                float length = events.Max(e => e.Value), from = a.clipTime, to = from + Time.deltaTime * a.m_Speed;
+                foreach (var e in events)
+                    if (from < e.Value && e.Value <= to) a.gameObject.SendMessage(e.Key);
+                if (a.clipLoops && length > 0f && to >= length)
+                {
+                    to -= length;   // the clip starts again
+                    foreach (var e in events)
+                        if (e.Value <= to) a.gameObject.SendMessage(e.Key);
+                }
+                a.clipTime = to;
+            }
+        }
 
         static float Now { get { return Time.time; } }
 

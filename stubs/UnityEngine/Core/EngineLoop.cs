@@ -23,6 +23,10 @@ namespace UnityEngine
         // HTTP transfers under way (the Player holds game time to real time while there are any).
         public static int PendingRequests { get { return HttpJob.pending; } }
 
+        // Other links to outside processes under way that run in real time, e.g. a peer-to-peer session of a
+        // plug-in's stand-in: the Player holds game time to real time while there are any, as for HTTP.
+        public static int OpenLinks;
+
         internal sealed class Invocation { public MonoBehaviour owner; public string name; public float at, rate; }
 
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -54,6 +58,7 @@ namespace UnityEngine
             }
             if (fixedAccumulator > Time.fixedDeltaTime) fixedAccumulator = 0f;
             Broadcast("Update");
+            Animator.RunClipEvents();
             RunInvokes();
             RunCoroutines(false);
             RunStarts();
