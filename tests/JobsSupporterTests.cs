@@ -43,12 +43,12 @@ show ViewCharacter
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J28: the list shows both owned supporters, the level dialog shows Pal's effect now, at the
+        // J28: the list shows both owned supporters (of four), the level dialog shows Pal's effect now, at the
         // next level and at the top level with the level-up price, and equipping Pal shows it in the Menu.
         [Test]
         public void Supporters_ListLevelInfoAndEquip()
         {
-            StringAssert.IsMatch(@"(?s)> show DialogChild\r?\n.*Amount/Detail: ""2/2"".*GridN/Supporter1/CharaName2: ""Buddy"".*GridN/Supporter2/CharaName2: ""Pal"".*dialog .*\[Otomo\]", output);
+            StringAssert.IsMatch(@"(?s)> show DialogChild\r?\n.*Amount/Detail: ""2/4"".*GridN/Supporter1/CharaName2: ""Buddy"".*GridN/Supporter2/CharaName2: ""Pal"".*dialog .*\[Otomo\]", output);
             StringAssert.IsMatch(@"(?s)> wait log master/otomo.*BodyAlone/Effect1/Before: ""0\.1%"".*Effect1/After: ""0\.12%"".*Effect1/Text: ""Enemy score up"".*Effect1/MaxLevelScore: ""0\.28%"".*BG/Name: ""Pal"".*BG/Button/PriceLabel: ""100"".*\[Otomolevel\]", output);
             StringAssert.IsMatch(@"(?s)> tap GridN/Supporter2/UnLocked/Status.*supporter2\.android\.unity3d.*ViewCharacter/LabelOtomoName: ""Pal""", output);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);

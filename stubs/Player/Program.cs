@@ -473,6 +473,10 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
 		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
 		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
+		// J28-J30 supporters' level-up, the mutate revive, yell seats
+		["Prefabs/Dialog/Medal/MedalShortage"] = " : MedalShortage",
+		["Prefabs/Dialog/Mutate/MutateMode"] = " : MutateModeController",
+		["Prefabs/Dialog/Yell/ReleaseResult"] = " : YellReleaseResult",
 	};
 
 	// Missing prefabs load as placeholders (kept by Resources); this gives them the objects above.

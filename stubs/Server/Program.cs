@@ -29,6 +29,10 @@ public static partial class Program
 		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed (J23)
 		public int pushOk = 1;                          // push notices wanted (J37)
 		public long runKey;                             // onetime_key of the run under way (J10)
+		public int mutated;                             // 1 once the player has mutated in a run (J29)
+		public bool mutatedOpen;                        // the transform mode's opening not yet announced (J29)
+		public HashSet<int> yellSeats = new HashSet<int>();   // yell seats released with coins (J30)
+		public List<int> adults = new List<int>();      // adult characters, as item ids 300000 + adult_id + item_id (J30)
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
@@ -201,7 +205,7 @@ public static partial class Program
 		case "user/info_get":
 			return With(With(Ok(), Status(p)), "user_id", p.id.ToString(), "player_id", p.id.ToString(), "nickname", p.nickname,
 				"coin_purchase", p.coinPurchase.ToString(), "coin_give", p.coinGive.ToString(), "coin_sum", (p.coinPurchase + p.coinGive).ToString(),
-				"ralbenor_id", null, "card", Owned(p.cards, true), "character", Owned(p.supporters, true), "item", Owned(p.items, false));
+				"ralbenor_id", null, "card", Owned(p.cards, true), "character", Owned(p.supporters, true), "item", Owned(p.items, false), "adult_character", Adults(p));
 		case "user/login_check":
 			if (ToInt(req["master_version"]) != ToInt(data["master_version"])) return Fail(7, "master data updated");
 			return LoginCheck(p);
@@ -277,14 +281,25 @@ public static partial class Program
 		// J28 supporters
 		switch (endpoint)
 		{
-		case "user/supporter_condition":   // unlock condition met (medal route) for each supporter not owned
+		case "user/supporter_condition":   // whether the unlock condition (medal route) is met, for each supporter not owned
 			return With(Ok(), "supporter_condition", Table("supporter_base").Cast<Dictionary<string, object>>().Where(b => !p.supporters.ContainsKey(ToInt(b["character_id"])))
-				.ToDictionary(b => b["character_id"].ToString(), b => (object)true));
+				.ToDictionary(b => b["character_id"].ToString(), b => (object)SupporterCondition(p, b)));
 		case "master/otomo":
 			return SupporterLevel(ToInt(req["id"]), ToInt(req["level"]));
-		case "history/consume_medal":
+		case "history/consume_medal":   // Otomo.OtomoUnlockExe unlocks with it, Otomolevel.SupporterLevelUp levels an owned one up
+			return p.supporters.ContainsKey(ToInt(req["id"])) ? SupporterLevelUp(p, ToInt(req["id"])) : UnlockSupporter(p, ToInt(req["id"]), true);
 		case "history/consume_coin_supporter":
-			return UnlockSupporter(p, ToInt(req["id"]), endpoint == "history/consume_medal");
+			return UnlockSupporter(p, ToInt(req["id"]), false);
+		}
+		// J29 mutate revive, J30 yell seats
+		switch (endpoint)
+		{
+		case "history/mutate":
+			return Mutate(p, 0);
+		case "history/mutate_kind":
+			return Mutate(p, ToInt(req["kind"]));
+		case "history/consume_coin_yell_seat":
+			return YellSeatRelease(p, Field(req, "condition"));
 		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
 	}
@@ -303,16 +318,39 @@ public static partial class Program
 	}
 
 	// history/consume_medal, history/consume_coin_supporter (Otomo.OtomoUnlockExe): pays the
-	// supporter_base price and adds the supporter at level 1.
+	// supporter_base price and adds the supporter at level 1; medals only once its condition is met.
 	static Dictionary<string, object> UnlockSupporter(Player p, int id, bool medal)
 	{
 		var b = Table("supporter_base").Cast<Dictionary<string, object>>().FirstOrDefault(r => ToInt(r["character_id"]) == id);
 		if (b == null || p.supporters.ContainsKey(id)) return Fail(1, "supporter unknown or owned");
+		if (medal && !SupporterCondition(p, b)) return Fail(1, "unlock condition not met");
 		int price = ToInt(b[medal ? "medal_price" : "coin_price"]);
 		if (medal ? p.medal < price : !Spend(p, price)) return Fail(2, "not enough " + (medal ? "medals" : "coins"));
 		if (medal) p.medal -= price;
 		p.supporters[id] = 1;
+		Console.WriteLine("player {0} unlocked supporter {1} for {2} {3}", p.id, id, price, medal ? "medals" : "coins");
 		return With(With(Ok(), Coins(p)), "id", id, "lv", 1);
+	}
+
+	// The unlock condition of a supporter_base row: each supporter_N it names owned at supporter_lv_N or above.
+	static bool SupporterCondition(Player p, Dictionary<string, object> b)
+	{
+		int lv;
+		return Enumerable.Range(1, 3).All(i => ToInt(b["supporter_" + i]) == 0 || p.supporters.TryGetValue(ToInt(b["supporter_" + i]), out lv) && lv >= ToInt(b["supporter_lv_" + i]));
+	}
+
+	// history/consume_medal for an owned supporter (Otomolevel.SupporterLevelUp): the level-up price
+	// master/otomo shows (supporter_effect price per level), refused at max_lv or when medals are short.
+	static Dictionary<string, object> SupporterLevelUp(Player p, int id)
+	{
+		var e = Table("supporter_effect").Cast<Dictionary<string, object>>().FirstOrDefault(r => ToInt(r["character_id"]) == id);
+		int lv = p.supporters[id], price = e == null ? 0 : ToInt(e["price"]) * lv;
+		if (e == null || lv >= ToInt(e["max_lv"])) return Fail(32701, "no level above " + lv);
+		if (p.medal < price) return Fail(2, "not enough medals");
+		p.medal -= price;
+		p.supporters[id] = ++lv;
+		Console.WriteLine("player {0} levelled supporter {1} up to {2} for {3} medals", p.id, id, lv, price);
+		return With(With(Ok(), Coins(p)), "id", id, "lv", lv);
 	}
 
 	static Dictionary<string, object> Register(string uuid, Dictionary<string, object> req, Player p)
@@ -326,7 +364,7 @@ public static partial class Program
 		{
 			id = byId.Count + 1, uuid = uuid, nickname = name, authCode = Guid.NewGuid().ToString("N").Substring(0, 16),
 			termsVersion = ToInt(req["terms_version"]), medal = ToInt(s["medal"]), coinGive = ToInt(s["coin_give"]),
-			equipCard = ToInt(s["card_id"]), equipCharacter = ToInt(s["character_id"]),
+			equipCard = ToInt(s["card_id"]), equipCharacter = ToInt(s["character_id"]), mutateCard = ToInt(s["mutate_card_id"]),
 			lastHealTime = Now(), lastLogin = DateTime.Now,
 		};
 		p.cards[p.equipCard] = 1;
@@ -334,6 +372,7 @@ public static partial class Program
 		p.supporters[p.equipCharacter] = 1;
 		if (s.ContainsKey("characters")) foreach (var c in (List<object>)s["characters"]) p.supporters[ToInt(c)] = 1;
 		foreach (Dictionary<string, object> i in (List<object>)s["items"]) p.items[ToInt(i["id"])] = ToInt(i["num"]);
+		p.adults.AddRange(((List<object>)s["adults"]).Select(ToInt));   // J30
 		byUuid[uuid] = byId[p.id] = p;
 		Console.WriteLine("registered player {0} \"{1}\"", p.id, name);
 		return With(Ok(), "app_player_id", p.id);
@@ -365,6 +404,8 @@ public static partial class Program
 				reply["login_bonus"] = new List<object> { new Dictionary<string, object> { { "number", r["number"] } } };
 			}
 		}
+		reply = With(reply, MutateLogin(p));   // J29
+		reply = With(reply, YellSeats(p));     // J30
 		return reply;
 	}
 
@@ -385,7 +426,9 @@ public static partial class Program
 		p.hp--;
 		p.runKey = new Random().Next(1, int.MaxValue);
 		Console.WriteLine("run started player {0}: hp {1}", p.id, p.hp);
-		return With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
+		var reply = With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
+		reply = With(reply, MutateRunStart(p));   // J29
+		return reply;
 	}
 
 	// run/run_finish (J10): the run's score, distance, exp and medals are recorded once per onetime_key;
@@ -432,7 +475,7 @@ public static partial class Program
 			{ "level", p.level }, { "exp", p.exp }, { "hp", p.hp }, { "last_heal_time", p.lastHealTime }, { "medal", p.medal },
 			{ "equip_card_id", p.equipCard }, { "equip_card_lv", p.cards[p.equipCard] },
 			{ "equip_character_id", p.equipCharacter }, { "equip_character_lv", p.equipCharacter == 0 ? 0 : p.supporters[p.equipCharacter] },
-			{ "mutate_card_id", p.mutateCard }, { "mutate_card_lv", p.mutateCard == 0 ? 0 : p.cards[p.mutateCard] }, { "mutated", 0 },
+			{ "mutate_card_id", p.mutateCard }, { "mutate_card_lv", p.mutateCard == 0 ? 0 : p.cards[p.mutateCard] }, { "mutated", p.mutated },
 			{ "hi_point", p.hiPoint }, { "hi_distance", p.hiDistance }, { "hi_medal", p.hiMedal }, { "total_play", p.totalPlay } })
 			s[kv.Key] = kv.Value.ToString();
 		return s;
