@@ -43,8 +43,9 @@ show ViewCharacter
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J28: the list shows both owned supporters (of four), the level dialog shows Pal's effect now, at the
-        // next level and at the top level with the level-up price, and equipping Pal shows it in the Menu.
+        // J28: the list shows both owned supporters (of four), the level dialog shows Pal's effect now,
+        // at the next level and at the top level with the level-up price, and equipping Pal shows it in
+        // the Menu.
         [Test]
         public void Supporters_ListLevelInfoAndEquip()
         {

@@ -15,8 +15,8 @@ public static partial class Program
 		var m = (Dictionary<string, object>)data["mutate"];
 		if (p.mutateCard == 0) return With(new Dictionary<string, object>(), "mutate_enable", 0);
 		return With(new Dictionary<string, object>(), "mutate_enable", 1, "mutate_price", m["price"], "score_max", p.hiPoint,
-			"score_range_min", (long)p.hiPoint * ToInt(m["score_min_percent"]) / 100, "score_range_max", (long)p.hiPoint * ToInt(m["score_max_percent"]) / 100, "stage_ratio_list", m["stage_ratio_list"],
-			"mutate_kinds", m["kinds"], "mutate_type", m["type"]);
+			"score_range_min", (long)p.hiPoint * ToInt(m["score_min_percent"]) / 100, "score_range_max", (long)p.hiPoint * ToInt(m["score_max_percent"]) / 100,
+			"stage_ratio_list", m["stage_ratio_list"], "mutate_kinds", m["kinds"], "mutate_type", m["type"]);
 	}
 
 	// history/mutate (kind 0, MutateConfirm.MutateExe) and history/mutate_kind (MutateExeKind): the
