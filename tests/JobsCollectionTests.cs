@@ -15,12 +15,7 @@ namespace Game.Tests
         string menu;
         int menuExit;
 
-        const string MenuScript = @"
-wait scene Menu
-wait log friend/Inquiry
-wait object DialogChild/ButtonClose
-tap DialogChild/ButtonClose
-wait 2
+        const string MenuScript = MenuScripts.FirstMenu + @"
 tap TabsNormal/ButtonTabFriend
 wait 1
 tap TabsNormal/ButtonTabRanking

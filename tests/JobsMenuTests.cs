@@ -11,10 +11,25 @@ namespace Game.Tests
     /// </summary>
     public static class MenuScripts
     {
-        // The first visit of the day shows the login bonus; buttons answer once the opening is over.
-        public const string FirstMenu = @"
+        // A notice not yet shown on this device cuts in first; its button answers after a second.
+        public const string Notice = @"
+wait object DialogChild/BG/Button
+wait 1.5
+tap DialogChild/BG/Button
+";
+
+        // A new player's first Menu opens with the notice and the newcomer bonus (J8, J9), then
+        // the login bonus of the day's first visit.
+        public const string Opening = @"
 wait scene Menu
 wait log friend/Inquiry
+" + Notice + @"
+wait object DialogChild/BonusList
+tap DialogChild/ButtonClose
+";
+
+        // Buttons answer once the opening is over.
+        public const string FirstMenu = Opening + @"
 wait object DialogChild/ButtonClose
 tap DialogChild/ButtonClose
 wait 3

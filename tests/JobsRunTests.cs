@@ -28,6 +28,7 @@ wait log friend/Inquiry
         const string SoloScript = @"
 wait scene Menu
 wait log friend/Inquiry
+" + MenuScripts.Notice + @"
 wait 2
 show
 " + MenuScripts.StartRun + @"

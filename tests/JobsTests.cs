@@ -42,9 +42,7 @@ tap DialogChild/ButtonOk
 wait log user/info_get
 ";
 
-        const string ReturningScript = @"
-wait scene Menu
-wait log friend/Inquiry
+        const string ReturningScript = MenuScripts.Opening + @"
 wait 1
 show
 ";

@@ -412,6 +412,8 @@ UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonRunVS/BG_Close
 UI Root/Camera/Anchor/PanelMenu/PanelLeft/ViewFriend/InputSearch : UIInput
 UI Root/Camera/Anchor/PanelMenu/PanelRight
 UI Root/Camera/Anchor/PanelMenu/ViewCharacter
+!UI Root/Camera/Anchor/PanelMenu/PanelTop/StatusLevel/BonusLabel : WeekdayBonusLabel
+!UI Root/Camera/Anchor/PanelMenu/PanelTop/StatusLevel/BonusLabel/blinkLabel : UILabel
 MenuController : MenuSceneController MenuController MenuSceneQuit TransitionManager ShopApiController
 ",
 		["Game"] = UI + @"
@@ -473,6 +475,15 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
 		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
 		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
+		// J8 notices, J9 login bonus variants, J19 starter set
+		["Prefabs/Dialog/Option/InfoCutin"] = "WebView : WebViewController url=webview/notice\n : InfoCutin",
+		["Prefabs/Dialog/Option/Info"] = "WebView : WebViewController url=webview/notice\n : Info",
+		["Prefabs/Dialog/ComebackReward"] = "WebView : WebViewController url=webview/comeback\n : ComebackReward",
+		["Prefabs/Dialog/NewcomerBonus"] = " : NewcomerBonus",
+		["Prefabs/Dialog/Session/BattleBonus"] = " : BattleBonus",
+		["Prefabs/Dialog/Set/SetShop"] = " : SetShop",
+		["Prefabs/Dialog/Set/SetBuyConfirm"] = " : SetBuyConfirm",
+		["Prefabs/Dialog/Set/SetBuyComplete"] = " : SetBuyComplete",
 	};
 
 	// Missing prefabs load as placeholders (kept by Resources); this gives them the objects above.
@@ -612,7 +623,8 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 	// Called by the engine for each component added to a placeholder object, before its Awake: fills the
 	// null serialized fields of the game's own components as a scene or prefab file would have them: arrays
 	// and lists empty, strings "", and object references to the scene's object of that name (or of that
-	// game type), else to a placeholder child (a blank prefab for fields named *prefab*).
+	// game type), else to a placeholder child (a blank prefab for fields named *prefab*); a [Serializable] plain
+	// class gets a default instance.
 	static int fillDepth;
 	static void Fill(Component c)
 	{
@@ -631,6 +643,9 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 					else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
 					else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) v = Ref(c, f.Name, ft);
+					else if ((ft.Assembly == typeof(GameData).Assembly || ft.Assembly == typeof(UILabel).Assembly) && ft.IsClass && !ft.IsAbstract
+						&& !typeof(Delegate).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false))
+						v = Activator.CreateInstance(ft, true);   // Unity's default instance of a [Serializable] plain class
 					if (v != null) f.SetValue(c, v);
 				}
 		}

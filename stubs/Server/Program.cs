@@ -29,6 +29,10 @@ public static partial class Program
 		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed (J23)
 		public int pushOk = 1;                          // push notices wanted (J37)
 		public long runKey;                             // onetime_key of the run under way (J10)
+		public DateTime registered = DateTime.Now;      // the newcomer bonus's days and the starter sets' periods count from here (J9, J19)
+		public int battleCount;                         // battles played (#13's, J12); the battle bonus reads it (J9)
+		public int battleBonusAt;                       // battle_count of the last battle bonus granted (J9)
+		public List<int> packageDeals = new List<int>(); // starter sets bought (J19)
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
@@ -78,6 +82,12 @@ public static partial class Program
 			Console.WriteLine("GET {0} {1}", path, row == null ? 404 : 200);
 			if (row == null) { ctx.Response.StatusCode = 404; return; }
 			body = Placeholder(ToInt(row["checksum_android"]));
+		}
+		else if (ctx.Request.HttpMethod == "GET")
+		{
+			// The pages of the notices, the comeback reward and the starter sets (J8, J9, J19).
+			if ((body = Page(path, ctx.Request.QueryString)) == null) { ctx.Response.StatusCode = 404; return; }
+			ctx.Response.ContentType = "text/html";
 		}
 		else
 		{
@@ -204,7 +214,7 @@ public static partial class Program
 				"ralbenor_id", null, "card", Owned(p.cards, true), "character", Owned(p.supporters, true), "item", Owned(p.items, false));
 		case "user/login_check":
 			if (ToInt(req["master_version"]) != ToInt(data["master_version"])) return Fail(7, "master data updated");
-			return LoginCheck(p);
+			return With(LoginCheck(p), Notices(req));   // J8 notices
 		case "master/server":
 			return ToInt(req["master_version"]) != ToInt(data["master_version"]) ? Fail(7, "master data updated") : Ok();
 		case "present/inquiry":
@@ -240,7 +250,7 @@ public static partial class Program
 			Console.WriteLine("player {0} push {1}", p.id, p.pushOk);
 			return Ok();
 		case "user/package_deal":
-			return Ok();   // no offer on sale
+			return With(Ok(), PackageDeal(p));   // J19
 		case "user/check_over_date":
 			return p.lastLogin.Date != DateTime.Now.Date ? Fail(11, "the date has changed") : Ok();
 		case "user/equip_update":
@@ -264,7 +274,7 @@ public static partial class Program
 		case "maintenance/status":
 			return With(Ok(), "message", "");   // the store is open
 		case "user/coin_addition":
-			return Ok();   // no coin bonus campaign
+			return With(Ok(), CoinAddition());   // J19
 		case "video/start":
 			return With(Ok(), "video_ad_enable", 0, "video_ad_limit", 0, "video_ads_list", new List<object>());
 		case "history/consume_coin":
@@ -285,6 +295,12 @@ public static partial class Program
 		case "history/consume_medal":
 		case "history/consume_coin_supporter":
 			return UnlockSupporter(p, ToInt(req["id"]), endpoint == "history/consume_medal");
+		}
+		// J19 starter set
+		switch (endpoint)
+		{
+		case "history/package_deal":
+			return BuyPackageDeal(p, ToInt(req["id"]));
 		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
 	}
@@ -351,6 +367,7 @@ public static partial class Program
 		reply = With(reply, "mission_kind", "3", "current_mission_rank", 1, "mission_reset_time", "0:00",
 			"mission_reset_datetime", DateTime.Today.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"),
 			"mission_list", ((List<object>)data["daily_mission"]).Cast<Dictionary<string, object>>().ToDictionary(m => m["mission_rank"].ToString(), m => (object)With(new Dictionary<string, object>(m), "is_cleared", 0)));
+		reply = With(reply, OpeningBonuses(p));   // J9 comeback, newcomer, battle and weekday bonuses; J19 starter set, coin campaign
 		// The first check of a day hands out the next login_reward row into the present box.
 		if (p.lastBonus.Date != DateTime.Now.Date)
 		{
@@ -508,18 +525,26 @@ public static partial class Program
 	{
 		var present = p.presents.FirstOrDefault(x => ToInt(x["id"]) == presentId);
 		if (present == null) return Fail(32303, "present not found");
-		int item = ToInt(present["item_id"]), num = ToInt(present["item_num"]), have;
+		int item = ToInt(present["item_id"]), num = ToInt(present["item_num"]);
+		if (!Grant(p, item, num)) return Fail(1, "the stand-in keeps no item " + item);
+		p.presents.Remove(present);
+		Console.WriteLine("player {0} received present {1}: {2} x{3}", p.id, presentId, item, num);
+		return With(With(Ok(), Status(p)), "coin_give", p.coinGive.ToString(), "coin_purchase", p.coinPurchase.ToString(),
+			"coin_sum", (p.coinPurchase + p.coinGive).ToString(), "card", Owned(p.cards, true), "item", Owned(p.items, false), "adult_character", new List<object>());
+	}
+
+	// An item to the player by its id (cards, bags, coins, medals, run items); false for one the stand-in keeps not.
+	static bool Grant(Player p, int item, int num)
+	{
+		int have;
 		if (item > 100000 && item <= 300000) { p.cards.TryGetValue(item - 100000, out have); p.cards[item - 100000] = have + num; }
 		else if (item == 1001) p.hp += num;
 		else if (item == 2001) p.coinGive += num;
 		else if (item == 2002) p.coinPurchase += num;
 		else if (item == 3001) p.medal += num;
 		else if (item == 4001 || item == 4002) { p.items.TryGetValue(item, out have); p.items[item] = have + num; }
-		else return Fail(1, "the stand-in keeps no item " + item);
-		p.presents.Remove(present);
-		Console.WriteLine("player {0} received present {1}: {2} x{3}", p.id, presentId, item, num);
-		return With(With(Ok(), Status(p)), "coin_give", p.coinGive.ToString(), "coin_purchase", p.coinPurchase.ToString(),
-			"coin_sum", (p.coinPurchase + p.coinGive).ToString(), "card", Owned(p.cards, true), "item", Owned(p.items, false), "adult_character", new List<object>());
+		else return false;
+		return true;
 	}
 
 	static Dictionary<string, object> Coins(Player p)
