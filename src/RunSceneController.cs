@@ -564,10 +564,10 @@ public class RunSceneController : MonoBehaviour
 		// リザルト動画広告
 		if (response.IsMatch("is_run_video", (v) => (bool)v))
 		{
-			AdVideoManager.InitializeZone(AdVideoManager.Zone.Run);
-			yield return new WaitForSeconds(0.5f);
 			var videoAdList = (List<object>)response["video_ads_list"];
 			AdVideoManager.SetAdTypeList(AdVideoManager.Zone.Run, videoAdList);
+			AdVideoManager.InitializeZone(AdVideoManager.Zone.Run);
+			yield return new WaitForSeconds(0.5f);
 			if (AdVideoManager.IsAvailableZone(AdVideoManager.Zone.Run))
 			{
 				RunDialogController.Enqueue("RunDialog/VideoAds");

@@ -358,7 +358,7 @@ root); the newest active match is used.";
 	// object's tag; '=>' wires the object's UIButton click to a method of the
 	// scene's component of that type (as the scene file's inspector does). Objects are built in order,
 	// each component's Awake running as it is added, so UI goes before the controllers that look it up.
-	// Every scene also gets the scene-placed singletons of `Common`.
+	// Every scene also gets the scene-placed singletons of `Common`, except one loaded additively.
 	const string UI = "UI Root : UIRoot\nUI Root/Camera/Anchor/PanelMain\n";
 	const string Common = @"
 APIProxy : GalmeNo.APIProxy
@@ -432,7 +432,7 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Gacha"] = UI + "GachaController : GachaController GachaApiController\n",
 		["Marathon"] = UI + "MarathonController : MarathonController MarathonStartRun\n",
 		["EventUfo"] = UI + "GalaxySceneController : GalaxySceneController GalaxyPanelMain\n",
-		["Tapjoy"] = "",
+		["Tapjoy"] = "TapjoyUnity : TapjoyUnity.TapjoyComponent\n",   // J34: the offer wall SDK's scene
 	};
 
 	// What a prefab file holds where the code finds its objects by name from elsewhere (GameObject.Find),
@@ -473,6 +473,13 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
 		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
 		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
+		// J33 video rewards, J11 sharing a result
+		["Prefabs/Dialog/Ad/VideoAds"] = " : VideoAds",
+		["Prefabs/Dialog/Ad/VideoAdsError"] = " : VideoAdsError",
+		["Prefabs/Dialog/Ad/VideoAdsResult"] = " : VideoAdsResult",
+		["Prefabs/Dialog/RunDialog/VideoAds"] = " : RunVideoAds",
+		["Prefabs/Dialog/RunDialog/VideoAdsResult"] = " : RunVideoAdsResult",
+		["Prefabs/Dialog/RunDialog/ResultShare"] = " : ResultShareController",
 	};
 
 	// Missing prefabs load as placeholders (kept by Resources); this gives them the objects above.
@@ -530,7 +537,8 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		roots.Clear();
 		built.RemoveWhere(g => !g);
 		var wires = new List<KeyValuePair<GameObject, string>>();
-		foreach (string raw in (text + (text.Length > 0 ? Common : "")).Split('\n'))
+		bool additive = SceneManager.GetActiveScene().name != scene;
+		foreach (string raw in (text + (additive ? "" : Common)).Split('\n'))
 		{
 			string line = raw.Trim();
 			if (line.Length == 0) continue;

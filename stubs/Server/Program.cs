@@ -29,6 +29,8 @@ public static partial class Program
 		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed (J23)
 		public int pushOk = 1;                          // push notices wanted (J37)
 		public long runKey;                             // onetime_key of the run under way (J10)
+		public DateTime videoDay;                       // the day of the video views counted (J33)
+		public int videoViews, runVideoViews;           // the day's views of the Menu's and the run's video (J33)
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
@@ -265,8 +267,6 @@ public static partial class Program
 			return With(Ok(), "message", "");   // the store is open
 		case "user/coin_addition":
 			return Ok();   // no coin bonus campaign
-		case "video/start":
-			return With(Ok(), "video_ad_enable", 0, "video_ad_limit", 0, "video_ads_list", new List<object>());
 		case "history/consume_coin":
 			return ConsumeCoin(p, ToInt(req["id"]));
 		case "scene/gacha/start":
@@ -285,6 +285,16 @@ public static partial class Program
 		case "history/consume_medal":
 		case "history/consume_coin_supporter":
 			return UnlockSupporter(p, ToInt(req["id"]), endpoint == "history/consume_medal");
+		}
+		// J33 video rewards
+		switch (endpoint)
+		{
+		case "video/start":
+		case "video/info":
+		case "video/result":
+		case "video/run_watch_info":
+		case "video/run_watch_complete":
+			return VideoAnswer(p, endpoint, req);
 		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
 	}
@@ -342,6 +352,7 @@ public static partial class Program
 	static Dictionary<string, object> LoginCheck(Player p)
 	{
 		var reply = With(With(Ok(), Status(p)), "battle_enable", false, "gacha_pack_enable", false, "item", Owned(p.items, false));
+		reply = With(reply, VideoStatus(p));
 		// The weekly league room (J25) and today's daily missions (J26).
 		var start = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
 		var room = byId.Values.Where(f => League(f) == League(p)).OrderByDescending(f => f.hiPoint).ThenBy(f => f.id).ToList();
@@ -407,6 +418,7 @@ public static partial class Program
 		Console.WriteLine("run finished player {0}: point {1} distance {2} exp +{3} medal +{4}, level {5}", p.id, point, distance, exp, medal, p.level);
 		var reply = With(With(Ok(), Status(p)), "prev_hi_point", prevHi.ToString(), "is_score_update", point > prevHi ? 1 : 0, "is_level_up", p.level > prevLevel ? 1 : 0);
 		if (p.level > prevLevel) reply["user_rank_new_record"] = rank;
+		reply = With(reply, RunVideo(p));
 		return reply;
 	}
 

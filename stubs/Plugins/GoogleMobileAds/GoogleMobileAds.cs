@@ -1,7 +1,9 @@
 // Stand-in for the Google Mobile Ads SDK (namespace GoogleMobileAds.Api): banners, interstitials
-// and rewarded videos. No ad is ever loaded here: every load ends, on the next frame, in
-// OnAdFailedToLoad, IsLoaded() stays false and Show() shows nothing, so the game's own fallbacks
-// run.
+// and rewarded videos. No banner or interstitial is ever loaded here: their loads end, on the next
+// frame, in OnAdFailedToLoad and Show() shows nothing. A rewarded video loads (a blank one) on the
+// next frame, and Show() plays it to its end at once: opening, started, rewarded and closed are
+// reported on the next frame in that order, and the video must be loaded again. Rewards are the
+// game server's, not the SDK's.
 using System;
 using UnityEngine;
 
@@ -104,16 +106,34 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
+        string loadedUnitId;
+
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            NoAd.Fail(adUnitId, e => { if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, e); });
+            PluginDispatcher.Post(() =>
+            {
+                loadedUnitId = adUnitId;
+                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+            });
         }
 
         public bool IsLoaded()
         {
-            return false;
+            return loadedUnitId != null;
         }
 
-        public void Show() { }
+        public void Show()
+        {
+            if (loadedUnitId == null) return;
+            Debug.Log("GoogleMobileAds: rewarded video " + loadedUnitId + " played to its end");
+            loadedUnitId = null;
+            PluginDispatcher.Post(() =>
+            {
+                if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
+                if (OnAdStarted != null) OnAdStarted(this, EventArgs.Empty);
+                if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
+                if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            });
+        }
     }
 }

@@ -1,12 +1,12 @@
-// Stand-in for the native LINE share bridge. There is no LINE app to hand the message to here:
-// it is printed and nothing is shared.
+// Stand-in for the native LINE share bridge. It hands the message on as it would to the LINE app
+// when that app is present: the message is printed and the bridge reports that LINE was opened.
 using UnityEngine;
 
 public class LinePlugin
 {
     public static bool LineStart(string message)
     {
-        Debug.Log("LinePlugin: no LINE app; not shared: " + message);
-        return false;
+        Debug.Log("LinePlugin: shared to LINE: " + message);
+        return true;
     }
 }

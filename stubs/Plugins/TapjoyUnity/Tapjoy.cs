@@ -1,7 +1,9 @@
-// Stand-in for the Tapjoy SDK (namespace TapjoyUnity): the offer wall and its placements. No
-// offer wall connects here: Connect ends in OnConnectFailure and every content request in
-// OnRequestFailure, each on the next frame as the SDK would report them; no content is ever
-// ready, shown, or awarded.
+// Stand-in for the Tapjoy SDK (namespace TapjoyUnity): the offer wall and its placements. Connect
+// succeeds (TapjoyComponent, which the SDK's scene holds, connects when that scene starts); a
+// content request while connected finds content available and ready, and ShowContent shows it as a
+// blank page that the user dismisses: OnContentShow, then OnContentDismiss a frame later. Each
+// result comes on the next frame, as the SDK reports them. No offer is ever completed, so no
+// currency or reward is ever reported.
 using System;
 using UnityEngine;
 
@@ -19,10 +21,7 @@ namespace TapjoyUnity
         public static event Action<string> OnGetCurrencyBalanceResponseFailure;
         public static event Action<string, int> OnEarnedCurrency;
 
-        public static bool IsConnected
-        {
-            get { return false; }
-        }
+        public static bool IsConnected { get; private set; }
 
         public static void Connect()
         {
@@ -31,8 +30,12 @@ namespace TapjoyUnity
 
         public static void Connect(string sdkKey)
         {
-            Debug.Log("Tapjoy: no offer wall to connect to");
-            PluginDispatcher.Post(() => { if (OnConnectFailure != null) OnConnectFailure(); });
+            PluginDispatcher.Post(() =>
+            {
+                Debug.Log("Tapjoy: connected");
+                IsConnected = true;
+                if (OnConnectSuccess != null) OnConnectSuccess();
+            });
         }
 
         public static void SetUserID(string userId)
@@ -58,6 +61,7 @@ namespace TapjoyUnity
         public static event Action<TJPlacement> OnVideoComplete;
 
         readonly string name;
+        bool ready;
 
         TJPlacement(string name)
         {
@@ -76,21 +80,53 @@ namespace TapjoyUnity
 
         public void RequestContent()
         {
-            PluginDispatcher.Post(() => { if (OnRequestFailure != null) OnRequestFailure(this, "Tapjoy is not connected"); });
+            PluginDispatcher.Post(() =>
+            {
+                if (!Tapjoy.IsConnected)
+                {
+                    if (OnRequestFailure != null) OnRequestFailure(this, "Tapjoy is not connected");
+                    return;
+                }
+                ready = true;
+                if (OnRequestSuccess != null) OnRequestSuccess(this);
+                if (OnContentReady != null) OnContentReady(this);
+            });
         }
 
         public bool IsContentReady()
         {
-            return false;
+            return ready;
         }
 
         public bool IsContentAvailable()
         {
-            return false;
+            return ready;
         }
 
         public void ShowContent()
         {
+            if (!ready) return;
+            ready = false;
+            PluginDispatcher.Post(() =>
+            {
+                Debug.Log("Tapjoy: " + name + " shows a blank offer wall");
+                if (OnContentShow != null) OnContentShow(this);
+                PluginDispatcher.Post(() =>
+                {
+                    Debug.Log("Tapjoy: " + name + " dismissed, no offer completed");
+                    if (OnContentDismiss != null) OnContentDismiss(this);
+                });
+            });
+        }
+    }
+
+    // The SDK's component in its scene ("Tapjoy", which the game loads additively): connects when the
+    // scene starts, with the SDK key of its settings.
+    public class TapjoyComponent : MonoBehaviour
+    {
+        void Start()
+        {
+            Tapjoy.Connect();
         }
     }
 
