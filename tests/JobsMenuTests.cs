@@ -167,6 +167,7 @@ wait log friend/Inquiry
 
     // J24 with two devices against one server: Masao finds Shin by name and asks; Shin accepts from
     // the inbox, sees Masao in the friend list and, looking Masao up by player id, is offered removal.
+    // Both search from the friend list's search row (the bargain's gauge has the search box's place).
     [TestFixture]
     public class FriendsJobTests
     {
@@ -176,8 +177,8 @@ wait log friend/Inquiry
 
         public const string Ask = MenuScripts.FirstMenu + @"
 tap TabsNormal/ButtonTabFriend
-type ViewFriend/InputSearch Shin
-tap ViewFriend/InputSearch MenuController.OnSubmitFriendSearch
+type 992_Search/InputSearch Shin
+tap 992_Search/ButtonSearch
 wait object GridList/listFriendBase(Clone)/ButtonRegist
 show DialogChild
 tap GridList/listFriendBase(Clone)/ButtonRegist
@@ -208,8 +209,8 @@ wait 1
 tap TabsNormal/ButtonTabFriend
 wait 1
 show ViewFriend
-type ViewFriend/InputSearch 2
-tap ViewFriend/InputSearch MenuController.OnSubmitFriendSearch
+type 992_Search/InputSearch 2
+tap 992_Search/ButtonSearch
 wait object BG/ButtonDelete
 show DialogChild
 ";
@@ -247,7 +248,7 @@ show DialogChild
             Assert.That(accepting, Does.Contain("LabelResultText: \"ともだち承認しました！\""));
             Assert.That(run.ServerLog, Does.Contain("friend permission player 1 -> 2: 0"));
             StringAssert.IsMatch(@"ViewFriend/Friend/FriendList/Grid/100_Friend/Nickname: ""Masao""", accepting);
-            StringAssert.IsMatch(@"(?s)> type ViewFriend/InputSearch 2.*friend/detail\?player_id=1.*BG/Nickname: ""Masao""", accepting);
+            StringAssert.IsMatch(@"(?s)> type 992_Search/InputSearch 2.*friend/detail\?player_id=1.*BG/Nickname: ""Masao""", accepting);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", accepting);
             Assert.That(acceptingExit, Is.EqualTo(0), accepting);
         }

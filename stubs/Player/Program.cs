@@ -473,6 +473,13 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
 		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
 		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
+		// J15 bargain: the top (opened by path alone), the draw's confirm (found as its abstract base), the
+		// draw's animation with the button it hides by name, and the friend list's search row, where the
+		// search goes while the bargain's gauge has the search box's place
+		["Prefabs/Dialog/Bargain/BargainTop"] = " : BargainTop",
+		["Prefabs/Dialog/Bargain/BargainConfirm"] = " : BargainConfirm",
+		["Prefabs/Dialog/Bargain/BargainAnimationContent"] = "TouchButton",
+		["Player/Placeholder/FriendInfo.prefabSearch"] = "InputSearch : UIInput",
 	};
 
 	// Missing prefabs load as placeholders (kept by Resources); this gives them the objects above.

@@ -29,6 +29,7 @@ public static partial class Program
 		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed (J23)
 		public int pushOk = 1;                          // push notices wanted (J37)
 		public long runKey;                             // onetime_key of the run under way (J10)
+		public Bargain bargain = new Bargain();         // bargain points, counts and boxes (J15)
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
@@ -286,6 +287,18 @@ public static partial class Program
 		case "history/consume_coin_supporter":
 			return UnlockSupporter(p, ToInt(req["id"]), endpoint == "history/consume_medal");
 		}
+		// J15 bargain
+		switch (endpoint)
+		{
+		case "bargain/condition2":
+			return With(Ok(), BargainFields(p));
+		case "bargain/gacha":
+			return BargainDraw(p, Field(req, "type"), ToInt(req["num"]));
+		case "bargain/score_message":
+			return With(Ok(), BargainEarn(p, BargainShare));
+		case "gacha/gacha_data":
+			return Ok();
+		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
 	}
 
@@ -365,6 +378,7 @@ public static partial class Program
 				reply["login_bonus"] = new List<object> { new Dictionary<string, object> { { "number", r["number"] } } };
 			}
 		}
+		reply = With(reply, BargainLogin(p));
 		return reply;
 	}
 
@@ -407,6 +421,7 @@ public static partial class Program
 		Console.WriteLine("run finished player {0}: point {1} distance {2} exp +{3} medal +{4}, level {5}", p.id, point, distance, exp, medal, p.level);
 		var reply = With(With(Ok(), Status(p)), "prev_hi_point", prevHi.ToString(), "is_score_update", point > prevHi ? 1 : 0, "is_level_up", p.level > prevLevel ? 1 : 0);
 		if (p.level > prevLevel) reply["user_rank_new_record"] = rank;
+		reply = With(reply, BargainEarn(p, BargainRun));
 		return reply;
 	}
 
@@ -609,7 +624,7 @@ public static partial class Program
 			prizes.Add(new Dictionary<string, object> { { "cosplayId", card }, { "level", level }, { "levelAfter", level + 1 }, { "isNew", level == 0 }, { "rare", cosplay["rare"] } });
 			Console.WriteLine("player {0} drew card {1} (lv {2} -> {3}) from gacha {4}; {5} medals, {6} coins left", p.id, card, level, level + 1, row["id"], p.medal, p.coinGive + p.coinPurchase);
 		}
-		return With(With(Ok(), Coins(p)), "gachaUserDatas", GachaDatas(p), "gachaResultPrizes", prizes, "cardAll", Owned(p.cards, true),
+		return With(With(With(Ok(), Coins(p)), BargainEarn(p, medal ? BargainNormal : BargainPremium, num)), "gachaUserDatas", GachaDatas(p), "gachaResultPrizes", prizes, "cardAll", Owned(p.cards, true),
 			"gachaType", mine["gachaType"], "gachaTypeExec", exec);
 	}
 
