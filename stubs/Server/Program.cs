@@ -35,6 +35,7 @@ public static partial class Program
 		public List<int> packageDeals = new List<int>(); // starter sets bought (J19)
 		public DateTime videoDay;                       // the day of the video views counted (J33)
 		public int videoViews, runVideoViews;           // the day's views of the Menu's and the run's video (J33)
+		public Bargain bargain = new Bargain();         // bargain points, counts and boxes (J15)
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
@@ -312,6 +313,18 @@ public static partial class Program
 		case "video/run_watch_complete":
 			return VideoAnswer(p, endpoint, req);
 		}
+		// J15 bargain
+		switch (endpoint)
+		{
+		case "bargain/condition2":
+			return With(Ok(), BargainFields(p));
+		case "bargain/gacha":
+			return BargainDraw(p, Field(req, "type"), ToInt(req["num"]));
+		case "bargain/score_message":
+			return With(Ok(), BargainEarn(p, BargainShare));
+		case "gacha/gacha_data":
+			return Ok();
+		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
 	}
 
@@ -393,6 +406,7 @@ public static partial class Program
 				reply["login_bonus"] = new List<object> { new Dictionary<string, object> { { "number", r["number"] } } };
 			}
 		}
+		reply = With(reply, BargainLogin(p));
 		return reply;
 	}
 
@@ -436,6 +450,7 @@ public static partial class Program
 		var reply = With(With(Ok(), Status(p)), "prev_hi_point", prevHi.ToString(), "is_score_update", point > prevHi ? 1 : 0, "is_level_up", p.level > prevLevel ? 1 : 0);
 		if (p.level > prevLevel) reply["user_rank_new_record"] = rank;
 		reply = With(reply, RunVideo(p));
+		reply = With(reply, BargainEarn(p, BargainRun));
 		return reply;
 	}
 
@@ -646,7 +661,7 @@ public static partial class Program
 			prizes.Add(new Dictionary<string, object> { { "cosplayId", card }, { "level", level }, { "levelAfter", level + 1 }, { "isNew", level == 0 }, { "rare", cosplay["rare"] } });
 			Console.WriteLine("player {0} drew card {1} (lv {2} -> {3}) from gacha {4}; {5} medals, {6} coins left", p.id, card, level, level + 1, row["id"], p.medal, p.coinGive + p.coinPurchase);
 		}
-		return With(With(Ok(), Coins(p)), "gachaUserDatas", GachaDatas(p), "gachaResultPrizes", prizes, "cardAll", Owned(p.cards, true),
+		return With(With(With(Ok(), Coins(p)), BargainEarn(p, medal ? BargainNormal : BargainPremium, num)), "gachaUserDatas", GachaDatas(p), "gachaResultPrizes", prizes, "cardAll", Owned(p.cards, true),
 			"gachaType", mine["gachaType"], "gachaTypeExec", exec);
 	}
 
