@@ -303,7 +303,7 @@ root); the newest active match is used.";
 		return null;
 	}
 
-	// Active label texts (NGUI UILabel, uGUI Text) under `root` (all scenes when null): path -> text.
+	// Active label texts (NGUI UILabel, uGUI Text) and sprite numbers (SpriteNumber) under `root` (all scenes when null): path -> text.
 	static List<KeyValuePair<string, string>> Labels(GameObject root)
 	{
 		var list = new List<KeyValuePair<string, string>>();
@@ -313,6 +313,8 @@ root); the newest active match is used.";
 				if (l.enabled && !string.IsNullOrEmpty(l.text)) list.Add(new KeyValuePair<string, string>(PathOf(l.gameObject), l.text));
 			foreach (var t in go.GetComponentsInChildren<UnityEngine.UI.Text>())
 				if (t.enabled && !string.IsNullOrEmpty(t.text)) list.Add(new KeyValuePair<string, string>(PathOf(t.gameObject), t.text));
+			foreach (var n in go.GetComponentsInChildren<SpriteNumber>())
+				if (n.enabled) list.Add(new KeyValuePair<string, string>(PathOf(n.gameObject), n.number.ToString()));
 		}
 		return list;
 	}
@@ -412,6 +414,7 @@ UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonRunVS/BG_Close
 UI Root/Camera/Anchor/PanelMenu/PanelLeft/ViewFriend/InputSearch : UIInput
 UI Root/Camera/Anchor/PanelMenu/PanelRight
 UI Root/Camera/Anchor/PanelMenu/ViewCharacter
+UI Root/Camera/Anchor/PanelMenu/DebugLink : UIButton => MenuController.OnClickDebug
 MenuController : MenuSceneController MenuController MenuSceneQuit TransitionManager ShopApiController
 ",
 		["Game"] = UI + @"
@@ -473,6 +476,25 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
 		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
 		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
+		// J37, J20 Options' dialogs and the legal page, J38 language change, J39 data migration, J41 debug menus
+		["Prefabs/Dialog/Option/Help"] = " : Help",
+		["Prefabs/Dialog/Option/Log"] = " : Log\n" + string.Join("\n", new[] { "List/List1/MileageInteger", "List/List1/MileageDecimal", "List/List3/PlayCount",
+			"List/List4/MedalAmount", "Record/RecordPoint", "List/List5/BattleCount" }.Select(n => n + " : SpriteNumber numberSprite=10")),
+		["Prefabs/Dialog/Option/Buy"] = " : Buy",
+		["Prefabs/Dialog/Houritu"] = " : Houritu",
+		["Prefabs/Dialog/Option/SelectTutorial"] = " : SelectTutorial",
+		["Prefabs/Dialog/Option/LanguageSelect"] = " : LanguageOptionSelect",
+		["Prefabs/Dialog/Option/LanguageSelectConfirm"] = " : LanguageSelectOptionConfirm",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationTop"] = " : DataMigrationTop",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationOutput"] = " : DataMigrationOutput",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationInput"] = " : DataMigrationInput\nBG/inner/Code/Input : UIInput",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationResult"] = " : DataMigrationResult",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationFalse"] = " : DataMigrationFalse",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationError"] = " : DataMigrationError",
+		["Prefabs/Dialog/Debug/Debug"] = " : DebugController",
+		["Prefabs/Dialog/Debug/Debug2"] = " : Debug2Controller",
+		["Prefabs/Dialog/Debug/Debug3"] = " : Debug3Controller",
+		["Prefabs/Dialog/Debug/Debug4"] = " : Debug4Controller",
 	};
 
 	// Missing prefabs load as placeholders (kept by Resources); this gives them the objects above.

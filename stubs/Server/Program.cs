@@ -29,6 +29,7 @@ public static partial class Program
 		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed (J23)
 		public int pushOk = 1;                          // push notices wanted (J37)
 		public long runKey;                             // onetime_key of the run under way (J10)
+		public long authCodeEnd;                        // when the migration code in authCode runs out (J39)
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
@@ -148,7 +149,10 @@ public static partial class Program
 		var auth = Field(req, "check_auth_code");
 		// get_login_strat_data is the call that hands the code out, so it is not checked.
 		if (p != null && auth != "" && auth != p.authCode && endpoint != "user/get_login_strat_data")
+		{
+			if (p.uuid != uuid) byUuid.Remove(uuid);   // J39: the device the data left is told once, then is a new device
 			return Fail(10, "this device's data was moved to another device");
+		}
 
 		switch (endpoint)
 		{
@@ -183,6 +187,16 @@ public static partial class Program
 		case "research/elapsed_time":
 		case "receipt/item_buy_failed":
 			return Ok();
+		}
+
+		// J39 data migration (the entering device may be a new one)
+		switch (endpoint)
+		{
+		case "option/get_authorization_code":
+			return p == null ? Fail(4, "unknown device") : GetAuthCode(p);
+		case "option/enter_authorization_code":
+		case "option/transfer_user":
+			return EnterAuthCode(p, uuid, req, endpoint == "option/transfer_user");
 		}
 
 		// Everything below belongs to a registered device.
@@ -285,6 +299,12 @@ public static partial class Program
 		case "history/consume_medal":
 		case "history/consume_coin_supporter":
 			return UnlockSupporter(p, ToInt(req["id"]), endpoint == "history/consume_medal");
+		}
+		// J41 debug menus
+		switch (endpoint)
+		{
+		case "debug/update":
+			return DebugUpdate(p, Field(req, "ptn"), req["params"] as Dictionary<string, object> ?? new Dictionary<string, object>());
 		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
 	}

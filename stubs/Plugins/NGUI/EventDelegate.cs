@@ -1,8 +1,9 @@
 // Stand-in for NGUI's EventDelegate: a parameterless callback, given either as a delegate or as a
-// target component and the name of one of its parameterless methods (what the inspector wires;
-// called by reflection). Lists of them are run in order by Execute.
+// target component and the name of one of its methods (what the inspector wires; called by
+// reflection, parameters unset). Lists of them are run in order by Execute.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -34,10 +35,12 @@ public class EventDelegate
 			return true;
 		}
 		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
-		MethodInfo m = mTarget.GetType().GetMethod(mMethodName,
-			BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+		// A method with parameters gets what the inspector set for them: here nothing, so null
+		// (a value type's default), as NGUI passes unset parameters.
+		MethodInfo m = mTarget.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.Where(x => x.Name == mMethodName).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
 		if (m == null) return false;
-		m.Invoke(mTarget, null);
+		m.Invoke(mTarget, m.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
 		return true;
 	}
 

@@ -1,0 +1,42 @@
+// Stand-in for the game's debug server (J41): debug/update changes the player's values as the debug
+// menus' pattern (ptn) says, with the pattern's params; the reply carries the changed status and coins
+// (the debug buy of the coin store reads coin_purchase, coin_give, coin_sum). Patterns for values the
+// stand-in does not keep (bargain points, event and daily missions, adult characters and seats, video
+// ads, galaxy points, marathons, leagues) are refused with failed 1.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+public static partial class Program
+{
+	static Dictionary<string, object> DebugUpdate(Player p, string ptn, Dictionary<string, object> a)
+	{
+		int have;
+		Status(p);
+		switch (ptn)
+		{
+		case "update_level_plus_1": p.level++; break;
+		case "update_user_rank": p.level = ToInt(a["level"]); break;
+		case "recover_hp_full": p.hp = Math.Max(p.hp, MaxHp); break;
+		case "hp_plus_1": p.hp++; break;
+		case "add_medal_plus_10000":
+		case "add_medal_plus_50000": p.medal += ToInt(a["medal"]); break;
+		case "add_coin_give_plus_100":
+		case "add_coin_give_plus_500": p.coinGive += ToInt(a["coin"]); break;
+		case "add_cosplay": p.cards.TryGetValue(ToInt(a["card_id"]), out have); p.cards[ToInt(a["card_id"])] = have + 1; break;
+		case "update_cosplay_level": p.cards[ToInt(a["id"])] = ToInt(a["lv"]); break;
+		case "update_supporter_level": p.supporters[ToInt(a["id"])] = ToInt(a["lv"]); break;
+		case "cosplay_all": foreach (var c in Table("cosplay_base").Cast<Dictionary<string, object>>()) p.cards[ToInt(c["card_id"])] = ToInt(a["lv"]); break;
+		case "supporter_all": foreach (var c in Table("supporter_base").Cast<Dictionary<string, object>>()) p.supporters[ToInt(c["character_id"])] = ToInt(a["lv"]); break;
+		case "update_user_score": p.hiPoint = ToInt(a["score"]); break;
+		case "reset_login_bonus": p.loginDays = 0; p.lastBonus = DateTime.MinValue; break;
+		case "reset_today_login": p.lastBonus = DateTime.MinValue; break;
+		case "set_login_yesterday": p.lastLogin = p.lastBonus = DateTime.Now.AddDays(-1); break;
+		case "update_initialization": byUuid.Remove(p.uuid); break;   // the device starts again as a new player
+		case "rename_uuid": byUuid.Remove(p.uuid); byUuid[p.uuid = Field(a, "rename_uuid")] = p; break;
+		default: return Fail(1, "the stand-in keeps no values for debug pattern " + ptn);
+		}
+		Console.WriteLine("debug {0} player {1}: level {2} hp {3} medal {4} coins {5}", ptn, p.id, p.level, p.hp, p.medal, p.coinGive + p.coinPurchase);
+		return With(With(Ok(), Status(p)), Coins(p));
+	}
+}

@@ -1,0 +1,279 @@
+using System.Text.RegularExpressions;
+using NUnit.Framework;
+
+namespace Game.Tests
+{
+    // J37 and J20 from the Options dialog after a solo run: Help opens and closes, the play log
+    // shows the run's record, Buy the coins, each links on to the next, and Tutorial replays the run
+    // tutorial (the battle is off, so SelectTutorial is not asked).
+    [TestFixture]
+    public class OptionDialogsJobTests
+    {
+        JobRun run;
+        string output;
+        int exit;
+
+        const string Script = MenuScripts.FirstMenu + MenuScripts.StartRun + @"
+wait scene Game
+wait log run/run_finish
+wait object Result(Clone)
+tap Result(Clone)/Button1 ResultController.OnClickButton1
+wait scene Menu
+wait log friend/Inquiry
+wait 3
+tap PanelLeft/GridMenu/ButtonOption MenuController.OnClickOption
+wait object DialogChild/ButtonL10n
+tap DialogChild/ButtonHelp Option.OnClickHelpButton
+wait 1
+show DialogChild
+tap DialogChild/ButtonClose Help.OnClickClose
+wait 1
+tap DialogChild/ButtonLog Option.OnClickLogButton
+wait 1
+show DialogChild
+tap DialogChild/ButtonBuy Log.OnClickBuyButton
+wait 1
+show DialogChild
+tap DialogChild/ButtonOption Buy.OnClickOptionButton
+wait object DialogChild/ButtonL10n
+show DialogChild
+tap DialogChild/ButtonTutorial Option.OnClickTutorialButton
+wait scene Tutorial
+wait object supporterViewTransform/TextBG/Text
+tap ButtonSkip
+wait scene Menu
+wait log friend/Inquiry
+";
+
+        [OneTimeSetUp]
+        public void Play()
+        {
+            run = new JobRun();
+            run.Register();
+            exit = run.Play(Script, out output);
+        }
+
+        [OneTimeTearDown]
+        public void Stop() { run.Dispose(); }
+
+        // J37: Help opens over Options and closes; Tutorial loads the run tutorial, which ends in the Menu.
+        [Test]
+        public void HelpAndTutorial()
+        {
+            StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonHelp.*/DialogChild/PanelDialog\(Clone\)/DialogChild \[Help\]\n.*> tap DialogChild/ButtonLog", output);
+            StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonTutorial.*\[Scene\] Loading Tutorial.*> tap ButtonSkip.*\[Scene\] Loading Menu", output);
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
+            Assert.That(exit, Is.EqualTo(0), output);
+        }
+
+        // J20: the play log shows the run just recorded (distance in tenths, plays, medals, high score)
+        // and the player ID; Buy shows the paid and free coins; Buy leads back to Options.
+        [Test]
+        public void LogAndBuy()
+        {
+            var finish = Regex.Match(run.ServerLog, @"run finished player 1: point (\d+) distance (\d+) exp \+\d+ medal \+(\d+)");
+            Assert.That(finish.Success, run.ServerLog);
+            int distance = int.Parse(finish.Groups[2].Value);
+            string log = Regex.Match(output, @"(?s)> tap DialogChild/ButtonLog.*?\[Log\]").Value;
+            foreach (var shown in new[] { "List1/MileageInteger: \"" + distance / 10, "List1/MileageDecimal: \"" + distance % 10, "List3/PlayCount: \"1\"",
+                "List4/MedalAmount: \"" + finish.Groups[3].Value + "\"", "Record/RecordPoint: \"" + finish.Groups[1].Value + "\"", "List6/LabelCode: \"1\"" })
+                Assert.That(log, Does.Contain(shown), log);
+            StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonBuy.*Coin/PurchaseAmount: ""0"".*Coin/GiveAmount: ""10"".*\[Buy TapjoyOfferWall\].*> tap DialogChild/ButtonOption.*/DialogChild \[Option\]\s+\[Player\] > tap DialogChild/ButtonTutorial", output);
+        }
+    }
+
+    // J38: the player switches to Spanish from Options; the game restarts from Title in Spanish (the
+    // server's dictionary for it), then switches back to English.
+    [TestFixture]
+    public class LanguageJobTests
+    {
+        JobRun run;
+        string output;
+        int exit;
+
+        const string Switch = @"
+tap PanelLeft/GridMenu/ButtonOption MenuController.OnClickOption
+wait object DialogChild/ButtonL10n
+show DialogChild/ButtonL10n/Version
+tap DialogChild/ButtonL10n/langButton
+wait object BG/LanguageButton/{0}
+tap BG/LanguageButton/{0}
+wait object BG/ButtonOk
+show DialogChild
+tap BG/ButtonOk
+wait log Loading Title
+wait scene Menu
+wait log friend/Inquiry
+wait 3
+";
+
+        [OneTimeSetUp]
+        public void Play()
+        {
+            run = new JobRun();
+            run.Register();
+            exit = run.Play(MenuScripts.FirstMenu + Switch.Replace("{0}", "EspanolBtn") + Switch.Replace("{0}", "EnglishBtn") + @"
+tap PanelLeft/GridMenu/ButtonOption MenuController.OnClickOption
+wait object DialogChild/ButtonL10n
+show DialogChild/ButtonL10n/Version
+", out output);
+        }
+
+        [OneTimeTearDown]
+        public void Stop() { run.Dispose(); }
+
+        [Test]
+        public void SwitchToSpanishAndBack()
+        {
+            StringAssert.IsMatch(@"(?s)caption: ""Current version:"".*> tap BG/LanguageButton/EspanolBtn.*innerBG/Label: ""\*¡Dale a .*> tap BG/ButtonOk.*\[Scene\] Loading Title.*user/login\?.*\[Scene\] Loading Menu"
+                + @".*caption: ""Versión actual:"".*> tap BG/LanguageButton/EnglishBtn.*innerBG/Label: ""\*Tap .*\[Scene\] Loading Title.*caption: ""Current version:""", output);
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
+            Assert.That(exit, Is.EqualTo(0), output);
+        }
+    }
+
+    // J39 with two devices against one server: Shin's device shows a migration code; on Masao's
+    // device a wrong code is refused, Shin's code shows Shin and takes the data over, and the game
+    // restarts as Shin; Shin's old device is then refused and starts as a new device.
+    [TestFixture]
+    public class DataMigrationJobTests
+    {
+        JobRun run;
+        string code, output, entering, old;
+        int outputExit, enteringExit, oldExit;
+
+        const string Migration = MenuScripts.FirstMenu + @"
+tap PanelLeft/GridMenu/ButtonOption MenuController.OnClickOption
+wait object DialogChild/ButtonL10n
+tap DialogChild/ButtonL10n/migraButton
+wait object BG/inner/Btn/OutputButton
+";
+
+        const string Output = Migration + @"
+tap BG/inner/Btn/OutputButton
+wait log option/get_authorization_code
+wait 1
+show DialogChild
+";
+
+        const string Enter = Migration + @"
+tap BG/inner/Btn/InputButton
+wait object BG/inner/Code/Input
+type BG/inner/Code/Input 12345678
+tap BG/Btn/BtnOK
+wait log option/enter_authorization_code
+wait 1
+show DialogChild
+tap BG/BtnOK
+wait 1
+tap BG/inner/Btn/InputButton
+wait object BG/inner/Code/Input
+type BG/inner/Code/Input {0}
+tap BG/Btn/BtnOK
+wait log option/enter_authorization_code
+wait 1
+show DialogChild
+tap BG/Btn/BtnOK
+wait log Loading Title
+wait scene Menu
+wait log friend/Inquiry
+wait 1
+show PanelMenu/ViewCharacter
+";
+
+        const string Old = @"
+wait log language/get_language_data
+wait object DialogChild
+tap DialogChild/ButtonOk ErrorBase.OnClickClose
+wait scene UserRegist
+";
+
+        [OneTimeSetUp]
+        public void Play()
+        {
+            run = new JobRun();
+            run.Register();
+            run.Register("Masao", run.SecondDevice);
+            outputExit = run.Play(Output, out output);
+            code = Regex.Match(output, @"Code/LabelCode: ""(\d{8})""").Groups[1].Value;
+            enteringExit = run.Play(Enter.Replace("{0}", code), out entering, run.SecondDevice);
+            oldExit = run.Play(Old, out old);
+        }
+
+        [OneTimeTearDown]
+        public void Stop() { run.Dispose(); }
+
+        // The code is Shin's for a day.
+        [Test]
+        public void CodeIsShown()
+        {
+            Assert.That(run.ServerLog, Does.Contain("player 1 migration code " + code));
+            StringAssert.IsMatch(@"Time/Label: ""あと (1日0時間|23時間59分) 有効""", output);
+            Assert.That(outputExit, Is.EqualTo(0), output);
+        }
+
+        // A wrong code is refused with the game's message; Shin's code shows Shin and moves Shin to
+        // Masao's device, which logs in as Shin.
+        [Test]
+        public void CodeMovesDataToOtherDevice()
+        {
+            StringAssert.IsMatch(@"(?s)> type BG/inner/Code/Input 12345678.*Label1: ""そのひきつぎコードは存在しないか、.*\[DataMigrationFalse\]", entering);
+            StringAssert.IsMatch(@"(?s)> type BG/inner/Code/Input \d{8}.*Label1: ""このデータをひきつぎますか？"".*friendListObj\(Clone\)/Nickname: ""Shin"".*\[DataMigrationResult\]", entering);
+            StringAssert.IsMatch(@"(?s)option/enter_authorization_code player=2 failed=32211.*option/enter_authorization_code player=2 failed=0.*player 1 moved to another device.*option/transfer_user player=2 failed=0.*user/login player=1 failed=0", run.ServerLog);
+            StringAssert.IsMatch(@"(?s)option/transfer_user.*\[Scene\] Loading Title.*\[Scene\] Loading Menu.*LabelUserName: ""Shin""", entering);
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", entering);
+            Assert.That(enteringExit, Is.EqualTo(0), entering);
+        }
+
+        // The old device is refused (failed 10), forgets its player and goes to registration.
+        [Test]
+        public void OldDeviceIsRefused()
+        {
+            StringAssert.IsMatch(@"(?s)player 1 moved to another device.*language/get_language_data player=1 failed=10.*user/get_login_strat_data player=0 failed=4", run.ServerLog);
+            StringAssert.IsMatch(@"end: scene UserRegist, .* 0 errors", old);
+            Assert.That(oldExit, Is.EqualTo(0), old);
+        }
+    }
+
+    // J41 in a debug build: the Menu keeps its debug link, the debug menu adds 10000 medals on the
+    // server (debug/update) and the game restarts with them.
+    [TestFixture]
+    public class DebugMenuJobTests
+    {
+        JobRun run;
+        string output;
+        int exit;
+
+        const string Script = MenuScripts.FirstMenu + @"
+show PanelTop/StatusGold
+tap PanelMenu/DebugLink
+wait object DialogChild/Medal/Button5
+tap DialogChild/Medal/Button5
+wait log Loading Title
+wait scene Menu
+wait log friend/Inquiry
+wait 1
+show PanelTop/StatusGold
+";
+
+        [OneTimeSetUp]
+        public void Play()
+        {
+            run = new JobRun { DebugBuild = true };
+            run.Register();
+            exit = run.Play(Script, out output);
+        }
+
+        [OneTimeTearDown]
+        public void Stop() { run.Dispose(); }
+
+        [Test]
+        public void AddsMedals()
+        {
+            StringAssert.IsMatch(@"(?s)LabelMedal: ""1000"".*> tap DialogChild/Medal/Button5.*debug/update\?player_id=1 -> 200.*\[Scene\] Loading Title.*\[Scene\] Loading Menu.*LabelMedal: ""11000""", output);
+            Assert.That(run.ServerLog, Does.Contain("debug add_medal_plus_10000 player 1: level 1 hp 5 medal 11000"));
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
+            Assert.That(exit, Is.EqualTo(0), output);
+        }
+    }
+}
