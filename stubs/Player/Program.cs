@@ -430,7 +430,15 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Battle"] = UI + "BattleSceneController : BattleSceneController\n",
 		["BattleResult"] = UI + "BattleResult : BattleResultList GaraponController GaraponScript\n",
 		["Gacha"] = UI + "GachaController : GachaController GachaApiController\n",
-		["Marathon"] = UI + "MarathonController : MarathonController MarathonStartRun\n",
+		// J31: the canvases MarathonController instantiates are prefabs (kept under an inactive holder)
+		["Marathon"] = UI + @"
+!Prefabs
+Prefabs/canvasMainTitle : MarathonMainTitle
+Prefabs/canvasMainRanking : MarathonMainRanking
+Prefabs/canvasCosplayRecommend : MarathonCosplayRecommend
+Prefabs/canvasStartRun : MarathonStartRun
+MarathonController : MarathonController
+",
 		["EventUfo"] = UI + "GalaxySceneController : GalaxySceneController GalaxyPanelMain\n",
 		["Tapjoy"] = "",
 	};
@@ -473,6 +481,20 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
 		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
 		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
+		// J31 marathon, J26 event missions, J25 league results
+		["Prefab/NGUI/MenuMarathon"] = " : MenuMarathon",
+		["Prefabs/Dialog/RunDialog/MarathonResult"] = " : MarathonResult",
+		["Prefabs/Dialog/RunDialog/MarathonDailyChallenge"] = " : MarathonDailyChallenge",
+		["Prefabs/Dialog/EventMission/EventMissionTop2"] = " : EventMissionTop2",
+		["Prefabs/Dialog/RunDialog/EventMissionClear"] = " : EventMissionClearController",
+		["Prefabs/Dialog/RunDialog/EventMissionScore"] = " : EventMissionScoreController",
+		["Player/Placeholder/EventMissionTop2.characterTabBasePrefab"] = " : CharacterTabNormal\nmissioinCharaYard : MissionCharacterYard mChar=1",
+		["Player/Placeholder/EventMissionClearController.missionCategoryPrefab"] = " : EventMissionCategoryList mChar=1",
+		["Prefabs/SceneLoadAnimation/Character0"] = " : ELSARIA.UWSpriteAnimation sprites=1",
+		["Prefabs/SceneLoadAnimation/Character1"] = " : ELSARIA.UWSpriteAnimation sprites=1",
+		["Prefabs/SceneLoadAnimation/Character2"] = " : ELSARIA.UWSpriteAnimation sprites=1",
+		["Prefabs/SceneLoadAnimation/Character3"] = " : ELSARIA.UWSpriteAnimation sprites=1",
+		["Prefabs/SceneLoadAnimation/Character4"] = " : ELSARIA.UWSpriteAnimation sprites=1",
 	};
 
 	// Missing prefabs load as placeholders (kept by Resources); this gives them the objects above.
@@ -506,13 +528,14 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		var f = c.GetType().GetField(name);
 		var p = f == null ? c.GetType().GetProperty(name) : null;
 		var t = f != null ? f.FieldType : p.PropertyType;
+		var e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 		object v;
-		if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
+		if (e != null && typeof(Object).IsAssignableFrom(e))
 		{
-			// name=N for an array of assets (e.g. digit sprites): N blank assets
-			var a = Array.CreateInstance(t.GetElementType(), int.Parse(text));
-			for (int i = 0; i < a.Length; i++) a.SetValue(Resources.Load("Player/Placeholder/" + c.GetType().Name + "." + name + i, t.GetElementType()), i);
-			v = a;
+			// name=N for an array or list of assets (e.g. digit sprites, atlases): N blank assets
+			var a = Array.CreateInstance(e, int.Parse(text));
+			for (int i = 0; i < a.Length; i++) a.SetValue(Resources.Load("Player/Placeholder/" + c.GetType().Name + "." + name + i, e), i);
+			v = t.IsArray ? a : Activator.CreateInstance(t, a);
 		}
 		else v = t.IsEnum ? Enum.Parse(t, text) : Convert.ChangeType(text, t, System.Globalization.CultureInfo.InvariantCulture);
 		if (f != null) f.SetValue(c, v); else p.SetValue(c, v, null);

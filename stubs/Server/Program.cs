@@ -29,6 +29,10 @@ public static partial class Program
 		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed (J23)
 		public int pushOk = 1;                          // push notices wanted (J37)
 		public long runKey;                             // onetime_key of the run under way (J10)
+		public List<Run> runs = new List<Run>();        // the runs registered (J25 league weeks, J31 marathon)
+		public DateTime leagueResultWeek;               // the league week whose result was sent (J25)
+		public Dictionary<string, int> missionCounts = new Dictionary<string, int>();  // event-mission counts by run_finish field (J26)
+		public int missionEvent;                        // the event (yyyyMM) of those counts (J26)
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
@@ -274,6 +278,14 @@ public static partial class Program
 		case "scene/gacha/type_exec":
 			return GachaExec(p, req);
 		}
+		// J31 marathon
+		switch (endpoint)
+		{
+		case "scene/marathon/start":
+			return MarathonStart(p);
+		case "scene/marathon/end":
+			return Ok();
+		}
 		// J28 supporters
 		switch (endpoint)
 		{
@@ -343,14 +355,13 @@ public static partial class Program
 	{
 		var reply = With(With(Ok(), Status(p)), "battle_enable", false, "gacha_pack_enable", false, "item", Owned(p.items, false));
 		// The weekly league room (J25) and today's daily missions (J26).
-		var start = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
-		var room = byId.Values.Where(f => League(f) == League(p)).OrderByDescending(f => f.hiPoint).ThenBy(f => f.id).ToList();
-		reply = With(reply, "user_league", League(p), "ranking", room.ToDictionary(f => f.id.ToString(), f => (object)With(Status(f),
-			"player_id", f.id, "nickname", f.nickname, "last_login_date", f.lastLogin.ToString("yyyy-MM-dd HH:mm:ss"), "league", League(f),
-			"rank", room.IndexOf(f) + 1, "start_at", start.ToString("yyyy-MM-dd HH:mm:ss"), "end_at", start.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss"))));
+		reply = With(reply, "user_league", League(p), "ranking", Ranking(p));
+		reply = With(reply, LeagueResult(p));
 		reply = With(reply, "mission_kind", "3", "current_mission_rank", 1, "mission_reset_time", "0:00",
 			"mission_reset_datetime", DateTime.Today.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"),
 			"mission_list", ((List<object>)data["daily_mission"]).Cast<Dictionary<string, object>>().ToDictionary(m => m["mission_rank"].ToString(), m => (object)With(new Dictionary<string, object>(m), "is_cleared", 0)));
+		reply = With(reply, EventMissionLogin(p));
+		reply = With(reply, MarathonLogin(p));
 		// The first check of a day hands out the next login_reward row into the present box.
 		if (p.lastBonus.Date != DateTime.Now.Date)
 		{
@@ -385,7 +396,9 @@ public static partial class Program
 		p.hp--;
 		p.runKey = new Random().Next(1, int.MaxValue);
 		Console.WriteLine("run started player {0}: hp {1}", p.id, p.hp);
-		return With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
+		var reply = With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
+		reply = With(reply, EventMissionRunStart(p));
+		return With(reply, MarathonRunStart(p));
 	}
 
 	// run/run_finish (J10): the run's score, distance, exp and medals are recorded once per onetime_key;
@@ -402,18 +415,24 @@ public static partial class Program
 		p.hiPoint = Math.Max(p.hiPoint, point);
 		p.hiDistance = Math.Max(p.hiDistance, distance);
 		p.hiMedal = Math.Max(p.hiMedal, medal);
+		var run = new Run { at = DateTime.Now, point = point, distance = distance };   // J25, J31
+		p.runs.Add(run);
 		var rank = Table("user_rank").Cast<Dictionary<string, object>>().Where(r => ToInt(r["need_exp"]) <= p.exp).OrderBy(r => ToInt(r["no"])).LastOrDefault();
 		if (rank != null) p.level = Math.Max(p.level, ToInt(rank["no"]));
 		Console.WriteLine("run finished player {0}: point {1} distance {2} exp +{3} medal +{4}, level {5}", p.id, point, distance, exp, medal, p.level);
 		var reply = With(With(Ok(), Status(p)), "prev_hi_point", prevHi.ToString(), "is_score_update", point > prevHi ? 1 : 0, "is_level_up", p.level > prevLevel ? 1 : 0);
 		if (p.level > prevLevel) reply["user_rank_new_record"] = rank;
-		return reply;
+		reply = With(reply, LeagueRunFinish(p, prevHi));
+		reply = With(reply, MarathonRunFinish(p, run));
+		return With(reply, EventMissionRunFinish(p, req));
 	}
 
-	// The league_base row with the highest hi_point the player's high score reaches.
-	static int League(Player p)
+	static int League(Player p) { return League(p.hiPoint); }
+
+	// The league_base row with the highest hi_point a high score reaches.
+	static int League(int hiPoint)
 	{
-		return Table("league_base").Cast<Dictionary<string, object>>().Where(l => ToInt(l["hi_point"]) <= p.hiPoint).Select(l => ToInt(l["id"])).DefaultIfEmpty(1).Max();
+		return Table("league_base").Cast<Dictionary<string, object>>().Where(l => ToInt(l["hi_point"]) <= hiPoint).Select(l => ToInt(l["id"])).DefaultIfEmpty(1).Max();
 	}
 
 	// The scalars user/info_get and user/login_check share, as strings (UserData casts them to string).
