@@ -4,17 +4,19 @@ using NUnit.Framework;
 
 namespace Game.Tests
 {
-    // J31: with the marathon on, two players run it from the Menu's marathon tab; the second, whose
-    // distance ties the first's, sees its new best, today's challenge reward and its rank in the
-    // Marathon scene and back in the Menu.
+    /// <summary>
+    /// J31: with the marathon on (GAME_SERVER_EVENTS=marathon), two players in turn enter it from the
+    /// Menu's marathon tab and run; each sees its new best and today's challenge reward, and back in
+    /// the Menu its distance and its rank among the two.
+    /// </summary>
     [TestFixture]
     public class MarathonJobTests
     {
         JobRun run;
-        string first, output;
+        string first, output, menu;
         int exit;
 
-        const string Script = MenuScripts.FirstMenu + @"
+        const string RunScript = MenuScripts.FirstMenu + @"
 show ViewMarathon
 tap ViewMarathon/MenuMarathon(Clone)/buttonMarathon
 wait scene Marathon
@@ -30,7 +32,9 @@ show MarathonResult(Clone)
 tap MarathonResult(Clone)/Button1 MarathonResult.OnClickButton1
 wait object MarathonDailyChallenge(Clone)
 show MarathonDailyChallenge(Clone)
-tap MarathonDailyChallenge(Clone)/Button1 MarathonDailyChallenge.OnClickButton1
+";
+
+        const string MenuScript = @"
 wait scene Menu
 wait log friend/Inquiry
 wait 2
@@ -42,9 +46,9 @@ show ViewMarathon
         {
             run = new JobRun("GAME_SERVER_EVENTS=marathon");
             run.Register("Masao", run.SecondDevice);
-            Assert.That(run.Play(Script, out first, run.SecondDevice), Is.EqualTo(0), first);
+            Assert.That(run.Play(RunScript, out first, run.SecondDevice), Is.EqualTo(0), first);
             run.Register();
-            exit = run.Play(Script, out output);
+            exit = run.Play(RunScript, out output) + run.Play(MenuScript, out menu);
         }
 
         [OneTimeTearDown]
@@ -53,13 +57,26 @@ show ViewMarathon
         [Test]
         public void Marathon_RunRegistersDistanceAndRank()
         {
-            TestContext.WriteLine(output);
-            Assert.That(exit, Is.EqualTo(0), output);
+            StringAssert.IsMatch(@"MenuMarathon\(Clone\)/textEventTitle: ""Kasukabe Marathon \d+/1\(.\)0:00まで""", output);
+            StringAssert.IsMatch(@"(?s)MenuMarathon\(Clone\)/textRankingNo: ""ランキング外"".*\[Scene\] Loading Marathon.*scene/marathon/start\?.*canvasMainRanking\(Clone\)/textDailyChallengeNextReward: "".*10m.*Medal 50枚.*> tap canvasStartRun\(Clone\)/buttonStartRun\s+\S+ tapped.*scene/marathon/end\?.*\[Scene\] Loading Game", output);
+            var finish = Regex.Match(run.ServerLog, @"marathon player 2: distance (\d+), best \1, rank ([12]), 1 daily challenges cleared");
+            Assert.That(finish.Success, run.ServerLog);
+            StringAssert.Contains("marathon player 1: distance", run.ServerLog);
+            string distance = finish.Groups[1].Value;
+            StringAssert.IsMatch(@"(?s)PreviousMaxDistance: ""0m"".*CurrentMaxDistance: """ + distance + @"m"".*TodaysMaxDistance: """ + distance + @"m"".*RewardList_0/Distance: ""10m"".*RewardList_0/Amount: ""50枚""", output);
+            StringAssert.Contains("textMaxDistance: \"" + distance + "m\"", menu);
+            StringAssert.Contains("textRankingNo: \"" + finish.Groups[2].Value + "位\"", menu);
+            StringAssert.Contains("textDailyChallengeNextReward: \"[ffd605]1,000m[-]", menu);
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", menu);
+            Assert.That(exit, Is.EqualTo(0), output + menu);
         }
     }
-}
-namespace Game.Tests
-{
+
+    /// <summary>
+    /// J26: with event missions on (GAME_SERVER_EVENTS=event_mission), a new player sees the month's
+    /// bingo sheets in place of the daily missions, runs, sees the mission the run cleared and the
+    /// counts by mission type, and back in the Menu one mission fewer open.
+    /// </summary>
     [TestFixture]
     public class EventMissionJobTests
     {
@@ -72,14 +89,12 @@ show PanelLeft/GridMenu
 tap GridMenu/Button2/Button2EventMission
 wait 2
 show DialogChild
-tree DialogChild
 tap DialogChild/BG/Button
 wait 1
 " + MenuScripts.StartRun + @"
 wait scene Game
 wait log run/run_finish
 wait object Result(Clone)
-show Result(Clone)
 tap Result(Clone)/Button1 ResultController.OnClickButton1
 wait object EventMissionClear(Clone)
 show EventMissionClear(Clone)
@@ -112,9 +127,85 @@ show DialogChild
         [Test]
         public void EventMissions_RunCountsProgress()
         {
-            TestContext.WriteLine(output);
-            TestContext.WriteLine(run.ServerLog);
+            StringAssert.IsMatch(@"(?s)Button2EventMission/Feed/Label: ""3"".*TabCharacter_1/Tab/LabelBingoCount: ""0/2"".*MissionCondition: ""Run 1 m in all."".*BG/Title/Sub/Label: ""Sweets Bingo"".*LabelInterval: ""期間：(\d+)/1 0:00 ～ \1/\d+ 23:59"".*dialog .*\[EventMissionTop2\]", output);
+            var counts = Regex.Match(run.ServerLog, @"event missions player 1: event_mission_distance (\d+), event_mission_medal (\d+); 1 cleared");
+            Assert.That(counts.Success, run.ServerLog);
+            StringAssert.IsMatch(@"(?s)EventMissionClear\(Clone\)/ScrollView/Grid/MissionList_110001/Status: ""1/2"".*MissionList_110002/MissionCondition: ""Run 1 m in all.""", output);
+            StringAssert.IsMatch(@"(?s)> show EventMissionScore\(Clone\).*missionScorePrefab\(Clone\)/Label: """ + counts.Groups[1].Value + @""".*missionScorePrefab\(Clone\)/Label: """ + counts.Groups[2].Value + @"""", output);
+            string after = output.Substring(output.LastIndexOf("[Scene] Loading Menu"));
+            StringAssert.IsMatch(@"(?s)Button2EventMission/Feed/Label: ""2"".*TabCharacter_1/Tab/LabelBingoCount: ""\[ffcc33\]1/2 リーチ""", after);
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
             Assert.That(exit, Is.EqualTo(0), output);
+        }
+    }
+
+    /// <summary>
+    /// J25 with league weeks of a few seconds (GAME_SERVER_LEAGUE_WEEK): a player's run moves it past
+    /// the other player of its room (RankingUp); once the week has closed, its next visit to the Menu
+    /// shows the week's result with the prize, the room's list and the next week's league, and the
+    /// prize is in the present box.
+    /// </summary>
+    [TestFixture]
+    public class LeagueResultJobTests
+    {
+        const int WeekSeconds = 3;
+        JobRun run;
+        string week, output;
+        int exit;
+
+        const string WeekScript = MenuScripts.FirstMenu + MenuScripts.StartRun + @"
+wait scene Game
+wait log run/run_finish
+wait object Result(Clone)
+tap Result(Clone)/Button1 ResultController.OnClickButton1
+wait object RankingUp(Clone)
+show RankingUp(Clone)
+";
+
+        const string ResultScript = @"
+wait scene Menu
+wait log friend/Inquiry
+wait object DialogChild/next_l
+show DialogChild
+tap DialogChild/next_l
+wait object DialogChild/ButtonClose
+show DialogChild
+tap DialogChild/ButtonClose
+wait object DialogChild/ButtonOK
+show DialogChild
+tap DialogChild/ButtonOK
+wait 3
+tap PanelLeft/GridMenu/Button3Present MenuController.OnClickPresent
+wait object ButtonReceive
+show DialogChild
+";
+
+        [OneTimeSetUp]
+        public void Play()
+        {
+            run = new JobRun("GAME_SERVER_LEAGUE_WEEK=" + WeekSeconds);
+            run.Register("Masao", run.SecondDevice);
+            run.Register();
+            exit = run.Play(WeekScript, out week);
+            Thread.Sleep(WeekSeconds * 1000 + 500);
+            exit += run.Play(ResultScript, out output);
+        }
+
+        [OneTimeTearDown]
+        public void Stop() { run.Dispose(); }
+
+        [Test]
+        public void League_ClosedWeekShowsResultAndPrize()
+        {
+            StringAssert.IsMatch(@"(?s)RankingUp\(Clone\)/BG/Label: ""ランキングが2位から1位にあがったゾ！"".*RankingAfter/RankingList/Nickname: ""Shin"".*RankingAfterNext/RankingList/Nickname: ""Masao""", week);
+            StringAssert.Contains("league room player 2: rank 2 -> 1", run.ServerLog);
+            string point = Regex.Match(run.ServerLog, @"run finished player 2: point (\d+)").Groups[1].Value;
+            StringAssert.IsMatch(@"league result player 2: week of [-\d: ]+, league 1, rank 1 of 1, 1 prizes", run.ServerLog);
+            StringAssert.IsMatch(@"(?s)Reward/Grid/Reward1/list/LabelAmount: ""300"".*BG/Inner/1001_Friend/Nickname: ""Shin"".*BG/Inner/1001_Friend/HighPoint: """ + point + @""".*dialog .*\[RankingResult\]", output);
+            StringAssert.IsMatch(@"(?s)BG/ScrollView/Grid/1001_Friend/Nickname: ""Shin"".*BG/Name: ""Bronze"".*dialog .*\[RankingResultList\].*ClassBG/Name: ""Bronze"".*dialog .*\[RankingStart\]", output);
+            StringAssert.IsMatch(@"presentListPrefab\(Clone\)/Label1: ""League prize, rank 1""", output);
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
+            Assert.That(exit, Is.EqualTo(0), week + output);
         }
     }
 }

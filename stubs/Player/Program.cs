@@ -490,6 +490,7 @@ MarathonController : MarathonController
 		["Prefabs/Dialog/RunDialog/EventMissionScore"] = " : EventMissionScoreController",
 		["Player/Placeholder/EventMissionTop2.characterTabBasePrefab"] = " : CharacterTabNormal\nmissioinCharaYard : MissionCharacterYard mChar=1",
 		["Player/Placeholder/EventMissionClearController.missionCategoryPrefab"] = " : EventMissionCategoryList mChar=1",
+		["Prefabs/Dialog/RunDialog/RankingUp"] = " : RankingUpController",
 		["Prefabs/SceneLoadAnimation/Character0"] = " : ELSARIA.UWSpriteAnimation sprites=1",
 		["Prefabs/SceneLoadAnimation/Character1"] = " : ELSARIA.UWSpriteAnimation sprites=1",
 		["Prefabs/SceneLoadAnimation/Character2"] = " : ELSARIA.UWSpriteAnimation sprites=1",

@@ -73,7 +73,7 @@ public static partial class Program
 		var before = missions.Where(m => Cleared(p, m)).ToList();
 		var bingoBefore = EventMissionList("categories").Where(c => Bingo(p, c)).Select(c => c["category_id"]).ToList();
 		foreach (var field in missions.Select(m => m["field"].ToString()).Distinct())
-			p.missionCounts[field] = MissionCount(p, missions.First(m => m["field"].ToString() == field)) + ToInt(Field(req, field) == "" ? "0" : Field(req, field));
+			p.missionCounts[field] = MissionCount(p, missions.First(m => m["field"].ToString() == field)) + ToInt(req[field]);
 		var cleared = missions.Where(m => Cleared(p, m) && !before.Contains(m)).ToList();
 		Func<Dictionary<string, object>, bool> newBingo = c => Bingo(p, c) && !bingoBefore.Contains(c["category_id"]);
 		foreach (var m in cleared) AddPresent(p, m["item_id"], m["item_num"], "Event mission: " + m["condition"]);

@@ -71,6 +71,8 @@ public static partial class Program
 		p.hiPoint = prevHi;
 		int before = Room(p).IndexOf(p), league = League(p);
 		p.hiPoint = hi;
-		return league == League(p) && Room(p).IndexOf(p) < before ? With(new Dictionary<string, object>(), "ranking", Ranking(p)) : new Dictionary<string, object>();
+		if (league != League(p) || Room(p).IndexOf(p) >= before) return new Dictionary<string, object>();
+		Console.WriteLine("league room player {0}: rank {1} -> {2}", p.id, before + 1, Room(p).IndexOf(p) + 1);
+		return With(new Dictionary<string, object>(), "ranking", Ranking(p));
 	}
 }

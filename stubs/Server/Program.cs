@@ -130,7 +130,8 @@ public static partial class Program
 
 	static string Encode(Dictionary<string, object> reply)
 	{
-		var json = Json.Encode(reply);
+		// Newtonsoft keeps the reply's key order (a ranking map is in rank order), which Json.Encode sorts.
+		var json = Newtonsoft.Json.JsonConvert.SerializeObject(reply);
 		// Spaces up to the 32-byte block keep the zero padding away from the client's JSON parser.
 		json += new string(' ', (32 - Encoding.UTF8.GetByteCount(json) % 32) % 32);
 		var iv = Config.Get("AES", "Iv");
