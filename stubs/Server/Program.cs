@@ -29,6 +29,18 @@ public static partial class Program
 		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed (J23)
 		public int pushOk = 1;                          // push notices wanted (J37)
 		public long runKey;                             // onetime_key of the run under way (J10)
+		public DateTime registered = DateTime.Now;      // the newcomer bonus's days and the starter sets' periods count from here (J9, J19)
+		public int battleCount;                         // battles played (#13's, J12); the battle bonus reads it (J9)
+		public int battleBonusAt;                       // battle_count of the last battle bonus granted (J9)
+		public List<int> packageDeals = new List<int>(); // starter sets bought (J19)
+		public DateTime videoDay;                       // the day of the video views counted (J33)
+		public int videoViews, runVideoViews;           // the day's views of the Menu's and the run's video (J33)
+		public Bargain bargain = new Bargain();         // bargain points, counts and boxes (J15)
+		public long authCodeEnd;                        // when the migration code in authCode runs out (J39)
+		public List<Run> runs = new List<Run>();        // the runs registered (J25 league weeks, J31 marathon)
+		public DateTime leagueResultWeek;               // the league week whose result was sent (J25)
+		public Dictionary<string, int> missionCounts = new Dictionary<string, int>();  // event-mission counts by run_finish field (J26)
+		public int missionEvent;                        // the event (yyyyMM) of those counts (J26)
 		public int mutated;                             // 1 once the player has mutated in a run (J29)
 		public bool mutatedOpen;                        // the transform mode's opening not yet announced (J29)
 		public HashSet<int> yellSeats = new HashSet<int>();   // yell seats released with coins (J30)
@@ -83,6 +95,12 @@ public static partial class Program
 			if (row == null) { ctx.Response.StatusCode = 404; return; }
 			body = Placeholder(ToInt(row["checksum_android"]));
 		}
+		else if (ctx.Request.HttpMethod == "GET")
+		{
+			// The pages of the notices, the comeback reward and the starter sets (J8, J9, J19).
+			if ((body = Page(path, ctx.Request.QueryString)) == null) { ctx.Response.StatusCode = 404; return; }
+			ctx.Response.ContentType = "text/html";
+		}
 		else
 		{
 			var form = ParseForm(new StreamReader(ctx.Request.InputStream).ReadToEnd());
@@ -130,7 +148,8 @@ public static partial class Program
 
 	static string Encode(Dictionary<string, object> reply)
 	{
-		var json = Json.Encode(reply);
+		// Newtonsoft keeps the reply's key order (a ranking map is in rank order), which Json.Encode sorts.
+		var json = Newtonsoft.Json.JsonConvert.SerializeObject(reply);
 		// Spaces up to the 32-byte block keep the zero padding away from the client's JSON parser.
 		json += new string(' ', (32 - Encoding.UTF8.GetByteCount(json) % 32) % 32);
 		var iv = Config.Get("AES", "Iv");
@@ -152,7 +171,10 @@ public static partial class Program
 		var auth = Field(req, "check_auth_code");
 		// get_login_strat_data is the call that hands the code out, so it is not checked.
 		if (p != null && auth != "" && auth != p.authCode && endpoint != "user/get_login_strat_data")
+		{
+			if (p.uuid != uuid) byUuid.Remove(uuid);   // J39: the device the data left is told once, then is a new device
 			return Fail(10, "this device's data was moved to another device");
+		}
 
 		switch (endpoint)
 		{
@@ -189,6 +211,16 @@ public static partial class Program
 			return Ok();
 		}
 
+		// J39 data migration (the entering device may be a new one)
+		switch (endpoint)
+		{
+		case "option/get_authorization_code":
+			return p == null ? Fail(4, "unknown device") : GetAuthCode(p);
+		case "option/enter_authorization_code":
+		case "option/transfer_user":
+			return EnterAuthCode(p, uuid, req, endpoint == "option/transfer_user");
+		}
+
 		// Everything below belongs to a registered device.
 		if (p == null) return Fail(4, "unknown device");
 		switch (endpoint)
@@ -208,7 +240,7 @@ public static partial class Program
 				"ralbenor_id", null, "card", Owned(p.cards, true), "character", Owned(p.supporters, true), "item", Owned(p.items, false), "adult_character", Adults(p));
 		case "user/login_check":
 			if (ToInt(req["master_version"]) != ToInt(data["master_version"])) return Fail(7, "master data updated");
-			return LoginCheck(p);
+			return With(LoginCheck(p), Notices(req));   // J8 notices
 		case "master/server":
 			return ToInt(req["master_version"]) != ToInt(data["master_version"]) ? Fail(7, "master data updated") : Ok();
 		case "present/inquiry":
@@ -244,7 +276,7 @@ public static partial class Program
 			Console.WriteLine("player {0} push {1}", p.id, p.pushOk);
 			return Ok();
 		case "user/package_deal":
-			return Ok();   // no offer on sale
+			return With(Ok(), PackageDeal(p));   // J19
 		case "user/check_over_date":
 			return p.lastLogin.Date != DateTime.Now.Date ? Fail(11, "the date has changed") : Ok();
 		case "user/equip_update":
@@ -268,15 +300,21 @@ public static partial class Program
 		case "maintenance/status":
 			return With(Ok(), "message", "");   // the store is open
 		case "user/coin_addition":
-			return Ok();   // no coin bonus campaign
-		case "video/start":
-			return With(Ok(), "video_ad_enable", 0, "video_ad_limit", 0, "video_ads_list", new List<object>());
+			return With(Ok(), CoinAddition());   // J19
 		case "history/consume_coin":
 			return ConsumeCoin(p, ToInt(req["id"]));
 		case "scene/gacha/start":
 			return With(Ok(), GachaDatas(p));
 		case "scene/gacha/type_exec":
 			return GachaExec(p, req);
+		}
+		// J31 marathon
+		switch (endpoint)
+		{
+		case "scene/marathon/start":
+			return MarathonStart(p);
+		case "scene/marathon/end":
+			return Ok();
 		}
 		// J28 supporters
 		switch (endpoint)
@@ -300,6 +338,40 @@ public static partial class Program
 			return Mutate(p, ToInt(req["kind"]));
 		case "history/consume_coin_yell_seat":
 			return YellSeatRelease(p, Field(req, "condition"));
+		}
+		// J19 starter set
+		switch (endpoint)
+		{
+		case "history/package_deal":
+			return BuyPackageDeal(p, ToInt(req["id"]));
+		}
+		// J33 video rewards
+		switch (endpoint)
+		{
+		case "video/start":
+		case "video/info":
+		case "video/result":
+		case "video/run_watch_info":
+		case "video/run_watch_complete":
+			return VideoAnswer(p, endpoint, req);
+		}
+		// J15 bargain
+		switch (endpoint)
+		{
+		case "bargain/condition2":
+			return With(Ok(), BargainFields(p));
+		case "bargain/gacha":
+			return BargainDraw(p, Field(req, "type"), ToInt(req["num"]));
+		case "bargain/score_message":
+			return With(Ok(), BargainEarn(p, BargainShare));
+		case "gacha/gacha_data":
+			return Ok();
+		}
+		// J41 debug menus
+		switch (endpoint)
+		{
+		case "debug/update":
+			return DebugUpdate(p, Field(req, "ptn"), req["params"] as Dictionary<string, object> ?? new Dictionary<string, object>());
 		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
 	}
@@ -381,15 +453,16 @@ public static partial class Program
 	static Dictionary<string, object> LoginCheck(Player p)
 	{
 		var reply = With(With(Ok(), Status(p)), "battle_enable", false, "gacha_pack_enable", false, "item", Owned(p.items, false));
+		reply = With(reply, VideoStatus(p));
 		// The weekly league room (J25) and today's daily missions (J26).
-		var start = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
-		var room = byId.Values.Where(f => League(f) == League(p)).OrderByDescending(f => f.hiPoint).ThenBy(f => f.id).ToList();
-		reply = With(reply, "user_league", League(p), "ranking", room.ToDictionary(f => f.id.ToString(), f => (object)With(Status(f),
-			"player_id", f.id, "nickname", f.nickname, "last_login_date", f.lastLogin.ToString("yyyy-MM-dd HH:mm:ss"), "league", League(f),
-			"rank", room.IndexOf(f) + 1, "start_at", start.ToString("yyyy-MM-dd HH:mm:ss"), "end_at", start.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss"))));
+		reply = With(reply, "user_league", League(p), "ranking", Ranking(p));
+		reply = With(reply, LeagueResult(p));
 		reply = With(reply, "mission_kind", "3", "current_mission_rank", 1, "mission_reset_time", "0:00",
 			"mission_reset_datetime", DateTime.Today.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"),
 			"mission_list", ((List<object>)data["daily_mission"]).Cast<Dictionary<string, object>>().ToDictionary(m => m["mission_rank"].ToString(), m => (object)With(new Dictionary<string, object>(m), "is_cleared", 0)));
+		reply = With(reply, OpeningBonuses(p));   // J9 comeback, newcomer, battle and weekday bonuses; J19 starter set, coin campaign
+		reply = With(reply, EventMissionLogin(p));
+		reply = With(reply, MarathonLogin(p));
 		// The first check of a day hands out the next login_reward row into the present box.
 		if (p.lastBonus.Date != DateTime.Now.Date)
 		{
@@ -404,6 +477,7 @@ public static partial class Program
 				reply["login_bonus"] = new List<object> { new Dictionary<string, object> { { "number", r["number"] } } };
 			}
 		}
+		reply = With(reply, BargainLogin(p));
 		reply = With(reply, MutateLogin(p));   // J29
 		reply = With(reply, YellSeats(p));     // J30
 		return reply;
@@ -428,7 +502,8 @@ public static partial class Program
 		Console.WriteLine("run started player {0}: hp {1}", p.id, p.hp);
 		var reply = With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
 		reply = With(reply, MutateRunStart(p));   // J29
-		return reply;
+		reply = With(reply, EventMissionRunStart(p));
+		return With(reply, MarathonRunStart(p));
 	}
 
 	// run/run_finish (J10): the run's score, distance, exp and medals are recorded once per onetime_key;
@@ -445,18 +520,26 @@ public static partial class Program
 		p.hiPoint = Math.Max(p.hiPoint, point);
 		p.hiDistance = Math.Max(p.hiDistance, distance);
 		p.hiMedal = Math.Max(p.hiMedal, medal);
+		var run = new Run { at = DateTime.Now, point = point, distance = distance };   // J25, J31
+		p.runs.Add(run);
 		var rank = Table("user_rank").Cast<Dictionary<string, object>>().Where(r => ToInt(r["need_exp"]) <= p.exp).OrderBy(r => ToInt(r["no"])).LastOrDefault();
 		if (rank != null) p.level = Math.Max(p.level, ToInt(rank["no"]));
 		Console.WriteLine("run finished player {0}: point {1} distance {2} exp +{3} medal +{4}, level {5}", p.id, point, distance, exp, medal, p.level);
 		var reply = With(With(Ok(), Status(p)), "prev_hi_point", prevHi.ToString(), "is_score_update", point > prevHi ? 1 : 0, "is_level_up", p.level > prevLevel ? 1 : 0);
 		if (p.level > prevLevel) reply["user_rank_new_record"] = rank;
-		return reply;
+		reply = With(reply, RunVideo(p));
+		reply = With(reply, BargainEarn(p, BargainRun));
+		reply = With(reply, LeagueRunFinish(p, prevHi));
+		reply = With(reply, MarathonRunFinish(p, run));
+		return With(reply, EventMissionRunFinish(p, req));
 	}
 
-	// The league_base row with the highest hi_point the player's high score reaches.
-	static int League(Player p)
+	static int League(Player p) { return League(p.hiPoint); }
+
+	// The league_base row with the highest hi_point a high score reaches.
+	static int League(int hiPoint)
 	{
-		return Table("league_base").Cast<Dictionary<string, object>>().Where(l => ToInt(l["hi_point"]) <= p.hiPoint).Select(l => ToInt(l["id"])).DefaultIfEmpty(1).Max();
+		return Table("league_base").Cast<Dictionary<string, object>>().Where(l => ToInt(l["hi_point"]) <= hiPoint).Select(l => ToInt(l["id"])).DefaultIfEmpty(1).Max();
 	}
 
 	// The scalars user/info_get and user/login_check share, as strings (UserData casts them to string).
@@ -551,18 +634,26 @@ public static partial class Program
 	{
 		var present = p.presents.FirstOrDefault(x => ToInt(x["id"]) == presentId);
 		if (present == null) return Fail(32303, "present not found");
-		int item = ToInt(present["item_id"]), num = ToInt(present["item_num"]), have;
+		int item = ToInt(present["item_id"]), num = ToInt(present["item_num"]);
+		if (!Grant(p, item, num)) return Fail(1, "the stand-in keeps no item " + item);
+		p.presents.Remove(present);
+		Console.WriteLine("player {0} received present {1}: {2} x{3}", p.id, presentId, item, num);
+		return With(With(Ok(), Status(p)), "coin_give", p.coinGive.ToString(), "coin_purchase", p.coinPurchase.ToString(),
+			"coin_sum", (p.coinPurchase + p.coinGive).ToString(), "card", Owned(p.cards, true), "item", Owned(p.items, false), "adult_character", new List<object>());
+	}
+
+	// An item to the player by its id (cards, bags, coins, medals, run items); false for one the stand-in keeps not.
+	static bool Grant(Player p, int item, int num)
+	{
+		int have;
 		if (item > 100000 && item <= 300000) { p.cards.TryGetValue(item - 100000, out have); p.cards[item - 100000] = have + num; }
 		else if (item == 1001) p.hp += num;
 		else if (item == 2001) p.coinGive += num;
 		else if (item == 2002) p.coinPurchase += num;
 		else if (item == 3001) p.medal += num;
 		else if (item == 4001 || item == 4002) { p.items.TryGetValue(item, out have); p.items[item] = have + num; }
-		else return Fail(1, "the stand-in keeps no item " + item);
-		p.presents.Remove(present);
-		Console.WriteLine("player {0} received present {1}: {2} x{3}", p.id, presentId, item, num);
-		return With(With(Ok(), Status(p)), "coin_give", p.coinGive.ToString(), "coin_purchase", p.coinPurchase.ToString(),
-			"coin_sum", (p.coinPurchase + p.coinGive).ToString(), "card", Owned(p.cards, true), "item", Owned(p.items, false), "adult_character", new List<object>());
+		else return false;
+		return true;
 	}
 
 	static Dictionary<string, object> Coins(Player p)
@@ -652,7 +743,7 @@ public static partial class Program
 			prizes.Add(new Dictionary<string, object> { { "cosplayId", card }, { "level", level }, { "levelAfter", level + 1 }, { "isNew", level == 0 }, { "rare", cosplay["rare"] } });
 			Console.WriteLine("player {0} drew card {1} (lv {2} -> {3}) from gacha {4}; {5} medals, {6} coins left", p.id, card, level, level + 1, row["id"], p.medal, p.coinGive + p.coinPurchase);
 		}
-		return With(With(Ok(), Coins(p)), "gachaUserDatas", GachaDatas(p), "gachaResultPrizes", prizes, "cardAll", Owned(p.cards, true),
+		return With(With(With(Ok(), Coins(p)), BargainEarn(p, medal ? BargainNormal : BargainPremium, num)), "gachaUserDatas", GachaDatas(p), "gachaResultPrizes", prizes, "cardAll", Owned(p.cards, true),
 			"gachaType", mine["gachaType"], "gachaTypeExec", exec);
 	}
 
