@@ -2061,11 +2061,11 @@ public class MenuController : MonoBehaviour {
 		SetFriendCount ();
 		SendBagAllReload ();
 
-		if (objFriend.activeSelf && fInfo != null) {
+		if (objFriend.activeInHierarchy && fInfo != null) {
 			fInfo.Reload ();
 		}
 
-		if (objRanking.activeSelf && objRanking.GetComponent<RankingInfo> () != null) {
+		if (objRanking.activeInHierarchy && objRanking.GetComponent<RankingInfo> () != null) {
 			RankingInfo rInfo = objRanking.GetComponent<RankingInfo>();
 			if (rInfo != null) {
 				rInfo.Reload ();

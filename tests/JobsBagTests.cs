@@ -35,7 +35,7 @@ wait object ButtonReceive
 show DialogChild
 tap DialogChild/ButtonClose InBoxPresent.OnClickClose
 wait 1
-tap TabsNormal/ButtonTabFriend
+tap ButtonTabFriend
 wait 1
 tap ViewFriend/Friend/ButtonSendAll MenuController.OnClickPresentSendFriendAll
 wait log present/send_friend_all

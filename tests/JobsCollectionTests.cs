@@ -21,9 +21,9 @@ wait log friend/Inquiry
 wait object DialogChild/ButtonClose
 tap DialogChild/ButtonClose
 wait 2
-tap TabsNormal/ButtonTabFriend
+tap ButtonTabFriend
 wait 1
-tap TabsNormal/ButtonTabRanking
+tap ButtonTabRanking
 wait 1
 show PanelLeft
 tap GridMenu/Button2/Button2Mission

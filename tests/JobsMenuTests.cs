@@ -20,11 +20,12 @@ tap DialogChild/ButtonClose
 wait 3
 ";
 
-        // From the idle Menu to a solo run: the right panel, then its start button.
+        // From the idle Menu to a solo run: the right panel, then its start button (while the UFO
+        // event is open, the UFO start that takes its place).
         public const string StartRun = @"
 tap PanelLeft/ButtonNext MenuController.OnClickToNext
 wait 2
-tap PanelRight/ButtonStart MenuController.OnClickToStart
+tap PanelRight/ButtonUfoStart/Start/Background
 ";
     }
 
@@ -175,7 +176,7 @@ wait log friend/Inquiry
         int askingExit, acceptingExit;
 
         public const string Ask = MenuScripts.FirstMenu + @"
-tap TabsNormal/ButtonTabFriend
+tap ButtonTabFriend
 type ViewFriend/InputSearch Shin
 tap ViewFriend/InputSearch MenuController.OnSubmitFriendSearch
 wait object GridList/listFriendBase(Clone)/ButtonRegist
@@ -205,7 +206,7 @@ show DialogChild
 tap BG/ButtonClose
 tap DialogChild/ButtonClose
 wait 1
-tap TabsNormal/ButtonTabFriend
+tap ButtonTabFriend
 wait 1
 show ViewFriend
 type ViewFriend/InputSearch 2

@@ -7,7 +7,8 @@ namespace Game.Tests
     /// The first-run tutorial (J5) and the solo run (J10) played as a player would: a new player
     /// registers, the tutorial run starts and is skipped, the Download scene leads to the Menu; then,
     /// against the same server, the player starts a run from the Menu, the runner (no ground to hold
-    /// it) falls and the run ends, the result is registered and the result dialog leads back to the Menu.
+    /// it) falls and the run ends, the result is registered and the result dialogs (with the UFO
+    /// event's points, J32) lead back to the Menu.
     /// </summary>
     [TestFixture]
     public class JobsRunTests
@@ -35,8 +36,13 @@ wait scene Game
 wait log run/run_finish
 wait object Result(Clone)
 tap Result(Clone)/Button1 ResultController.OnClickButton1
+wait object ResultUfoPoint1(Clone)/BtnClose
+tap ResultUfoPoint1(Clone)/BtnClose
+tap ResultUfoPoint1(Clone)/BtnClose
 wait scene Menu
 wait log friend/Inquiry
+wait 1
+tap ButtonTabRanking
 wait 1
 show
 ";

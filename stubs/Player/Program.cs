@@ -354,7 +354,8 @@ root); the newest active match is used.";
 
 	// What each scene file holds, as far as the game's code needs it. One object a line:
 	//   [!]PATH [: Component [name=value ...] ... #Tag] [=> Type.Method]
-	// '!' = inactive; components by type name, each followed by settings of its fields or properties; '#' the
+	// '!' = inactive; components by type name, each followed by settings of its fields or properties ('-' before
+	// a type name: the object does not hold that component, so GetComponent finds none); '#' the
 	// object's tag; '=>' wires the object's UIButton click to a method of the
 	// scene's component of that type (as the scene file's inspector does). Objects are built in order,
 	// each component's Awake running as it is added, so UI goes before the controllers that look it up.
@@ -431,7 +432,15 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["BattleResult"] = UI + "BattleResult : BattleResultList GaraponController GaraponScript\n",
 		["Gacha"] = UI + "GachaController : GachaController GachaApiController\n",
 		["Marathon"] = UI + "MarathonController : MarathonController MarathonStartRun\n",
-		["EventUfo"] = UI + "GalaxySceneController : GalaxySceneController GalaxyPanelMain\n",
+		// J32 the UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters
+		["EventUfo"] = UI + @"
+UI Root/Camera/Anchor/PanelMain/Left/All/Record : -ResultController
+UI Root/Camera/Anchor/PanelMain/Left/All/Record/RecordPoint : SpriteCountNumber numberSprite=10
+UI Root/Camera/Anchor/PanelMain/Left/One : -ResultController
+UI Root/Camera/Anchor/PanelMain/Left/One/RecordPoint : SpriteCountNumber numberSprite=10
+UI Root/Camera/Anchor/PanelMain : GalaxyPanelMain
+GalaxySceneController : GalaxySceneController
+",
 		["Tapjoy"] = "",
 	};
 
@@ -473,6 +482,12 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
 		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
 		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
+		// J32 the UFO event: its help (also the marathon's), the points help, the run's UFO results
+		["Prefab/ModalTutorial"] = " : Modal.ModalTutorial",
+		["Prefabs/Dialog/EventUfo/HowToUfoPoint"] = " : GalaxyHowToUfoPoint",
+		["Prefabs/Dialog/RunDialog/ResultUfoPoint1"] = string.Join("\n", new[] { "RecordPoint", "list2/ScorePoint", "list3/ScorePoint", "list4/ScorePoint" }.Select(n => n + " : SpriteCountNumber numberSprite=10"))
+			+ "\n : GalaxyRunResult -ResultController",
+		["Prefabs/Dialog/RunDialog/ResultUfoPointOne"] = " : GalaxyRewardSelfClear",
 	};
 
 	// Missing prefabs load as placeholders (kept by Resources); this gives them the objects above.
@@ -492,6 +507,7 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 					foreach (string tn in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 					{
 						if (tn.Contains("=")) Set(last, tn);
+						else if (tn.StartsWith("-")) EngineLoop.MarkLacking(go, TypeOf(tn.Substring(1)));
 						else last = go.GetComponent(TypeOf(tn));
 					}
 			}
@@ -547,6 +563,7 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 				foreach (string tn in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 				{
 					if (tn.StartsWith("#")) { go.tag = tn.Substring(1); continue; }
+					if (tn.StartsWith("-")) { EngineLoop.MarkLacking(go, TypeOf(tn.Substring(1))); continue; }
 					if (tn.Contains("=")) { Set(last, tn); continue; }
 					var t = TypeOf(tn);
 					if (t == null) Debug.LogError("[Player] scene " + scene + ": no component type " + tn);

@@ -29,6 +29,8 @@ public static partial class Program
 		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed (J23)
 		public int pushOk = 1;                          // push notices wanted (J37)
 		public long runKey;                             // onetime_key of the run under way (J10)
+		public long galaxyPoint;                        // UFO points in the galaxy event (J32)
+		public bool ufoRun;                             // the run under way is a UFO run, not yet registered (J32)
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
@@ -172,8 +174,6 @@ public static partial class Program
 			return With(Ok(), "master_version", data["master_version"], "master_data", parts[part]);
 		case "galaxy/masters":
 			return With(Ok(), (Dictionary<string, object>)data["galaxy_masters"]);
-		case "galaxy/data":
-			return With(Ok(), (Dictionary<string, object>)data["galaxy_data"]);
 		case "master/loading_announce":
 			var tips = (List<object>)data["tips"];
 			return With(Ok(), (Dictionary<string, object>)tips[new Random().Next(tips.Count)]);
@@ -196,7 +196,7 @@ public static partial class Program
 			if (newUuid != "") { byUuid.Remove(p.uuid); byUuid[p.uuid = newUuid] = p; }
 			p.lastLogin = DateTime.Now;
 			return With(Ok(), "push_ok", p.pushOk, "app_start_date", p.lastLogin.ToString("yyyy-MM-dd HH:mm:ss"),
-				"is_terms_update", p.termsVersion < ToInt(data["terms_version"]), "is_galaxy_enable", "0",
+				"is_terms_update", p.termsVersion < ToInt(data["terms_version"]), "is_galaxy_enable", "1",
 				"is_scene_gacha", false, "review_version", "0", "mutated_enable", "0", "inquiry_permit", "0");
 		case "user/info_get":
 			return With(With(Ok(), Status(p)), "user_id", p.id.ToString(), "player_id", p.id.ToString(), "nickname", p.nickname,
@@ -286,6 +286,18 @@ public static partial class Program
 		case "history/consume_coin_supporter":
 			return UnlockSupporter(p, ToInt(req["id"]), endpoint == "history/consume_medal");
 		}
+		// J32 galaxy / UFO event
+		switch (endpoint)
+		{
+		case "galaxy/data":
+			return GalaxyData(p);
+		case "galaxy/run_result":
+			return GalaxyRunResult(p, req);
+		case "galaxy/ufo_points":
+			return With(Ok(), "ufo_points", UfoPoints());
+		case "galaxy/extra_clear":
+			return With(Ok(), "galaxy_extra_cleared_count", GalaxyExtraCleared(p.galaxyPoint), "galaxy_extra_cleared_count_first", GalaxyExtraCleared(p.galaxyPoint));
+		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
 	}
 
@@ -342,6 +354,7 @@ public static partial class Program
 	static Dictionary<string, object> LoginCheck(Player p)
 	{
 		var reply = With(With(Ok(), Status(p)), "battle_enable", false, "gacha_pack_enable", false, "item", Owned(p.items, false));
+		reply = With(reply, "is_galaxy_enable", "1");   // J32: the galaxy event is on (its period is open now, GalaxyData)
 		// The weekly league room (J25) and today's daily missions (J26).
 		var start = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
 		var room = byId.Values.Where(f => League(f) == League(p)).OrderByDescending(f => f.hiPoint).ThenBy(f => f.id).ToList();
@@ -385,7 +398,7 @@ public static partial class Program
 		p.hp--;
 		p.runKey = new Random().Next(1, int.MaxValue);
 		Console.WriteLine("run started player {0}: hp {1}", p.id, p.hp);
-		return With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
+		return With(With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0"), GalaxyRunStart(p));
 	}
 
 	// run/run_finish (J10): the run's score, distance, exp and medals are recorded once per onetime_key;

@@ -15,9 +15,11 @@ namespace UnityEngine
         // A placeholder stands for an object of such a file: Transform.Find on it makes a missing child
         // placeholder, GetComponent on it adds a missing concrete component, and each component added to
         // it is first handed to PlaceholderFill (set by the Player: fills its null serialized fields) before
-        // its Awake. Clones of placeholders are placeholders.
+        // its Awake. Clones of placeholders are placeholders. MarkLacking names a component that the file's
+        // object does not hold, which GetComponent then does not make.
         public static Action<Component> PlaceholderFill;
         public static void MarkPlaceholder(GameObject go) { go.placeholder = true; }
+        public static void MarkLacking(GameObject go, Type type) { (go.lacks = go.lacks ?? new HashSet<Type>()).Add(type); }
         public static bool IsPlaceholder(GameObject go) { return go.placeholder; }
 
         // HTTP transfers under way (the Player holds game time to real time while there are any).

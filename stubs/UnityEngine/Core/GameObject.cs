@@ -14,6 +14,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset, keepOnLoad;
         internal bool placeholder;   // the Player's scene-file emulation: see EngineLoop.MarkPlaceholder
+        internal HashSet<Type> lacks;   // components a placeholder does not hold: see EngineLoop.MarkLacking
         bool dying;
         static readonly List<Type> adding = new List<Type>();
         bool active = true;
@@ -131,7 +132,7 @@ namespace UnityEngine
         {
             var found = FindComponent(type);
             // The Player's scene-file emulation: a placeholder holds whatever concrete component is asked of it.
-            if (found == null && placeholder && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && !type.ContainsGenericParameters)
+            if (found == null && placeholder && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && !type.ContainsGenericParameters && (lacks == null || !lacks.Contains(type)))
                 found = AddComponent(type);
             return found;
         }
@@ -252,7 +253,7 @@ namespace UnityEngine
         // ---- clone / destroy ----
         internal GameObject CloneHierarchy(Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(name, false, tr is RectTransform) { tag = tag, layer = layer, active = active, placeholder = placeholder };
+            var copy = new GameObject(name, false, tr is RectTransform) { tag = tag, layer = layer, active = active, placeholder = placeholder, lacks = lacks };
             map[this] = copy;
             map[tr] = copy.tr;
             copy.tr.CopyFrom(tr);
