@@ -15,15 +15,10 @@ namespace Game.Tests
         string menu;
         int menuExit;
 
-        const string MenuScript = @"
-wait scene Menu
-wait log friend/Inquiry
-wait object DialogChild/ButtonClose
-tap DialogChild/ButtonClose
-wait 2
-tap ButtonTabFriend
+        const string MenuScript = MenuScripts.FirstMenu + @"
+tap TabsNormal/ButtonTabFriend
 wait 1
-tap ButtonTabRanking
+tap TabsNormal/ButtonTabRanking
 wait 1
 show PanelLeft
 tap GridMenu/Button2/Button2Mission

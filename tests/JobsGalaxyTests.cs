@@ -4,11 +4,12 @@ using NUnit.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// J32 the galaxy / UFO event run as a player would: Shin accepts Masao as a friend (the friends
-    /// fixture's scripts), sees the UFO tab in the Menu, enters EventUfo (its help opens once and is
-    /// closed), starts a UFO run there, then a second one from the Menu; each run's points (the friend
-    /// bonus) are registered by galaxy/run_result and shown back in the Menu and in EventUfo, whose
-    /// UFO points help and rewards list open.
+    /// J32 the galaxy / UFO event (GAME_SERVER_EVENTS=galaxy) run as a player would: Shin accepts
+    /// Masao as a friend (the friends fixture's scripts), sees the UFO tab in the Menu, enters
+    /// EventUfo (its help opens once and is closed), starts a UFO run there, then a second one from
+    /// the Menu (its UFO start in the place of the solo start); each run's points (the friend bonus)
+    /// are registered by galaxy/run_result and shown back in the Menu and in EventUfo, whose UFO
+    /// points help and rewards list open.
     /// </summary>
     [TestFixture]
     public class JobsGalaxyTests
@@ -49,7 +50,10 @@ wait scene Menu
 wait log friend/Inquiry
 wait 2
 show PanelLeft/ViewUfo
-" + MenuScripts.StartRun + UfoResult + @"
+tap PanelLeft/ButtonNext MenuController.OnClickToNext
+wait 2
+tap PanelRight/ButtonUfoStart/Start/Background
+" + UfoResult + @"
 wait object ResultUfoPointOne(Clone)/BG/Parts/next_l
 wait 1
 show ResultUfoPointOne(Clone)
@@ -77,7 +81,7 @@ show DialogChild
         [OneTimeSetUp]
         public void Play()
         {
-            run = new JobRun();
+            run = new JobRun("GAME_SERVER_EVENTS=galaxy");
             run.Register();
             run.Register("Masao", run.SecondDevice);
             string asking;

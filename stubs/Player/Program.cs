@@ -303,7 +303,7 @@ root); the newest active match is used.";
 		return null;
 	}
 
-	// Active label texts (NGUI UILabel, uGUI Text) under `root` (all scenes when null): path -> text.
+	// Active label texts (NGUI UILabel, uGUI Text) and sprite numbers (SpriteNumber) under `root` (all scenes when null): path -> text.
 	static List<KeyValuePair<string, string>> Labels(GameObject root)
 	{
 		var list = new List<KeyValuePair<string, string>>();
@@ -313,6 +313,8 @@ root); the newest active match is used.";
 				if (l.enabled && !string.IsNullOrEmpty(l.text)) list.Add(new KeyValuePair<string, string>(PathOf(l.gameObject), l.text));
 			foreach (var t in go.GetComponentsInChildren<UnityEngine.UI.Text>())
 				if (t.enabled && !string.IsNullOrEmpty(t.text)) list.Add(new KeyValuePair<string, string>(PathOf(t.gameObject), t.text));
+			foreach (var n in go.GetComponentsInChildren<SpriteNumber>())
+				if (n.enabled) list.Add(new KeyValuePair<string, string>(PathOf(n.gameObject), n.number.ToString()));
 		}
 		return list;
 	}
@@ -359,7 +361,7 @@ root); the newest active match is used.";
 	// object's tag; '=>' wires the object's UIButton click to a method of the
 	// scene's component of that type (as the scene file's inspector does). Objects are built in order,
 	// each component's Awake running as it is added, so UI goes before the controllers that look it up.
-	// Every scene also gets the scene-placed singletons of `Common`.
+	// Every scene also gets the scene-placed singletons of `Common`, except one loaded additively.
 	const string UI = "UI Root : UIRoot\nUI Root/Camera/Anchor/PanelMain\n";
 	const string Common = @"
 APIProxy : GalmeNo.APIProxy
@@ -413,6 +415,9 @@ UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonRunVS/BG_Close
 UI Root/Camera/Anchor/PanelMenu/PanelLeft/ViewFriend/InputSearch : UIInput
 UI Root/Camera/Anchor/PanelMenu/PanelRight
 UI Root/Camera/Anchor/PanelMenu/ViewCharacter
+!UI Root/Camera/Anchor/PanelMenu/PanelTop/StatusLevel/BonusLabel : WeekdayBonusLabel
+!UI Root/Camera/Anchor/PanelMenu/PanelTop/StatusLevel/BonusLabel/blinkLabel : UILabel
+UI Root/Camera/Anchor/PanelMenu/DebugLink : UIButton => MenuController.OnClickDebug
 MenuController : MenuSceneController MenuController MenuSceneQuit TransitionManager ShopApiController
 ",
 		["Game"] = UI + @"
@@ -431,7 +436,15 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		["Battle"] = UI + "BattleSceneController : BattleSceneController\n",
 		["BattleResult"] = UI + "BattleResult : BattleResultList GaraponController GaraponScript\n",
 		["Gacha"] = UI + "GachaController : GachaController GachaApiController\n",
-		["Marathon"] = UI + "MarathonController : MarathonController MarathonStartRun\n",
+		// J31: the canvases MarathonController instantiates are prefabs (kept under an inactive holder)
+		["Marathon"] = UI + @"
+!Prefabs
+Prefabs/canvasMainTitle : MarathonMainTitle
+Prefabs/canvasMainRanking : MarathonMainRanking
+Prefabs/canvasCosplayRecommend : MarathonCosplayRecommend
+Prefabs/canvasStartRun : MarathonStartRun
+MarathonController : MarathonController
+",
 		// J32 the UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters
 		["EventUfo"] = UI + @"
 UI Root/Camera/Anchor/PanelMain/Left/All/Record : -ResultController
@@ -441,7 +454,7 @@ UI Root/Camera/Anchor/PanelMain/Left/One/RecordPoint : SpriteCountNumber numberS
 UI Root/Camera/Anchor/PanelMain : GalaxyPanelMain
 GalaxySceneController : GalaxySceneController
 ",
-		["Tapjoy"] = "",
+		["Tapjoy"] = "TapjoyUnity : TapjoyUnity.TapjoyComponent\n",   // J34: the offer wall SDK's scene
 	};
 
 	// What a prefab file holds where the code finds its objects by name from elsewhere (GameObject.Find),
@@ -482,6 +495,63 @@ GalaxySceneController : GalaxySceneController
 		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
 		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
 		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
+		// J8 notices, J9 login bonus variants, J19 starter set
+		["Prefabs/Dialog/Option/InfoCutin"] = "WebView : WebViewController url=webview/notice\n : InfoCutin",
+		["Prefabs/Dialog/Option/Info"] = "WebView : WebViewController url=webview/notice\n : Info",
+		["Prefabs/Dialog/ComebackReward"] = "WebView : WebViewController url=webview/comeback\n : ComebackReward",
+		["Prefabs/Dialog/NewcomerBonus"] = " : NewcomerBonus",
+		["Prefabs/Dialog/Session/BattleBonus"] = " : BattleBonus",
+		["Prefabs/Dialog/Set/SetShop"] = " : SetShop",
+		["Prefabs/Dialog/Set/SetBuyConfirm"] = " : SetBuyConfirm",
+		["Prefabs/Dialog/Set/SetBuyComplete"] = " : SetBuyComplete",
+		// J33 video rewards, J11 sharing a result
+		["Prefabs/Dialog/Ad/VideoAds"] = " : VideoAds",
+		["Prefabs/Dialog/Ad/VideoAdsError"] = " : VideoAdsError",
+		["Prefabs/Dialog/Ad/VideoAdsResult"] = " : VideoAdsResult",
+		["Prefabs/Dialog/RunDialog/VideoAds"] = " : RunVideoAds",
+		["Prefabs/Dialog/RunDialog/VideoAdsResult"] = " : RunVideoAdsResult",
+		["Prefabs/Dialog/RunDialog/ResultShare"] = " : ResultShareController",
+		// J15 bargain: the top (opened by path alone), the draw's confirm (found as its abstract base), the
+		// draw's animation with the button it hides by name, and the friend list's search row, where the
+		// search goes while the bargain's gauge has the search box's place
+		["Prefabs/Dialog/Bargain/BargainTop"] = " : BargainTop",
+		["Prefabs/Dialog/Bargain/BargainConfirm"] = " : BargainConfirm",
+		["Prefabs/Dialog/Bargain/BargainAnimationContent"] = "TouchButton",
+		["Player/Placeholder/FriendInfo.prefabSearch"] = "InputSearch : UIInput",
+		// J37, J20 Options' dialogs and the legal page, J38 language change, J39 data migration, J41 debug menus
+		["Prefabs/Dialog/Option/Help"] = " : Help",
+		["Prefabs/Dialog/Option/Log"] = " : Log\n" + string.Join("\n", new[] { "List/List1/MileageInteger", "List/List1/MileageDecimal", "List/List3/PlayCount",
+			"List/List4/MedalAmount", "Record/RecordPoint", "List/List5/BattleCount" }.Select(n => n + " : SpriteNumber numberSprite=10")),
+		["Prefabs/Dialog/Option/Buy"] = " : Buy",
+		["Prefabs/Dialog/Houritu"] = " : Houritu",
+		["Prefabs/Dialog/Option/SelectTutorial"] = " : SelectTutorial",
+		["Prefabs/Dialog/Option/LanguageSelect"] = " : LanguageOptionSelect",
+		["Prefabs/Dialog/Option/LanguageSelectConfirm"] = " : LanguageSelectOptionConfirm",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationTop"] = " : DataMigrationTop",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationOutput"] = " : DataMigrationOutput",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationInput"] = " : DataMigrationInput\nBG/inner/Code/Input : UIInput",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationResult"] = " : DataMigrationResult",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationFalse"] = " : DataMigrationFalse",
+		["Prefabs/Dialog/Option/DataMigration/DataMigrationError"] = " : DataMigrationError",
+		["Prefabs/Dialog/Debug/Debug"] = " : DebugController",
+		["Prefabs/Dialog/Debug/Debug2"] = " : Debug2Controller",
+		["Prefabs/Dialog/Debug/Debug3"] = " : Debug3Controller",
+		["Prefabs/Dialog/Debug/Debug4"] = " : Debug4Controller",
+		// J31 marathon, J26 event missions, J25 league results
+		["Prefab/NGUI/MenuMarathon"] = " : MenuMarathon",
+		["Prefabs/Dialog/RunDialog/MarathonResult"] = " : MarathonResult",
+		["Prefabs/Dialog/RunDialog/MarathonDailyChallenge"] = " : MarathonDailyChallenge",
+		["Prefabs/Dialog/EventMission/EventMissionTop2"] = " : EventMissionTop2",
+		["Prefabs/Dialog/RunDialog/EventMissionClear"] = " : EventMissionClearController",
+		["Prefabs/Dialog/RunDialog/EventMissionScore"] = " : EventMissionScoreController",
+		["Player/Placeholder/EventMissionTop2.characterTabBasePrefab"] = " : CharacterTabNormal\nmissioinCharaYard : MissionCharacterYard mChar=1",
+		["Player/Placeholder/EventMissionClearController.missionCategoryPrefab"] = " : EventMissionCategoryList mChar=1",
+		["Prefabs/Dialog/RunDialog/RankingUp"] = " : RankingUpController",
+		["Prefabs/SceneLoadAnimation/Character0"] = " : ELSARIA.UWSpriteAnimation sprites=1",
+		["Prefabs/SceneLoadAnimation/Character1"] = " : ELSARIA.UWSpriteAnimation sprites=1",
+		["Prefabs/SceneLoadAnimation/Character2"] = " : ELSARIA.UWSpriteAnimation sprites=1",
+		["Prefabs/SceneLoadAnimation/Character3"] = " : ELSARIA.UWSpriteAnimation sprites=1",
+		["Prefabs/SceneLoadAnimation/Character4"] = " : ELSARIA.UWSpriteAnimation sprites=1",
 		// J32 the UFO event: its help (also the marathon's), the points help, the run's UFO results
 		["Prefab/ModalTutorial"] = " : Modal.ModalTutorial",
 		["Prefabs/Dialog/EventUfo/HowToUfoPoint"] = " : GalaxyHowToUfoPoint",
@@ -522,13 +592,14 @@ GalaxySceneController : GalaxySceneController
 		var f = c.GetType().GetField(name);
 		var p = f == null ? c.GetType().GetProperty(name) : null;
 		var t = f != null ? f.FieldType : p.PropertyType;
+		var e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 		object v;
-		if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
+		if (e != null && typeof(Object).IsAssignableFrom(e))
 		{
-			// name=N for an array of assets (e.g. digit sprites): N blank assets
-			var a = Array.CreateInstance(t.GetElementType(), int.Parse(text));
-			for (int i = 0; i < a.Length; i++) a.SetValue(Resources.Load("Player/Placeholder/" + c.GetType().Name + "." + name + i, t.GetElementType()), i);
-			v = a;
+			// name=N for an array or list of assets (e.g. digit sprites, atlases): N blank assets
+			var a = Array.CreateInstance(e, int.Parse(text));
+			for (int i = 0; i < a.Length; i++) a.SetValue(Resources.Load("Player/Placeholder/" + c.GetType().Name + "." + name + i, e), i);
+			v = t.IsArray ? a : Activator.CreateInstance(t, a);
 		}
 		else v = t.IsEnum ? Enum.Parse(t, text) : Convert.ChangeType(text, t, System.Globalization.CultureInfo.InvariantCulture);
 		if (f != null) f.SetValue(c, v); else p.SetValue(c, v, null);
@@ -546,7 +617,8 @@ GalaxySceneController : GalaxySceneController
 		roots.Clear();
 		built.RemoveWhere(g => !g);
 		var wires = new List<KeyValuePair<GameObject, string>>();
-		foreach (string raw in (text + (text.Length > 0 ? Common : "")).Split('\n'))
+		bool additive = SceneManager.GetActiveScene().name != scene;
+		foreach (string raw in (text + (additive ? "" : Common)).Split('\n'))
 		{
 			string line = raw.Trim();
 			if (line.Length == 0) continue;
@@ -629,7 +701,8 @@ GalaxySceneController : GalaxySceneController
 	// Called by the engine for each component added to a placeholder object, before its Awake: fills the
 	// null serialized fields of the game's own components as a scene or prefab file would have them: arrays
 	// and lists empty, strings "", and object references to the scene's object of that name (or of that
-	// game type), else to a placeholder child (a blank prefab for fields named *prefab*).
+	// game type), else to a placeholder child (a blank prefab for fields named *prefab*); a [Serializable] plain
+	// class gets a default instance.
 	static int fillDepth;
 	static void Fill(Component c)
 	{
@@ -648,6 +721,9 @@ GalaxySceneController : GalaxySceneController
 					else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
 					else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) v = Ref(c, f.Name, ft);
+					else if ((ft.Assembly == typeof(GameData).Assembly || ft.Assembly == typeof(UILabel).Assembly) && ft.IsClass && !ft.IsAbstract
+						&& !typeof(Delegate).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false))
+						v = Activator.CreateInstance(ft, true);   // Unity's default instance of a [Serializable] plain class
 					if (v != null) f.SetValue(c, v);
 				}
 		}

@@ -1,6 +1,7 @@
 // Stand-in for the game server's galaxy / UFO event (J32): the event's period (this week, from the
 // server's clock), each player's UFO points kept across runs, the community total of all players,
 // and the achievement steps both reach (master.json "galaxy_masters", settings in "galaxy_data").
+// On only when GAME_SERVER_EVENTS names "galaxy" (README).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,6 +40,7 @@ public static partial class Program
 	// galaxy/data (GalaxyData)
 	static Dictionary<string, object> GalaxyData(Player p)
 	{
+		if (!EventOn("galaxy")) return Fail(1, "no galaxy event is open");
 		long all = GalaxyPointAll();
 		int best = GalaxyTable("galaxy_achieve_self").Select(r => ToInt(r["no"])).DefaultIfEmpty(0).Max(), step = GalaxyStep("galaxy_achieve_self", p.galaxyPoint);
 		return With(Ok(), "galaxy_event_no", Galaxy["galaxy_event_no"], "galaxy_start_at", GalaxyAt(0), "galaxy_end_at", GalaxyAt(7),
@@ -53,6 +55,7 @@ public static partial class Program
 	// ButtonUfoStart), a normal mission of type 520 (RunSceneController.UserUpdate) with the point rules.
 	static Dictionary<string, object> GalaxyRunStart(Player p)
 	{
+		if (!EventOn("galaxy")) return new Dictionary<string, object>();
 		p.ufoRun = true;
 		return With(new Dictionary<string, object>(), "mission_kind", "1",
 			"user_mission", new Dictionary<string, object> { { "start_at", GalaxyAt(0) }, { "end_at", GalaxyAt(7) } },
