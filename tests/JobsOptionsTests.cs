@@ -5,7 +5,7 @@ namespace Game.Tests
 {
     // J37 and J20 from the Options dialog after a solo run: Help opens and closes, the play log
     // shows the run's record, Buy the coins, each links on to the next, and Tutorial replays the run
-    // tutorial (the battle is off, so SelectTutorial is not asked).
+    // tutorial (the battle is off, so SelectTutorial is not asked); then the coin store's legal notices.
     [TestFixture]
     public class OptionDialogsJobTests
     {
@@ -43,6 +43,17 @@ wait object supporterViewTransform/TextBG/Text
 tap ButtonSkip
 wait scene Menu
 wait log friend/Inquiry
+wait 3
+tap PanelTop/StatusGold/ButtonPay
+wait object DialogChild/button1
+tap DialogChild/ButtonLegal GoldShop.regal
+wait log legal_funds.php
+show DialogChild/PanelDialog(Clone)/DialogChild
+tap DialogChild/PanelDialog(Clone)/DialogChild/Button2 Houritu.ChangeView
+wait log legal_commerce.php
+tap DialogChild/PanelDialog(Clone)/DialogChild/ButtonClose Houritu.OnClickClose
+wait 1
+show DialogChild
 ";
 
         [OneTimeSetUp]
@@ -67,7 +78,8 @@ wait log friend/Inquiry
         }
 
         // J20: the play log shows the run just recorded (distance in tenths, plays, medals, high score)
-        // and the player ID; Buy shows the paid and free coins; Buy leads back to Options.
+        // and the player ID; Buy shows the paid and free coins; Buy leads back to Options; the coin
+        // store's legal notices show both pages and close back to the store.
         [Test]
         public void LogAndBuy()
         {
@@ -78,6 +90,7 @@ wait log friend/Inquiry
             foreach (var shown in new[] { "List1/MileageInteger: \"" + distance / 10, "List1/MileageDecimal: \"" + distance % 10, "List3/PlayCount: \"1\"",
                 "List4/MedalAmount: \"" + finish.Groups[3].Value + "\"", "Record/RecordPoint: \"" + finish.Groups[1].Value + "\"", "List6/LabelCode: \"1\"" })
                 Assert.That(log, Does.Contain(shown), log);
+            StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonLegal.*LoadURL [^\n]*/legal_funds\.php.*DialogChild \[Houritu\].*> tap [^\n]*/Button2.*LoadURL [^\n]*/legal_commerce\.php.*> show DialogChild\n.*button1/label: ""10 gold""", output);
             StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonBuy.*Coin/PurchaseAmount: ""0"".*Coin/GiveAmount: ""10"".*\[Buy TapjoyOfferWall\].*> tap DialogChild/ButtonOption.*/DialogChild \[Option\]\s+\[Player\] > tap DialogChild/ButtonTutorial", output);
         }
     }

@@ -93,7 +93,7 @@ public static partial class Program
 		}
 		else if (ctx.Request.HttpMethod == "GET")
 		{
-			// The pages of the notices, the comeback reward and the starter sets (J8, J9, J19).
+			// The pages of the notices, the comeback reward, the starter sets and the legal notices (J8, J9, J19, J20).
 			if ((body = Page(path, ctx.Request.QueryString)) == null) { ctx.Response.StatusCode = 404; return; }
 			ctx.Response.ContentType = "text/html";
 		}
