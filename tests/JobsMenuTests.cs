@@ -191,7 +191,7 @@ wait log friend/Inquiry
         int askingExit, acceptingExit;
 
         public const string Ask = MenuScripts.FirstMenu + @"
-tap TabsNormal/ButtonTabFriend
+tap ButtonTabFriend
 type 992_Search/InputSearch Shin
 tap 992_Search/ButtonSearch
 wait object GridList/listFriendBase(Clone)/ButtonRegist
@@ -221,7 +221,7 @@ show DialogChild
 tap BG/ButtonClose
 tap DialogChild/ButtonClose
 wait 1
-tap TabsNormal/ButtonTabFriend
+tap ButtonTabFriend
 wait 1
 show ViewFriend
 type 992_Search/InputSearch 2

@@ -41,6 +41,8 @@ public static partial class Program
 		public DateTime leagueResultWeek;               // the league week whose result was sent (J25)
 		public Dictionary<string, int> missionCounts = new Dictionary<string, int>();  // event-mission counts by run_finish field (J26)
 		public int missionEvent;                        // the event (yyyyMM) of those counts (J26)
+		public long galaxyPoint;                        // UFO points in the galaxy event (J32)
+		public bool ufoRun;                             // the run under way is a UFO run, not yet registered (J32)
 		public int mutated;                             // 1 once the player has mutated in a run (J29)
 		public bool mutatedOpen;                        // the transform mode's opening not yet announced (J29)
 		public HashSet<int> yellSeats = new HashSet<int>();   // yell seats released with coins (J30)
@@ -97,7 +99,7 @@ public static partial class Program
 		}
 		else if (ctx.Request.HttpMethod == "GET")
 		{
-			// The pages of the notices, the comeback reward and the starter sets (J8, J9, J19).
+			// The pages of the notices, the comeback reward, the starter sets and the legal notices (J8, J9, J19, J20).
 			if ((body = Page(path, ctx.Request.QueryString)) == null) { ctx.Response.StatusCode = 404; return; }
 			ctx.Response.ContentType = "text/html";
 		}
@@ -198,8 +200,6 @@ public static partial class Program
 			return With(Ok(), "master_version", data["master_version"], "master_data", parts[part]);
 		case "galaxy/masters":
 			return With(Ok(), (Dictionary<string, object>)data["galaxy_masters"]);
-		case "galaxy/data":
-			return With(Ok(), (Dictionary<string, object>)data["galaxy_data"]);
 		case "master/loading_announce":
 			var tips = (List<object>)data["tips"];
 			return With(Ok(), (Dictionary<string, object>)tips[new Random().Next(tips.Count)]);
@@ -232,7 +232,7 @@ public static partial class Program
 			if (newUuid != "") { byUuid.Remove(p.uuid); byUuid[p.uuid = newUuid] = p; }
 			p.lastLogin = DateTime.Now;
 			return With(Ok(), "push_ok", p.pushOk, "app_start_date", p.lastLogin.ToString("yyyy-MM-dd HH:mm:ss"),
-				"is_terms_update", p.termsVersion < ToInt(data["terms_version"]), "is_galaxy_enable", "0",
+				"is_terms_update", p.termsVersion < ToInt(data["terms_version"]), "is_galaxy_enable", EventOn("galaxy") ? "1" : "0",
 				"is_scene_gacha", false, "review_version", "0", "mutated_enable", "0", "inquiry_permit", "0");
 		case "user/info_get":
 			return With(With(Ok(), Status(p)), "user_id", p.id.ToString(), "player_id", p.id.ToString(), "nickname", p.nickname,
@@ -373,6 +373,18 @@ public static partial class Program
 		case "debug/update":
 			return DebugUpdate(p, Field(req, "ptn"), req["params"] as Dictionary<string, object> ?? new Dictionary<string, object>());
 		}
+		// J32 galaxy / UFO event
+		switch (endpoint)
+		{
+		case "galaxy/data":
+			return GalaxyData(p);
+		case "galaxy/run_result":
+			return GalaxyRunResult(p, req);
+		case "galaxy/ufo_points":
+			return With(Ok(), "ufo_points", UfoPoints());
+		case "galaxy/extra_clear":
+			return With(Ok(), "galaxy_extra_cleared_count", GalaxyExtraCleared(p.galaxyPoint), "galaxy_extra_cleared_count_first", GalaxyExtraCleared(p.galaxyPoint));
+		}
 		return Fail(9, "not served by the stand-in server: " + endpoint);
 	}
 
@@ -454,6 +466,7 @@ public static partial class Program
 	{
 		var reply = With(With(Ok(), Status(p)), "battle_enable", false, "gacha_pack_enable", false, "item", Owned(p.items, false));
 		reply = With(reply, VideoStatus(p));
+		reply = With(reply, "is_galaxy_enable", EventOn("galaxy") ? "1" : "0");   // J32: the galaxy event (its period is open now, GalaxyData)
 		// The weekly league room (J25) and today's daily missions (J26).
 		reply = With(reply, "user_league", League(p), "ranking", Ranking(p));
 		reply = With(reply, LeagueResult(p));
@@ -503,7 +516,8 @@ public static partial class Program
 		var reply = With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
 		reply = With(reply, MutateRunStart(p));   // J29
 		reply = With(reply, EventMissionRunStart(p));
-		return With(reply, MarathonRunStart(p));
+		reply = With(reply, MarathonRunStart(p));
+		return With(reply, GalaxyRunStart(p));
 	}
 
 	// run/run_finish (J10): the run's score, distance, exp and medals are recorded once per onetime_key;
