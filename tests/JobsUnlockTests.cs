@@ -4,11 +4,10 @@ using NUnit.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// J30 yell seats, J28 supporters' unlock and level-up and J29 the mutate revive, on one device
-    /// as a player would: a new player releases a yell seat with coins, unlocks Chum with medals,
-    /// levels it up and is refused the next level for want of medals; then runs twice: the first run
-    /// ends as usual, in the second (near the high score) the fallen runner is offered to go on
-    /// transformed for coins, the player pays, and back in the Menu is shown the transform mode.
+    /// J28 supporters' unlock and level-up and J30 yell seats, on one device as a player would: a new
+    /// player unlocks Chum with medals, levels it up and is refused the next level for want of medals;
+    /// then buys the starter set with its coins, whose adult character opens the yell seats in the
+    /// place of the items, and releases a yell seat with coins.
     /// </summary>
     [TestFixture]
     public class JobsUnlockTests
@@ -18,22 +17,6 @@ namespace Game.Tests
         int exit;
 
         const string Script = MenuScripts.FirstMenu + @"
-tap PanelRight/ViewYell/ButtonSeatList
-wait 1
-show DialogChild
-tap DialogChild/BG/ButtonClose
-wait 1
-tap SeatLock/BtnGet2
-wait 1
-show DialogChild
-tap DialogChild/BG/ButtonGet
-wait 1
-tap button2
-wait log history/consume_coin_yell_seat
-wait object DialogChild/button
-show
-tap DialogChild/button
-wait 1
 tap PanelLeft/GridMenu/Button1Otomo MenuController.OnClickOtomo
 wait log user/supporter_condition
 wait 3
@@ -60,14 +43,130 @@ tap DialogChild/BG/ButtonClose
 wait 3
 tap DialogChild/ButtonClose
 wait 1
-" + MenuScripts.StartRun + @"
-wait scene Game
-wait log run/run_finish
-wait object Result(Clone)
-tap Result(Clone)/Button1 ResultController.OnClickButton1
+tap PanelLeft/ButtonNext MenuController.OnClickToNext
+wait 2
+tap PanelRight/ViewShop/ButtonSet MenuController.OnClickSet
+wait object DialogChild/Buy
+tap DialogChild/Buy SetShop.OnClickBuy
+wait object DialogChild/button2
+tap DialogChild/button2 SetBuyConfirm.OnClickButton2
+wait log history/package_deal
+wait 1
+tap DialogChild/button1
+wait 2
+show PanelRight
+tap PanelRight/ViewYell/ButtonSeatList
+wait 1
+show DialogChild
+tap DialogChild/BG/ButtonClose
+wait 1
+tap SeatLock/BtnGet2
+wait 1
+show DialogChild
+tap DialogChild/BG/ButtonGet
+wait 1
+tap button2
+wait log history/consume_coin_yell_seat
+wait object DialogChild/button
+show
+tap DialogChild/button
+wait 1
+";
+
+        [OneTimeSetUp]
+        public void Play()
+        {
+            run = new JobRun();
+            run.Register();
+            exit = run.Play(Script, out output);
+        }
+
+        [OneTimeTearDown]
+        public void Stop() { run.Dispose(); }
+
+        // J28: Chum (its condition met: Pal owned) is unlocked for 800 medals and levelled up for 100;
+        // the next level (200) is refused with the medal shortage, nothing more is spent.
+        [Test]
+        public void Supporters_UnlockWithMedalsLevelUpThenShortOfMedals()
+        {
+            StringAssert.IsMatch(@"(?s)Amount/Detail: ""2/4"".*Supporter3/Locked/Lock_box/PriceLabel: ""800"".*Supporter4/Locked/Lock_box2/PriceLabel: ""500"".*\[Otomo\]", output);
+            StringAssert.IsMatch(@"(?s)> tap GridN/Supporter3/Locked/Lock_box.*BG/Name: ""Chum"".*BG/ButtonGetMedalOn/PriceLabel: ""800"".*> tap BG/ButtonGetMedalOn", output);
+            StringAssert.IsMatch(@"(?s)Effect1/Before: ""0\.06"".*BG/Button/PriceLabel: ""200"".*> tap BG/Button\r?\n.*\[MedalShortage\]", output);
+            StringAssert.IsMatch(@"player 1 unlocked supporter 3 for 800 medals\s+POST history/consume_medal player=1 failed=0", run.ServerLog);
+            StringAssert.IsMatch(@"player 1 levelled supporter 3 up to 2 for 100 medals\s+POST history/consume_medal player=1 failed=0", run.ServerLog);
+            Assert.That(Regex.Matches(run.ServerLog, "POST history/consume_medal").Count, Is.EqualTo(2), run.ServerLog);
+        }
+
+        // J30: the starter set (8 of the 10 coins) brings Hiroshi, and the yell seats show in the place
+        // of the items; the seat list shows the adults (one of three seats open); the third seat's
+        // release costs the 2 coins left, paid on the server, and the Menu shows the release result.
+        [Test]
+        public void YellSeats_StarterSetOpensThemThenReleaseWithCoins()
+        {
+            var bought = Regex.Match(output, @"(?s)> show PanelRight\r?\n(.*?)> tap").Groups[1].Value;
+            StringAssert.IsMatch(@"PanelRight/ViewYell/", bought);
+            Assert.That(bought, Does.Not.Contain("ViewItem"));
+            StringAssert.IsMatch(@"player 1 bought package deal 1 for 8 coins\s+POST history/package_deal player=1 failed=0", run.ServerLog);
+            StringAssert.IsMatch(@"(?s)> tap PanelRight/ViewYell/ButtonSeatList.*LabelName: ""Hiroshi"".*Amount/Detail: ""1/3"".*\[OtonaList\]", output);
+            StringAssert.IsMatch(@"(?s)> tap SeatLock/BtnGet2.*BG/ButtonGet/PriceLabel: ""2"".*LabelExplain: ""Add a third cheer seat\."".*\[YellReleaseDetail\]", output);
+            var shown = Regex.Match(output, @"(?s)> wait object DialogChild/button\r?\n(.*?)> tap DialogChild/button\r?\n").Groups[1].Value;
+            StringAssert.IsMatch(@"(?s)SeatLock/LabelLock: ""Second seat"".*\[YellReleaseResult\]", shown);
+            Assert.That(shown, Does.Not.Contain("Third seat"));
+            StringAssert.IsMatch(@"player 1 released yell seat 3 for 2 coins\s+POST history/consume_coin_yell_seat player=1 failed=0", run.ServerLog);
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
+            Assert.That(exit, Is.EqualTo(0), output);
+        }
+    }
+
+    /// <summary>
+    /// J29 in a debug build: the transform mode opens at the cheetah class, which no run here reaches,
+    /// so the debug menu gives the player that high score; back in the Menu the transform mode's notice
+    /// draws its prize, the player chooses Runner Sport as the mutate card with the cosplay detail's
+    /// transform button, and in the next run the fallen runner is offered to go on transformed for
+    /// coins, the player pays, and the run goes on.
+    /// </summary>
+    [TestFixture]
+    public class JobsMutateTests
+    {
+        JobRun run;
+        string output;
+        int exit;
+
+        const string Script = MenuScripts.FirstMenu + @"
+tap PanelMenu/DebugLink
+wait object DialogChild/BG/Page2
+tap DialogChild/BG/Page2
+wait 1
+type Score/Input 100000
+tap Score/Update
+wait log Loading Title
 wait scene Menu
 wait log friend/Inquiry
-wait 3
+wait object DialogChild/BG/ButtonGacha
+show
+tap DialogChild/BG/ButtonGacha
+wait log user/info_get
+wait 2
+tap PanelDialog(Clone)/DialogChild/BG/TouchButton GachaAni.BoxJumpAniStart
+tap PanelDialog(Clone)/DialogChild/BG/ToyBox_jump GachaAni.CardFlyOut
+wait 1
+tap PanelDialog(Clone)/DialogChild/BG GachaAni.ShowCard
+wait 1
+show DialogChild
+tap PanelDialog(Clone)/DialogChild/BG/ButtonClose
+wait 1
+tap PanelLeft/GridMenu/Button1Cosplay MenuController.OnClickCosplay
+wait 2
+tap BG/Sort/SortRareR
+wait 2
+tap GridR/Cosplay2
+wait 1
+tap DialogChild/PanelDialog(Clone)/DialogChild/BG/ButtonTrans
+wait 1
+tap DialogChild/PanelDialog(Clone)/DialogChild/BG/ButtonClose
+wait 1
+tap DialogChild/BG/ButtonClose
+wait 1
 " + MenuScripts.StartRun + @"
 wait scene Game
 wait object mutateModeModalName
@@ -83,17 +182,14 @@ wait object Result(Clone)
 tap Result(Clone)/Button1 ResultController.OnClickButton1
 wait scene Menu
 wait log friend/Inquiry
-wait object DialogChild/BG/ButtonGacha
-tap DialogChild/BG/ButtonGacha
-wait log user/info_get
-wait 2
-show
+wait 1
+show PanelTop
 ";
 
         [OneTimeSetUp]
         public void Play()
         {
-            run = new JobRun();
+            run = new JobRun { DebugBuild = true };
             run.Register();
             exit = run.Play(Script, out output);
         }
@@ -101,45 +197,17 @@ show
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J30: the seat list shows the adults (one of three seats open); the third seat's release costs
-        // 5 coins, paid on the server, and the Menu shows the release result with the seat open.
+        // J29: the cheetah class opens the transform mode (InfoMutate, its prize Ninja); with Runner
+        // Sport as the mutate card the fallen runner is offered the revive (5 coins of the 10 held),
+        // pays, goes on as Runner Sport, and the run ends and registers.
         [Test]
-        public void YellSeats_SeatListThenReleaseWithCoins()
+        public void Mutate_TransformModeThenMutateCardThenPayToGoOn()
         {
-            StringAssert.IsMatch(@"(?s)> tap PanelRight/ViewYell/ButtonSeatList.*LabelName: ""Hiroshi"".*Amount/Detail: ""1/3"".*\[OtonaList\]", output);
-            StringAssert.IsMatch(@"(?s)> tap SeatLock/BtnGet2.*BG/ButtonGet/PriceLabel: ""5"".*LabelExplain: ""Add a third cheer seat\."".*\[YellReleaseDetail\]", output);
-            var shown = Regex.Match(output, @"(?s)> wait object DialogChild/button\r?\n(.*?)> tap DialogChild/button\r?\n").Groups[1].Value;
-            StringAssert.IsMatch(@"(?s)LabelGold: ""5"".*SeatLock/LabelLock: ""Second seat"".*\[YellReleaseResult\]", shown);
-            Assert.That(shown, Does.Not.Contain("Third seat"));
-            StringAssert.IsMatch(@"player 1 released yell seat 3 for 5 coins\s+POST history/consume_coin_yell_seat player=1 failed=0", run.ServerLog);
-        }
-
-        // J28: Chum (its condition met: Pal owned) is unlocked for 800 medals and levelled up for 100;
-        // the next level (200) is refused with the medal shortage, nothing more is spent.
-        [Test]
-        public void Supporters_UnlockWithMedalsLevelUpThenShortOfMedals()
-        {
-            StringAssert.IsMatch(@"(?s)Amount/Detail: ""2/4"".*Supporter3/Locked/Lock_box/PriceLabel: ""800"".*Supporter4/Locked/Lock_box2/PriceLabel: ""500"".*\[Otomo\]", output);
-            StringAssert.IsMatch(@"(?s)> tap GridN/Supporter3/Locked/Lock_box.*BG/Name: ""Chum"".*BG/ButtonGetMedalOn/PriceLabel: ""800"".*> tap BG/ButtonGetMedalOn", output);
-            StringAssert.IsMatch(@"(?s)Effect1/Before: ""0\.06"".*BG/Button/PriceLabel: ""200"".*> tap BG/Button\r?\n.*\[MedalShortage\]", output);
-            StringAssert.IsMatch(@"player 1 unlocked supporter 3 for 800 medals\s+POST history/consume_medal player=1 failed=0", run.ServerLog);
-            StringAssert.IsMatch(@"player 1 levelled supporter 3 up to 2 for 100 medals\s+POST history/consume_medal player=1 failed=0", run.ServerLog);
-            Assert.That(Regex.Matches(run.ServerLog, "POST history/consume_medal").Count, Is.EqualTo(2), run.ServerLog);
-        }
-
-        // J29: the first run ends without the revive; in the second, when the runner has fallen, it is
-        // offered (5 coins of the 5 held); paying goes on with the run, which then ends and registers;
-        // the Menu opens the transform mode's notice, whose prize draw refreshes the cards and plays the gacha.
-        [Test]
-        public void Mutate_PayToGoOnThenMenuShowsTransformMode()
-        {
-            var first = Regex.Match(output, @"(?s)> tap PanelRight/ButtonStart.*?> tap Result\(Clone\)/Button1").Value;
-            StringAssert.IsMatch(@"(?s)run/start\?.*run/run_finish\?", first);
-            Assert.That(first, Does.Not.Contain("mutateModeModalName").And.Not.Contain("history/mutate"));
-            StringAssert.IsMatch(@"(?s)run/start\?.*> wait object mutateModeModalName.*ButtonMutateGold/Background/Amount/Label: ""5"".*GballAmount/Label: ""5""", output);
-            StringAssert.IsMatch(@"(?s)> show mutateNeedModalName.*LabelMutate: "".*5.*\[MutateConfirm\].*history/mutate\?.*run/run_finish\?.*\[Scene\] Loading Menu.*user/login_check", output);
-            StringAssert.IsMatch(@"(?s)> tap DialogChild/BG/ButtonGacha.*user/info_get.*LabelGold: ""0"".*\[InfoMutate\].*\[GachaAni\]", output);
-            StringAssert.IsMatch(@"player 1 mutated in kind 0; 0 coins.*\s+POST history/mutate player=1 failed=0(?s).*run finished player 1.*player 1 got card 3 for opening the transform mode", run.ServerLog);
+            StringAssert.IsMatch(@"(?s)> wait object DialogChild/BG/ButtonGacha.*Ranking/Name: ""Cheetah"".*\[InfoMutate\]", output);
+            StringAssert.IsMatch(@"(?s)> tap DialogChild/BG/ButtonGacha.*ExplainGet: ""Ninjaをゲットしたゾ！"".*\[GachaResult\]", output);
+            StringAssert.IsMatch(@"(?s)run/start\?.*> wait object mutateModeModalName.*ButtonMutateGold/Background/Amount/Label: ""5"".*GballAmount/Label: ""10""", output);
+            StringAssert.IsMatch(@"(?s)> show mutateNeedModalName.*LabelMutate: "".*5.*\[MutateConfirm\].*history/mutate\?.*player2\.android\.unity3d.*run/run_finish\?.*\[Scene\] Loading Menu.*LabelGold: ""5""", output);
+            StringAssert.IsMatch(@"(?s)player 1 got card 3 for opening the transform mode.*player 1 may mutate into card 2.*player 1 mutated in kind 0; 5 coins.*\s+POST history/mutate player=1 failed=0.*run finished player 1", run.ServerLog);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
             Assert.That(exit, Is.EqualTo(0), output);
         }

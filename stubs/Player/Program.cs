@@ -534,7 +534,7 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/Option/DataMigration/DataMigrationFalse"] = " : DataMigrationFalse",
 		["Prefabs/Dialog/Option/DataMigration/DataMigrationError"] = " : DataMigrationError",
 		["Prefabs/Dialog/Debug/Debug"] = " : DebugController",
-		["Prefabs/Dialog/Debug/Debug2"] = " : Debug2Controller",
+		["Prefabs/Dialog/Debug/Debug2"] = " : Debug2Controller\nScore/Input : UIInput",
 		["Prefabs/Dialog/Debug/Debug3"] = " : Debug3Controller",
 		["Prefabs/Dialog/Debug/Debug4"] = " : Debug4Controller",
 		// J31 marathon, J26 event missions, J25 league results

@@ -1,19 +1,25 @@
-// Stand-in for the game's server: the mutate revive (J29). run/start offers it (master.json "mutate")
-// to a player with a mutate card, for a run whose score ends within a range around the player's high
-// score (so never on a first run); history/mutate pays for it in coins, history/mutate_kind in
-// another kind (mutate_kinds: 1 bags). The first mutate opens the transform mode, which the next
-// login check announces (InfoMutate) with a prize drawn from the "mutate" gacha's pool.
+// Stand-in for the game's server: the transform mode and the mutate revive (J29). The transform mode
+// opens to a player whose league reaches the cheetah class (MutateDetail; master.json "mutate" league),
+// announced once by the login check (InfoMutate) with a prize drawn from the "mutate" gacha's pool;
+// then the player can choose a mutate card (CosplayDetail's transform button), which run/start and
+// user/equip_update send. run/start offers the revive to a player with a mutate card, for a run whose
+// score ends within a range of the player's high score; history/mutate pays for it in coins,
+// history/mutate_kind in another kind (mutate_kinds: 1 bags).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 public static partial class Program
 {
-	// The mutate fields of run/start (RunSceneController.ApiUserRunStart); the score range in percent of the high score.
-	static Dictionary<string, object> MutateRunStart(Player p)
+	// The mutate fields of run/start (RunSceneController.ApiUserRunStart) for the mutate card it sends;
+	// the score range in percent of the high score.
+	static Dictionary<string, object> MutateRunStart(Player p, Dictionary<string, object> req)
 	{
 		var m = (Dictionary<string, object>)data["mutate"];
+		int card = ToInt(req["mutate_card_id"]);
+		if (card == 0 || p.cards.ContainsKey(card)) p.mutateCard = card;
 		if (p.mutateCard == 0) return With(new Dictionary<string, object>(), "mutate_enable", 0);
+		Console.WriteLine("player {0} may mutate into card {1}", p.id, p.mutateCard);
 		return With(new Dictionary<string, object>(), "mutate_enable", 1, "mutate_price", m["price"], "score_max", p.hiPoint,
 			"score_range_min", (long)p.hiPoint * ToInt(m["score_min_percent"]) / 100, "score_range_max", (long)p.hiPoint * ToInt(m["score_max_percent"]) / 100,
 			"stage_ratio_list", m["stage_ratio_list"], "mutate_kinds", m["kinds"], "mutate_type", m["type"]);
@@ -38,19 +44,18 @@ public static partial class Program
 			if (p.hp >= MaxHp) p.lastHealTime = Now();
 			p.hp -= ToInt(price);
 		}
-		p.mutatedOpen |= p.mutated == 0;
-		p.mutated = 1;
 		Console.WriteLine("player {0} mutated in kind {1}; {2} coins, {3} bags left", p.id, kind, p.coinGive + p.coinPurchase, p.hp);
 		return With(With(Ok(), Status(p)), Coins(p));
 	}
 
-	// login_check once after the first mutate: mutated_open and the prize (a card of the "mutate"
-	// gacha_master row's pool, given now), as GachaResult reads a gacha_box_prize row.
+	// login_check once the player's league reaches the cheetah class: mutated, mutated_open and the prize
+	// (a card of the "mutate" gacha_master row's pool, given now), as GachaResult reads a gacha_box_prize row.
 	static Dictionary<string, object> MutateLogin(Player p)
 	{
 		var reply = new Dictionary<string, object>();
-		if (!p.mutatedOpen) return reply;
-		p.mutatedOpen = false;
+		if (p.mutated != 0 || League(p) < ToInt(((Dictionary<string, object>)data["mutate"])["league"])) return reply;
+		p.mutated = 1;
+		reply = With(reply, "mutated", "1");
 		var row = Table("gacha_master").Cast<Dictionary<string, object>>().FirstOrDefault(r => r["gacha_type"].ToString() == "mutate");
 		var pool = GachaPool(row);
 		if (pool.Count == 0) return With(reply, "mutated_open", 1, "mutated_prize", null);

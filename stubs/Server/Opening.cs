@@ -103,7 +103,8 @@ public static partial class Program
 		foreach (var c in Rows(set["contents"])) Grant(p, ToInt(c["item_id"]), ToInt(c["item_num"]));
 		p.packageDeals.Add(id);
 		Console.WriteLine("player {0} bought package deal {1} for {2} coins", p.id, id, set["price"]);
-		return With(With(With(Ok(), Status(p)), Coins(p)), "card", Owned(p.cards, true), "character", Owned(p.supporters, true), "item", Owned(p.items, false));
+		return With(With(With(With(Ok(), Status(p)), Coins(p)), "card", Owned(p.cards, true), "character", Owned(p.supporters, true), "item", Owned(p.items, false)),
+			YellSeatsBought(p));   // J30 an adult character in the set opens the yell seats
 	}
 
 	// user/coin_addition, login_check (J19): the coin campaign of master.json, open until the end of today.

@@ -43,8 +43,7 @@ public static partial class Program
 		public int missionEvent;                        // the event (yyyyMM) of those counts (J26)
 		public long galaxyPoint;                        // UFO points in the galaxy event (J32)
 		public bool ufoRun;                             // the run under way is a UFO run, not yet registered (J32)
-		public int mutated;                             // 1 once the player has mutated in a run (J29)
-		public bool mutatedOpen;                        // the transform mode's opening not yet announced (J29)
+		public int mutated;                             // 1 once the transform mode is open to the player (J29)
 		public HashSet<int> yellSeats = new HashSet<int>();   // yell seats released with coins (J30)
 		public List<int> adults = new List<int>();      // adult characters, as item ids 300000 + adult_id + item_id (J30)
 	}
@@ -233,7 +232,7 @@ public static partial class Program
 			p.lastLogin = DateTime.Now;
 			return With(Ok(), "push_ok", p.pushOk, "app_start_date", p.lastLogin.ToString("yyyy-MM-dd HH:mm:ss"),
 				"is_terms_update", p.termsVersion < ToInt(data["terms_version"]), "is_galaxy_enable", EventOn("galaxy") ? "1" : "0",
-				"is_scene_gacha", false, "review_version", "0", "mutated_enable", "0", "inquiry_permit", "0");
+				"is_scene_gacha", false, "review_version", "0", "mutated_enable", "1", "inquiry_permit", "0");
 		case "user/info_get":
 			return With(With(Ok(), Status(p)), "user_id", p.id.ToString(), "player_id", p.id.ToString(), "nickname", p.nickname,
 				"coin_purchase", p.coinPurchase.ToString(), "coin_give", p.coinGive.ToString(), "coin_sum", (p.coinPurchase + p.coinGive).ToString(),
@@ -448,7 +447,7 @@ public static partial class Program
 		{
 			id = byId.Count + 1, uuid = uuid, nickname = name, authCode = Guid.NewGuid().ToString("N").Substring(0, 16),
 			termsVersion = ToInt(req["terms_version"]), medal = ToInt(s["medal"]), coinGive = ToInt(s["coin_give"]),
-			equipCard = ToInt(s["card_id"]), equipCharacter = ToInt(s["character_id"]), mutateCard = ToInt(s["mutate_card_id"]),
+			equipCard = ToInt(s["card_id"]), equipCharacter = ToInt(s["character_id"]),
 			lastHealTime = Now(), lastLogin = DateTime.Now,
 		};
 		p.cards[p.equipCard] = 1;
@@ -456,7 +455,6 @@ public static partial class Program
 		p.supporters[p.equipCharacter] = 1;
 		if (s.ContainsKey("characters")) foreach (var c in (List<object>)s["characters"]) p.supporters[ToInt(c)] = 1;
 		foreach (Dictionary<string, object> i in (List<object>)s["items"]) p.items[ToInt(i["id"])] = ToInt(i["num"]);
-		p.adults.AddRange(((List<object>)s["adults"]).Select(ToInt));   // J30
 		byUuid[uuid] = byId[p.id] = p;
 		Console.WriteLine("registered player {0} \"{1}\"", p.id, name);
 		return With(Ok(), "app_player_id", p.id);
@@ -514,7 +512,7 @@ public static partial class Program
 		p.runKey = new Random().Next(1, int.MaxValue);
 		Console.WriteLine("run started player {0}: hp {1}", p.id, p.hp);
 		var reply = With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
-		reply = With(reply, MutateRunStart(p));   // J29
+		reply = With(reply, MutateRunStart(p, req));   // J29
 		reply = With(reply, EventMissionRunStart(p));
 		reply = With(reply, MarathonRunStart(p));
 		return With(reply, GalaxyRunStart(p));
@@ -666,6 +664,7 @@ public static partial class Program
 		else if (item == 2002) p.coinPurchase += num;
 		else if (item == 3001) p.medal += num;
 		else if (item == 4001 || item == 4002) { p.items.TryGetValue(item, out have); p.items[item] = have + num; }
+		else if (item > 300000) p.adults.Add(item);   // J30 an adult character (300000 + adult_id + item_id)
 		else return false;
 		return true;
 	}

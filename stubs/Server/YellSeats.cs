@@ -1,6 +1,8 @@
-// Stand-in for the game's server: yell seats for the adult characters (J30). The seats are
-// master.json "yell_seats"; one with a coin price stays locked until history/consume_coin_yell_seat
-// pays it for the seat's condition. The player's adult characters come with user/info_get.
+// Stand-in for the game's server: yell seats for the adult characters (J30). The seats (master.json
+// "yell_seats") open to a player who owns an adult character (Api.Key.AdultEnable, "the special pack
+// unlocked"): one comes in the starter set (history/package_deal). A seat with a coin price stays
+// locked until history/consume_coin_yell_seat pays it for the seat's condition. The player's adult
+// characters come with user/info_get.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,9 +20,11 @@ public static partial class Program
 			s => (object)With(new Dictionary<string, object>(s), "condition_status", YellSeatReleased(p, s) ? 1 : 0));
 	}
 
-	// login_check: the seats (UserData.SetYellSeatInfo), empty ones; who sits on them is the client's.
+	// login_check: the seats (UserData.SetYellSeatInfo) of an owner of an adult, empty ones; who sits on
+	// them is the client's.
 	static Dictionary<string, object> YellSeats(Player p)
 	{
+		if (p.adults.Count == 0) return new Dictionary<string, object>();
 		return With(new Dictionary<string, object>(), "yell_seat_release_info", YellReleaseInfo(p), "yell_seat", YellSeatRows().ToDictionary(s => s["seat"].ToString(),
 			s => (object)new Dictionary<string, object> { { "released", YellSeatReleased(p, s) ? 1 : 0 }, { "adult_id", 0 }, { "item_id", 0 }, { "level", 0 } }));
 	}
@@ -36,6 +40,15 @@ public static partial class Program
 		Console.WriteLine("player {0} released yell seat {1} for {2} coins", p.id, seat["seat"], seat["coin"]);
 		return With(With(Ok(), Coins(p)), "yell_seat_release_list", new List<object> { seat["seat"].ToString() },
 			"yell_seat_release_info", YellReleaseInfo(p), "yell_seat_open_dialog", "1");
+	}
+
+	// history/package_deal's reply (SetBuyConfirm): the adult characters and, for an owner of one, the
+	// seats, those without a price released.
+	static Dictionary<string, object> YellSeatsBought(Player p)
+	{
+		var reply = With(YellSeats(p), "adult_character", Adults(p));
+		if (p.adults.Count == 0) return reply;
+		return With(reply, "yell_seat_release_list", YellSeatRows().Where(s => ToInt(s["coin"]) == 0).Select(s => (object)s["seat"].ToString()).ToList());
 	}
 
 	// user/info_get's adult_character: each adult character owned, at level 1, the first of each adult equipped.
