@@ -50,7 +50,7 @@ wait scene Menu
 wait log friend/Inquiry
 wait 2
 show PanelLeft/ViewUfo
-tap PanelLeft/ButtonNext MenuController.OnClickToNext
+tap PanelLeft/ButtonRunSolo MenuController.OnClickToNext
 wait 2
 tap PanelRight/ButtonUfoStart/Start/Background
 " + UfoResult + @"

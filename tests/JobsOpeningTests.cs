@@ -97,7 +97,7 @@ show Result(Clone)
         int exit;
 
         const string Script = MenuScripts.FirstMenu + @"
-tap PanelLeft/ButtonNext MenuController.OnClickToNext
+tap PanelLeft/ButtonRunSolo MenuController.OnClickToNext
 wait 2
 tap PanelRight/ViewShop/ButtonSet MenuController.OnClickSet
 wait object DialogChild/Buy

@@ -5,7 +5,8 @@ namespace Game.Tests
 {
     // J37 and J20 from the Options dialog after a solo run: Help opens and closes, the play log
     // shows the run's record, Buy the coins, each links on to the next, and Tutorial replays the run
-    // tutorial (the battle is off, so SelectTutorial is not asked); then the coin store's legal notices.
+    // tutorial (the battle is on, so SelectTutorial asks which tutorial first: the normal run's); then
+    // the coin store's legal notices.
     [TestFixture]
     public class OptionDialogsJobTests
     {
@@ -38,6 +39,9 @@ tap DialogChild/ButtonOption Buy.OnClickOptionButton
 wait object DialogChild/ButtonL10n
 show DialogChild
 tap DialogChild/ButtonTutorial Option.OnClickTutorialButton
+wait 1
+show DialogChild
+tap DialogChild/PanelDialog(Clone)/DialogChild/ButtonNormalRun SelectTutorial.OnClickNormalRun
 wait scene Tutorial
 wait object supporterViewTransform/TextBG/Text
 tap ButtonSkip
@@ -67,12 +71,13 @@ show DialogChild
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J37: Help opens over Options and closes; Tutorial loads the run tutorial, which ends in the Menu.
+        // J37: Help opens over Options and closes; Tutorial asks which tutorial (the battle is on) and the
+        // normal run's loads the run tutorial, which ends in the Menu.
         [Test]
         public void HelpAndTutorial()
         {
             StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonHelp.*/DialogChild/PanelDialog\(Clone\)/DialogChild \[Help\]\n.*> tap DialogChild/ButtonLog", output);
-            StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonTutorial.*\[Scene\] Loading Tutorial.*> tap ButtonSkip.*\[Scene\] Loading Menu", output);
+            StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonTutorial.*/DialogChild/PanelDialog\(Clone\)/DialogChild \[SelectTutorial\]\n.*> tap [^\n]*/ButtonNormalRun.*\[Scene\] Loading Tutorial.*> tap ButtonSkip.*\[Scene\] Loading Menu", output);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
             Assert.That(exit, Is.EqualTo(0), output);
         }

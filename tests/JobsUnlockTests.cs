@@ -43,7 +43,7 @@ tap DialogChild/BG/ButtonClose
 wait 3
 tap DialogChild/ButtonClose
 wait 1
-tap PanelLeft/ButtonNext MenuController.OnClickToNext
+tap PanelLeft/ButtonRunSolo MenuController.OnClickToNext
 wait 2
 tap PanelRight/ViewShop/ButtonSet MenuController.OnClickSet
 wait object DialogChild/Buy
