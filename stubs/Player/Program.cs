@@ -25,7 +25,8 @@ when SCENE has been loaded, or after SECONDS of game time (default 600). Actions
 (# starts a comment) or separated by ';' in --do:
   tap PATH [Type.Method]   tap the object (NGUI OnClick / uGUI Button); Type.Method = the handler the
                            scene file wires to that button, when the code does not wire it itself
-  type PATH TEXT           type TEXT into the input field (UIInput / InputField) at PATH
+  type PATH TEXT           type TEXT into the input field (UIInput / InputField) at PATH, or choose
+                           the entry TEXT of the UIPopupList at PATH
   submit PATH              submit the input field at PATH
   drag PATH DX DY          drag the scroll view at PATH by DX,DY and let go
   wait SECONDS             let SECONDS of game time pass
@@ -176,7 +177,9 @@ root); the newest active match is used.";
 					if (go == null) continue;
 					string text = string.Join(" ", w, n, w.Length - n);
 					var input = Has<UIInput>(go);
+					var popup = Has<UIPopupList>(go);
 					if (input != null) input.value = text;
+					else if (popup != null) popup.value = text;   // the popup list's entry chosen
 					else SetInputField(go, text);
 					Say("typed \"" + text + "\" into " + PathOf(go));
 					return null;
@@ -586,9 +589,9 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/Option/DataMigration/DataMigrationFalse"] = " : DataMigrationFalse",
 		["Prefabs/Dialog/Option/DataMigration/DataMigrationError"] = " : DataMigrationError",
 		["Prefabs/Dialog/Debug/Debug"] = " : DebugController",
-		["Prefabs/Dialog/Debug/Debug2"] = " : Debug2Controller\nScore/Input : UIInput",
-		["Prefabs/Dialog/Debug/Debug3"] = " : Debug3Controller",
-		["Prefabs/Dialog/Debug/Debug4"] = " : Debug4Controller",
+		["Prefabs/Dialog/Debug/Debug2"] = " : Debug2Controller" + string.Concat(new[] { "Score", "Cosplay", "Supporter", "BargainPoint", "UserRank" }.Select(n => "\n" + n + "/Input : UIInput")),
+		["Prefabs/Dialog/Debug/Debug3"] = " : Debug3Controller" + string.Concat(new[] { "Adult", "RenameUuid", "AddAllCosplay", "AddAllSupporter", "AddAllAdult", "LastAppVersion" }.Select(n => "\n" + n + "/Input : UIInput")),
+		["Prefabs/Dialog/Debug/Debug4"] = " : Debug4Controller" + string.Concat(new[] { "GalaxyPointSelf", "GalaxyPointAll", "MarathonUpdateDistance", "MarathonUpdateRanking" }.Select(n => "\n" + n + "/Input : UIInput")),
 		// J31 marathon, J26 event missions, J25 league results
 		["Prefab/NGUI/MenuMarathon"] = " : MenuMarathon",
 		["Prefabs/Dialog/RunDialog/MarathonResult"] = " : MarathonResult",

@@ -1,8 +1,9 @@
 // Stand-in for the game's debug server (J41): debug/update changes the player's values as the debug
 // menus' pattern (ptn) says, with the pattern's params; the reply carries the changed status and coins
-// (the debug buy of the coin store reads coin_purchase, coin_give, coin_sum). Patterns for values the
-// stand-in does not keep (bargain points, event and daily missions, adult characters and seats, video
-// ads, galaxy points, marathons, leagues) are refused with failed 1.
+// (the debug buy of the coin store reads coin_purchase, coin_give, coin_sum). Refused with failed 1:
+// the patterns of values the stand-in does not keep (the daily missions' rank and clears, adult
+// characters' levels, the galaxy community total and the marathon ranking, both computed from the
+// players' own values) and event_mission_mc1, whose name tells no value.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +17,7 @@ public static partial class Program
 		switch (ptn)
 		{
 		case "update_level_plus_1": p.level++; break;
+		case "update_level_next_eve": p.exp = Table("user_rank").Cast<Dictionary<string, object>>().Where(r => ToInt(r["no"]) == p.level + 1).Select(r => ToInt(r["need_exp"]) - 1).DefaultIfEmpty(p.exp).First(); break;   // one exp short of the next rank
 		case "update_user_rank": p.level = ToInt(a["level"]); break;
 		case "recover_hp_full": p.hp = Math.Max(p.hp, MaxHp); break;
 		case "hp_plus_1": p.hp++; break;
@@ -29,6 +31,19 @@ public static partial class Program
 		case "cosplay_all": foreach (var c in Table("cosplay_base").Cast<Dictionary<string, object>>()) p.cards[ToInt(c["card_id"])] = ToInt(a["lv"]); break;
 		case "supporter_all": foreach (var c in Table("supporter_base").Cast<Dictionary<string, object>>()) p.supporters[ToInt(c["character_id"])] = ToInt(a["lv"]); break;
 		case "update_user_score": p.hiPoint = ToInt(a["score"]); break;
+		// The league is the high score's (League): a player moved to another league gets its lowest high score.
+		case "update_league": if (League(p) != ToInt(a["league"])) p.hiPoint = Table("league_base").Cast<Dictionary<string, object>>().Where(l => ToInt(l["id"]) == ToInt(a["league"])).Select(l => ToInt(l["hi_point"])).First(); break;
+		case "update_bargain_point": BargainFields(p); p.bargain.point = ToInt(a["point"]); break;
+		case "reset_event_mission_clear": p.missionCounts.Clear(); break;
+		case "update_galaxy_point_self": p.galaxyPoint = ToInt(a["point"]); break;
+		case "video_ad_reset": p.videoViews = p.runVideoViews = 0; break;
+		case "release_adult_seat": p.yellSeats.Add(ToInt(a["seat_num"])); break;
+		case "adult_all": p.adults = p.adults.Union(Table("adult_effect").Cast<Dictionary<string, object>>().Select(e => 300000 + ToInt(e["adult_id"]) + ToInt(e["item_id"]))).ToList(); break;   // at level 1, the only one kept
+		// The marathon's distances are the player's runs' (Best): deleting the day's (its challenges) takes
+		// them from the month's best too; a distance set is a run of it now, in place of the others.
+		case "marathon_delete_all": p.runs.ForEach(r => r.distance = 0); break;
+		case "marathon_delete_daiy_challenge": p.runs.Where(r => r.at >= DateTime.Today).ToList().ForEach(r => r.distance = 0); break;
+		case "marathon_update_distance": p.runs.ForEach(r => r.distance = 0); p.runs.Add(new Run { at = DateTime.Now, distance = ToInt(a["distance"]) }); break;
 		case "reset_login_bonus": p.loginDays = 0; p.lastBonus = DateTime.MinValue; break;
 		case "reset_today_login": p.lastBonus = DateTime.MinValue; break;
 		case "set_login_yesterday": p.lastLogin = p.lastBonus = DateTime.Now.AddDays(-1); break;
