@@ -88,8 +88,7 @@ public static partial class Program
 		int stepBefore = GalaxyStep("galaxy_achieve_self", before), step = GalaxyStep("galaxy_achieve_self", p.galaxyPoint);
 		// Each personal step reached goes to the present box with its rewards.
 		foreach (var r in GalaxyTable("galaxy_achieve_rewards_self").Where(r => ToInt(r["achieve_no"]) > stepBefore && ToInt(r["achieve_no"]) <= step))
-			p.presents.Add(new Dictionary<string, object> { { "id", nextPresentId++ }, { "item_id", r["item_id"] }, { "item_num", r["item_num"] },
-				{ "mes", "UFO event reward " + r["achieve_no"] }, { "created_at", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } });
+			AddPresent(p, r["item_id"], r["item_num"], "UFO event reward " + r["achieve_no"]);
 		Console.WriteLine("galaxy run player {0}: ufo {1} friend {2}, points {3} -> {4}, step {5} -> {6}", p.id, ufo, friend, before, p.galaxyPoint, stepBefore, step);
 		var reply = With(Ok(), "cleared_achieve_no", step, "cleared_achieve_no_first", stepBefore, "galaxy_extra_cleared", GalaxyExtraCleared(p.galaxyPoint) > 0 ? 1 : 0,
 			"galaxy_extra_cleared_count", GalaxyExtraCleared(p.galaxyPoint), "galaxy_extra_cleared_count_first", GalaxyExtraCleared(before),

@@ -99,9 +99,4 @@ public static partial class Program
 	}
 
 	static string ItemName(object itemId) { return Table("item_type").Cast<Dictionary<string, object>>().First(i => ToInt(i["item_id"]) == ToInt(itemId))["name"].ToString(); }
-
-	static void AddPresent(Player p, object item, object num, string mes)
-	{
-		p.presents.Add(new Dictionary<string, object> { { "id", nextPresentId++ }, { "item_id", item }, { "item_num", num }, { "mes", mes }, { "created_at", Date(DateTime.Now) } });
-	}
 }

@@ -78,8 +78,7 @@ public static partial class Program
 	{
 		if (num <= 0) return;
 		if (item == 1001 || item == 3001 || item == 4001 || item == 4002) Grant(p, item, num);
-		else p.presents.Add(new Dictionary<string, object> {
-			{ "id", nextPresentId++ }, { "item_id", item }, { "item_num", num }, { "mes", mes }, { "created_at", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } });
+		else AddPresent(p, item, num, mes);
 		Console.WriteLine("player {0} {1}: {2} x{3}", p.id, mes, item, num);
 	}
 

@@ -502,9 +502,7 @@ public static partial class Program
 			if (rewards.Count > 0)
 			{
 				var r = rewards[p.loginDays++ % rewards.Count];
-				p.presents.Add(new Dictionary<string, object> {
-					{ "id", nextPresentId++ }, { "item_id", r["item_id"] }, { "item_num", r["item_num"] },
-					{ "mes", "Login bonus day " + r["number"] }, { "created_at", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } });
+				AddPresent(p, r["item_id"], r["item_num"], "Login bonus day " + r["number"]);
 				reply["login_bonus"] = new List<object> { new Dictionary<string, object> { { "number", r["number"] } } };
 			}
 		}
@@ -620,9 +618,7 @@ public static partial class Program
 		if (!p.friends.Contains(friendId)) return Fail(32301, "not a friend");
 		if (p.bagOpen.TryGetValue(friendId, out open) && DateTime.Now <= open) return Fail(32302, "already sent");
 		p.bagOpen[friendId] = open = DateTime.Now.AddDays(1);
-		byId[friendId].presents.Add(new Dictionary<string, object> {
-			{ "id", nextPresentId++ }, { "item_id", item }, { "item_num", num },
-			{ "mes", "A bag from " + p.nickname }, { "created_at", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } });
+		AddPresent(byId[friendId], item, num, "A bag from " + p.nickname);
 		Console.WriteLine("player {0} sent bag to {1}", p.id, friendId);
 		return With(Ok(), "send_open_at", open.ToString("yyyy-MM-dd HH:mm:ss"));
 	}
@@ -662,6 +658,12 @@ public static partial class Program
 	}
 
 	// present/get_present: the present's item goes to the player, who gets the changed balances back.
+	// A present into the player's box.
+	static void AddPresent(Player p, object item, object num, string mes)
+	{
+		p.presents.Add(new Dictionary<string, object> { { "id", nextPresentId++ }, { "item_id", item }, { "item_num", num }, { "mes", mes }, { "created_at", Date(DateTime.Now) } });
+	}
+
 	static Dictionary<string, object> GetPresent(Player p, int presentId)
 	{
 		var present = p.presents.FirstOrDefault(x => ToInt(x["id"]) == presentId);

@@ -25,9 +25,7 @@ public static partial class Program
 		if (VideoViews(p, run) >= ToInt(VideoMaster[run ? "run_limit" : "limit"])) return Fail(1, "no more videos today");
 		if (run) p.runVideoViews++; else p.videoViews++;
 		foreach (Dictionary<string, object> r in (List<object>)rewards)
-			p.presents.Add(new Dictionary<string, object> {
-				{ "id", nextPresentId++ }, { "item_id", r["item_id"] }, { "item_num", r["item_num"] },
-				{ "mes", "Video reward" }, { "created_at", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") } });
+			AddPresent(p, r["item_id"], r["item_num"], "Video reward");
 		Console.WriteLine("player {0} watched {1} video {2} (ad type {3}): {4} to the present box", p.id, run ? "run" : "menu",
 			run ? p.runVideoViews : p.videoViews, Field(req, "ad_type"), string.Join(", ", ((List<object>)rewards).Cast<Dictionary<string, object>>().Select(r => r["item_id"] + " x" + r["item_num"])));
 		return With(With(Ok(), VideoStatus(p)), "rewards", rewards, "records", p.presents.Cast<object>().ToList());
