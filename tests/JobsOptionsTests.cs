@@ -41,6 +41,12 @@ show DialogChild
 tap DialogChild/ButtonTutorial Option.OnClickTutorialButton
 wait 1
 show DialogChild
+tap DialogChild/PanelDialog(Clone)/DialogChild/ButtonBattleRun SelectTutorial.OnClickBattleRun
+wait object DialogChild/PanelDialog(Clone)/DialogChild/closeBtn
+show DialogChild
+tap DialogChild/PanelDialog(Clone)/DialogChild/closeBtn BattleTutorialController.pushCloseBtn
+wait 1
+show DialogChild
 tap DialogChild/PanelDialog(Clone)/DialogChild/ButtonNormalRun SelectTutorial.OnClickNormalRun
 wait scene Tutorial
 wait object supporterViewTransform/TextBG/Text
@@ -71,12 +77,16 @@ show DialogChild
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J37: Help opens over Options and closes; Tutorial asks which tutorial (the battle is on) and the
-        // normal run's loads the run tutorial, which ends in the Menu.
+        // J37: Help opens over Options and closes; Tutorial asks which tutorial (the battle is on): the
+        // battle's opens over the choice and closes back to it, the normal run's loads the run tutorial,
+        // which ends in the Menu.
         [Test]
         public void HelpAndTutorial()
         {
             StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonHelp.*/DialogChild/PanelDialog\(Clone\)/DialogChild \[Help\]\n.*> tap DialogChild/ButtonLog", output);
+            var battle = Regex.Match(output, @"(?s)> tap [^\n]*/ButtonBattleRun (.*)> tap [^\n]*/ButtonNormalRun").Groups[1].Value;
+            StringAssert.IsMatch(@"(?s)PanelDialog\(Clone\)/DialogChild/PanelDialog\(Clone\)/DialogChild \[BattleTutorialController\]\n.*> tap [^\n]*/closeBtn .*\[SelectTutorial\]\n", battle);
+            Assert.That(battle.Substring(battle.IndexOf("pushCloseBtn")), Does.Not.Contain("BattleTutorialController]"));
             StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonTutorial.*/DialogChild/PanelDialog\(Clone\)/DialogChild \[SelectTutorial\]\n.*> tap [^\n]*/ButtonNormalRun.*\[Scene\] Loading Tutorial.*> tap ButtonSkip.*\[Scene\] Loading Menu", output);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
             Assert.That(exit, Is.EqualTo(0), output);
@@ -202,7 +212,8 @@ show PanelMenu/ViewCharacter
         const string Old = @"
 wait log language/get_language_data
 wait object DialogChild
-tap DialogChild/ButtonOk ErrorBase.OnClickClose
+show DialogChild
+tap DialogChild/ButtonClose
 wait scene UserRegist
 ";
 
@@ -243,10 +254,12 @@ wait scene UserRegist
             Assert.That(enteringExit, Is.EqualTo(0), entering);
         }
 
-        // The old device is refused (failed 10), forgets its player and goes to registration.
+        // The old device is refused (failed 10) with the error dialog, whose button leads back to
+        // Title; it forgets its player and goes to registration.
         [Test]
         public void OldDeviceIsRefused()
         {
+            StringAssert.IsMatch(@"(?s)ErrorCodeTitle: ""Error code:"".*DialogChild/ErrorCode: ""10"".*\[ErrorExit\].*> tap DialogChild/ButtonClose.*\[Scene\] Loading Title", old);
             StringAssert.IsMatch(@"(?s)player 1 moved to another device.*language/get_language_data player=1 failed=10.*user/get_login_strat_data player=0 failed=4", run.ServerLog);
             StringAssert.IsMatch(@"end: scene UserRegist, .* 0 errors", old);
             Assert.That(oldExit, Is.EqualTo(0), old);
@@ -254,7 +267,8 @@ wait scene UserRegist
     }
 
     // J41 in a debug build: the Menu keeps its debug link, the debug menu adds 10000 medals on the
-    // server (debug/update) and the game restarts with them.
+    // server (debug/update) and the game restarts with them; a pattern the server refuses shows the
+    // error dialog.
     [TestFixture]
     public class DebugMenuJobTests
     {
@@ -272,6 +286,22 @@ wait scene Menu
 wait log friend/Inquiry
 wait 1
 show PanelTop/StatusGold
+tap PanelMenu/DebugLink
+wait object DialogChild/BG/Page4
+tap DialogChild/BG/Page4
+wait 1
+type GalaxyPointAll/Input 5
+tap GalaxyPointAll/Update
+wait log debug/update
+wait object DialogChild/ButtonRetry
+show DialogChild/PanelDialog(Clone)
+tap DialogChild/ButtonRetry
+wait 1
+show DialogChild
+type GalaxyPointSelf/Input 7
+tap GalaxyPointSelf/Update
+wait log Loading Title
+wait scene Menu
 ";
 
         [OneTimeSetUp]
@@ -290,6 +320,11 @@ show PanelTop/StatusGold
         {
             StringAssert.IsMatch(@"(?s)LabelMedal: ""1000"".*> tap DialogChild/Medal/Button5.*debug/update\?player_id=1 -> 200.*\[Scene\] Loading Title.*\[Scene\] Loading Menu.*LabelMedal: ""11000""", output);
             Assert.That(run.ServerLog, Does.Contain("debug add_medal_plus_10000 player 1: level 1 hp 5 medal 11000"));
+            // A refused pattern (the community total is computed) shows the error dialog with its code;
+            // its retry closes it and the menu's next request goes through.
+            StringAssert.IsMatch(@"(?s)> show DialogChild/PanelDialog\(Clone\)\s+.*ErrorCodeTitle: ""Error code:"".*DialogChild/ErrorCode: ""1"".*\[ErrorApiFaild\]\s+\S+ > tap DialogChild/ButtonRetry", output);
+            StringAssert.IsMatch(@"> show DialogChild\r?\n.* shows \(scene Menu\):\r?\n\s+dialog .*\[Debug4Controller\]\r?\n.*> type", output);
+            StringAssert.IsMatch(@"POST debug/update player=1 failed=1\s+debug update_galaxy_point_self player 1.*\s+POST debug/update player=1 failed=0", run.ServerLog);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
             Assert.That(exit, Is.EqualTo(0), output);
         }

@@ -617,6 +617,16 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/Medal/MedalShortage"] = " : MedalShortage",
 		["Prefabs/Dialog/Mutate/MutateMode"] = " : MutateModeController",
 		["Prefabs/Dialog/Yell/ReleaseResult"] = " : YellReleaseResult",
+		["Prefabs/Dialog/Mutate/MutateDetail"] = " : MutateDetail",
+		["Prefabs/Dialog/Session/Tutorial"] = " : BattleTutorialController",
+		// The error dialogs of a refused request (RequestError)
+		["Prefabs/Dialog/Error/ApiFailed"] = " : ErrorApiFaild",
+		["Prefabs/Dialog/Error/TimeOut"] = " : ErrorTimeOut",
+		["Prefabs/Dialog/Error/Exit"] = " : ErrorExit",
+		["Prefabs/Dialog/Error/Api/Maintenance"] = " : Maintenance",
+		["Prefabs/Dialog/Error/Api/VersionUp"] = " : VersionUp",
+		["Prefabs/Dialog/Error/Api/MasterVersionUp"] = " : MasterVersionUp",
+		["Prefabs/Dialog/Error/Api/AccountBanned"] = " : AccountBanned",
 	};
 
 	// Missing prefabs load as placeholders (kept by Resources); this gives them the objects above.
