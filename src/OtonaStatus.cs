@@ -105,7 +105,7 @@ public class OtonaStatus : MonoBehaviour
         }
 
         // Falls back to the first owned character for this adult when none is equipped, and marks
-        // it equipped as "1" directly in the user data list.
+        // it equipped as "1" in the user data list.
         Dictionary<string, System.Object> userAdultChara = adultCharacterList.Find((Dictionary<string, System.Object> s) => s["adult_id"].ToInt() == (int)adultBase.adult_id && s["equip"].ToInt() == (int)AdultBase.Equip.On);
         if (userAdultChara == null || userAdultChara == null) {
             List<Dictionary<string, System.Object>> hasCharaList = adultCharacterList.FindAll((Dictionary<string, System.Object> s) => s["adult_id"].ToInt() == (int)adultBase.adult_id);
@@ -115,6 +115,7 @@ public class OtonaStatus : MonoBehaviour
             }
             userAdultChara = hasCharaList[0];
             userAdultChara["equip"] = "1";
+            GameData.userData.SetListValue(Api.Key.AdultCharacter, userAdultChara, "adult_id", "item_id");
         }
 
         List<Dictionary<string, string>> adultEffectList = GameData.masterData.GetList("adult_effect");

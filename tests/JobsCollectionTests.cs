@@ -6,7 +6,7 @@ namespace Game.Tests
     /// <summary>
     /// The Menu's collection jobs run as a player would: a new player registers (JobsTests'
     /// script), then returns to the Menu and ranks in the league tab (J25), opens the daily
-    /// missions (J26) and chooses another owned cosplay (J27).
+    /// missions (J26), chooses another owned cosplay (J27) and runs in it.
     /// </summary>
     [TestFixture]
     public class JobsCollectionTests
@@ -38,6 +38,15 @@ wait 1
 tap DialogChild/PanelDialog(Clone)/DialogChild/BG/ButtonClose
 wait 1
 tap DialogChild/BG/ButtonClose
+wait 1
+show ViewCharacter
+" + MenuScripts.StartRun + @"
+wait scene Game
+wait log run/run_finish
+wait object Result(Clone)
+tap Result(Clone)/Button1 ResultController.OnClickButton1
+wait scene Menu
+wait log friend/Inquiry
 wait 1
 show ViewCharacter
 ";
@@ -76,12 +85,15 @@ show ViewCharacter
         }
 
         // J27: the detail of another owned card equips it, and the Menu shows the new card and
-        // loads its model.
+        // loads its model; the run wears it (run/start keeps it, user/get_effects answers for it),
+        // and the Menu's login check after the run keeps it.
         [Test]
         public void Cosplay_EquipOwnedCardShowsInMenu()
         {
             StringAssert.IsMatch(@"(?s)> tap GridR/Cosplay2.*BG/Player_Name: ""Runner Sport"".*dialog .*\[CosplayDetail\]", menu);
             StringAssert.IsMatch(@"(?s)> tap \S+/BG/ButtonCosplay.*player2\.android\.unity3d.*ViewCharacter/LabelCharaName: ""Runner Sport""", menu);
+            StringAssert.IsMatch(@"run started player 1: hp \d, card 2\s+POST run/start player=1 failed=0\s+POST user/get_effects player=1 failed=0", run.ServerLog);
+            StringAssert.IsMatch(@"(?s)user/login_check\?.*ViewCharacter/LabelCharaName: ""Runner Sport""", menu.Substring(menu.LastIndexOf("[Scene] Loading Menu")));
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", menu);
             Assert.That(menuExit, Is.EqualTo(0), menu);
         }

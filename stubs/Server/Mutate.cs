@@ -1,8 +1,8 @@
 // Stand-in for the game's server: the transform mode and the mutate revive (J29). The transform mode
 // opens to a player whose league reaches the cheetah class (MutateDetail; master.json "mutate" league),
 // announced once by the login check (InfoMutate) with a prize drawn from the "mutate" gacha's pool;
-// then the player can choose a mutate card (CosplayDetail's transform button), which run/start and
-// user/equip_update send. run/start offers the revive to a player with a mutate card, for a run whose
+// the prize is the player's first mutate card; then the player can choose another (CosplayDetail's
+// transform button), which run/start and user/equip_update send. run/start offers the revive to a player with a mutate card, for a run whose
 // score ends within a range of the player's high score; history/mutate pays for it in coins,
 // history/mutate_kind in another kind (mutate_kinds: 1 bags).
 using System;
@@ -11,13 +11,11 @@ using System.Linq;
 
 public static partial class Program
 {
-	// The mutate fields of run/start (RunSceneController.ApiUserRunStart) for the mutate card it sends;
-	// the score range in percent of the high score.
-	static Dictionary<string, object> MutateRunStart(Player p, Dictionary<string, object> req)
+	// The mutate fields of run/start (RunSceneController.ApiUserRunStart) for the mutate card it sends
+	// (kept by Equip); the score range in percent of the high score.
+	static Dictionary<string, object> MutateRunStart(Player p)
 	{
 		var m = (Dictionary<string, object>)data["mutate"];
-		int card = ToInt(req["mutate_card_id"]);
-		if (card == 0 || p.cards.ContainsKey(card)) p.mutateCard = card;
 		if (p.mutateCard == 0) return With(new Dictionary<string, object>(), "mutate_enable", 0);
 		Console.WriteLine("player {0} may mutate into card {1}", p.id, p.mutateCard);
 		return With(new Dictionary<string, object>(), "mutate_enable", 1, "mutate_price", m["price"], "score_max", p.hiPoint,
@@ -49,7 +47,8 @@ public static partial class Program
 	}
 
 	// login_check once the player's league reaches the cheetah class: mutated, mutated_open and the prize
-	// (a card of the "mutate" gacha_master row's pool, given now), as GachaResult reads a gacha_box_prize row.
+	// (a card of the "mutate" gacha_master row's pool, given now, and the player's mutate card, which
+	// CosplayDetail presumes once the mode is open), as GachaResult reads a gacha_box_prize row.
 	static Dictionary<string, object> MutateLogin(Player p)
 	{
 		var reply = new Dictionary<string, object>();
@@ -63,9 +62,10 @@ public static partial class Program
 		foreach (var r in pool) if ((roll -= ToInt(r["weight"])) < 0) { card = ToInt(r["card_id"]); break; }
 		p.cards.TryGetValue(card, out level);
 		p.cards[card] = level + 1;
+		p.mutateCard = card;
 		var cosplay = Table("cosplay_base").Cast<Dictionary<string, object>>().First(c => ToInt(c["card_id"]) == card);
 		Console.WriteLine("player {0} got card {1} for opening the transform mode", p.id, card);
-		return With(reply, "mutated_open", 1, "mutated_prize", new List<object> { new Dictionary<string, object> {
+		return With(reply, "mutate_card_id", card.ToString(), "mutate_card_lv", (level + 1).ToString(), "mutated_open", 1, "mutated_prize", new List<object> { new Dictionary<string, object> {
 			{ "box_gacha_id", row["id"] }, { "card_id", card }, { "rare", cosplay["rare"] }, { "rate", 0 }, { "kind", 5 },
 			{ "item_id", 100000 + card }, { "item_num", 1 }, { "before", level }, { "after", level + 1 } } });
 	}

@@ -46,6 +46,7 @@ public static partial class Program
 		public bool ufoRun;                             // the run under way is a UFO run, not yet registered (J32)
 		public int mutated;                             // 1 once the transform mode is open to the player (J29)
 		public HashSet<int> yellSeats = new HashSet<int>();   // yell seats released with coins (J30)
+		public Dictionary<int, int[]> seated = new Dictionary<int, int[]>();   // yell seat -> {adult_id, item_id} of its occupant (J30)
 		public List<int> adults = new List<int>();      // adult characters, as item ids 300000 + adult_id + item_id (J30)
 	}
 
@@ -280,11 +281,7 @@ public static partial class Program
 		case "user/check_over_date":
 			return p.lastLogin.Date != DateTime.Now.Date ? Fail(11, "the date has changed") : Ok();
 		case "user/equip_update":
-			int card = ToInt(req["equip_card_id"]), chara = ToInt(req["equip_character_id"]), mutate = ToInt(req["mutate_card_id"]);
-			if (!p.cards.ContainsKey(card) || (chara != 0 && !p.supporters.ContainsKey(chara)) || (mutate != 0 && !p.cards.ContainsKey(mutate)))
-				return Fail(1, "equipment not owned");
-			p.equipCard = card; p.equipCharacter = chara; p.mutateCard = mutate;
-			return Ok();
+			return Equip(p, req) ? Ok() : Fail(1, "equipment not owned");
 		case "run/start":
 			return RunStart(p, req);
 		case "run/run_finish":
@@ -512,12 +509,26 @@ public static partial class Program
 		return reply;
 	}
 
+	// user/equip_update and run/start: the outfit, supporter, mutate card (J27, J29) and the yell seats'
+	// occupants (J30) the player chose, kept when owned; false when not.
+	static bool Equip(Player p, Dictionary<string, object> req)
+	{
+		int card = ToInt(req["equip_card_id"]), chara = ToInt(req["equip_character_id"]), mutate = ToInt(req["mutate_card_id"]);
+		if (!p.cards.ContainsKey(card) || (chara != 0 && !p.supporters.ContainsKey(chara)) || (mutate != 0 && !p.cards.ContainsKey(mutate)))
+			return false;
+		p.equipCard = card; p.equipCharacter = chara; p.mutateCard = mutate;
+		foreach (var seat in YellSeatRows().Select(s => ToInt(s["seat"])))
+			p.seated[seat] = new[] { ToInt(req["yell_seat" + seat + "_adult_id"]), ToInt(req["yell_seat" + seat + "_item_id"]) };
+		return true;
+	}
+
 	// run/start (J10): a run costs one HP (34101 when none is left) and the rocket or barrier item the
 	// player takes along; the onetime_key it hands out must come back with the result.
 	static Dictionary<string, object> RunStart(Player p, Dictionary<string, object> req)
 	{
 		Status(p);
 		if (p.hp <= 0) return With(Fail(34101, "no HP left"), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString());
+		if (!Equip(p, req)) return Fail(1, "equipment not owned");
 		foreach (var use in new[] { new { key = "use_rocket", item = 4001 }, new { key = "use_barrier", item = 4002 } })
 		{
 			int have;
@@ -528,9 +539,9 @@ public static partial class Program
 		if (p.hp >= MaxHp) p.lastHealTime = Now();
 		p.hp--;
 		p.runKey = new Random().Next(1, int.MaxValue);
-		Console.WriteLine("run started player {0}: hp {1}", p.id, p.hp);
+		Console.WriteLine("run started player {0}: hp {1}, card {2}", p.id, p.hp, p.equipCard);
 		var reply = With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
-		reply = With(reply, MutateRunStart(p, req));   // J29
+		reply = With(reply, MutateRunStart(p));   // J29
 		reply = With(reply, EventMissionRunStart(p));
 		reply = With(reply, MarathonRunStart(p));
 		return With(reply, GalaxyRunStart(p));

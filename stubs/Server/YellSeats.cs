@@ -2,7 +2,7 @@
 // "yell_seats") open to a player who owns an adult character (Api.Key.AdultEnable, "the special pack
 // unlocked"): one comes in the starter set (history/package_deal). A seat with a coin price stays
 // locked until history/consume_coin_yell_seat pays it for the seat's condition. The player's adult
-// characters come with user/info_get.
+// characters come with user/info_get; who sits on the seats, with run/start and user/equip_update.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,13 +20,20 @@ public static partial class Program
 			s => (object)With(new Dictionary<string, object>(s), "condition_status", YellSeatReleased(p, s) ? 1 : 0));
 	}
 
-	// login_check: the seats (UserData.SetYellSeatInfo) of an owner of an adult, empty ones; who sits on
-	// them is the client's.
+	// login_check: the seats (UserData.SetYellSeatInfo) of an owner of an adult.
 	static Dictionary<string, object> YellSeats(Player p)
 	{
 		if (p.adults.Count == 0) return new Dictionary<string, object>();
-		return With(new Dictionary<string, object>(), "yell_seat_release_info", YellReleaseInfo(p), "yell_seat", YellSeatRows().ToDictionary(s => s["seat"].ToString(),
-			s => (object)new Dictionary<string, object> { { "released", YellSeatReleased(p, s) ? 1 : 0 }, { "adult_id", 0 }, { "item_id", 0 }, { "level", 0 } }));
+		return With(new Dictionary<string, object>(), "yell_seat_release_info", YellReleaseInfo(p), "yell_seat", YellSeatRows().ToDictionary(s => s["seat"].ToString(), s => (object)YellSeat(p, s)));
+	}
+
+	// A seat with the occupant that run/start or user/equip_update sent last (Equip), at its level
+	// (adults are kept at level 1).
+	static Dictionary<string, object> YellSeat(Player p, Dictionary<string, object> seat)
+	{
+		int[] sitting;
+		if (!p.seated.TryGetValue(ToInt(seat["seat"]), out sitting)) sitting = new[] { 0, 0 };
+		return new Dictionary<string, object> { { "released", YellSeatReleased(p, seat) ? 1 : 0 }, { "adult_id", sitting[0] }, { "item_id", sitting[1] }, { "level", sitting[0] == 0 ? 0 : 1 } };
 	}
 
 	// history/consume_coin_yell_seat (YellReleaseDetail.UnlockExe): releases the locked seat of the
