@@ -6,7 +6,8 @@ namespace Game.Tests
     /// <summary>
     /// The Menu's collection jobs run as a player would: a new player registers (JobsTests'
     /// script), then returns to the Menu and ranks in the league tab (J25), opens the daily
-    /// missions (J26) and chooses another owned cosplay (J27).
+    /// missions (J26), chooses another owned cosplay (J27) and clears the first daily mission with a
+    /// rocket run (J26).
     /// </summary>
     [TestFixture]
     public class JobsCollectionTests
@@ -40,6 +41,28 @@ wait 1
 tap DialogChild/BG/ButtonClose
 wait 1
 show ViewCharacter
+tap PanelLeft/ButtonRunSolo MenuController.OnClickToNext
+wait 2
+tap PanelRight/ViewItem/GridItem/Item4001/Toggle
+tap PanelRight/ButtonStart MenuController.OnClickToStart
+wait scene Game
+wait object Result(Clone)
+tap Result(Clone)/Button1 ResultController.OnClickButton1
+wait object DailyMissionClear(Clone)
+show DailyMissionClear(Clone)
+tap DailyMissionClear(Clone)/Button1 DailyMissionClearController.OnClickButton1
+wait scene Menu
+wait log friend/Inquiry
+wait 1
+show PanelLeft/GridMenu
+tap GridMenu/Button2/Button2Mission
+wait 2
+show DialogChild
+tap DialogChild/BG/Button
+wait 1
+tap PanelLeft/GridMenu/Button3Present MenuController.OnClickPresent
+wait object ButtonReceive
+show DialogChild
 ";
 
         [OneTimeSetUp]
@@ -67,12 +90,16 @@ show ViewCharacter
         }
 
         // J26: the mission button counts the open daily missions and opens the daily board on the
-        // current rival's sheet.
+        // current rival's sheet; a rocket run passes its distance, the clear dialog shows the distance,
+        // and then the reward is in the present box and the board opens on the next rival.
         [Test]
-        public void Missions_DailyBoardShowsCurrentMission()
+        public void Missions_DailyBoardShowsCurrentMissionThenRunClearsIt()
         {
             StringAssert.IsMatch(@"Button2Mission/Feed/Label: ""3""", menu);
-            StringAssert.IsMatch(@"(?s)> tap GridMenu/Button2/Button2Mission.*BG/inner/note2: ""ライバルと3本勝負しよう！"".*Sheet/MissionCondition: ""Run 500 m in one run."".*RivalName: ""ミッション1 Pip"".*dialog .*\[DailyMission\]", menu);
+            StringAssert.IsMatch(@"(?s)> tap GridMenu/Button2/Button2Mission.*BG/inner/note2: ""ライバルと3本勝負しよう！"".*Sheet/MissionCondition: ""Run 50 m in one run."".*RivalName: ""ミッション1 Pip"".*dialog .*\[DailyMission\]", menu);
+            StringAssert.IsMatch(@"(?s)> show DailyMissionClear\(Clone\).*RivalName: ""ミッション1 Pip"".*recordPoint2: ""[5-9]\d"".*> tap DailyMissionClear", menu);
+            string after = menu.Substring(menu.IndexOf("> tap DailyMissionClear"));
+            StringAssert.IsMatch(@"(?s)Button2Mission/Feed/Label: ""2"".*RivalName: ""ミッション2 Mona"".*dialog .*\[DailyMission\].*Label1: ""Daily mission: Run 50 m in one run.""", after);
         }
 
         // J27: the detail of another owned card equips it, and the Menu shows the new card and

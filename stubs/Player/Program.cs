@@ -419,6 +419,7 @@ UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonRunVS/BG_Open
 UI Root/Camera/Anchor/PanelMenu/PanelLeft/ButtonRunVS/BG_Close
 UI Root/Camera/Anchor/PanelMenu/PanelLeft/ViewFriend/InputSearch : UIInput
 UI Root/Camera/Anchor/PanelMenu/PanelRight
+UI Root/Camera/Anchor/PanelMenu/PanelRight/ViewItem/GridItem/Item4001/Toggle : UIToggle
 UI Root/Camera/Anchor/PanelMenu/ViewCharacter
 !UI Root/Camera/Anchor/PanelMenu/PanelTop/StatusLevel/BonusLabel : WeekdayBonusLabel
 !UI Root/Camera/Anchor/PanelMenu/PanelTop/StatusLevel/BonusLabel/blinkLabel : UILabel
@@ -592,13 +593,15 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/Debug/Debug2"] = " : Debug2Controller" + string.Concat(new[] { "Score", "Cosplay", "Supporter", "BargainPoint", "UserRank" }.Select(n => "\n" + n + "/Input : UIInput")),
 		["Prefabs/Dialog/Debug/Debug3"] = " : Debug3Controller" + string.Concat(new[] { "Adult", "RenameUuid", "AddAllCosplay", "AddAllSupporter", "AddAllAdult", "LastAppVersion" }.Select(n => "\n" + n + "/Input : UIInput")),
 		["Prefabs/Dialog/Debug/Debug4"] = " : Debug4Controller" + string.Concat(new[] { "GalaxyPointSelf", "GalaxyPointAll", "MarathonUpdateDistance", "MarathonUpdateRanking" }.Select(n => "\n" + n + "/Input : UIInput")),
-		// J31 marathon, J26 event missions, J25 league results
+		// J31 marathon, J26 event and daily missions, J25 league results
 		["Prefab/NGUI/MenuMarathon"] = " : MenuMarathon",
 		["Prefabs/Dialog/RunDialog/MarathonResult"] = " : MarathonResult",
 		["Prefabs/Dialog/RunDialog/MarathonDailyChallenge"] = " : MarathonDailyChallenge",
 		["Prefabs/Dialog/EventMission/EventMissionTop2"] = " : EventMissionTop2",
 		["Prefabs/Dialog/RunDialog/EventMissionClear"] = " : EventMissionClearController",
 		["Prefabs/Dialog/RunDialog/EventMissionScore"] = " : EventMissionScoreController",
+		["Prefabs/Dialog/RunDialog/DailyMissionClear"] = string.Join("\n", new[] { "recordPoint1", "recordPoint2", "recordPoint2Decimal" }.Select(n => n + " : SpriteNumber numberSprite=10"))
+			+ "\n : DailyMissionClearController",
 		["Player/Placeholder/EventMissionTop2.characterTabBasePrefab"] = " : CharacterTabNormal\nmissioinCharaYard : MissionCharacterYard mChar=1",
 		["Player/Placeholder/EventMissionClearController.missionCategoryPrefab"] = " : EventMissionCategoryList mChar=1",
 		["Prefabs/Dialog/RunDialog/RankingUp"] = " : RankingUpController",

@@ -1,9 +1,9 @@
 // Stand-in for the game's debug server (J41): debug/update changes the player's values as the debug
 // menus' pattern (ptn) says, with the pattern's params; the reply carries the changed status and coins
 // (the debug buy of the coin store reads coin_purchase, coin_give, coin_sum). Refused with failed 1:
-// the patterns of values the stand-in does not keep (the daily missions' rank and clears, adult
-// characters' levels, the galaxy community total and the marathon ranking, both computed from the
-// players' own values) and event_mission_mc1, whose name tells no value.
+// the patterns of values the stand-in does not keep (adult characters' levels, the galaxy community
+// total and the marathon ranking, both computed from the players' own values) and event_mission_mc1,
+// whose name tells no value.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +34,8 @@ public static partial class Program
 		// The league is the high score's (League): a player moved to another league gets its lowest high score.
 		case "update_league": if (League(p) != ToInt(a["league"])) p.hiPoint = Table("league_base").Cast<Dictionary<string, object>>().Where(l => ToInt(l["id"]) == ToInt(a["league"])).Select(l => ToInt(l["hi_point"])).First(); break;
 		case "update_bargain_point": BargainFields(p); p.bargain.point = ToInt(a["point"]); break;
+		case "set_daily_mission_rank": DailyRank(p); p.dailyRank = Math.Max(1, ToInt(a["mission_rank"])); break;   // rank 0 starts the day's missions again
+		case "reset_daily_mission": p.dailyDay = DateTime.MinValue; break;
 		case "reset_event_mission_clear": p.missionCounts.Clear(); break;
 		case "update_galaxy_point_self": p.galaxyPoint = ToInt(a["point"]); break;
 		case "video_ad_reset": p.videoViews = p.runVideoViews = 0; break;

@@ -47,6 +47,8 @@ public static partial class Program
 		public int mutated;                             // 1 once the transform mode is open to the player (J29)
 		public HashSet<int> yellSeats = new HashSet<int>();   // yell seats released with coins (J30)
 		public List<int> adults = new List<int>();      // adult characters, as item ids 300000 + adult_id + item_id (J30)
+		public int dailyRank;                           // the daily-mission rank under way, those below it cleared (J26)
+		public DateTime dailyDay;                       // the mission day of that rank (J26)
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
@@ -488,9 +490,7 @@ public static partial class Program
 		// The weekly league room (J25) and today's daily missions (J26).
 		reply = With(reply, "user_league", League(p), "ranking", Ranking(p));
 		reply = With(reply, LeagueResult(p));
-		reply = With(reply, "mission_kind", "3", "current_mission_rank", 1, "mission_reset_time", "0:00",
-			"mission_reset_datetime", DateTime.Today.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"),
-			"mission_list", ((List<object>)data["daily_mission"]).Cast<Dictionary<string, object>>().ToDictionary(m => m["mission_rank"].ToString(), m => (object)With(new Dictionary<string, object>(m), "is_cleared", 0)));
+		reply = With(reply, DailyMissionLogin(p));
 		reply = With(reply, OpeningBonuses(p));   // J9 comeback, newcomer, battle and weekday bonuses; J19 starter set, coin campaign
 		reply = With(reply, EventMissionLogin(p));
 		reply = With(reply, MarathonLogin(p));
@@ -530,6 +530,7 @@ public static partial class Program
 		p.runKey = new Random().Next(1, int.MaxValue);
 		Console.WriteLine("run started player {0}: hp {1}", p.id, p.hp);
 		var reply = With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
+		reply = With(reply, DailyMissionRunStart(p));   // J26
 		reply = With(reply, MutateRunStart(p, req));   // J29
 		reply = With(reply, EventMissionRunStart(p));
 		reply = With(reply, MarathonRunStart(p));
@@ -561,6 +562,7 @@ public static partial class Program
 		reply = With(reply, BargainEarn(p, BargainRun));
 		reply = With(reply, LeagueRunFinish(p, prevHi));
 		reply = With(reply, MarathonRunFinish(p, run));
+		reply = With(reply, DailyMissionRunFinish(p, req));   // J26
 		return With(reply, EventMissionRunFinish(p, req));
 	}
 
