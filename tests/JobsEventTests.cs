@@ -1,3 +1,4 @@
+using System;
 using System.Text.RegularExpressions;
 using System.Threading;
 using NUnit.Framework;
@@ -69,6 +70,74 @@ show ViewMarathon
             StringAssert.Contains("textDailyChallengeNextReward: \"[ffd605]1,000m[-]", menu);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", menu);
             Assert.That(exit, Is.EqualTo(0), output + menu);
+        }
+    }
+
+    /// <summary>
+    /// J31 with marathons of a few seconds (GAME_SERVER_MARATHON): a player's run counts while the
+    /// marathon is open; once it has ended, the Menu and the Marathon scene show its aggregate board,
+    /// then its result with the player's final rank, and the group reward is in the present box.
+    /// </summary>
+    [TestFixture]
+    public class MarathonResultJobTests
+    {
+        const int PhaseSeconds = 7;
+        JobRun run;
+        string first, aggregate, result;
+        int exit;
+
+        const string RunScript = MenuScripts.FirstMenu + MenuScripts.StartRun + @"
+wait scene Game
+wait log run/run_finish
+";
+
+        const string PhaseScript = @"
+wait scene Menu
+wait log friend/Inquiry
+wait 2
+show ViewMarathon
+tap PanelLeft/GridMenu/Button3Present MenuController.OnClickPresent
+wait object ButtonReceive
+show DialogChild
+tap DialogChild/ButtonClose InBoxPresent.OnClickClose
+wait 1
+tap ViewMarathon/MenuMarathon(Clone)/buttonMarathon
+wait scene Marathon
+wait 3
+show canvasMainRanking(Clone)
+";
+
+        [OneTimeSetUp]
+        public void Play()
+        {
+            var start = DateTime.Now;   // the server's first marathon opens as it starts, a moment later
+            run = new JobRun("GAME_SERVER_EVENTS=marathon", "GAME_SERVER_MARATHON=" + PhaseSeconds);
+            run.Register();
+            exit = run.Play(RunScript, out first);
+            SleepUntil(start.AddSeconds(PhaseSeconds + 2));
+            exit += run.Play(PhaseScript, out aggregate);
+            SleepUntil(start.AddSeconds(2 * PhaseSeconds + 2));
+            exit += run.Play(PhaseScript, out result);
+        }
+
+        static void SleepUntil(DateTime t) { if (t > DateTime.Now) Thread.Sleep(t - DateTime.Now); }
+
+        [OneTimeTearDown]
+        public void Stop() { run.Dispose(); }
+
+        [Test]
+        public void Marathon_AggregateThenResultAndReward()
+        {
+            var finish = Regex.Match(run.ServerLog, @"marathon player 1: distance (\d+), best \1, rank 1");
+            Assert.That(finish.Success, run.ServerLog);
+            string distance = finish.Groups[1].Value;
+            StringAssert.IsMatch(@"(?s)MenuMarathon\(Clone\)/textAggregateMaxDistance: """ + distance + @"m"".*MenuMarathon\(Clone\)/textRankingNo: ""集計中"".*canvasMainRanking\(Clone\)/textRankingNo: ""集計中""", aggregate);
+            StringAssert.DoesNotContain("Marathon rank", aggregate);
+            StringAssert.Contains("marathon result player 1: rank 1 of 1, group 1, 1 rewards", run.ServerLog);
+            StringAssert.IsMatch(@"(?s)MenuMarathon\(Clone\)/textResultMaxDistance: """ + distance + @"m"".*MenuMarathon\(Clone\)/textRankingNo: ""1位"".*presentListPrefab\(Clone\)/Label1: ""Marathon rank 1""\s+[^\n]*/Label2: ""Gold 10こ"".*canvasMainRanking\(Clone\)/textRankingNo: ""1位""", result);
+            StringAssert.IsMatch(@"end: scene Marathon, .* 0 errors", aggregate);
+            StringAssert.IsMatch(@"end: scene Marathon, .* 0 errors", result);
+            Assert.That(exit, Is.EqualTo(0), first + aggregate + result);
         }
     }
 

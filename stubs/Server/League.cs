@@ -19,10 +19,12 @@ public static partial class Program
 	static readonly double weekSeconds = double.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_LEAGUE_WEEK") ?? "604800");
 
 	// The start of the league week holding t: weeks counted from Monday 2001-01-01 0:00.
-	static DateTime WeekStart(DateTime t)
+	static DateTime WeekStart(DateTime t) { return PeriodStart(t, new DateTime(2001, 1, 1), weekSeconds); }
+
+	// The start of the period of the given seconds holding t, periods counted from a time (J25, J31).
+	static DateTime PeriodStart(DateTime t, DateTime from, double seconds)
 	{
-		var monday = new DateTime(2001, 1, 1);
-		return monday.AddSeconds(Math.Floor((t - monday).TotalSeconds / weekSeconds) * weekSeconds);
+		return from.AddSeconds(Math.Floor((t - from).TotalSeconds / seconds) * seconds);
 	}
 
 	static List<Player> Room(Player p)

@@ -40,6 +40,7 @@ public static partial class Program
 		public long authCodeEnd;                        // when the migration code in authCode runs out (J39)
 		public List<Run> runs = new List<Run>();        // the runs registered (J25 league weeks, J31 marathon)
 		public DateTime leagueResultWeek;               // the league week whose result was sent (J25)
+		public DateTime marathonResult;                 // the end of the marathon whose group reward was sent (J31)
 		public Dictionary<string, int> missionCounts = new Dictionary<string, int>();  // event-mission counts by run_finish field (J26)
 		public int missionEvent;                        // the event (yyyyMM) of those counts (J26)
 		public long galaxyPoint;                        // UFO points in the galaxy event (J32)
