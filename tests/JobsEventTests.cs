@@ -75,7 +75,8 @@ show ViewMarathon
     /// <summary>
     /// J26: with event missions on (GAME_SERVER_EVENTS=event_mission), a new player sees the month's
     /// bingo sheets in place of the daily missions, runs, sees the mission the run cleared and the
-    /// counts by mission type, and back in the Menu one mission fewer open.
+    /// counts by mission type, and back in the Menu one mission fewer open. A second run completes every
+    /// bingo and opens the extra challenge, which a third run clears.
     /// </summary>
     [TestFixture]
     public class EventMissionJobTests
@@ -84,6 +85,23 @@ show ViewMarathon
         string output;
         int exit;
 
+        // A solo run from the Menu to its event-mission clear screen.
+        const string RunToClear = MenuScripts.StartRun + @"
+wait scene Game
+wait log run/run_finish
+wait object Result(Clone)
+tap Result(Clone)/Button1 ResultController.OnClickButton1
+wait object EventMissionClear(Clone)
+show EventMissionClear(Clone)
+";
+
+        const string BackToMenu = @"
+tap EventMissionClear(Clone)/Button1 EventMissionClearController.OnClickButton1
+wait scene Menu
+wait log friend/Inquiry
+wait 2
+";
+
         const string Script = MenuScripts.FirstMenu + @"
 show PanelLeft/GridMenu
 tap GridMenu/Button2/Button2EventMission
@@ -91,25 +109,29 @@ wait 2
 show DialogChild
 tap DialogChild/BG/Button
 wait 1
-" + MenuScripts.StartRun + @"
-wait scene Game
-wait log run/run_finish
-wait object Result(Clone)
-tap Result(Clone)/Button1 ResultController.OnClickButton1
-wait object EventMissionClear(Clone)
-show EventMissionClear(Clone)
+" + RunToClear + @"
 tap EventMissionClear(Clone)/Button2 EventMissionClearController.OnClickButton2
 wait object EventMissionScore(Clone)
 show EventMissionScore(Clone)
 tap EventMissionScore(Clone)/Button1 EventMissionScoreController.OnClickButton1
 wait object EventMissionClear(Clone)
-tap EventMissionClear(Clone)/Button1 EventMissionClearController.OnClickButton1
-wait scene Menu
-wait log friend/Inquiry
-wait 2
+" + BackToMenu + @"
 show PanelLeft/GridMenu
 tap GridMenu/Button2/Button2EventMission
 wait 2
+show DialogChild
+tap DialogChild/BG/Button
+wait 1
+" + RunToClear + BackToMenu + @"
+show DialogChild
+tap DialogChild/BG/ButtonExtra
+wait 2
+show DialogChild
+tap DialogChild/BG/Button
+wait 1
+" + RunToClear + BackToMenu + @"
+tap PanelLeft/GridMenu/Button3Present MenuController.OnClickPresent
+wait object ButtonReceive
 show DialogChild
 ";
 
@@ -132,10 +154,22 @@ show DialogChild
             Assert.That(counts.Success, run.ServerLog);
             StringAssert.IsMatch(@"(?s)EventMissionClear\(Clone\)/ScrollView/Grid/MissionList_110001/Status: ""1/2"".*MissionList_110002/MissionCondition: ""Run 1 m in all.""", output);
             StringAssert.IsMatch(@"(?s)> show EventMissionScore\(Clone\).*missionScorePrefab\(Clone\)/Label: """ + counts.Groups[1].Value + @""".*missionScorePrefab\(Clone\)/Label: """ + counts.Groups[2].Value + @"""", output);
-            string after = output.Substring(output.LastIndexOf("[Scene] Loading Menu"));
+            string after = output.Substring(output.IndexOf("[Scene] Loading Menu", output.IndexOf("run/run_finish")));
             StringAssert.IsMatch(@"(?s)Button2EventMission/Feed/Label: ""2"".*TabCharacter_1/Tab/LabelBingoCount: ""\[ffcc33\]1/2 リーチ""", after);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
             Assert.That(exit, Is.EqualTo(0), output);
+        }
+
+        // Every bingo (the second run) opens the extra challenge: the clear screen's comp and notice, the
+        // Menu's release dialog, the extra tab; the third run clears it and its reward is in the box.
+        [Test]
+        public void EventMissions_ExtraChallengeOpensAndClears()
+        {
+            StringAssert.IsMatch(@"(?s)MissionList_100000/Label2: ""エクストラミッションがかいほうされたよ！"".*MissionList_100001/missionTitle: ""Bingo on every sheet."".*"
+                + @"DialogChild \[EventMissionExtraRelease\].*TabCharacter_3/TabCharacter/CharacterTabExtra.missionListExtraPrefab\(Clone\)/MissionCondition: ""Run 10 m in one run."".*"
+                + @"EventMissionClear\(Clone\)/ScrollView/Grid/ExtraRenderer01/MissionCondition: ""Run 10 m in one run."".*"
+                + @"presentListPrefab\(Clone\)/Label1: ""Event mission extra 1: Run 10 m in one run."".*presentListPrefab\(Clone\)/Label2: ""Medal 300枚""", output);
+            StringAssert.IsMatch(@"(?s); 2 cleared; extra challenges 0 cleared.*; 0 cleared; extra challenges 1 cleared", run.ServerLog);
         }
     }
 

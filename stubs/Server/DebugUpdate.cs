@@ -34,7 +34,7 @@ public static partial class Program
 		// The league is the high score's (League): a player moved to another league gets its lowest high score.
 		case "update_league": if (League(p) != ToInt(a["league"])) p.hiPoint = Table("league_base").Cast<Dictionary<string, object>>().Where(l => ToInt(l["id"]) == ToInt(a["league"])).Select(l => ToInt(l["hi_point"])).First(); break;
 		case "update_bargain_point": BargainFields(p); p.bargain.point = ToInt(a["point"]); break;
-		case "reset_event_mission_clear": p.missionCounts.Clear(); break;
+		case "reset_event_mission_clear": p.missionCounts.Clear(); p.missionExtra = 0; break;
 		case "update_galaxy_point_self": p.galaxyPoint = ToInt(a["point"]); break;
 		case "video_ad_reset": p.videoViews = p.runVideoViews = 0; break;
 		case "release_adult_seat": p.yellSeats.Add(ToInt(a["seat_num"])); break;

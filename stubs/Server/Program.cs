@@ -42,6 +42,7 @@ public static partial class Program
 		public DateTime leagueResultWeek;               // the league week whose result was sent (J25)
 		public Dictionary<string, int> missionCounts = new Dictionary<string, int>();  // event-mission counts by run_finish field (J26)
 		public int missionEvent;                        // the event (yyyyMM) of those counts (J26)
+		public int missionExtra;                        // the extra challenges cleared in that event (J26)
 		public long galaxyPoint;                        // UFO points in the galaxy event (J32)
 		public bool ufoRun;                             // the run under way is a UFO run, not yet registered (J32)
 		public int mutated;                             // 1 once the transform mode is open to the player (J29)
