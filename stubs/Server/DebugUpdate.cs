@@ -36,7 +36,7 @@ public static partial class Program
 		case "update_bargain_point": BargainFields(p); p.bargain.point = ToInt(a["point"]); break;
 		case "set_daily_mission_rank": DailyRank(p); p.dailyRank = Math.Max(1, ToInt(a["mission_rank"])); break;   // rank 0 starts the day's missions again
 		case "reset_daily_mission": p.dailyDay = DateTime.MinValue; break;
-		case "reset_event_mission_clear": p.missionCounts.Clear(); break;
+		case "reset_event_mission_clear": p.missionCounts.Clear(); p.missionExtra = 0; break;
 		case "update_galaxy_point_self": p.galaxyPoint = ToInt(a["point"]); break;
 		case "video_ad_reset": p.videoViews = p.runVideoViews = 0; break;
 		case "release_adult_seat": p.yellSeats.Add(ToInt(a["seat_num"])); break;
