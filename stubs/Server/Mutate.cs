@@ -2,9 +2,9 @@
 // opens to a player whose league reaches the cheetah class (MutateDetail; master.json "mutate" league),
 // announced once by the login check (InfoMutate) with a prize drawn from the "mutate" gacha's pool;
 // the prize is the player's first mutate card; then the player can choose another (CosplayDetail's
-// transform button), which run/start and user/equip_update send. run/start offers the revive to a player with a mutate card, for a run whose
-// score ends within a range of the player's high score; history/mutate pays for it in coins,
-// history/mutate_kind in another kind (mutate_kinds: 1 bags).
+// transform button), which run/start and user/equip_update send. run/start offers the revive to a
+// player with a mutate card, for a run whose score ends within a range of the player's high score;
+// history/mutate pays for it in coins, history/mutate_kind in another kind (mutate_kinds: 1 bags).
 using System;
 using System.Collections.Generic;
 using System.Linq;
