@@ -76,8 +76,9 @@ public static partial class Program
 	{
 		if (!EventOn("event_mission")) return new Dictionary<string, object>();
 		var reply = With(new Dictionary<string, object>(), "mission_kind", "2", "mission_id", MonthStart().ToString("yyyyMM"));
-		return !ExtraOpen(p) ? reply : With(reply, "is_extra_mission_counter", 1, "extra_mission_type_id", Extra(p.missionExtra + 1)["type_id"],
-			"extra_mission_rank", p.missionExtra + 1, "extra_mission_threshold", Extra(p.missionExtra + 1)["goal"]);
+		var next = Extra(p.missionExtra + 1);
+		return !ExtraOpen(p) ? reply : With(reply, "is_extra_mission_counter", 1, "extra_mission_type_id", next["type_id"],
+			"extra_mission_rank", p.missionExtra + 1, "extra_mission_threshold", next["goal"]);
 	}
 
 	// run_finish: the run's counts added; the missions, bingos, comp and extra challenge they clear (their
@@ -89,7 +90,8 @@ public static partial class Program
 		var before = missions.Where(m => Cleared(p, m)).ToList();
 		var bingoBefore = EventMissionList("categories").Where(c => Bingo(p, c)).Select(c => c["category_id"]).ToList();
 		var open = ExtraOpen(p);
-		var extra = open && ToInt(req[Extra(p.missionExtra + 1)["field"].ToString()]) >= ToInt(Extra(p.missionExtra + 1)["goal"]);
+		var next = Extra(p.missionExtra + 1);
+		var extra = open && ToInt(req[next["field"].ToString()]) >= ToInt(next["goal"]);
 		if (extra) p.missionExtra++;
 		foreach (var field in missions.Select(m => m["field"].ToString()).Distinct())
 			p.missionCounts[field] = MissionCount(p, missions.First(m => m["field"].ToString() == field)) + ToInt(req[field]);
@@ -99,7 +101,7 @@ public static partial class Program
 		foreach (var c in EventMissionList("categories").Where(newBingo)) AddPresent(p, ((Dictionary<string, object>)c["bingo"])["item_id"], ((Dictionary<string, object>)c["bingo"])["item_num"], "Event mission bingo: " + c["category_name"]);
 		var opened = !open && ExtraOpen(p);
 		if (opened) AddPresent(p, EventMissionComp["item_id"], EventMissionComp["item_num"], "Event mission comp: " + EventMissionMaster["title"]);
-		if (extra) AddPresent(p, Extra(p.missionExtra)["item_id"], Extra(p.missionExtra)["item_num"], "Event mission extra " + p.missionExtra + ": " + Extra(p.missionExtra)["condition"]);
+		if (extra) AddPresent(p, next["item_id"], next["item_num"], "Event mission extra " + p.missionExtra + ": " + next["condition"]);
 		Console.WriteLine("event missions player {0}: {1}; {2} cleared{3}", p.id, string.Join(", ", p.missionCounts.Select(kv => kv.Key + " " + kv.Value)), cleared.Count,
 			ExtraOpen(p) ? "; extra challenges " + p.missionExtra + " cleared" : "");
 		var any = cleared.Count > 0 || extra;
