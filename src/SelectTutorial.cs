@@ -43,7 +43,7 @@ public class SelectTutorial : DialogBase
 		while (!AtlasLoaderBase.isFinishLoad) {
 			yield return wait;
 		}
-		DialogController.Open (this.gameObject, "Session/Tutorial", false);
+		DialogController.Open (this.gameObject, "Session/Tutorial", false).transform.FindChild (DialogBase.childName).GetComponent<BattleTutorialController> ().helpFlg = true;
 		
 		// Waits one frame before letting other buttons work again.
 		yield return null;

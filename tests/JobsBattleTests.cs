@@ -20,7 +20,7 @@ namespace Game.Tests
         int hostExit, guestExit;
 
         // From the idle Menu to the lobby; the first visit shows the battle tutorial.
-        const string ToLobby = MenuScripts.FirstMenu + @"
+        public const string ToLobby = MenuScripts.FirstMenu + @"
 tap PanelLeft/ButtonRunVS MenuController.OnClickToBattle
 wait scene Session
 wait object DialogChild/closeBtn

@@ -8,7 +8,8 @@ namespace Game.Tests
     /// <summary>
     /// J31: with the marathon on (GAME_SERVER_EVENTS=marathon), two players in turn enter it from the
     /// Menu's marathon tab and run; each sees its new best and today's challenge reward, and back in
-    /// the Menu its distance and its rank among the two.
+    /// the Menu its distance and its rank among the two. The marathon opens as the server starts and
+    /// lasts an hour (GAME_SERVER_MARATHON), whatever the date.
     /// </summary>
     [TestFixture]
     public class MarathonJobTests
@@ -45,7 +46,7 @@ show ViewMarathon
         [OneTimeSetUp]
         public void Play()
         {
-            run = new JobRun("GAME_SERVER_EVENTS=marathon");
+            run = new JobRun("GAME_SERVER_EVENTS=marathon", "GAME_SERVER_MARATHON=3600");
             run.Register("Masao", run.SecondDevice);
             Assert.That(run.Play(RunScript, out first, run.SecondDevice), Is.EqualTo(0), first);
             run.Register();
@@ -58,7 +59,7 @@ show ViewMarathon
         [Test]
         public void Marathon_RunRegistersDistanceAndRank()
         {
-            StringAssert.IsMatch(@"MenuMarathon\(Clone\)/textEventTitle: ""Kasukabe Marathon \d+/1\(.\)0:00まで""", output);
+            StringAssert.IsMatch(@"MenuMarathon\(Clone\)/textEventTitle: ""Kasukabe Marathon \d+/\d+\(.\)\d+:\d\dまで""", output);
             StringAssert.IsMatch(@"(?s)MenuMarathon\(Clone\)/textRankingNo: ""ランキング外"".*\[Scene\] Loading Marathon.*scene/marathon/start\?.*canvasMainRanking\(Clone\)/textDailyChallengeNextReward: "".*10m.*Medal 50枚.*> tap canvasStartRun\(Clone\)/buttonStartRun\s+\S+ tapped.*scene/marathon/end\?.*\[Scene\] Loading Game", output);
             var finish = Regex.Match(run.ServerLog, @"marathon player 2: distance (\d+), best \1, rank ([12]), 1 daily challenges cleared");
             Assert.That(finish.Success, run.ServerLog);
@@ -230,7 +231,8 @@ show DialogChild
         }
 
         // Every bingo (the second run) opens the extra challenge: the clear screen's comp and notice, the
-        // Menu's release dialog, the extra tab; the third run clears it and its reward is in the box.
+        // Menu's release dialog, the extra tab; the third run clears it and its reward is in the box,
+        // where only the comp's card shows the card note.
         [Test]
         public void EventMissions_ExtraChallengeOpensAndClears()
         {
@@ -239,6 +241,10 @@ show DialogChild
                 + @"EventMissionClear\(Clone\)/ScrollView/Grid/ExtraRenderer01/MissionCondition: ""Run 10 m in one run."".*"
                 + @"presentListPrefab\(Clone\)/Label1: ""Event mission extra 1: Run 10 m in one run."".*presentListPrefab\(Clone\)/Label2: ""Medal 300枚""", output);
             StringAssert.IsMatch(@"(?s); 2 cleared; extra challenges 0 cleared.*; 0 cleared; extra challenges 1 cleared", run.ServerLog);
+            string box = output.Substring(output.LastIndexOf("> show DialogChild"));
+            Assert.That(Regex.Matches(box, "/Label3: ").Count, Is.EqualTo(1), box);
+            StringAssert.IsMatch(@"/Label3: ""※既にレベルMAXのコスプレの受取は無効となります。""\n[^\n]*/Label1: ""Event mission comp: Sweets Bingo""\n[^\n]*/Label2: ""Runner Sport 1体""", box);
+            Assert.That(box, Does.Not.Contain("/Label4: "));
         }
     }
 

@@ -47,6 +47,17 @@ show DialogChild
 tap DialogChild/PanelDialog(Clone)/DialogChild/closeBtn BattleTutorialController.pushCloseBtn
 wait 1
 show DialogChild
+tap DialogChild/PanelDialog(Clone)/DialogChild/ButtonBattleRun SelectTutorial.OnClickBattleRun
+wait object DialogChild/PanelDialog(Clone)/DialogChild/closeBtn
+tree DialogChild/PanelDialog(Clone)/DialogChild/tap
+touch
+touch
+touch
+touch
+show DialogChild/PanelDialog(Clone)/DialogChild
+tree DialogChild/PanelDialog(Clone)/DialogChild/tap
+tap DialogChild/PanelDialog(Clone)/DialogChild/closeBtn BattleTutorialController.pushCloseBtn
+wait 1
 tap DialogChild/PanelDialog(Clone)/DialogChild/ButtonNormalRun SelectTutorial.OnClickNormalRun
 wait scene Tutorial
 wait object supporterViewTransform/TextBG/Text
@@ -78,15 +89,19 @@ show DialogChild
         public void Stop() { run.Dispose(); }
 
         // J37: Help opens over Options and closes; Tutorial asks which tutorial (the battle is on): the
-        // battle's opens over the choice and closes back to it, the normal run's loads the run tutorial,
-        // which ends in the Menu.
+        // battle's opens over the choice and closes back to it, and opens again, where taps step its
+        // panels to the fifth with the Bluetooth text; the normal run's loads the run tutorial, which
+        // ends in the Menu.
         [Test]
         public void HelpAndTutorial()
         {
             StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonHelp.*/DialogChild/PanelDialog\(Clone\)/DialogChild \[Help\]\n.*> tap DialogChild/ButtonLog", output);
-            var battle = Regex.Match(output, @"(?s)> tap [^\n]*/ButtonBattleRun (.*)> tap [^\n]*/ButtonNormalRun").Groups[1].Value;
+            var tutorials = Regex.Match(output, @"(?s)> tap [^\n]*/ButtonBattleRun (.*?)> tap [^\n]*/ButtonBattleRun (.*)> tap [^\n]*/ButtonNormalRun");
+            string battle = tutorials.Groups[1].Value, again = tutorials.Groups[2].Value;
             StringAssert.IsMatch(@"(?s)PanelDialog\(Clone\)/DialogChild/PanelDialog\(Clone\)/DialogChild \[BattleTutorialController\]\n.*> tap [^\n]*/closeBtn .*\[SelectTutorial\]\n", battle);
             Assert.That(battle.Substring(battle.IndexOf("pushCloseBtn")), Does.Not.Contain("BattleTutorialController]"));
+            StringAssert.IsMatch(@"(?s)^.*\n\s+tap \[BattleTutorialTap\]\n\s+Tutorial1\n(\S+ > touch\n){4}.*/label: ""みんなでランは[^\n]*BluetoothをON.*\n\s+tap \[BattleTutorialTap\]\n\s+Tutorial5\n.*pushCloseBtn", again);
+            Assert.That(again.Substring(0, again.IndexOf("> touch")), Does.Not.Contain("Bluetooth"));
             StringAssert.IsMatch(@"(?s)> tap DialogChild/ButtonTutorial.*/DialogChild/PanelDialog\(Clone\)/DialogChild \[SelectTutorial\]\n.*> tap [^\n]*/ButtonNormalRun.*\[Scene\] Loading Tutorial.*> tap ButtonSkip.*\[Scene\] Loading Menu", output);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
             Assert.That(exit, Is.EqualTo(0), output);

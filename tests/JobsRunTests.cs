@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using NUnit.Framework;
 
@@ -7,14 +8,15 @@ namespace Game.Tests
     /// The first-run tutorial (J5) and the solo run (J10) played as a player would: a new player
     /// registers, the tutorial run starts and is skipped, the Download scene leads to the Menu; then,
     /// against the same server, the player starts a run from the Menu, the runner (no ground to hold
-    /// it) falls and the run ends, the result is registered and the result dialog leads back to the Menu.
+    /// it) falls and the run ends, the result is registered and the result dialog leads back to the Menu;
+    /// then a run in which the player keeps touching the screen, so that the runner jumps.
     /// </summary>
     [TestFixture]
     public class JobsRunTests
     {
         JobRun run;
-        string tutorial, solo;
-        int tutorialExit, soloExit;
+        string tutorial, solo, jump;
+        int tutorialExit, soloExit, jumpExit;
 
         const string TutorialScript = @"
 wait scene Tutorial
@@ -42,12 +44,27 @@ wait 1
 show
 ";
 
+        // A touch every half second from the run's loading on, until well after it has started.
+        static readonly string JumpScript = @"
+wait scene Menu
+wait log friend/Inquiry
+wait 1
+" + MenuScripts.StartRun + @"
+wait scene Game
+wait log user/get_effects
+" + string.Concat(Enumerable.Repeat("touch\nwait 0.5\n", 40)) + @"
+wait object Result(Clone)
+tap Result(Clone)/Button1 ResultController.OnClickButton1
+wait scene Menu
+";
+
         [OneTimeSetUp]
         public void PlayTutorialThenRun()
         {
             run = new JobRun();
             tutorialExit = run.Play(JobsTests.NewPlayerScript + TutorialScript, out tutorial);
             soloExit = run.Play(SoloScript, out solo);
+            jumpExit = run.Play(JumpScript, out jump);
         }
 
         [OneTimeTearDown]
@@ -88,6 +105,16 @@ show
             StringAssert.IsMatch(@"POST run/run_finish player=1 failed=0", run.ServerLog);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", solo);
             Assert.That(soloExit, Is.EqualTo(0), solo);
+        }
+
+        // J10: a touch is the runner's jump, which keeps it up longer, so the run goes further.
+        [Test]
+        public void SoloRun_TouchesJumpAndGoFurther()
+        {
+            var distances = Regex.Matches(run.ServerLog, @"run finished player 1: point \d+ distance (\d+)");
+            Assert.That(distances.Count, Is.EqualTo(2), run.ServerLog);
+            Assert.That(int.Parse(distances[1].Groups[1].Value), Is.GreaterThan(2 * int.Parse(distances[0].Groups[1].Value)), run.ServerLog);
+            Assert.That(jumpExit, Is.EqualTo(0), jump);
         }
     }
 }

@@ -29,6 +29,9 @@ when SCENE has been loaded, or after SECONDS of game time (default 600). Actions
                            the entry TEXT of the UIPopupList at PATH
   submit PATH              submit the input field at PATH
   drag PATH DX DY          drag the scroll view at PATH by DX,DY and let go
+  touch [SECONDS]          touch the middle of the screen (also mouse button 0) and let go after SECONDS
+                           (default: the next frame)
+  key NAME [SECONDS]       press the key NAME (a KeyCode, e.g. Escape: Android's back key), let go likewise
   wait SECONDS             let SECONDS of game time pass
   wait scene NAME          until scene NAME is loaded
   wait object PATH         until an active object at PATH exists
@@ -95,8 +98,8 @@ root); the newest active match is used.";
 	// ---------------- frame loop and script ----------------
 
 	// Runs frames of `step` game seconds. While HTTP requests or other links (a peer-to-peer session) are
-	// under way, game time is held to real time (so the game's timeouts mean what they say); otherwise
-	// frames run as fast as they can.
+	// under way, or the game is paused (time scale 0: its countdowns run in real time), game time is held to
+	// real time (so the game's timeouts mean what they say); otherwise frames run as fast as they can.
 	static int Run()
 	{
 		var clock = Stopwatch.StartNew();
@@ -111,7 +114,7 @@ root); the newest active match is used.";
 			if (waiting != null)
 			{
 				if (waiting()) { waiting = null; settle = true; }
-				else if (Time.time > waitEnd) { Say("FAILED: " + waitText + " (timed out)"); return 1; }
+				else if (Time.unscaledTime > waitEnd) { Say("FAILED: " + waitText + " (timed out)"); return 1; }
 			}
 			while (!settle && waiting == null && next < actions.Count)
 			{
@@ -126,20 +129,20 @@ root); the newest active match is used.";
 				if (waiting != null)
 				{
 					waitText = act;
-					waitEnd = Time.time + waitTimeout;
+					waitEnd = Time.unscaledTime + waitTimeout;
 					if (waiting()) { waiting = null; break; }
 				}
 				else break;   // one frame after each tap/type, as a player's hand would need
 			}
 			if (waiting == null && next >= actions.Count && actions.Count > 0 && untilScene == null) return 0;
-			if (Time.time >= timeLimit)
+			if (Time.unscaledTime >= timeLimit)
 			{
 				Say("time limit of " + timeLimit + " s reached" + (untilScene != null ? ", scene " + untilScene + " not reached" : ""));
 				return untilScene != null || next < actions.Count || waiting != null ? 1 : 0;
 			}
 			double frameStart = clock.Elapsed.TotalSeconds;
 			EngineLoop.Step(step);
-			if (EngineLoop.PendingRequests > 0 || EngineLoop.OpenLinks > 0)
+			if (EngineLoop.PendingRequests > 0 || EngineLoop.OpenLinks > 0 || Time.timeScale == 0f)
 			{
 				double rest = frameStart + step - clock.Elapsed.TotalSeconds;
 				if (rest > 0) System.Threading.Thread.Sleep((int)(rest * 1000) + 1);
@@ -225,6 +228,25 @@ root); the newest active match is used.";
 					case "log": return () => tee.SeenSinceMark(arg);
 				}
 				throw new Exception("wait what?");
+			}
+			case "touch":
+			case "key":
+			{
+				// Pressed now, seen from the next frame; let go after SECONDS of unscaled game time (a paused run's
+				// clock stands still) and at least one frame; the action ends once the frame of the release has run.
+				bool key = verb == "key";
+				var code = key ? (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true) : KeyCode.None;
+				float until = Time.unscaledTime + (w.Length > (key ? 2 : 1) ? Num(w[w.Length - 1]) : 0f);
+				if (key) Input.PressKey(code); else Input.PressTouch(new Vector2(Screen.width / 2, Screen.height / 2));
+				int pressed = Time.frameCount, released = -1;
+				return () =>
+				{
+					if (released >= 0) return Time.frameCount >= released;
+					if (Time.frameCount <= pressed || Time.unscaledTime < until) return false;
+					if (key) Input.ReleaseKey(code); else Input.ReleaseTouch();
+					released = Time.frameCount + 1;
+					return false;
+				};
 			}
 			case "show": Show(rest.Length > 0 ? Need(rest) : null); return null;
 			case "tree":
@@ -366,11 +388,12 @@ root); the newest active match is used.";
 	// object's tag; '=>' wires the object's UIButton click to a method of the
 	// scene's component of that type (as the scene file's inspector does). Objects are built in order,
 	// each component's Awake running as it is added, so UI goes before the controllers that look it up.
-	// Every scene also gets the scene-placed singletons of `Common`, except one loaded additively.
+	// Every scene also gets the scene-placed singletons of `Common`, except one loaded additively; the scenes
+	// whose code opens uGUI modals hold their controller, `Modals` (its back key leaves other scenes for the Menu).
 	const string UI = "UI Root : UIRoot\nUI Root/Camera/Anchor/PanelMain\n";
+	const string Modals = "ModalController : Modal.ModalController\n";
 	const string Common = @"
 APIProxy : GalmeNo.APIProxy
-ModalController : Modal.ModalController
 ErrorModalController : GalmeNo.ErrorModalController
 TemporayParameterController : TemporayParameterController
 ";
@@ -383,7 +406,7 @@ UI Root/Camera/PanelMain/Texture : UITexture
 !UI Root/PanelError/TitleErrorDialog
 GameData : GameData #GameData
 TitleSceneController : TitleSceneController TitleSceneQuit
-",
+" + Modals,
 		["LanguageSelect"] = UI + @"
 UI Root/Camera/Anchor/PanelMain/LanguageSelect : LanguageSelect
 ",
@@ -395,7 +418,8 @@ UI Root/Camera/Anchor/PanelMain/Kiyaku/BG/ButtonAgree : UIButton => UserRegistCo
 UI Root/Camera/Anchor/PanelMain/Regist/BG/2D Sprite/InputName : UIInput
 UI Root/Camera/Anchor/PanelMain/Regist/BG/NgWordAlert : UILabel
 UI Root/Camera/Anchor/PanelMain/Regist/BG/ButtonOk : UIButton => UserRegistController.OnSubmitRegist
-UserRegistController : UserRegistController UserRegistSceneQuit
+UserRegistController : UserRegistController
+UI Root : UserRegistSceneQuit
 ",
 		["Tutorial"] = UI + @"
 RunUICamera : Camera
@@ -424,8 +448,9 @@ UI Root/Camera/Anchor/PanelMenu/ViewCharacter
 !UI Root/Camera/Anchor/PanelMenu/PanelTop/StatusLevel/BonusLabel : WeekdayBonusLabel
 !UI Root/Camera/Anchor/PanelMenu/PanelTop/StatusLevel/BonusLabel/blinkLabel : UILabel
 UI Root/Camera/Anchor/PanelMenu/DebugLink : UIButton => MenuController.OnClickDebug
-MenuController : MenuSceneController MenuController MenuSceneQuit TransitionManager ShopApiController
-",
+MenuController : MenuSceneController MenuController TransitionManager ShopApiController
+UI Root : MenuSceneQuit
+" + Modals,
 		["Game"] = UI + @"
 RunUICamera : Camera
 RunUICamera/PauseButton : PauseButtonController
@@ -440,11 +465,14 @@ RunSceneController : RunSceneController AdultRunController SupporterRunControlle
 		// J12 online battle
 		["Session"] = UI + @"
 UI Root/Camera/Anchor/PanelMain/LoginPanel
+UI Root/Camera/Anchor/PanelMain/Tutorial : FirstBattleTutorial
 SessionController : SessionController
 SessionSceneController : SessionSceneController
+UI Root : SessionSceneQuit
 ",
 		["PreBattle"] = UI + @"
 PreBattleSceneController : PreBattleSceneController challengePlayerYou=1P/You,2P/You,3P/You,4P/You challengePlayerOff=1P/Off,2P/Off,3P/Off,4P/Off challengePlayerOn=1P/On,2P/On,3P/On,4P/On challengePlayerOk=1P/Ok,2P/Ok,3P/Ok,4P/Ok missionList=Mission1,Mission2,Mission3
+UI Root : PreBattleSceneQuit
 ",
 		["Battle"] = UI + @"
 RunUICamera : Camera
@@ -470,6 +498,7 @@ BananaFactory : BananaFactory
 AreaSettings : BattleAreaSettings
 BG
 BattleSceneController : BattleSceneController speedList=[10,11,12]
+UI Root : BattleSceneQuit
 ",
 		// J13 garapon: the battle's total result, then the garapon whose clips (art) send the events the code waits for
 		["BattleResult"] = UI + @"
@@ -482,7 +511,7 @@ UI Root/Camera/GaraponCamera/Garapon/GaraponMain : UISprite Animator clipLoops=t
 UI Root/Camera/GaraponCamera/Garapon/garapon_stamp_bg : Animator clipEvents=endAnimation@1 GaraponStampScript
 UI Root/Camera/GaraponCamera/Garapon : GaraponScript
 ",
-		["Gacha"] = UI + "GachaController : GachaController GachaApiController\n",
+		["Gacha"] = UI + Modals + "GachaController : GachaController GachaApiController\n",
 		// J31: the canvases MarathonController instantiates are prefabs (kept under an inactive holder)
 		["Marathon"] = UI + @"
 !Prefabs
@@ -491,7 +520,7 @@ Prefabs/canvasMainRanking : MarathonMainRanking
 Prefabs/canvasCosplayRecommend : MarathonCosplayRecommend
 Prefabs/canvasStartRun : MarathonStartRun
 MarathonController : MarathonController
-",
+" + Modals,
 		// J32 the UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters
 		["EventUfo"] = UI + @"
 UI Root/Camera/Anchor/PanelMain/Left/All/Record : -ResultController
@@ -500,7 +529,7 @@ UI Root/Camera/Anchor/PanelMain/Left/One : -ResultController
 UI Root/Camera/Anchor/PanelMain/Left/One/RecordPoint : SpriteCountNumber numberSprite=10
 UI Root/Camera/Anchor/PanelMain : GalaxyPanelMain
 GalaxySceneController : GalaxySceneController
-",
+" + Modals,
 		["Tapjoy"] = "TapjoyUnity : TapjoyUnity.TapjoyComponent\n",   // J34: the offer wall SDK's scene
 	};
 
@@ -531,6 +560,7 @@ GalaxySceneController : GalaxySceneController
 		["Prefab/ModalGachaResult"] = " : Modal.ModalGachaResult\nresultOnce : Parts.PartsGachaResultOnce\nresultMany : Parts.PartsGachaResultMany\nbuttonOk : ButtonModalCloseAll",
 		["Prefab/ModalItemShortage"] = " : Modal.ModalItemShortage",
 		["Prefabs/Dialog/InBox/Present"] = " : InBoxPresent",
+		["Player/Placeholder/InBoxPresent.presentListPrefab"] = "!Label3\n!Label4",   // the notes a card's or an adult's row turns on
 		["Prefabs/Dialog/Rename"] = " : Rename\nBG/2D Sprite/InputName : UIInput\nBG/NgWordAlert : UILabel",
 		["Prefabs/Dialog/RenameConfirm"] = " : RenameConfirm\nBG/2D Sprite/LabelInputName : UILabel",
 		["Prefabs/Dialog/Option/Option"] = " : Option",
@@ -624,7 +654,8 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/Mutate/MutateMode"] = " : MutateModeController",
 		["Prefabs/Dialog/Yell/ReleaseResult"] = " : YellReleaseResult",
 		["Prefabs/Dialog/Mutate/MutateDetail"] = " : MutateDetail",
-		["Prefabs/Dialog/Session/Tutorial"] = " : BattleTutorialController",
+		["Prefabs/Dialog/Session/Tutorial"] = "tap : BattleTutorialTap TutorialPanels=Tutorial1,Tutorial2,Tutorial3,Tutorial4,Tutorial5\n : BattleTutorialController",
+		["Prefabs/Dialog/Quit"] = " : Quit",   // the back key's quit dialog
 		// The error dialogs of a refused request (RequestError)
 		["Prefabs/Dialog/Error/ApiFailed"] = " : ErrorApiFaild",
 		["Prefabs/Dialog/Error/TimeOut"] = " : ErrorTimeOut",

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: Screen, SystemInfo, Input, QualitySettings, Handheld and the Android Java bridge,
-// with the plain values of a desktop run (no device, no Android).
+// Stand-in for the Unity engine: Screen, SystemInfo, Input (what the Player presses), QualitySettings, Handheld
+// and the Android Java bridge, with the plain values of a desktop run (no device, no Android).
 using System;
 
 namespace UnityEngine
@@ -41,18 +41,40 @@ namespace UnityEngine
         public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
     }
 
+    // What the player presses, as the Player's touch and key actions set it (Press/Release, between frames):
+    // reported frame by frame as Unity does. A press is seen from the next frame on (GetKeyDown on that frame,
+    // GetKey until the release, GetKeyUp on the frame after it). One touch at a time; as on a device, it also
+    // reads as mouse button 0 at its position (Began on the press frame, Stationary while held, Ended).
     public static class Input
     {
+        sealed class Press { public int down, up = int.MaxValue; }
+        static readonly System.Collections.Generic.Dictionary<KeyCode, Press> keys = new System.Collections.Generic.Dictionary<KeyCode, Press>();
+        static Vector2 touchPosition;
+
+        public static void PressKey(KeyCode key) { keys[key] = new Press { down = Time.frameCount + 1 }; }
+        public static void ReleaseKey(KeyCode key) { Press p; if (keys.TryGetValue(key, out p)) p.up = Math.Max(Time.frameCount, p.down) + 1; }
+        public static void PressTouch(Vector2 position) { touchPosition = position; PressKey(KeyCode.Mouse0); }
+        public static void ReleaseTouch() { ReleaseKey(KeyCode.Mouse0); }
+
+        static Press Of(KeyCode key) { Press p; return keys.TryGetValue(key, out p) ? p : new Press { down = int.MaxValue }; }
+        static KeyCode Button(int button) { return KeyCode.Mouse0 + button; }
+
         public static bool multiTouchEnabled { get; set; } = true;
-        public static int touchCount { get { return 0; } }
-        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static int touchCount { get { var p = Of(KeyCode.Mouse0); return Time.frameCount >= p.down && Time.frameCount <= p.up ? 1 : 0; } }
+        public static Touch GetTouch(int index)
+        {
+            if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
+            var p = Of(KeyCode.Mouse0);
+            var phase = Time.frameCount == p.down ? TouchPhase.Began : Time.frameCount == p.up ? TouchPhase.Ended : TouchPhase.Stationary;
+            return new Touch { fingerId = 0, position = touchPosition, phase = phase, tapCount = 1 };
+        }
+        public static Vector3 mousePosition { get { return touchPosition; } }
+        public static bool GetKey(KeyCode key) { var p = Of(key); return Time.frameCount >= p.down && Time.frameCount < p.up; }
+        public static bool GetKeyDown(KeyCode key) { return Time.frameCount == Of(key).down; }
+        public static bool GetKeyUp(KeyCode key) { return Time.frameCount == Of(key).up; }
+        public static bool GetMouseButton(int button) { return GetKey(Button(button)); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(Button(button)); }
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(Button(button)); }
     }
 
     public static class QualitySettings
