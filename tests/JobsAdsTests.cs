@@ -26,13 +26,13 @@ tap DialogChild/BG/ButtonOk
 wait 6
 ";
 
-        const string Run = MenuScripts.StartRun + @"
+        public const string Run = MenuScripts.StartRun + @"
 wait scene Game
 wait log run/run_finish
 wait object Result(Clone)
 ";
 
-        const string BackToMenu = @"
+        public const string BackToMenu = @"
 tap Result(Clone)/Button1 ResultController.OnClickButton1
 wait scene Menu
 wait log friend/Inquiry
