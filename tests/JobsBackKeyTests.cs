@@ -7,8 +7,8 @@ namespace Game.Tests
     /// The Android back key (UNITY_PLATFORM=Android): in UserRegist it opens the quit dialog; in the
     /// lobby it goes back to the Menu; in the Menu it closes Options, then brings the right panel back,
     /// then opens the quit dialog, whose No closes it; in a run (the rocket's, so that the runner
-    /// is still up) it pauses and, pressed again, resumes; at last the quit dialog's Yes ends the
-    /// game. Off Android it does nothing.
+    /// is still up) it pauses and, pressed again, resumes; back in the Menu it closes the next daily
+    /// mission's notice, and at last the quit dialog's Yes ends the game. Off Android it does nothing.
     /// </summary>
     [TestFixture]
     public class BackKeyJobTests
@@ -61,6 +61,8 @@ wait object DailyMissionClear(Clone)
 tap DailyMissionClear(Clone)/Button1 DailyMissionClearController.OnClickButton1
 wait scene Menu
 wait log friend/Inquiry
+wait object DialogChild/next_l
+key Escape
 wait 2
 key Escape
 wait 1

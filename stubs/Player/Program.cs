@@ -573,6 +573,12 @@ GalaxySceneController : GalaxySceneController
 		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
 		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
 		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
+		// J25 the league's rewards by rank and its classes, J26 the daily missions' next-mission notice
+		["Prefabs/Dialog/Ranking/RankingReward"] = " : RankingReward",
+		["Player/Placeholder/RankingReward.prefabRankingReward"] = " : RewardsList",
+		["Prefabs/Dialog/Ranking/RankingClass"] = " : RankingClass\n!BG/ScrollView/ClassBGAfter\n!BG/ScrollView/ClassComingSoon",
+		["Prefabs/Dialog/DailyMission/DailyNextMission"] = " : DailyNextMission",
+		["Player/Placeholder/DailyNextMission.missionSheetPrefab"] = " : DailyMissionSheet",
 		// J12 online battle
 		["Player/Placeholder/BattleSceneController.poolContainerPrefabs"] = ": PoolContainer",
 		["Player/Placeholder/BattleSceneController.groundGeneratorPrefabs"] = @": BattleGroundController firstGroupSettings={""groups"":[{""prefabs"":""Ground"",""weight"":1}]} settings=[{""missionTypeID"":20,""groups"":[{""prefabs"":""Ground"",""weight"":1,""required"":true}],""requiredCount"":1}]",

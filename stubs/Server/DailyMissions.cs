@@ -1,7 +1,8 @@
 // Stand-in for the game server's daily missions (J26): master.json "daily_mission" holds the day's
 // rivals, one a rank, each naming the run_finish field of its mission type and the threshold one run
 // must reach. Each player is on one rank a day (the day turns at reset_time); a run that reaches its
-// rank's threshold clears it, sends the reward to the present box and makes the next rank current.
+// rank's threshold clears it, sends the reward to the present box and makes the next rank current,
+// which the next login_check notices (mission_notice).
 // Event missions, when on, take their place (EventMissionLogin, EventMissionRunStart).
 using System;
 using System.Collections.Generic;
@@ -26,10 +27,14 @@ public static partial class Program
 		return With(new Dictionary<string, object>(m), "is_cleared", ToInt(m["mission_rank"]) < DailyRank(p) ? 1 : 0);
 	}
 
-	// login_check: today's missions by rank, the current rank (the last once all are cleared) and the next reset.
+	// login_check: today's missions by rank, the current rank (the last once all are cleared) and the next reset;
+	// the first one after a run has cleared a mission notices the next mission (DailyNextMission), if any.
 	static Dictionary<string, object> DailyMissionLogin(Player p)
 	{
-		return With(new Dictionary<string, object>(), "mission_kind", "3", "current_mission_rank", Math.Min(DailyRank(p), DailyRows.Count),
+		bool notice = p.dailyNotice && DailyRank(p) <= DailyRows.Count;
+		p.dailyNotice = false;
+		if (notice) Console.WriteLine("daily mission player {0}: next mission noticed, rank {1}", p.id, DailyRank(p));
+		return With(new Dictionary<string, object>(), "mission_kind", "3", "mission_notice", notice ? 1 : 0, "current_mission_rank", Math.Min(DailyRank(p), DailyRows.Count),
 			"mission_reset_time", DailyMaster["reset_time"], "mission_reset_datetime", Date(p.dailyDay.AddDays(1).Add(DailyReset)),
 			"mission_list", DailyRows.ToDictionary(m => m["mission_rank"].ToString(), m => (object)DailyRow(p, m)));
 	}
@@ -62,6 +67,7 @@ public static partial class Program
 		if (clear)
 		{
 			p.dailyRank++;
+			p.dailyNotice = true;
 			AddPresent(p, m["item_id"], m["item_num"], "Daily mission: " + m["mission_message"]);
 		}
 		Console.WriteLine("daily mission player {0}: rank {1}{2}", p.id, Field(req, "mission_rank"), !current ? " no longer current" : string.Format(" {0} {1} of {2}{3}", m["field"], result, m["threshold"], clear ? ", cleared" : ""));

@@ -52,6 +52,7 @@ public static partial class Program
 		public List<int> adults = new List<int>();      // adult characters, as item ids 300000 + adult_id + item_id (J30)
 		public int dailyRank;                           // the daily-mission rank under way, those below it cleared (J26)
 		public DateTime dailyDay;                       // the mission day of that rank (J26)
+		public bool dailyNotice;                        // a run cleared a daily mission since the last login_check (J26)
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
