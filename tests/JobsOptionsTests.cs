@@ -283,7 +283,8 @@ wait scene UserRegist
 
     // J41 in a debug build: the Menu keeps its debug link, the debug menu adds 10000 medals on the
     // server (debug/update) and the game restarts with them; a pattern the server refuses shows the
-    // error dialog.
+    // error dialog. J10: one exp short of the next rank (update_level_next_eve), a run raises the
+    // level and its rank-up dialog goes on to the Menu.
     [TestFixture]
     public class DebugMenuJobTests
     {
@@ -317,6 +318,22 @@ type GalaxyPointSelf/Input 7
 tap GalaxyPointSelf/Update
 wait log Loading Title
 wait scene Menu
+wait log friend/Inquiry
+wait 1
+tap PanelMenu/DebugLink
+wait object DialogChild/Level/Button2
+tap DialogChild/Level/Button2
+wait log Loading Title
+wait scene Menu
+wait log friend/Inquiry
+wait 1
+" + MenuScripts.StartRun + @"
+wait object Result(Clone)
+tap Result(Clone)/Button1 ResultController.OnClickButton1
+wait object rankUpModalName/level/flash
+show rankUpModalName
+tap rankUpModalName/Button1
+wait scene Menu
 ";
 
         [OneTimeSetUp]
@@ -342,6 +359,13 @@ wait scene Menu
             StringAssert.IsMatch(@"POST debug/update player=1 failed=1\s+debug update_galaxy_point_self player 1.*\s+POST debug/update player=1 failed=0", run.ServerLog);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
             Assert.That(exit, Is.EqualTo(0), output);
+        }
+
+        [Test]
+        public void RankUpAfterARun()
+        {
+            StringAssert.IsMatch(@"(?s)debug update_level_next_eve player 1: level 1 .*run finished player 1: .*, level 2", run.ServerLog);
+            StringAssert.IsMatch(@"(?s)> show rankUpModalName\s+.*list1/medalAmount: ""1"".*list3/rankBonus: ""1"".*level/levelNum: ""2"".*> tap rankUpModalName/Button1.*\[Scene\] Loading Menu", output);
         }
     }
 }

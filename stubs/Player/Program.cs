@@ -535,7 +535,8 @@ GalaxySceneController : GalaxySceneController
 
 	// What a prefab file holds where the code finds its objects by name from elsewhere (GameObject.Find),
 	// which a placeholder cannot make on demand, or needs a component's Awake or a setting (name=value
-	// after the component; N blank assets for an array). Resources path -> lines as in Scenes, relative to the prefab.
+	// after the component; N blank assets for an array; '=>' a button wired to the prefab's own component). Resources
+	// path -> lines as in Scenes, relative to the prefab.
 	static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
 	{
 		["Prefabs/Dialog/UserRegist/Confirm"] = "BG/2D Sprite/LabelInputName : UILabel",
@@ -638,6 +639,9 @@ GalaxySceneController : GalaxySceneController
 		["Player/Placeholder/EventMissionClearController.missionListExtraPrefab"] = " : EventMissionListExtra\nmissioinCharaYard : MissionCharacterYard mChar=1",
 		["Player/Placeholder/CharacterTabExtra.missionListExtraPrefab"] = " : EventMissionListExtra\nmissioinCharaYard : MissionCharacterYard mChar=1",
 		["Prefabs/Dialog/RunDialog/RankingUp"] = " : RankingUpController",
+		// J10 a run's rank-up: its values, the level's fade whose end turns the flash, close and the three shares
+		["Prefabs/Dialog/RunDialog/RankUp"] = string.Join("\n", new[] { "Reward/list1/medalAmount", "Reward/list3/rankBonus", "level/levelNum" }.Select(n => n + " : SpriteNumber numberSprite=10"))
+			+ "\nlevel : TweenAlpha\n!level/flash\n : RankUpController" + string.Concat(Enumerable.Range(1, 4).Select(i => "\nButton" + i + " => RankUpController.OnClickButton" + i)),
 		["Prefabs/SceneLoadAnimation/Character0"] = " : ELSARIA.UWSpriteAnimation sprites=1",
 		["Prefabs/SceneLoadAnimation/Character1"] = " : ELSARIA.UWSpriteAnimation sprites=1",
 		["Prefabs/SceneLoadAnimation/Character2"] = " : ELSARIA.UWSpriteAnimation sprites=1",
@@ -672,8 +676,10 @@ GalaxySceneController : GalaxySceneController
 		foreach (var p in Prefabs)
 		{
 			var prefab = Resources.Load<GameObject>(p.Key);
-			foreach (string line in p.Value.Split('\n'))
+			foreach (string raw in p.Value.Split('\n'))
 			{
+				int arrow = raw.IndexOf("=>");
+				string line = arrow >= 0 ? raw.Substring(0, arrow) : raw;
 				int colon = line.IndexOf(':');
 				string path = (colon >= 0 ? line.Substring(0, colon) : line).Trim();
 				var go = prefab.transform.Find(path.TrimStart('!')).gameObject;
@@ -686,6 +692,7 @@ GalaxySceneController : GalaxySceneController
 						else if (tn.StartsWith("-")) EngineLoop.MarkLacking(go, TypeOf(tn.Substring(1)));
 						else last = go.GetComponent(TypeOf(tn));
 					}
+				if (arrow >= 0) Wire(go, raw.Substring(arrow + 2).Trim(), prefab);   // a button wired to the prefab's own component
 			}
 		}
 	}
@@ -788,14 +795,15 @@ GalaxySceneController : GalaxySceneController
 		return go;
 	}
 
-	// Adds the handler `Type.Method` (a method of the scene's component of that type) to the object's UIButton.
+	// Adds the handler `Type.Method` (a method of the scene's component of that type, or of the prefab's
+	// `within`) to the object's UIButton.
 	static readonly HashSet<string> wired = new HashSet<string>();
-	static void Wire(GameObject go, string handler)
+	static void Wire(GameObject go, string handler, GameObject within = null)
 	{
 		if (!wired.Add(go.GetInstanceID() + handler)) return;
 		int dot = handler.LastIndexOf('.');
 		var t = TypeOf(handler.Substring(0, dot));
-		var target = t != null ? Object.FindObjectOfType(t) as MonoBehaviour : null;
+		var target = t == null ? null : (within != null ? within.GetComponentInChildren(t, true) : Object.FindObjectOfType(t)) as MonoBehaviour;
 		if (target == null) throw new Exception("no " + handler.Substring(0, dot) + " in the scene");
 		var button = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
 		button.onClick.Add(new EventDelegate(target, handler.Substring(dot + 1)));

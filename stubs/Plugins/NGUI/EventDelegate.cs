@@ -1,12 +1,14 @@
 // Stand-in for NGUI's EventDelegate: a parameterless callback, given either as a delegate or as a
 // target component and the name of one of its methods (what the inspector wires; called by
-// reflection, parameters unset). Lists of them are run in order by Execute.
+// reflection, parameters unset; serialized, so a prefab's wired button is wired in its copies). Lists of them
+// are run in order by Execute.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
@@ -14,8 +16,8 @@ public class EventDelegate
 	public bool oneShot;
 
 	readonly Callback mCallback;
-	readonly MonoBehaviour mTarget;
-	readonly string mMethodName;
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
 
 	public EventDelegate(Callback call)
 	{
