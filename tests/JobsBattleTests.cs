@@ -8,7 +8,8 @@ namespace Game.Tests
     /// J12 online battle and J13 garapon, two devices at once against one server: Shin leads a
     /// battle from the Session lobby and Masao, after a look at the garapon's prizes, looks for
     /// leaders and joins him; both go through PreBattle and the three rounds of Battle to
-    /// BattleResult, turn the garapon with the coupons of their places and return to the Menu. The
+    /// BattleResult, where Masao closes the total result with Android's back key (both devices are
+    /// Android's), turn the garapon with the coupons of their places and return to the Menu. The
     /// peer-to-peer link is the MultipeerController stand-in (127.0.0.1); while it is open, game
     /// time follows real time, so this run takes about a minute.
     /// </summary>
@@ -43,7 +44,7 @@ tap BattlePartResult(Clone)/ButtonClose
 wait scene BattleResult
 wait object ResultUserList(Clone)
 show ResultDialog
-tap ResultDialog/ButtonClose BattleTotalResult.CloseResult
+tap BattleTotalResult/ButtonClose BattleTotalResult.CloseResult
 wait log garapon/start
 wait 7
 show Garapon
@@ -65,7 +66,7 @@ wait object startButton
 tap startButton PreBattleSceneController.PushStartButton
 " + Battle;
 
-        const string Guest = ToLobby + @"
+        static readonly string Guest = ToLobby + @"
 tap LoginPanel/ButtonPrize SessionSceneController.pushPrizeListBtn
 wait log garapon/prize
 wait 1
@@ -81,12 +82,12 @@ wait scene PreBattle
 wait object startButton
 show
 tap startButton PreBattleSceneController.PushStartButton
-" + Battle;
+" + Battle.Replace("tap BattleTotalResult/ButtonClose BattleTotalResult.CloseResult", "key Escape");   // Android's back key
 
         [OneTimeSetUp]
         public void Play()
         {
-            run = new JobRun();
+            run = new JobRun("UNITY_PLATFORM=Android");
             run.Register();
             run.Register("Masao", run.SecondDevice);
             hostExit = run.PlayTogether(Host, out host, Guest, out guest, out guestExit);
@@ -136,6 +137,8 @@ tap startButton PreBattleSceneController.PushStartButton
                 StringAssert.IsMatch(@"(?s)GaraponResult" + coupons + @"/result/LabelItem: ""\d+枚"".*Loading Menu", p.output);
                 StringAssert.IsMatch(@"(?s)Loading Menu.*LabelMedal: """ + (1000 + draws.Sum()) + @"""", p.output);
             }
+            // The back key closed the total result and the garapon started.
+            StringAssert.IsMatch(@"> key Escape\n(?:(?!\[Player\] > tap)[^\n]*\n)*?[^\n]*garapon/start\?player_id=2 -> 200", guest);
         }
     }
 }

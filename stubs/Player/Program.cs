@@ -500,11 +500,11 @@ BG
 BattleSceneController : BattleSceneController speedList=[10,11,12]
 UI Root : BattleSceneQuit
 ",
-		// J13 garapon: the battle's total result, then the garapon whose clips (art) send the events the code waits for
+		// J13 garapon: the battle's total result (the code finds it by the name BattleTotalResult), then the garapon whose clips (art) send the events the code waits for
 		["BattleResult"] = UI + @"
 UI Root/Camera/Anchor/PanelMain/ResultDialog
 GaraponController : GaraponController
-UI Root/Camera/Anchor/PanelMain/ResultDialog : BattleTotalResult
+UI Root/Camera/Anchor/PanelMain/ResultDialog/BattleTotalResult : BattleTotalResult
 UI Root/Camera/GaraponCamera/Garapon/GaraponResultPanel : UIPanel GaraponResultScript
 UI Root/Camera/GaraponCamera/Garapon/tama : UISprite Animator TamaScript
 UI Root/Camera/GaraponCamera/Garapon/GaraponMain : UISprite Animator clipLoops=true clipEvents=tamaOut@0.5,tamaEndCheak@1 GaraponMainScript
@@ -580,6 +580,7 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Battle/CameraRtag"] = " : TagController cameraRMode=true tags=5",
 		["Prefabs/Battle/CameraLtag"] = " : TagController cameraLMode=true tags=5",
 		["Prefabs/Battle/BattleStartAni"] = string.Join("\n", new[] { "shoubWindow", "num1", "num2", "num3", "startImg", "starSet" }.Select(n => n + " : UIWidget")),
+		["Prefabs/Dialog/Battle/Garapon/GaraponMore"] = " : GaraponMore\nBG/Label : UILabel\nButton => GaraponMore.OnClickButton",   // J13 draws left from an earlier battle
 		["Prefabs/Dialog/Battle/BattlePartResult"] = " : BattlePartResult PlayersRanking=Rank1,Rank2,Rank3,Rank4",
 		["Prefabs/Dialog/Session/HostMatching"] = " : HostMatching runnerList=SessionUserList1,SessionUserList2,SessionUserList3,SessionUserList4",
 		// J8 notices, J9 login bonus variants, J19 starter set
