@@ -41,6 +41,11 @@ wait scene Menu
 wait log friend/Inquiry
 wait 2
 show ViewMarathon
+tap ViewMarathon/MenuMarathon(Clone)/buttonMarathon
+wait scene Marathon
+wait 3
+tap Canvas/ButtonBack
+wait scene Menu
 ";
 
         [OneTimeSetUp]
@@ -69,6 +74,7 @@ show ViewMarathon
             StringAssert.Contains("textMaxDistance: \"" + distance + "m\"", menu);
             StringAssert.Contains("textRankingNo: \"" + finish.Groups[2].Value + "位\"", menu);
             StringAssert.Contains("textDailyChallengeNextReward: \"[ffd605]1,000m[-]", menu);
+            StringAssert.IsMatch(@"(?s)\[Scene\] Loading Marathon.*> tap Canvas/ButtonBack\s+\S+ tapped Canvas/ButtonBack\s+\[Scene\] Loading Menu", menu);   // the back button
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", menu);
             Assert.That(exit, Is.EqualTo(0), output + menu);
         }

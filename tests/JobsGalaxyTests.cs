@@ -9,7 +9,7 @@ namespace Game.Tests
     /// EventUfo (its help opens once and is closed), starts a UFO run there, then a second one from
     /// the Menu (its UFO start in the place of the solo start); each run's points (the friend bonus)
     /// are registered by galaxy/run_result and shown back in the Menu and in EventUfo, whose UFO
-    /// points help and rewards list open.
+    /// points help and rewards list open; its back button leads to the Menu.
     /// </summary>
     [TestFixture]
     public class JobsGalaxyTests
@@ -76,6 +76,10 @@ wait 2
 tap Left/One
 wait 2
 show DialogChild
+tap DialogChild/ButtonClose GalaxyReward.Close
+wait 1
+tap Canvas/ButtonBack
+wait scene Menu
 ";
 
         [OneTimeSetUp]
@@ -107,7 +111,8 @@ show DialogChild
             Assert.That(second, Does.Not.Contain("ModalTutorial"));
             StringAssert.IsMatch(@"(?s)> tap Right/ButtonUfoptDetail.*galaxy/ufo_points.*Ufo1/NumBg/Num: ""10pt"".*Ufo4/NumBg/Num: ""500pt"".*\[GalaxyHowToUfoPoint\]", second);
             StringAssert.IsMatch(@"(?s)> tap Left/One.*Points/One/pt: ""100pt"".*List999999999/BG/Reward/Label1: ""Medal"".*\[GalaxyReward\]", second);
-            StringAssert.IsMatch(@"end: scene EventUfo, .* 0 errors", output);
+            StringAssert.IsMatch(@"> tap Canvas/ButtonBack\s+\S+ tapped Canvas/ButtonBack\s+\[Scene\] Loading Menu", second);   // the back button
+            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
             Assert.That(exit, Is.EqualTo(0), output);
         }
 

@@ -512,8 +512,9 @@ UI Root/Camera/GaraponCamera/Garapon/garapon_stamp_bg : Animator clipEvents=endA
 UI Root/Camera/GaraponCamera/Garapon : GaraponScript
 ",
 		["Gacha"] = UI + Modals + "GachaController : GachaController GachaApiController\n",
-		// J31: the canvases MarathonController instantiates are prefabs (kept under an inactive holder)
+		// J31: the canvases MarathonController instantiates are prefabs (kept under an inactive holder); the back button
 		["Marathon"] = UI + @"
+Canvas/ButtonBack : SceneChanger
 !Prefabs
 Prefabs/canvasMainTitle : MarathonMainTitle
 Prefabs/canvasMainRanking : MarathonMainRanking
@@ -521,8 +522,9 @@ Prefabs/canvasCosplayRecommend : MarathonCosplayRecommend
 Prefabs/canvasStartRun : MarathonStartRun
 MarathonController : MarathonController
 " + Modals,
-		// J32 the UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters
+		// J32 the UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters; the back button
 		["EventUfo"] = UI + @"
+Canvas/ButtonBack : SceneChanger
 UI Root/Camera/Anchor/PanelMain/Left/All/Record : -ResultController
 UI Root/Camera/Anchor/PanelMain/Left/All/Record/RecordPoint : SpriteCountNumber numberSprite=10
 UI Root/Camera/Anchor/PanelMain/Left/One : -ResultController
