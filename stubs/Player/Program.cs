@@ -500,7 +500,7 @@ BG
 BattleSceneController : BattleSceneController speedList=[10,11,12]
 UI Root : BattleSceneQuit
 ",
-		// J13 garapon: the battle's total result (the code finds it by the name BattleTotalResult), then the garapon whose clips (art) send the events the code waits for
+		// J13 garapon: the battle's total result (found by its name), then the garapon whose clips (art) send the events the code waits for
 		["BattleResult"] = UI + @"
 UI Root/Camera/Anchor/PanelMain/ResultDialog
 GaraponController : GaraponController
@@ -512,7 +512,7 @@ UI Root/Camera/GaraponCamera/Garapon/garapon_stamp_bg : Animator clipEvents=endA
 UI Root/Camera/GaraponCamera/Garapon : GaraponScript
 ",
 		["Gacha"] = UI + Modals + "GachaController : GachaController GachaApiController\n",
-		// J31: the canvases MarathonController instantiates are prefabs (kept under an inactive holder); the back button
+		// J31: the canvases MarathonController instantiates are prefabs (kept under an inactive holder); the back button to the Menu
 		["Marathon"] = UI + @"
 Canvas/ButtonBack : SceneChanger
 !Prefabs
@@ -522,7 +522,7 @@ Prefabs/canvasCosplayRecommend : MarathonCosplayRecommend
 Prefabs/canvasStartRun : MarathonStartRun
 MarathonController : MarathonController
 " + Modals,
-		// J32 the UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters; the back button
+		// J32 the UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters; the back button to the Menu
 		["EventUfo"] = UI + @"
 Canvas/ButtonBack : SceneChanger
 UI Root/Camera/Anchor/PanelMain/Left/All/Record : -ResultController
