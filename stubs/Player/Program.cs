@@ -500,11 +500,11 @@ BG
 BattleSceneController : BattleSceneController speedList=[10,11,12]
 UI Root : BattleSceneQuit
 ",
-		// J13 garapon: the battle's total result, then the garapon whose clips (art) send the events the code waits for
+		// J13 garapon: the battle's total result (found by its name), then the garapon whose clips (art) send the events the code waits for
 		["BattleResult"] = UI + @"
 UI Root/Camera/Anchor/PanelMain/ResultDialog
 GaraponController : GaraponController
-UI Root/Camera/Anchor/PanelMain/ResultDialog : BattleTotalResult
+UI Root/Camera/Anchor/PanelMain/ResultDialog/BattleTotalResult : BattleTotalResult
 UI Root/Camera/GaraponCamera/Garapon/GaraponResultPanel : UIPanel GaraponResultScript
 UI Root/Camera/GaraponCamera/Garapon/tama : UISprite Animator TamaScript
 UI Root/Camera/GaraponCamera/Garapon/GaraponMain : UISprite Animator clipLoops=true clipEvents=tamaOut@0.5,tamaEndCheak@1 GaraponMainScript
@@ -512,8 +512,9 @@ UI Root/Camera/GaraponCamera/Garapon/garapon_stamp_bg : Animator clipEvents=endA
 UI Root/Camera/GaraponCamera/Garapon : GaraponScript
 ",
 		["Gacha"] = UI + Modals + "GachaController : GachaController GachaApiController\n",
-		// J31: the canvases MarathonController instantiates are prefabs (kept under an inactive holder)
+		// J31: the canvases MarathonController instantiates are prefabs (kept under an inactive holder); the back button to the Menu
 		["Marathon"] = UI + @"
+Canvas/ButtonBack : SceneChanger
 !Prefabs
 Prefabs/canvasMainTitle : MarathonMainTitle
 Prefabs/canvasMainRanking : MarathonMainRanking
@@ -521,8 +522,9 @@ Prefabs/canvasCosplayRecommend : MarathonCosplayRecommend
 Prefabs/canvasStartRun : MarathonStartRun
 MarathonController : MarathonController
 " + Modals,
-		// J32 the UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters
+		// J32 the UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters; the back button to the Menu
 		["EventUfo"] = UI + @"
+Canvas/ButtonBack : SceneChanger
 UI Root/Camera/Anchor/PanelMain/Left/All/Record : -ResultController
 UI Root/Camera/Anchor/PanelMain/Left/All/Record/RecordPoint : SpriteCountNumber numberSprite=10
 UI Root/Camera/Anchor/PanelMain/Left/One : -ResultController
@@ -535,7 +537,8 @@ GalaxySceneController : GalaxySceneController
 
 	// What a prefab file holds where the code finds its objects by name from elsewhere (GameObject.Find),
 	// which a placeholder cannot make on demand, or needs a component's Awake or a setting (name=value
-	// after the component; N blank assets for an array). Resources path -> lines as in Scenes, relative to the prefab.
+	// after the component; N blank assets for an array; '=>' a button wired to the prefab's own component). Resources
+	// path -> lines as in Scenes, relative to the prefab.
 	static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
 	{
 		["Prefabs/Dialog/UserRegist/Confirm"] = "BG/2D Sprite/LabelInputName : UILabel",
@@ -586,6 +589,7 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Battle/CameraRtag"] = " : TagController cameraRMode=true tags=5",
 		["Prefabs/Battle/CameraLtag"] = " : TagController cameraLMode=true tags=5",
 		["Prefabs/Battle/BattleStartAni"] = string.Join("\n", new[] { "shoubWindow", "num1", "num2", "num3", "startImg", "starSet" }.Select(n => n + " : UIWidget")),
+		["Prefabs/Dialog/Battle/Garapon/GaraponMore"] = " : GaraponMore\nBG/Label : UILabel\nButton => GaraponMore.OnClickButton",   // J13 draws left from an earlier battle
 		["Prefabs/Dialog/Battle/BattlePartResult"] = " : BattlePartResult PlayersRanking=Rank1,Rank2,Rank3,Rank4",
 		["Prefabs/Dialog/Session/HostMatching"] = " : HostMatching runnerList=SessionUserList1,SessionUserList2,SessionUserList3,SessionUserList4",
 		// J8 notices, J9 login bonus variants, J19 starter set
@@ -645,6 +649,9 @@ GalaxySceneController : GalaxySceneController
 		["Player/Placeholder/EventMissionClearController.missionListExtraPrefab"] = " : EventMissionListExtra\nmissioinCharaYard : MissionCharacterYard mChar=1",
 		["Player/Placeholder/CharacterTabExtra.missionListExtraPrefab"] = " : EventMissionListExtra\nmissioinCharaYard : MissionCharacterYard mChar=1",
 		["Prefabs/Dialog/RunDialog/RankingUp"] = " : RankingUpController",
+		// J10 a run's rank-up: its values, the level's fade whose end turns the flash, close and the three shares
+		["Prefabs/Dialog/RunDialog/RankUp"] = string.Join("\n", new[] { "Reward/list1/medalAmount", "Reward/list3/rankBonus", "level/levelNum" }.Select(n => n + " : SpriteNumber numberSprite=10"))
+			+ "\nlevel : TweenAlpha\n!level/flash\n : RankUpController" + string.Concat(Enumerable.Range(1, 4).Select(i => "\nButton" + i + " => RankUpController.OnClickButton" + i)),
 		["Prefabs/SceneLoadAnimation/Character0"] = " : ELSARIA.UWSpriteAnimation sprites=1",
 		["Prefabs/SceneLoadAnimation/Character1"] = " : ELSARIA.UWSpriteAnimation sprites=1",
 		["Prefabs/SceneLoadAnimation/Character2"] = " : ELSARIA.UWSpriteAnimation sprites=1",
@@ -679,8 +686,10 @@ GalaxySceneController : GalaxySceneController
 		foreach (var p in Prefabs)
 		{
 			var prefab = Resources.Load<GameObject>(p.Key);
-			foreach (string line in p.Value.Split('\n'))
+			foreach (string raw in p.Value.Split('\n'))
 			{
+				int arrow = raw.IndexOf("=>");
+				string line = arrow >= 0 ? raw.Substring(0, arrow) : raw;
 				int colon = line.IndexOf(':');
 				string path = (colon >= 0 ? line.Substring(0, colon) : line).Trim();
 				var go = prefab.transform.Find(path.TrimStart('!')).gameObject;
@@ -693,6 +702,7 @@ GalaxySceneController : GalaxySceneController
 						else if (tn.StartsWith("-")) EngineLoop.MarkLacking(go, TypeOf(tn.Substring(1)));
 						else last = go.GetComponent(TypeOf(tn));
 					}
+				if (arrow >= 0) Wire(go, raw.Substring(arrow + 2).Trim(), prefab);   // a button wired to the prefab's own component
 			}
 		}
 	}
@@ -795,14 +805,15 @@ GalaxySceneController : GalaxySceneController
 		return go;
 	}
 
-	// Adds the handler `Type.Method` (a method of the scene's component of that type) to the object's UIButton.
+	// Adds the handler `Type.Method` (a method of the scene's component of that type, or of the prefab's
+	// `within`) to the object's UIButton.
 	static readonly HashSet<string> wired = new HashSet<string>();
-	static void Wire(GameObject go, string handler)
+	static void Wire(GameObject go, string handler, GameObject within = null)
 	{
 		if (!wired.Add(go.GetInstanceID() + handler)) return;
 		int dot = handler.LastIndexOf('.');
 		var t = TypeOf(handler.Substring(0, dot));
-		var target = t != null ? Object.FindObjectOfType(t) as MonoBehaviour : null;
+		var target = t == null ? null : (within != null ? within.GetComponentInChildren(t, true) : Object.FindObjectOfType(t)) as MonoBehaviour;
 		if (target == null) throw new Exception("no " + handler.Substring(0, dot) + " in the scene");
 		var button = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
 		button.onClick.Add(new EventDelegate(target, handler.Substring(dot + 1)));
