@@ -334,6 +334,8 @@ wait object rankUpModalName/level/flash
 show rankUpModalName
 tap rankUpModalName/Button1
 wait scene Menu
+wait log friend/Inquiry
+show PanelTop/StatusGold
 ";
 
         [OneTimeSetUp]
@@ -364,7 +366,10 @@ wait scene Menu
         [Test]
         public void RankUpAfterARun()
         {
-            StringAssert.IsMatch(@"(?s)debug update_level_next_eve player 1: level 1 .*run finished player 1: .*, level 2", run.ServerLog);
+            var finish = Regex.Match(run.ServerLog, @"(?s)debug update_level_next_eve player 1: level 1 .*run finished player 1: .* medal \+(\d+), level 2");
+            Assert.That(finish.Success, run.ServerLog);
+            // the rank-up's medal is granted with the run's
+            StringAssert.IsMatch(@"(?s)> tap rankUpModalName/Button1.*> show PanelTop/StatusGold.*LabelMedal: """ + (11000 + int.Parse(finish.Groups[1].Value) + 1) + @"""", output);
             StringAssert.IsMatch(@"(?s)> show rankUpModalName\s+.*list1/medalAmount: ""1"".*list3/rankBonus: ""1"".*level/levelNum: ""2"".*> tap rankUpModalName/Button1.*\[Scene\] Loading Menu", output);
         }
     }

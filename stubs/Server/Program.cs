@@ -552,7 +552,7 @@ public static partial class Program
 	}
 
 	// run/run_finish (J10): the run's score, distance, exp and medals are recorded once per onetime_key;
-	// the high score, rank (user_rank by need_exp) and the previous high score come back.
+	// the high score, rank (user_rank by need_exp; a new one grants its rankup_bonus medals) and the previous high score come back.
 	static Dictionary<string, object> RunFinish(Player p, Dictionary<string, object> req)
 	{
 		if (p.runKey == 0 || Field(req, "onetime_key") != p.runKey.ToString()) return Fail(1, "no run under way with this onetime_key");
@@ -568,7 +568,7 @@ public static partial class Program
 		var run = new Run { at = DateTime.Now, point = point, distance = distance };   // J25, J31
 		p.runs.Add(run);
 		var rank = Table("user_rank").Cast<Dictionary<string, object>>().Where(r => ToInt(r["need_exp"]) <= p.exp).OrderBy(r => ToInt(r["no"])).LastOrDefault();
-		if (rank != null) p.level = Math.Max(p.level, ToInt(rank["no"]));
+		if (rank != null && ToInt(rank["no"]) > p.level) { p.level = ToInt(rank["no"]); p.medal += ToInt(rank["rankup_bonus"]); }   // the rank-up's medals (RankUp)
 		Console.WriteLine("run finished player {0}: point {1} distance {2} exp +{3} medal +{4}, level {5}", p.id, point, distance, exp, medal, p.level);
 		var reply = With(With(Ok(), Status(p)), "prev_hi_point", prevHi.ToString(), "is_score_update", point > prevHi ? 1 : 0, "is_level_up", p.level > prevLevel ? 1 : 0);
 		if (p.level > prevLevel) reply["user_rank_new_record"] = rank;
