@@ -53,7 +53,7 @@ wait 2
 tap PanelRight/ButtonStart MenuController.OnClickToStart
 wait 1
 show DialogChild
-tap DialogChild/button2 BagShortage.OnClickButton2
+tap DialogChild/button2
 wait object DialogChild/button1
 show DialogChild
 tap DialogChild/button1 BagShop.OnClickButton1
@@ -102,9 +102,6 @@ show ViewFriend/Friend
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // Shin's tap on Masao's row sends the bag and the row then counts down to the next send;
-        // with no friend left to send to, send-all asks nothing. Masao's box holds the bag, and
-        // Masao's send-all reaches Shin and updates the list from the reply.
         // J10, J18: Shin, with no bags left, taps VS and then Start: each opens the shortage with its two
         // lines; No closes it, the other button opens the bag shop, a bag is bought and the run starts.
         [Test]
@@ -116,12 +113,15 @@ show ViewFriend/Friend
             StringAssert.IsMatch(Shows, between("> tap PanelLeft/ButtonRunVS", "> tap DialogChild/button1"));
             Assert.That(between("> show PanelTop", "> tap"), Does.Not.Contain("dialog"));
             StringAssert.IsMatch(Shows, between("> tap PanelRight/ButtonStart", "> tap DialogChild/button2"));
-            StringAssert.IsMatch(@"button1/label: ""1こ""[^>]*\[BagShop\]", between("BagShortage.OnClickButton2", "> tap"));
+            StringAssert.IsMatch(@"button1/label: ""1こ""[^>]*\[BagShop\]", between("> tap DialogChild/button2", "> tap"));
             StringAssert.IsMatch(@"\[Scene\] Loading Game", shortage.Substring(shortage.LastIndexOf("> tap PanelRight/ButtonStart")));
             StringAssert.IsMatch(@"(?s)run started player 1: hp 0, card 1.*player 1 bought coin item 2001: 1 bags for 1 coins.*run started player 1: hp 0, card 1", run.ServerLog);
             Assert.That(Regex.Matches(run.ServerLog, "run started player 1").Count, Is.EqualTo(6));
         }
 
+        // Shin's tap on Masao's row sends the bag and the row then counts down to the next send;
+        // with no friend left to send to, send-all asks nothing. Masao's box holds the bag, and
+        // Masao's send-all reaches Shin and updates the list from the reply.
         [Test]
         public void SendOneThenAll()
         {

@@ -555,7 +555,7 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/Gold/GoldShortage"] = " : GoldShortage",
 		["Prefabs/Dialog/Medal/MedalShop"] = " : MedalShop",
 		["Prefabs/Dialog/Bag/BagShop"] = " : BagShop",
-		["Prefabs/Dialog/Bag/BagShortage"] = " : BagShortage",
+		["Prefabs/Dialog/Bag/BagShortage"] = " : BagShortage\nbutton2 => BagShortage.OnClickButton2",
 		// J14 gacha dialog and its uGUI modals
 		["Prefabs/Dialog/Gacha/LocalizeGacha"] = " : GachaApiController L10nGachaController\nButtonCoinOnce : PartsButtonGachaCoin gachaTypeExec=Once\nButtonMedalOnce : PartsButtonGachaMedal gachaTypeExec=Once",
 		["Prefab/ModalGachaConfirmCoin"] = " : Modal.ModalGachaConfirmCoin",
