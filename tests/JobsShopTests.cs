@@ -7,7 +7,9 @@ namespace Game.Tests
     /// Shop jobs run as a player would (server stand-in and Player, see JobsTests): J18 a stamina bag
     /// and J17 medals bought with coins, J16 coins bought with real money (the store stand-in answers
     /// unpaid, so nothing is granted), J14 gacha draws with medals and with coins, then a medal draw
-    /// the player can no longer pay for. One registration, then one run from the Menu.
+    /// the player can no longer pay for; in the gacha dialog's uGUI shop (opened by the shortage's OK)
+    /// 100 medals for a coin and a coin pack the store refuses, then the dialog closed. One
+    /// registration, then one run from the Menu.
     /// </summary>
     [TestFixture]
     public class ShopJobTests
@@ -71,6 +73,11 @@ tap ModalGachaConfirmMedal/ImageBackground/ButtonOk
 " + Draw + @"
 tap DialogChild/ButtonCoinOnce
 wait object ModalGachaConfirmCoin/ImageBackground/ButtonOk
+tap ModalGachaConfirmCoin/ImageBackground/ButtonClose
+wait 1
+show DialogChild
+tap DialogChild/ButtonCoinOnce
+wait object ModalGachaConfirmCoin/ImageBackground/ButtonOk
 show ModalGachaConfirmCoin
 tap ModalGachaConfirmCoin/ImageBackground/ButtonOk
 " + Draw + @"
@@ -78,6 +85,49 @@ tap DialogChild/ButtonMedalOnce
 wait object ModalItemShortage
 wait 0.5
 show ModalItemShortage
+tap ModalItemShortage/buttonClose
+wait 1
+show DialogChild
+tap DialogChild/ButtonMedalOnce
+wait object ModalItemShortage
+wait 0.5
+tap ModalItemShortage/buttonOk
+wait object ModalItemShopMedal
+wait 1
+show ModalItemShopMedal
+tap shopMedal/Button1
+wait object ModalItemBuyConfirm
+wait 1
+show ModalItemBuyConfirm
+tap ModalItemBuyConfirm/buttonOk
+wait object ModalItemBuyComplete
+wait 1
+show ModalItemBuyComplete
+tap ModalItemBuyComplete/buttonClose
+wait 1
+tap ModalItemShop(Clone)/buttonClose
+wait 1
+show DialogChild
+tap DialogChild/ButtonCoinOnce
+wait object ModalItemShortage
+wait 0.5
+tap ModalItemShortage/buttonOk
+wait object ModalItemShopCoin
+wait 1
+tap shopCoin/Button1
+wait object ModalItemBuyConfirm
+wait 1
+tap ModalItemBuyConfirm/buttonOk
+wait object ErrorModalDefault(Clone)
+wait 1
+show ErrorModalDefault(Clone)
+tap ErrorModalDefault(Clone)/Modal/Inner/ButtonClose
+wait 1
+tap ModalItemShop(Clone)/buttonClose
+wait 1
+tap DialogChild/ButtonClose DialogBase.CloseWindow
+wait 1
+show
 ";
 
         [OneTimeSetUp]
@@ -146,6 +196,49 @@ show ModalItemShortage
             Assert.That(Regex.Matches(run.ServerLog, "POST scene/gacha/type_exec").Count, Is.EqualTo(2));
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
             Assert.That(exit, Is.EqualTo(0), output);
+        }
+
+        // J14: the draw's confirm and the shortage close by their close buttons, no draw made.
+        [Test]
+        public void Gacha_ConfirmAndShortageCloseWithoutDrawing()
+        {
+            foreach (string closed in new[] { "ModalGachaConfirmCoin/ImageBackground/ButtonClose", "ModalItemShortage/buttonClose" })
+            {
+                string after = Between("> tap " + closed, "> tap");
+                Assert.That(after, Does.Contain("DialogChild/Header/textAmountCoin: \"8\"").And.Contain("DialogChild [GachaApiController"));
+                Assert.That(after, Does.Not.Contain("modal "));
+            }
+            Assert.That(Regex.Matches(run.ServerLog, "POST scene/gacha/type_exec").Count, Is.EqualTo(2));
+        }
+
+        // J14, J17: the shortage's OK opens the uGUI medal shop; 100 medals for a coin, the
+        // completion shown, and back in the gacha its header shows the new amounts.
+        [Test]
+        public void Gacha_ShortageOpensMedalShop()
+        {
+            Assert.That(Regex.Matches(run.ServerLog, "player 1 bought coin item 1001: 100 medals for 1 coins").Count, Is.EqualTo(2));
+            Assert.That(Between("show ModalItemShopMedal", "> tap"), Does.Contain("TextBuyCount: \"100枚\""));
+            Assert.That(Between("show ModalItemBuyConfirm", "> tap"), Does.Contain("メダル <color=#ffd800>100</color>枚を購入しますか？"));
+            Assert.That(Between("show ModalItemBuyComplete", "> tap"), Does.Contain("メダル <color=#ffd800>100</color>枚を購入しました！").And.Contain("textAmount: \"2\""));
+            string back = Between("> tap ModalItemShop(Clone)/buttonClose", "> tap");
+            Assert.That(back, Does.Contain("textAmountMedal: \"200\"").And.Contain("textAmountCoin: \"2\"").And.Not.Contain("modal "));
+        }
+
+        // J16: the uGUI coin shop's pack is not paid: the error modal shows the message and closes.
+        [Test]
+        public void Gacha_CoinShopPackRefusedShowsError()
+        {
+            Assert.That(Between("show ErrorModalDefault(Clone)", "> tap"), Does.Contain("ErrorModalDefault(Clone)/Modal/Inner/Text: \"購入手続きがキャンセルされました\""));
+            Assert.That(Regex.Matches(run.ServerLog, "POST receipt/item_buy_failed player=1 failed=0").Count, Is.EqualTo(2));
+            Assert.That(Between("DialogBase.CloseWindow", "end:"), Does.Not.Contain("ErrorModalDefault"));
+        }
+
+        // The gacha dialog (a DialogBase) closes by its button, back to the Menu.
+        [Test]
+        public void GachaDialog_ClosesByItsButton()
+        {
+            string after = Between("DialogChild/ButtonClose DialogBase.CloseWindow", "end:");
+            Assert.That(after, Does.Contain("PanelTop/StatusGold/LabelGold").And.Not.Contain("L10nGachaController").And.Not.Contain("modal "));
         }
     }
 }

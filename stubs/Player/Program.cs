@@ -519,7 +519,7 @@ Prefabs/canvasMainTitle : MarathonMainTitle
 Prefabs/canvasMainRanking : MarathonMainRanking
 Prefabs/canvasCosplayRecommend : MarathonCosplayRecommend
 Prefabs/canvasStartRun : MarathonStartRun
-MarathonController : MarathonController
+MarathonController : MarathonController ShopApiController
 " + Modals,
 		// J32 the UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters
 		["EventUfo"] = UI + @"
@@ -536,6 +536,7 @@ GalaxySceneController : GalaxySceneController
 	// What a prefab file holds where the code finds its objects by name from elsewhere (GameObject.Find),
 	// which a placeholder cannot make on demand, or needs a component's Awake or a setting (name=value
 	// after the component; N blank assets for an array). Resources path -> lines as in Scenes, relative to the prefab.
+	const string ShopModal = " : Modal.ModalItemShopParent itemShopBase=\"ModalItemShop\" shopType=";   // the shop modals' root
 	static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
 	{
 		["Prefabs/Dialog/UserRegist/Confirm"] = "BG/2D Sprite/LabelInputName : UILabel",
@@ -553,12 +554,31 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/Medal/MedalShop"] = " : MedalShop",
 		["Prefabs/Dialog/Bag/BagShop"] = " : BagShop",
 		// J14 gacha dialog and its uGUI modals
-		["Prefabs/Dialog/Gacha/LocalizeGacha"] = " : GachaApiController L10nGachaController\nButtonCoinOnce : PartsButtonGachaCoin gachaTypeExec=Once\nButtonMedalOnce : PartsButtonGachaMedal gachaTypeExec=Once",
-		["Prefab/ModalGachaConfirmCoin"] = " : Modal.ModalGachaConfirmCoin",
-		["Prefab/ModalGachaConfirmMedal"] = " : Modal.ModalGachaConfirmMedal",
+		["Prefabs/Dialog/Gacha/LocalizeGacha"] = " : GachaApiController L10nGachaController\nButtonCoinOnce : PartsButtonGachaCoin gachaTypeExec=Once\nButtonMedalOnce : PartsButtonGachaMedal gachaTypeExec=Once"
+			+ "\n : DialogBase\nButtonClose\nHeader : HeaderMenuCurrency",   // a DialogBase, as every dialog DialogController opens, its close button (DialogBase.CloseWindow) and the uGUI shop's header
+		["Prefab/ModalGachaConfirmCoin"] = " : Modal.ModalGachaConfirmCoin\nImageBackground/ButtonClose : ButtonModalClose",
+		["Prefab/ModalGachaConfirmMedal"] = " : Modal.ModalGachaConfirmMedal\nImageBackground/ButtonClose : ButtonModalClose",
 		["Prefab/ModalGachaAni"] = "!uwTweenAlphaFinishedNormal : Image ELSARIA.UWTweenAlpha\n!uwTweenAlphaFinishedRare : Image ELSARIA.UWTweenAlpha\n : Modal.ModalGachaAni",
 		["Prefab/ModalGachaResult"] = " : Modal.ModalGachaResult\nresultOnce : Parts.PartsGachaResultOnce\nresultMany : Parts.PartsGachaResultMany\nbuttonOk : ButtonModalCloseAll",
-		["Prefab/ModalItemShortage"] = " : Modal.ModalItemShortage",
+		["Prefab/ModalItemShortage"] = " : Modal.ModalItemShortage\nbuttonClose : ButtonModalClose",
+		// J14, J31 the uGUI shop (the shortage's OK): each shop modal instantiates the shared shop (its lists with their
+		// item buttons, tabs and close), then the purchase's age check, confirm and completion; the error modals
+		["Prefab/ModalItemShopCoin"] = ShopModal + "Coin",
+		["Prefab/ModalItemShopMedal"] = ShopModal + "Medal",
+		["Prefab/ModalItemShopBag"] = ShopModal + "Bag",
+		["Prefab/ModalItemShopSet"] = ShopModal + "Set",
+		["Prefab/ModalItemShopCoinWithTab"] = ShopModal + "Coin isTab=true",
+		["Prefab/ModalItemShopMedalWithTab"] = ShopModal + "Medal isTab=true",
+		["Prefab/ModalItemShopBagWithTab"] = ShopModal + "Bag isTab=true",
+		["Prefab/ModalItemShopSetWithTab"] = ShopModal + "Set isTab=true",
+		["Player/Placeholder/ModalItemShop"] = " : Modal.ModalItemShop\nbuttonClose : ButtonModalClose\n!shopSet : Modal.ModalItemShopSet\n!shopCoinPlus\n!shopSaleSet"
+			+ string.Concat(new[] { "Coin", "Medal", "Bag" }.Select(n => "\nshop" + n + " : Modal.ModalItemShop" + n + " buttons=Button1,Button2"))
+			+ string.Concat(new[] { "Coin", "Medal", "Bag", "Set" }.Select((n, i) => "\nchanger" + n + " : ButtonTab isModal=true tabNo=Tab" + (i + 1) + " ButtonStateImageChanger")),
+		["Prefab/ModalItemAgeVerification"] = " : Modal.ModalItemAgeVerification\nbuttonClose : ButtonModalClose",
+		["Prefab/ModalItemBuyConfirm"] = " : Modal.ModalItemBuyConfirm\nbuttonClose : ButtonModalClose\n!purchaseTransactionBack",
+		["Prefab/ModalItemBuyComplete"] = " : Modal.ModalItemBuyComplete\nbuttonClose : ButtonModalClose",
+		["Prefab/ErrorModalDefault"] = " : GalmeNo.ErrorCanvas\nModal/Inner/Text : Text\nModal/Inner/ButtonClose : GalmeNo.ErrorCloseButton",
+		["Prefab/ErrorModalAPI"] = " : GalmeNo.ErrorCanvas\nModal/Inner/ErrorCode : Text\nModal/Inner/ButtonRetry : GalmeNo.ErrorCloseButton",
 		["Prefabs/Dialog/InBox/Present"] = " : InBoxPresent",
 		["Player/Placeholder/InBoxPresent.presentListPrefab"] = "!Label3\n!Label4",   // the notes a card's or an adult's row turns on
 		["Prefabs/Dialog/Rename"] = " : Rename\nBG/2D Sprite/InputName : UIInput\nBG/NgWordAlert : UILabel",
