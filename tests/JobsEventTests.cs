@@ -9,14 +9,16 @@ namespace Game.Tests
     /// J31: with the marathon on (GAME_SERVER_EVENTS=marathon), two players in turn enter it from the
     /// Menu's marathon tab and run; each sees its new best and today's challenge reward, and back in
     /// the Menu its distance and its rank among the two. The marathon opens as the server starts and
-    /// lasts an hour (GAME_SERVER_MARATHON), whatever the date.
+    /// lasts an hour (GAME_SERVER_MARATHON), whatever the date. Then, in a debug build, the second
+    /// player spends its bags in runs from the Menu; the marathon's Start shows the bag shortage, whose
+    /// OK opens the uGUI bag shop with its tabs, a bag is bought and Start runs.
     /// </summary>
     [TestFixture]
     public class MarathonJobTests
     {
         JobRun run;
-        string first, output, menu;
-        int exit;
+        string first, output, menu, bags;
+        int exit, bagExit;
 
         const string RunScript = MenuScripts.FirstMenu + @"
 show ViewMarathon
@@ -43,6 +45,80 @@ wait 2
 show ViewMarathon
 ";
 
+        // A solo run from the Menu that ends in the Menu (in a debug build, the marathon's best and the
+        // high score set far beyond a run's first, so that no run is a new best or moves the player up in
+        // its league room, whose dialogs would show).
+        const string MenuRun = MenuScripts.StartRun + @"
+wait scene Game
+wait log run/run_finish
+wait object Result(Clone)
+tap Result(Clone)/Button1 ResultController.OnClickButton1
+";
+
+        const string ToMenu = @"
+wait scene Menu
+wait log friend/Inquiry
+wait 1
+";
+
+        // The player's four bags left spent (the last run's video offer declined), the marathon's Start
+        // shows the bag shortage, whose OK opens the bag shop with its tabs; a bag is bought, and Start runs.
+        const string BagShopScript = ToMenu + @"
+tap PanelMenu/DebugLink
+wait object DialogChild/BG/Page4
+tap DialogChild/BG/Page4
+wait 1
+type MarathonUpdateDistance/Input 100000
+tap MarathonUpdateDistance/Update
+wait log Loading Title
+" + ToMenu + @"
+tap PanelMenu/DebugLink
+wait object DialogChild/BG/Page2
+tap DialogChild/BG/Page2
+wait 1
+type Score/Input 1000
+tap Score/Update
+wait log Loading Title
+" + ToMenu + MenuRun + ToMenu + MenuRun + ToMenu + MenuRun + ToMenu + MenuRun + @"
+wait log video/run_watch_info
+wait 0.5
+tap VideoAds(Clone)/BG/ButtonClose
+" + ToMenu + @"
+wait 2
+tap ViewMarathon/MenuMarathon(Clone)/buttonMarathon
+wait scene Marathon
+wait 3
+tap canvasStartRun(Clone)/buttonStartRun
+wait object ModalItemShortage
+wait 0.5
+show ModalItemShortage
+tap ModalItemShortage/buttonOk
+wait object ModalItemShopBagWithTab
+wait 1
+tap changerMedal
+wait object ModalItemShopMedalWithTab
+wait 1
+show ModalItemShopMedalWithTab
+tap changerBag
+wait object ModalItemShopBagWithTab
+wait 1
+show ModalItemShopBagWithTab
+tap shopBag/Button1
+wait object ModalItemBuyConfirm
+wait 1
+tap ModalItemBuyConfirm/buttonOk
+wait object ModalItemBuyComplete
+wait 1
+show ModalItemBuyComplete
+tap ModalItemBuyComplete/buttonClose
+wait 1
+tap ModalItemShop(Clone)/buttonClose
+wait 1
+tap canvasStartRun(Clone)/buttonStartRun
+wait scene Game
+wait log run/start
+";
+
         [OneTimeSetUp]
         public void Play()
         {
@@ -51,6 +127,8 @@ show ViewMarathon
             Assert.That(run.Play(RunScript, out first, run.SecondDevice), Is.EqualTo(0), first);
             run.Register();
             exit = run.Play(RunScript, out output) + run.Play(MenuScript, out menu);
+            run.DebugBuild = true;
+            bagExit = run.Play(BagShopScript, out bags);
         }
 
         [OneTimeTearDown]
@@ -71,6 +149,16 @@ show ViewMarathon
             StringAssert.Contains("textDailyChallengeNextReward: \"[ffd605]1,000m[-]", menu);
             StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", menu);
             Assert.That(exit, Is.EqualTo(0), output + menu);
+        }
+
+        [Test]
+        public void Marathon_BagShortageOpensBagShopThenRuns()
+        {
+            StringAssert.IsMatch(@"(?s)> tap canvasStartRun\(Clone\)/buttonStartRun.*ModalItemShortage/textShortage: ""バッグが足りません。"".*ModalItemShopMedalWithTab.*TextBuyCount: ""100枚"".*> show ModalItemShopBagWithTab\s+\S+ shows \(scene Marathon\):\s+TextPrice: ""1""\s+TextBuyCount: ""1こ""", bags);
+            StringAssert.Contains("ModalItemBuyComplete/textResult: \"バッグ <color=#ffd800>1</color>こを購入しました！\"", bags);
+            StringAssert.IsMatch(@"(?s)run started player 2: hp 0,.*player 2 bought coin item 2001: 1 bags for 1 coins.*scene/marathon/end player=2 failed=0.*run started player 2: hp 0,", run.ServerLog);
+            StringAssert.IsMatch(@"end: scene Game, .* 0 errors", bags);
+            Assert.That(bagExit, Is.EqualTo(0), bags);
         }
     }
 
