@@ -36,11 +36,26 @@ wait object MarathonDailyChallenge(Clone)
 show MarathonDailyChallenge(Clone)
 ";
 
+        // Back in the Marathon scene: the ranking (the player's row first) and the rewards by rank, each closed.
         const string MenuScript = @"
 wait scene Menu
 wait log friend/Inquiry
 wait 2
 show ViewMarathon
+tap ViewMarathon/MenuMarathon(Clone)/buttonMarathon
+wait scene Marathon
+wait object canvasMainRanking(Clone)/buttonRanking
+tap canvasMainRanking(Clone)/buttonRanking
+wait object ModalMarathonRanking/scrollContentRanking/rankingRanker(Clone)
+wait 0.5
+show ModalMarathonRanking
+tap ModalMarathonRanking/buttonClose
+tap canvasMainRanking(Clone)/buttonReward
+wait object ModalMarathonReward/scrollContentRanking/rewardRankingGroup(Clone)
+show ModalMarathonReward
+tap ModalMarathonReward/buttonClose
+wait 1
+show
 ";
 
         [OneTimeSetUp]
@@ -69,8 +84,22 @@ show ViewMarathon
             StringAssert.Contains("textMaxDistance: \"" + distance + "m\"", menu);
             StringAssert.Contains("textRankingNo: \"" + finish.Groups[2].Value + "位\"", menu);
             StringAssert.Contains("textDailyChallengeNextReward: \"[ffd605]1,000m[-]", menu);
-            StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", menu);
+            StringAssert.IsMatch(@"end: scene Marathon, .* 0 errors", menu);
             Assert.That(exit, Is.EqualTo(0), output + menu);
+        }
+
+        // J31: the ranking shows the player's row (the group above it to be reached, or the top group),
+        // then the two runners; the rewards show the player's rank and each group's reward; both close.
+        [Test]
+        public void Marathon_RankingAndRewards()
+        {
+            var finish = Regex.Match(run.ServerLog, @"marathon player 2: distance (\d+), best \1, rank ([12])");
+            Assert.That(finish.Success, run.ServerLog);
+            string row = @"rankingRanker\(Clone\)/textNickname: ""Shin""\s+\S+/rankingRanker\(Clone\)/textDistance: """ + finish.Groups[1].Value + @"m""";
+            string border = finish.Groups[2].Value == "1" ? "現在のさいこうグループだゾ！" : "1位 " + Regex.Match(first, @"CurrentMaxDistance: ""(\d+)m""").Groups[1].Value + "mをこえよう！";
+            StringAssert.IsMatch(@"(?s)> show ModalMarathonRanking.*rankingGroupBorder\(Clone\)/textNextBorder: """ + border + @""".*" + row + @".*(Masao.*" + row + "|" + row + ".*Masao)", menu);
+            StringAssert.IsMatch(@"(?s)> show ModalMarathonReward.*rewardOwnerRanking\(Clone\)/textOwnerRanking: """ + finish.Groups[2].Value + @"位"".*textItemNum: ""10"".*textRanking: ""1位"".*textItemNum: ""1000"".*textRanking: ""2〜10位"".*textItemNum: ""300"".*textRanking: ""11位〜""", menu);
+            Assert.That(Regex.Match(menu, @"(?s)> show\n.*").Value, Does.Not.Contain("modal "));
         }
     }
 

@@ -30,6 +30,42 @@ tap ModalGachaResult/buttonOk
 wait 1
 ";
 
+        // J14 the prize list (the coin gacha's, the dialog's current one) and its rates, closed; J33 the
+        // gacha's video bonus watched twice (its badge on once a video is ready), then refused at the day's limit.
+        const string Video = @"
+wait object DialogChild/ButtonAdVideo/badge
+tap DialogChild/ButtonAdVideo
+wait object ModalBonusAdVideo/main
+show ModalBonusAdVideo
+tap ModalBonusAdVideo/buttonShowAd
+wait object ModalBonusAdVideoResult
+show ModalBonusAdVideoResult
+tap ModalBonusAdVideoResult/buttonOk
+";
+
+        const string PrizesAndVideo = @"
+tap DialogChild/ButtonDetail
+wait log scene/gacha/prize
+wait 1
+show ModalGachaDetail
+tree ModalGachaDetail/resultList
+tap ModalGachaDetail/buttonRate
+wait log LoadURL
+tap ModalGachaRate/buttonClose
+wait log scene/gacha/prize
+wait 1
+tap ModalGachaDetail/buttonClose
+wait 1
+show DialogChild
+" + Video + Video + @"
+tap DialogChild/ButtonAdVideo
+wait object ModalBonusAdVideoError
+tree ModalBonusAdVideoError
+tap ModalBonusAdVideoError/buttonOk
+wait 1
+show DialogChild
+";
+
         const string Script = MenuScripts.FirstMenu + @"
 tap PanelTop/StatusBag/ButtonPay
 wait object DialogChild/button1
@@ -64,6 +100,7 @@ wait 1
 tap PanelLeft/GridMenu/Button1Gacha MenuController.OnClickGacha
 wait log video/start
 wait 1
+" + PrizesAndVideo + @"
 tap DialogChild/ButtonMedalOnce
 wait object ModalGachaConfirmMedal/ImageBackground/ButtonOk
 show ModalGachaConfirmMedal
@@ -129,6 +166,30 @@ show ModalItemShortage
             Assert.That(after, Does.Contain("LabelGold: \"8\""));
             StringAssert.IsMatch(@"(?s)master/server.*receipt/item_buy_failed player=1 failed=0", run.ServerLog);
             Assert.That(run.ServerLog, Does.Not.Contain("POST receipt/item_buy "));
+        }
+
+        // J14: the prize list shows the coin gacha's cards with their rarity marks, its rate button
+        // loads the rate page; both close.
+        [Test]
+        public void Gacha_PrizeListAndRates()
+        {
+            StringAssert.IsMatch(@"(?s)> show ModalGachaDetail.*resultList/0/prizeName: ""Runner"".*resultList/1/prizeName: ""Runner Sport"".*resultList/2/prizeName: ""Ninja""", output);
+            StringAssert.IsMatch(@"(?s)> tree ModalGachaDetail/resultList\s+resultList.*ImageIconRareN\(Clone\).*ImageIconRareR\(Clone\).*ImageIconRareSR\(Clone\)", output);
+            StringAssert.IsMatch(@"WebViewObject: LoadURL http://127.0.0.1:\d+/webview/gacha/rate\?gacha_id=1&lang=2", output);
+            Assert.That(Regex.Matches(run.ServerLog, "POST scene/gacha/prize player=1 failed=0").Count, Is.EqualTo(2));
+            StringAssert.Contains("POST scene/gacha/rate player=1 failed=0", run.ServerLog);
+            Assert.That(Between("> show DialogChild", "> "), Does.Not.Contain("modal "));
+        }
+
+        // J33: the gacha's video plays to its end and its 50 medals arrive, twice; the third is refused
+        // with the day's-limit text.
+        [Test]
+        public void Gacha_VideoBonusUpToDayLimit()
+        {
+            StringAssert.IsMatch(@"(?s)(ModalBonusAdVideo/rewardParent/\S+/textAmount: ""50"".*?played to its end.*?ModalBonusAdVideoResult/rewardParent/\S+/textAmount: ""50"".*?){2}> tap DialogChild/ButtonAdVideo", output);
+            StringAssert.IsMatch(@"(?s)player 1 watched menu video 1 \(ad type 4\): 3001 x50 to the present box.*player 1 watched menu video 2 ", run.ServerLog);
+            Assert.That(Regex.Matches(run.ServerLog, "POST video/result ").Count, Is.EqualTo(2));
+            StringAssert.IsMatch(@"ModalBonusAdVideoError \[ModalBonusAdVideoError\]\s+text1\s+text3\s+buttonFreeItemGet", output);
         }
 
         // J14: a medal draw and a coin draw each show the drawn card and charge the price on the

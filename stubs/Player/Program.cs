@@ -517,6 +517,8 @@ UI Root/Camera/GaraponCamera/Garapon : GaraponScript
 !Prefabs
 Prefabs/canvasMainTitle : MarathonMainTitle
 Prefabs/canvasMainRanking : MarathonMainRanking
+Prefabs/canvasMainRanking/buttonRanking : ButtonModalOpen modal=ModalMarathonRanking
+Prefabs/canvasMainRanking/buttonReward : ButtonModalOpen modal=ModalMarathonReward
 Prefabs/canvasCosplayRecommend : MarathonCosplayRecommend
 Prefabs/canvasStartRun : MarathonStartRun
 MarathonController : MarathonController
@@ -553,12 +555,23 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/Medal/MedalShop"] = " : MedalShop",
 		["Prefabs/Dialog/Bag/BagShop"] = " : BagShop",
 		// J14 gacha dialog and its uGUI modals
-		["Prefabs/Dialog/Gacha/LocalizeGacha"] = " : GachaApiController L10nGachaController\nButtonCoinOnce : PartsButtonGachaCoin gachaTypeExec=Once\nButtonMedalOnce : PartsButtonGachaMedal gachaTypeExec=Once",
+		["Prefabs/Dialog/Gacha/LocalizeGacha"] = " : GachaApiController L10nGachaController\nButtonCoinOnce : PartsButtonGachaCoin gachaTypeExec=Once\nButtonMedalOnce : PartsButtonGachaMedal gachaTypeExec=Once"
+			+ "\nButtonDetail : ButtonModalOpen modal=ModalGachaDetail"   // J14 the prize list
+			+ "\nButtonAdVideo : ButtonModalOpen modal=ModalBonusAdVideo AdVideoButtonController",   // J33 the video bonus and its badge
 		["Prefab/ModalGachaConfirmCoin"] = " : Modal.ModalGachaConfirmCoin",
 		["Prefab/ModalGachaConfirmMedal"] = " : Modal.ModalGachaConfirmMedal",
 		["Prefab/ModalGachaAni"] = "!uwTweenAlphaFinishedNormal : Image ELSARIA.UWTweenAlpha\n!uwTweenAlphaFinishedRare : Image ELSARIA.UWTweenAlpha\n : Modal.ModalGachaAni",
 		["Prefab/ModalGachaResult"] = " : Modal.ModalGachaResult\nresultOnce : Parts.PartsGachaResultOnce\nresultMany : Parts.PartsGachaResultMany\nbuttonOk : ButtonModalCloseAll",
 		["Prefab/ModalItemShortage"] = " : Modal.ModalItemShortage",
+		// J14 the prize list (its rows copies of the list's row template) and its rates, J33 the gacha's video bonus
+		["Prefab/ModalGachaDetail"] = "resultList/row : PartGachaDetailListIn\nresultList : InfiniteScroll.InfiniteScroll itemBase=row\n : Modal.ModalGachaDetail"
+			+ "\nbuttonRate : ButtonModalOpen modal=ModalGachaRate\nbuttonClose : ButtonModalClose",
+		["Prefab/ModalGachaRate"] = " : Modal.ModalGachaRate\nbuttonClose : ButtonModalClose",
+		["Prefab/ModalBonusAdVideo"] = " : Modal.ModalBonusAdVideo\nbuttonClose : ButtonModalClose",
+		["Prefab/ModalBonusAdVideoError"] = " : Modal.ModalBonusAdVideoError\nbuttonOk : ButtonModalClose",
+		["Prefab/ModalBonusAdVideoResult"] = " : Modal.ModalBonusAdVideoResult\nbuttonOk : ButtonModalClose",
+		["Player/Placeholder/ModalBonusAdVideo.prefabReward"] = " : BonusReward",
+		["Player/Placeholder/ModalBonusAdVideoResult.prefabReward"] = " : BonusReward",
 		["Prefabs/Dialog/InBox/Present"] = " : InBoxPresent",
 		["Player/Placeholder/InBoxPresent.presentListPrefab"] = "!Label3\n!Label4",   // the notes a card's or an adult's row turns on
 		["Prefabs/Dialog/Rename"] = " : Rename\nBG/2D Sprite/InputName : UIInput\nBG/NgWordAlert : UILabel",
@@ -625,6 +638,9 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/Debug/Debug4"] = " : Debug4Controller" + string.Concat(new[] { "GalaxyPointSelf", "GalaxyPointAll", "MarathonUpdateDistance", "MarathonUpdateRanking" }.Select(n => "\n" + n + "/Input : UIInput")),
 		// J31 marathon, J26 event and daily missions, J25 league results
 		["Prefab/NGUI/MenuMarathon"] = " : MenuMarathon",
+		["Prefab/ModalMarathonRanking"] = string.Concat(new[] { "rankingRanker", "rankingRankerFriend" }.Select(n => n + "/rankingNo : MarathonRankingNo singleDigitList=10 dubleDigitList=10\n"
+			+ n + "/rankingLevel : MarathonRankingLevel numbers=10\n" + n + " : Marathon" + char.ToUpper(n[0]) + n.Substring(1) + "\n")) + " : ModalMarathonRanking\nbuttonClose : ButtonModalClose",
+		["Prefab/ModalMarathonReward"] = " : ModalMarathonReward\nbuttonClose : ButtonModalClose",
 		["Prefabs/Dialog/RunDialog/MarathonResult"] = " : MarathonResult",
 		["Prefabs/Dialog/RunDialog/MarathonDailyChallenge"] = " : MarathonDailyChallenge",
 		["Prefabs/Dialog/EventMission/EventMissionTop2"] = " : EventMissionTop2",
@@ -698,7 +714,8 @@ GalaxySceneController : GalaxySceneController
 		var f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 		var p = f == null ? c.GetType().GetProperty(name) : null;
 		var t = f != null ? f.FieldType : p.PropertyType;
-		var e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+		bool single = typeof(Object).IsAssignableFrom(t) && !text.StartsWith("\"");   // name=PATH: the object at that path below the component's
+		var e = single ? t : t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 		object v;
 		if (e != null && typeof(Object).IsAssignableFrom(e))
 		{
@@ -711,7 +728,7 @@ GalaxySceneController : GalaxySceneController
 				var child = paths != null ? c.transform.Find(paths[i]).gameObject : null;
 				a.SetValue(child == null ? Resources.Load("Player/Placeholder/" + c.GetType().Name + "." + name + i, e) : e == typeof(GameObject) ? child : (object)child.GetComponent(e), i);
 			}
-			v = t.IsArray ? a : Activator.CreateInstance(t, a);
+			v = single ? a.GetValue(0) : t.IsArray ? a : Activator.CreateInstance(t, a);
 		}
 		else if (t.IsArray || t.IsClass && t != typeof(string))
 			v = JsonConvert.DeserializeObject(text, t, new BlankAsset());   // name=JSON: a list or a [Serializable] class

@@ -100,8 +100,8 @@ public static partial class Program
 			{ "event_status", MarathonStatus(e) }, { "ranking_status", MarathonStatus(e) == 2 ? 2 : 1 }, { "recommend", m["recommend"] } }));
 	}
 
-	// scene/marathon/start: the event, the player's records, the top runners, the player's friends
-	// (and the player) by distance, the group rewards and today's challenges.
+	// scene/marathon/start: the event, the player's records, the top runners and the group above the
+	// player's, the player's friends (and the player) by distance, the group rewards and today's challenges.
 	static Dictionary<string, object> MarathonStart(Player p)
 	{
 		var login = MarathonLogin(p);
@@ -110,7 +110,14 @@ public static partial class Program
 		var ranking = MarathonRanking(e);
 		var reply = With(Ok(), (Dictionary<string, object>)login["marathon_data"]);
 		var friends = ranking.Where(f => f == p || p.friends.Contains(f.id)).Select(f => (object)Ranker(f, ranking, e)).ToList();
-		return With(reply, "marathon_ranking_data", With(new Dictionary<string, object>(), "ranking_update_minute", 0, "rankers", ranking.Take(MarathonRankers).Select(f => (object)Ranker(f, ranking, e)).ToList()),
+		var rankers = With(new Dictionary<string, object>(), "ranking_update_minute", 0, "rankers", ranking.Take(MarathonRankers).Select(f => (object)Ranker(f, ranking, e)).ToList());
+		// The group above the player's, reached by going past the best distance of its last rank.
+		var group = MarathonGroup(ranking.IndexOf(p) + 1);
+		var up = group == null ? null : MarathonList("ranking_groups").FirstOrDefault(g => ToInt(g["ranking_group_no"]) == ToInt(group["ranking_group_no"]) - 1);
+		if (up != null)
+			rankers = With(rankers, "next_ranking_group_no", up["ranking_group_no"], "next_ranking_group_top", up["rank_top"], "next_ranking_group_last", up["rank_last"],
+				"next_ranking_border", Best(ranking[ToInt(up["rank_last"]) - 1], e[0], e[1]));
+		return With(reply, "marathon_ranking_data", rankers,
 			"marathon_ranking_data_friend", With(new Dictionary<string, object>(), "friends", friends),
 			"marathon_ranking_group_rewards", MarathonMaster["ranking_groups"], "marathon_daily_challenge_rewareds", MarathonMaster["daily_challenge"]);
 	}

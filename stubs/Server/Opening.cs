@@ -114,8 +114,8 @@ public static partial class Program
 	}
 
 	// GET of a page a web view loads (the web-view stand-in only prints the URL): a notice (?id=, ?extraId=)
-	// or all of them (Options > Info), the comeback reward, a starter set, the coin store's legal pages (J20);
-	// plain pages, null for another path.
+	// or all of them (Options > Info), the comeback reward, a starter set, the coin store's legal pages (J20),
+	// a gacha's rates; plain pages, null for another path.
 	static byte[] Page(string path, NameValueCollection q)
 	{
 		var notices = (Dictionary<string, object>)data["notices"];
@@ -125,6 +125,7 @@ public static partial class Program
 		else if (path == "webview/comeback") rows = new[] { (Dictionary<string, object>)data["comeback_reward"] };
 		else if (path == "package_deal.php") rows = Rows(data["package_deal"]).Where(r => r["id"].ToString() == q["img_id"]);
 		else if (path.StartsWith("legal_")) rows = Rows(data["legal"]).Where(r => r["page"].ToString() == path);
+		else if (path == "webview/gacha/rate") rows = GachaRates(ToInt(q["gacha_id"]));   // J14 the gacha's rates
 		else return null;
 		Console.WriteLine("GET {0}", path);
 		return Encoding.UTF8.GetBytes("<html><body>" + string.Concat(rows.Select(r => "<h1>" + WebUtility.HtmlEncode(Field(r, "title") + Field(r, "name")) + "</h1><p>" + WebUtility.HtmlEncode(Field(r, "text")) + "</p>")) + "</body></html>");

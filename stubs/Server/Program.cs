@@ -308,6 +308,9 @@ public static partial class Program
 			return With(Ok(), GachaDatas(p));
 		case "scene/gacha/type_exec":
 			return GachaExec(p, req);
+		case "scene/gacha/prize":
+		case "scene/gacha/rate":
+			return GachaPrizes(p, ToInt(req["gachaId"]), endpoint.EndsWith("prize"));
 		}
 		// J31 marathon
 		switch (endpoint)
@@ -767,6 +770,27 @@ public static partial class Program
 		object pool;
 		return row != null && all.TryGetValue(row["id"].ToString(), out pool) ? ((List<object>)pool).Cast<Dictionary<string, object>>().ToList() : new List<Dictionary<string, object>>();
 	}
+
+	// scene/gacha/prize (ModalGachaDetail): the prizes of one of the player's gachas that is on, as
+	// cosplay items (the game finds each card's rarity in cosplay_base); scene/gacha/rate (ModalGachaRate):
+	// its rates are the page webview/gacha/rate. Another gacha: the game updates its gacha data.
+	static Dictionary<string, object> GachaPrizes(Player p, int gachaId, bool prizes)
+	{
+		if (!GachaDatas(p).Values.Cast<Dictionary<string, object>>().Any(d => ToInt(d["gachaId"]) == gachaId && (bool)d["isGachaEnable"])) return With(Ok(), "gachaDataUpdate", 1);
+		return prizes ? With(Ok(), "prize", GachaPool(GachaRow(gachaId)).Select(r => (object)new Dictionary<string, object> {
+			{ "itemId", 100000 + ToInt(r["card_id"]) }, { "kind", 5 }, { "itemNum", 1 }, { "recommend", 0 } }).ToList()) : Ok();
+	}
+
+	// The page webview/gacha/rate?gacha_id=: each prize's card, its rarity and its chance of a draw.
+	static IEnumerable<Dictionary<string, object>> GachaRates(int gachaId)
+	{
+		var pool = GachaPool(GachaRow(gachaId));
+		int total = pool.Sum(r => ToInt(r["weight"]));
+		return pool.Select(r => Table("cosplay_base").Cast<Dictionary<string, object>>().Where(c => ToInt(c["card_id"]) == ToInt(r["card_id"])).Select(c => new Dictionary<string, object> {
+			{ "name", (c["name1"] + " " + c["name2"]).Trim() + " (rarity " + c["rare"] + ")" }, { "text", string.Format("{0:0.##}%", 100.0 * ToInt(r["weight"]) / total) } }).First());
+	}
+
+	static Dictionary<string, object> GachaRow(int gachaId) { return Table("gacha_master").Cast<Dictionary<string, object>>().FirstOrDefault(r => ToInt(r["id"]) == gachaId); }
 
 	static readonly Random random = new Random();
 

@@ -1,7 +1,7 @@
 // Stand-in for the InfiniteScroll base (a uGUI list that reuses a fixed number of rows): at Start it
 // makes instantiateItemCount copies of the row template itemBase under its object, one row size
-// apart, and hands each row's index and object to onUpdateItem (which the rows' OnUpdateItem(int,
-// GameObject) listen on). Rows are not recycled on scrolling.
+// apart, and hands each row's index and object to onUpdateItem and to the row's own OnUpdateItem(int,
+// GameObject) (which the list prefab wires to onUpdateItem). Rows are not recycled on scrolling.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -38,6 +38,8 @@ namespace InfiniteScroll
 				item.anchoredPosition = direction == Direction.Vertical ? new Vector2(0f, -size * i) : new Vector2(size * i, 0f);
 				item.gameObject.SetActive(true);
 				onUpdateItem.Invoke(i, item.gameObject);
+				foreach (var row in item.GetComponents<MonoBehaviour>())
+					row.GetType().GetMethod("OnUpdateItem", new[] { typeof(int), typeof(GameObject) })?.Invoke(row, new object[] { i, item.gameObject });
 			}
 		}
 	}

@@ -122,6 +122,7 @@ namespace UnityEngine
             if (tr is RectTransform rt) return rt;
             rt = new RectTransform { gameObject = this };
             rt.CopyFrom(tr);
+            rt.TakePlace(tr);
             components[0] = rt;
             tr = rt;
             return rt;

@@ -17,6 +17,14 @@ namespace UnityEngine
         internal Transform() { }
 
         internal void CopyFrom(Transform t) { lpos = t.lpos; lrot = t.lrot; lscale = t.lscale; CopyExtra(t); }
+        // Takes the place of a transform replaced by a RectTransform: its parent and its children.
+        internal void TakePlace(Transform t)
+        {
+            parentT = t.parentT;
+            if (parentT != null) parentT.children[parentT.children.IndexOf(t)] = this;
+            foreach (var ch in t.children) { ch.parentT = this; children.Add(ch); }
+            t.children.Clear();
+        }
         internal virtual void CopyExtra(Transform t) { }
 
         // ---- hierarchy ----
@@ -30,6 +38,7 @@ namespace UnityEngine
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
+            p = p != null ? p.gameObject.transform : null;   // a transform since replaced by a RectTransform: its object's
             if (p == parentT) return;
             for (var t = p; t != null; t = t.parentT) if (t == this) return;
             Vector3 wp = position, ws = lossyScale;
