@@ -1,7 +1,7 @@
 // Stand-in for the InfiniteScroll base (a uGUI list that reuses a fixed number of rows): at Start it
 // makes instantiateItemCount copies of the row template itemBase under its object, one row size
-// apart, and hands each row's index and object to onUpdateItem and to the row's own OnUpdateItem(int,
-// GameObject) (which the list prefab wires to onUpdateItem). Rows are not recycled on scrolling.
+// apart, and hands each row's index and object to onUpdateItem and to the row's own handler
+// OnUpdateItem(int, GameObject), the one each list's rows have. Rows are not recycled on scrolling.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
