@@ -38,6 +38,8 @@ wait object MarathonDailyChallenge(Clone)
 show MarathonDailyChallenge(Clone)
 ";
 
+        // Back in the Marathon scene: the ranking (the player's row first) and the rewards by rank, each closed;
+        // then the scene's back button to the Menu.
         const string MenuScript = @"
 wait scene Menu
 wait log friend/Inquiry
@@ -45,7 +47,18 @@ wait 2
 show ViewMarathon
 tap ViewMarathon/MenuMarathon(Clone)/buttonMarathon
 wait scene Marathon
-wait 3
+wait object canvasMainRanking(Clone)/buttonRanking
+tap canvasMainRanking(Clone)/buttonRanking
+wait object ModalMarathonRanking/scrollContentRanking/rankingRanker(Clone)
+wait 0.5
+show ModalMarathonRanking
+tap ModalMarathonRanking/buttonClose
+tap canvasMainRanking(Clone)/buttonReward
+wait object ModalMarathonReward/scrollContentRanking/rewardRankingGroup(Clone)
+show ModalMarathonReward
+tap ModalMarathonReward/buttonClose
+wait 1
+show
 tap Canvas/ButtonBack
 wait scene Menu
 ";
@@ -160,11 +173,25 @@ wait log run/start
         [Test]
         public void Marathon_BagShortageOpensBagShopThenRuns()
         {
-            StringAssert.IsMatch(@"(?s)> tap canvasStartRun\(Clone\)/buttonStartRun.*ModalItemShortage/textShortage: ""バッグが足りません。"".*ModalItemShopMedalWithTab.*TextBuyCount: ""100枚"".*> show ModalItemShopBagWithTab\s+\S+ shows \(scene Marathon\):\s+TextPrice: ""1""\s+TextBuyCount: ""1こ""", bags);
+            StringAssert.IsMatch(@"(?s)> tap canvasStartRun\(Clone\)/buttonStartRun.*ModalItemShortage/textShortage: ""バッグが足りません。"".*ModalItemShopMedalWithTab.*TextBuyCount: ""100枚"".*> show ModalItemShopBagWithTab\s+\S+ shows \(scene Marathon\):\s+\S+/shopBag/Button1/\S*TextPrice: ""1""\s+\S+/shopBag/Button1/TextBuyCount: ""1こ""", bags);
             StringAssert.Contains("ModalItemBuyComplete/textResult: \"バッグ <color=#ffd800>1</color>こを購入しました！\"", bags);
             StringAssert.IsMatch(@"(?s)run started player 2: hp 0,.*player 2 bought coin item 2001: 1 bags for 1 coins.*scene/marathon/end player=2 failed=0.*run started player 2: hp 0,", run.ServerLog);
             StringAssert.IsMatch(@"end: scene Game, .* 0 errors", bags);
             Assert.That(bagExit, Is.EqualTo(0), bags);
+        }
+
+        // J31: the ranking shows the player's row (the group above it to be reached, or the top group),
+        // then the two runners; the rewards show the player's rank and each group's reward; both close.
+        [Test]
+        public void Marathon_RankingAndRewards()
+        {
+            var finish = Regex.Match(run.ServerLog, @"marathon player 2: distance (\d+), best \1, rank ([12])");
+            Assert.That(finish.Success, run.ServerLog);
+            string row = @"rankingRanker\(Clone\)/textNickname: ""Shin""\s+\S+/rankingRanker\(Clone\)/textDistance: """ + finish.Groups[1].Value + @"m""";
+            string border = finish.Groups[2].Value == "1" ? "現在のさいこうグループだゾ！" : "1位 " + Regex.Match(first, @"CurrentMaxDistance: ""(\d+)m""").Groups[1].Value + "mをこえよう！";
+            StringAssert.IsMatch(@"(?s)> show ModalMarathonRanking.*rankingGroupBorder\(Clone\)/textNextBorder: """ + border + @""".*" + row + @".*(Masao.*" + row + "|" + row + ".*Masao)", menu);
+            StringAssert.IsMatch(@"(?s)> show ModalMarathonReward.*rewardOwnerRanking\(Clone\)/textOwnerRanking: """ + finish.Groups[2].Value + @"位"".*textItemNum: ""10"".*textRanking: ""1位"".*textItemNum: ""1000"".*textRanking: ""2〜10位"".*textItemNum: ""300"".*textRanking: ""11位〜""", menu);
+            Assert.That(Regex.Match(menu, @"(?s)> show\n.*").Value, Does.Not.Contain("modal "));
         }
     }
 
