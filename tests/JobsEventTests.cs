@@ -122,16 +122,7 @@ wait object ModalItemShopBagWithTab
 wait 1
 show ModalItemShopBagWithTab
 tap shopBag/Button1
-wait object ModalItemBuyConfirm
-wait 1
-tap ModalItemBuyConfirm/buttonOk
-wait object ModalItemBuyComplete
-wait 1
-show ModalItemBuyComplete
-tap ModalItemBuyComplete/buttonClose
-wait 1
-tap ModalItemShop(Clone)/buttonClose
-wait 1
+" + ShopJobTests.Buy + @"
 tap canvasStartRun(Clone)/buttonStartRun
 wait scene Game
 wait log run/start

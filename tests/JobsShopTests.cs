@@ -68,6 +68,21 @@ wait 1
 show DialogChild
 ";
 
+        // In the uGUI shop, after an item's button: the purchase confirmed and completed, then the shop closed.
+        public const string Buy = @"
+wait object ModalItemBuyConfirm
+wait 1
+show ModalItemBuyConfirm
+tap ModalItemBuyConfirm/buttonOk
+wait object ModalItemBuyComplete
+wait 1
+show ModalItemBuyComplete
+tap ModalItemBuyComplete/buttonClose
+wait 1
+tap ModalItemShop(Clone)/buttonClose
+wait 1
+";
+
         const string Script = MenuScripts.FirstMenu + @"
 tap PanelTop/StatusBag/ButtonPay
 wait object DialogChild/button1
@@ -133,17 +148,7 @@ wait object ModalItemShopMedal
 wait 1
 show ModalItemShopMedal
 tap shopMedal/Button1
-wait object ModalItemBuyConfirm
-wait 1
-show ModalItemBuyConfirm
-tap ModalItemBuyConfirm/buttonOk
-wait object ModalItemBuyComplete
-wait 1
-show ModalItemBuyComplete
-tap ModalItemBuyComplete/buttonClose
-wait 1
-tap ModalItemShop(Clone)/buttonClose
-wait 1
+" + Buy + @"
 show DialogChild
 tap DialogChild/ButtonCoinOnce
 wait object ModalItemShortage
