@@ -114,7 +114,10 @@ public class Accept : DialogBase {
 		req.errorDialogParent = gameObject;
 		yield return StartCoroutine(req.SendRequest());
 
-
+		if(req.error) {
+			SceneLoader.LoadLevel("Title", false);
+			yield break;
+		}
 
 		List<object> details = new List<object>();
 		// If the response lacks "user_details", details stays an empty list; if the value is not a
