@@ -437,7 +437,7 @@ public class Api {
         public static readonly DataKey YellSeat1Level = new DataKey("yell_seat1_level");         // エールシート1のレベル
         public static readonly DataKey YellSeat2AdultId = new DataKey("yell_seat2_adult_id");    // エールシート2開放大人申請ID
         public static readonly DataKey YellSeat2ItemId = new DataKey("yell_seat2_item_id");      // エールシート2開放アイテムID
-        public static readonly DataKey YellSeat2Level = new DataKey("yell_seat3_level");         // エールシート2のレベル
+        public static readonly DataKey YellSeat2Level = new DataKey("yell_seat2_level");         // エールシート2のレベル
         public static readonly DataKey YellSeat3AdultId = new DataKey("yell_seat3_adult_id");    // エールシート3開放大人申請ID
         public static readonly DataKey YellSeat3ItemId = new DataKey("yell_seat3_item_id");      // エールシート3開放アイテムID
         public static readonly DataKey YellSeat3Level = new DataKey("yell_seat3_level");         // エールシート3のレベル
