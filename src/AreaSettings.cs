@@ -134,6 +134,7 @@ public class AreaSettings : MonoBehaviour {
 		// 失敗したら Default のエリア 1 をロードする
 		UnityAction<string> failed = (string errorMessage) => {
 			// If the bundle fails, area 1 from Resources is used so the run can still start.
+			areaNo = 1;
 			LoadDefaultStageSprites();
 			CoroutineProxy.Execution(MainStageSpriteCoroutine());
 		};
