@@ -433,6 +433,7 @@ public class AudioPlayer
     {
         if (self == null) return;
 
+        var wasPreloaded = isPreloaded;
         // Preload stops first so it cannot add entries to the cache while it is being emptied.
         CancelPreLoad();
 
@@ -448,7 +449,7 @@ public class AudioPlayer
                     AssetLoader.Unload(param.path);
                 }
             }
-            if (isPreloaded && preloadList != null) {
+            if (wasPreloaded && preloadList != null) {
                 foreach (var sheet in preloadList.sheets) {
                     foreach (var param in sheet.list) {
                         AssetLoader.Unload(param.path);
