@@ -13,9 +13,16 @@ public class BananaController : MonoBehaviour {
 
 	private BattleCameraController runCamera;
 
+	private float defaultGravityScale;
+
+	void Awake () {
+		this.defaultGravityScale = base.GetComponent<Rigidbody2D> ().gravityScale;
+	}
+
 	void OnEnable () {
 		this.isGrounded = false;
 		this.initialized = false;
+		base.GetComponent<Rigidbody2D> ().gravityScale = this.defaultGravityScale;
 	}
 
 	void Update () {
