@@ -131,7 +131,7 @@ public class BargainStatus
             return true;
         }
         
-        return (isUserGachaExec(gachaSilver) || isUserGachaExec(gachaGold));
+        return ((gachaSilver != null && isUserGachaExec(gachaSilver)) || (gachaGold != null && isUserGachaExec(gachaGold)));
     }
     
     // ATTENTION: 判定はトータルPTだけで

@@ -158,10 +158,14 @@ public class BargainTentionGage : MonoBehaviour
 
 			var gachaSilver = bargainStatus.GetGachaSilver();
 			var gachaGold   = bargainStatus.GetGachaGold();
+			if (gachaSilver == null && gachaGold == null)
+			{
+				return;
+			}
 
 			dailyMaxTotalPoint = bargainSetting.daily_max_total_point;
 			// One full gauge costs as much as the dearer of the two draws.
-			gageParentPoint = Mathf.Max(gachaSilver.price, gachaGold.price);
+			gageParentPoint = Mathf.Max(gachaSilver != null ? gachaSilver.price : 0, gachaGold != null ? gachaGold.price : 0);
 
 			// Only the first load reads the total from BargainStatus. A value passed to Draw or
 			// taken in Update is kept.

@@ -79,7 +79,7 @@ public abstract class GachaBoxPrizeList : GachaDataApply
 	{
 		List<Dictionary<string, string>> masterBoxPrizeList = GameData.masterData.GetList("gacha_box_prize");
 		
-		return masterBoxPrizeList.FindAll( (d) => { return d[ "box_gacha_id" ] == gachaMaster.id.ToString(); } );
+		return masterBoxPrizeList.FindAll( (d) => { return gachaMaster != null && d[ "box_gacha_id" ] == gachaMaster.id.ToString(); } );
 	}
 	
 	protected void SetGridList( UIGrid uiGrid, List<Dictionary<string,string>> listPrize )
