@@ -24,6 +24,7 @@ public class BattleAreaSettings : MonoBehaviour
 	
 	private IEnumerator coroutine;
 	private bool finishedDownload;
+	private int spriteAreaNo;
 	
 	public int areaNo { get; private set; }
 
@@ -77,6 +78,7 @@ public class BattleAreaSettings : MonoBehaviour
 	private void StartDownloadStageSprites()
 	{
 		finishedDownload = false;
+		spriteAreaNo = areaNo;
 
 		//AssetBundle未対応
 		if (areaNo == 1)
@@ -92,6 +94,7 @@ public class BattleAreaSettings : MonoBehaviour
 
 	private void LoadDefaultStageSprites()
 	{
+		spriteAreaNo = 1;
 		area.baseBG = Resources.Load<Sprite>("Sprites/Stage/l_stg01_01");
 		area.frontBG = Resources.Load<Sprite>("Sprites/Stage/l_stg01_02");
 		area.groundSprite = Resources.LoadAll<Sprite>("Sprites/Stage/Ground1Atlas");
@@ -149,7 +152,7 @@ public class BattleAreaSettings : MonoBehaviour
 	private IEnumerator ChangeSpriteBG()
 	{
         while (!finishedDownload) yield return null;
-		string paddedNo = this.areaNo.ToString("D2");
+		string paddedNo = this.spriteAreaNo.ToString("D2");
 
 		// 地面のスプライト
 		BattleParameter settings = BattleParameter.instance;
