@@ -344,6 +344,7 @@ public class BattleGroundController : MonoBehaviour
 		else if (appendIndex > minGroups)
 		{
 			var setting = ArrayExtensions.Find(settings, s => s.missionTypeID == missionID);
+			if (setting == null) setting = settings[0];
 			ChangeSettings(setting);
 		}
 	}
