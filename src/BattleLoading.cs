@@ -218,13 +218,16 @@ public class BattleLoading : MonoBehaviour {
 		foreach (KeyValuePair<int, List<EffectView>> effect in listEffectViewBattle) {
 			foreach(EffectView effectView in effect.Value){
 				if(slotNo > 3) break;
-				GameObject parentEffect = GameObject.Find(string.Format("SupporterWindow/Effect{0}",slotNo));				
-				// The effect base is looked up by slot number, not by the dictionary key being
-				// enumerated, so slot numbers and keys must stay in step.
-				BattleEffectViewSetting(parentEffect,effectView,listEffectBaseBattle[slotNo]);
+				GameObject parentEffect = this.transform.Find(string.Format("SupporterWindow/Effect{0}",slotNo)).gameObject;
+				parentEffect.SetActive(true);
+				// The effect base is looked up by the dictionary key being enumerated.
+				BattleEffectViewSetting(parentEffect,effectView,listEffectBaseBattle[effect.Key]);
 				slotNo ++;
 			}
-		}	
+		}
+		for(var i = slotNo; i < 4 ; i++){
+			this.transform.Find(string.Format("SupporterWindow/Effect{0}",i)).gameObject.SetActive(false);
+		}
 	}
 
 	private void BattleEffectViewSetting(GameObject parentEffect,EffectView effectView,EffectBase effectBase){
