@@ -139,7 +139,7 @@ public class BattleParameter {
 
 				var setting = battleGroundController.settings.Find( s_ => s_.missionTypeID == missionID );
 				if( null == setting ) {
-					return;
+					break;
 				}
 
 				if( groupIndex < setting.groups.Length ) {
