@@ -540,7 +540,9 @@ public class BattlePlayerController : MonoBehaviour {
 				}
 				effect.GeneratePreRolling ();
 				effect.GenerateSecondJump ();
-				scene.CountUpObject ("TripleJump");
+				if (isMyPlayer) {
+					scene.CountUpObject ("TripleJump");
+				}
 			}
 		}
 
@@ -681,16 +683,17 @@ public class BattlePlayerController : MonoBehaviour {
 	/// </summary>
 	/// <param name="time">持続時間</param>
 	public void StartUnrivalMode(float time) {
+		if (!isUnrivalMode) {
+			beforeUnrivalSpeed = speedLevel;
+		}
 		isUnrivalMode = true;
 		if (!isDashMode) {
 			effect.SetUnrival (true);
 		}
 		// Leader mode also gives ladder mode for the same time, and forces speed 9. The old speed
-		// is restored when it ends; a second start while it is active overwrites the saved speed
-		// with 9.
+		// is restored when it ends; a second start while it is active keeps the saved speed.
 		StartLadderMode (time);
 		unrivalTimer.TimeExtension (time);
-		beforeUnrivalSpeed = speedLevel;
 		ChangeSpeed (9);
 	}
 
