@@ -664,8 +664,18 @@ public class BattleSceneController : MonoBehaviour
 				}, delegate(string errorMessage) {
 					GameObject instance = GetComponent<PlayerFactory>().Create(1000);	
 					// プレイヤー情報取得.
-					playerController = instance.GetComponent<BattlePlayerController>();
-					RefCache.Set("PlayerController", playerController);
+					BattlePlayerController con = instance.GetComponent<BattlePlayerController>();
+					con.slot = _player.slot;
+					if (con.slot == 0) {
+						con.slot = no;
+					}
+					no++;
+					battleSetting.AddPlayerControllers(_player.peerID, con);
+					if (_player.peerID.Equals (battleSetting.myStatus.peerID)) {
+						con.isMyPlayer = true;
+						playerController = con;
+						RefCache.Set("PlayerController", playerController);
+					}
 				});
 			}
 		}
@@ -768,7 +778,7 @@ public class BattleSceneController : MonoBehaviour
 				}
 					
 				// The state advances only after every player's async creation has finished.
-				if (PlayersManager.instance.playerControllers.Count == PlayersManager.instance.playersStatus.Count) {
+				if (PlayersManager.instance.playerControllers.Count == PlayersManager.instance.playersStatus.Values.Count(s => !PlayersManager.instance.disConnectedSlot.Contains(s.slot))) {
 					stateMachine.SetState(State.ApplyGameSettings);
 				}
 			}
@@ -1963,7 +1973,7 @@ public class BattleSceneController : MonoBehaviour
 			}
 			playTime [slot-1] = time;
 			battleStartCount++;
-			if (battleStartCount == session.lobbyMember.Count) {
+			if (battleStartCount >= session.lobbyMember.Count) {
 				// Starts at 1 because index 0 is the host, which uses loadFinishTime directly
 				// below.
 				for (int i=1; i<playTime.Length; i++) {
@@ -2054,7 +2064,7 @@ public class BattleSceneController : MonoBehaviour
 		// count reaches the lobby size, then resets the counter for the next loading step.
 		if (loadReadyCount >= session.lobbyMember.Count) {
 			// The index passed by callers is the target State's numeric value: 8 is
-			// StageInitialize, 7 is BattleStartApi, 10 is RunMode. Reordering the State enum
+			// AreaInitialize, 7 is PlayersGauge, 10 is RunReady. Reordering the State enum
 			// changes where the host moves.
 			stateMachine.SetState ((State)index);
 			loadReadyCount = 0;
@@ -2343,9 +2353,8 @@ public class BattleSceneController : MonoBehaviour
 				if (key == (int)State.PreBattle && battleSetting.nextPlayerCount == memberCount) {
 					NextBattle ();
 				} else if (key < (int)State.RunMode && loadReadyCount >= memberCount && session.isServer) {
-					// key + 1 is the state that follows the current one in enum order. This
-					// depends on the enum matching the loading flow.
-					LoadReady (key + 1);
+					// The target is the state that follows the current one in the loading flow.
+					LoadReady (key == (int)State.ApplyGameSettings ? (int)State.AreaInitialize : key == (int)State.AreaInitialize ? (int)State.PlayersGauge : key + 1);
 				} else if (key == (int)State.RunReady && battleStartCount >= memberCount) {
 					OnGameReady (removerStatus.slot, 0);
 				} else if (gameModeType == (int)GameModeType.GameMiddleResult && partEndCount.Count >= memberCount) {
