@@ -19,6 +19,7 @@ public class BoxSweetsController : MonoBehaviour {
     public float duration = 1.0f;
     public float goalPositionBlur = 10.0f;
     public Vector3 goalPosition = new Vector3(-30f, -20f);
+    Vector3? baseGoalPosition = null;
     Vector3 startPosition = Vector3.zero;
     bool initialized = false;
     bool innerAwake = false;
@@ -153,9 +154,13 @@ public class BoxSweetsController : MonoBehaviour {
         hitTrigger = false;
         elapsed = 0.0f;
         startPosition = transform.position;
-        // goalPosition is offset again on every reuse, so the offsets add up across pool cycles.
+        // goalPosition is offset from the original goal on every reuse.
+        if (baseGoalPosition == null)
+        {
+            baseGoalPosition = goalPosition;
+        }
         Vector2 random = Random.insideUnitCircle * goalPositionBlur;
-        goalPosition = new Vector3(random.x, random.y) + goalPosition;
+        goalPosition = new Vector3(random.x, random.y) + baseGoalPosition.Value;
         initialized = true;
     }
     void CatchByPlayer(BattlePlayerController player)
