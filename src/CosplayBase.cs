@@ -136,7 +136,7 @@ public class CosplayBase : RecordBase<CosplayBase>
 
 	public static implicit operator CosplayBase(Dictionary<string, string> record)
 	{
-		return new CosplayBase(record);
+		return record != null ? new CosplayBase(record) : null;
 	}
 
 	/// <summary>

@@ -151,8 +151,8 @@ public class PresentData : RecordBase<PresentData>
 		}
 		else if(presentData[_n].item_id > 100000)
 		{
-			// The cast relies on the implicit conversion from a row; a missing row is null, and
-			// converting null will throw unless that conversion handles it.
+			// The cast relies on the implicit conversion from a row; a missing row is null and
+			// converts to null.
 			CosplayBase data = (CosplayBase)GameData.masterData.GetList("cosplay_base").Find(
 				d => d["card_id"].ToString() == (presentData[_n].item_id - 100000).ToString());
 
