@@ -51,7 +51,7 @@ public class DelayActivation : MonoBehaviourExtends {
 
 	void UpdateImpl () {
 		if ( spawners == null ) {
-			spawners = transform.GetComponentsInChildren<ObjectSpawner>();
+			spawners = transform.GetComponentsInChildren<ObjectSpawner>( true );
 			if ( spawners == null ) {
 				return;
 			}
