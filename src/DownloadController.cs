@@ -80,14 +80,15 @@ public class DownloadController : DownloadBase
 
 	void ErrorEnter()
 	{
-		// Clearing resets errorCount to zero, so the dialog below receives 0.
+		// Clearing resets errorCount to zero, so the count is kept first for the dialog below.
+		int failedCount = Loader.errorCount;
 		Loader.Clear();
 
 		isDownloadError = true;
 		GameObject obj = DialogController.Open(downloadView, "Download/DownloadError", false);
 		GameObject cont = obj.transform.FindChild (DialogBase.childName).gameObject;
 		DownloadError view = cont.GetComponent<DownloadError> ();
-		view.errorCount = Loader.errorCount;
+		view.errorCount = failedCount;
 		Util.ChangeLayersRecursively(obj.transform, "NGUIPanel");
 	}
 	void ErrorUpdate()
