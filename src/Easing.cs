@@ -98,8 +98,8 @@ public class Easing
     /// </summary>
     public static Quaternion Apply(Quaternion from, Quaternion to, float t, Type easing)
     {
-        // Interpolates Euler angles, so a path across the 0/360 wrap can take the long way round.
-        return Quaternion.Euler(Apply(from.eulerAngles, to.eulerAngles, t, easing));
+        // Interpolates along the shortest arc between the two rotations.
+        return Quaternion.SlerpUnclamped(from, to, Interpolation(t, easing));
     }
 
     /// <summary>
@@ -269,7 +269,7 @@ public class Easing
     private static float EaseInElastic(float t)
     {
         t--;
-        // With t shifted by -1, t=1 gives -sin(-0.075*2π/4) ≈ 0.118.
-        return -Mathf.Pow(2f, 10 * t) * Mathf.Sin((t - 75 / 1000f) * 2 * Mathf.PI / 4);
+        // With t shifted by -1, t=1 gives -sin(-0.075*2π/0.3) = 1.
+        return -Mathf.Pow(2f, 10 * t) * Mathf.Sin((t - 75 / 1000f) * 2 * Mathf.PI / 0.3f);
     }
 }
