@@ -159,9 +159,9 @@ public class GachaResultPanel : MonoBehaviour
 		
 		var cardResult	= transform.gameObject.transform.FindChild("cardResult").gameObject;
 		resultCard	= cardResult.GetComponent<UISprite>();
-		// rare_id indexes card_grade directly, so only 0 to 4 are valid here. Both 0 and 1 map to
-		// card_n.
-		resultCard.spriteName = card_grade[rare_id];
+		// rare_id indexes card_grade, and values above 4 (such as SP) use the highest grade. Both 0
+		// and 1 map to card_n.
+		resultCard.spriteName = card_grade[Mathf.Clamp(rare_id, 0, card_grade.Length - 1)];
 		resultCard.enabled = false;
 	}
 
@@ -432,7 +432,7 @@ public class GachaTimeOver : DialogBase
         UIEventListener.Get(btn).onClick = Close;
 
         var text1 =  transform.FindChild("Label1").GetComponent<UILabel>();
-        var text2 =  transform.FindChild("Label1").GetComponent<UILabel>();
+        var text2 =  transform.FindChild("Label2").GetComponent<UILabel>();
 
         text1.text = L10n.Get("ただいま商品を入れかえています。");
         text2.text = L10n.Get("この画面を閉じると、こうしんされるよ！");

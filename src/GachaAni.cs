@@ -229,7 +229,8 @@ public class GachaAni : DialogBase {
 	}
 	
 	/// <summary>
-	/// Rare values map to card_grade: 0 and 1 both give card_n, 2 card_r, 3 card_sr, 4 card_ur.
+	/// Rare values map to card_grade: 0 and 1 both give card_n, 2 card_r, 3 card_sr, 4 card_ur;
+	/// values above 4 (such as SP) use the highest grade.
 	/// </summary>
 	public void Grade () {
 		//ここでカードを配置する
@@ -237,7 +238,7 @@ public class GachaAni : DialogBase {
 		// One slot in card_sheet per result, so at most eleven results can be shown.
 		for(; a<card_array.Length;a++) {
                 bgObj.transform.Find(card_sheet[a]).gameObject.SetActive(true);
-                bgObj.transform.Find(card_sheet[a]).GetComponent<UISprite>().spriteName = card_grade[card_array[a]];
+                bgObj.transform.Find(card_sheet[a]).GetComponent<UISprite>().spriteName = card_grade[Mathf.Clamp(card_array[a], 0, card_grade.Length - 1)];
 			// Any card above grade 2 (card_sr or card_ur) turns on the rare effect and voice.
 			if(card_array[a]>2)
 			{
