@@ -178,7 +178,8 @@ public class EventMissionTop: DialogBase
 		this.uiScrollGrid = this.dictGrid[this.changeMissionType];
 		// An empty grid means the builder returned early on null or empty data, or every key
 		// lacked a category.
-		if (this.uiScrollGrid.transform.childCount == 0) {
+		// The bingo grid always keeps its prefab header, so only rows beyond it count.
+		if (this.uiScrollGrid.transform.childCount <= (this.changeMissionType == EventMissionData.MissionType.Bingo ? 1 : 0)) {
 			this.ViewMissionNone();
 			return;
 		}
