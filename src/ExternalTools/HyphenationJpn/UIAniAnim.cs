@@ -203,8 +203,8 @@ public class AniCtrClass {
 
 	//State情報GET
 	public AniParamClass getState( string name ) {
-		// Returns the state from the last search, not a lookup by name; call setFind or
-		// getGameObject first.
+		// Looks up the entry by name and returns its current state.
+		setFind( name );
 		return infoState;
 	}
 	//リストのデータ見る
@@ -478,6 +478,7 @@ public class galaxySpotlightEffectScript : MonoBehaviour {
 		if(!isPointCount) {
 			antCtr.action("GalaxySpotlightEffect", "stop");
 		} else {
+			isPointCount = false;
 			onAnimeStart();
 		}
 	}
