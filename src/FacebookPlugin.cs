@@ -78,9 +78,10 @@ public class FacebookPlugin
 				break;
 			}
 			
-			// Error is never cleared here, so once a step fails every later call restarts a
-			// routine that stops at once.
+			// On error the state goes back to Default, so the next call starts the steps
+			// over again.
 			if (state == State.Error) {
+				state = State.Default;
 				yield break;
 			}
 		}

@@ -62,6 +62,9 @@ wait 0.5
 tap ResultShare(Clone)/ButtonFacebook ResultShareController.OnClickFacebookButton
 wait log Facebook
 wait 0.5
+tap ResultShare(Clone)/ButtonFacebook ResultShareController.OnClickFacebookButton
+wait log bargain/score_message
+wait 0.5
 tap ResultShare(Clone)/ButtonClose ResultShareController.OnClickCloseButton
 wait object Result(Clone)
 " + BackToMenu + Run + BackToMenu + Run + BackToMenu + Run + BackToMenu + Run + @"
@@ -116,7 +119,8 @@ wait log friend/Inquiry
         }
 
         // J11: the first run's new record goes to LINE (with the game's URL) and Twitter (with its
-        // hashtags); Facebook's sign-in says no one is signed in, so nothing is posted there.
+        // hashtags); Facebook's sign-in says no one is signed in, so nothing is posted there, and
+        // a second tap tries the sign-in again.
         [Test]
         public void Share_ResultToLineAndTwitterFacebookSignedOut()
         {
@@ -124,6 +128,7 @@ wait log friend/Inquiry
             StringAssert.IsMatch(@"TwitterPlugin: shared to Twitter: Shinさんが、さいこうきろくを更新したゾ！！すぐ確認してみれば～\nhttps://goo.gl/a0nSNd\n#カスカベランナー #クレヨンしんちゃん", output);
             StringAssert.IsMatch(@"(?s)> tap ResultShare\(Clone\)/ButtonFacebook.*Facebook: no one signs in on this machine.*> tap ResultShare\(Clone\)/ButtonClose.*> tap Result\(Clone\)/Button1.*\[Scene\] Loading Menu", output);
             Assert.That(output, Does.Not.Contain("Facebook: not signed in, nothing shared"));
+            Assert.That(Regex.Matches(output, "Facebook: no one signs in on this machine").Count, Is.EqualTo(2));
         }
     }
 }
