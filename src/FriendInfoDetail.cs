@@ -423,7 +423,7 @@ public class FriendInfoDetail : DialogBase {
 		}
 		// Missing "user" leaves record as it was, null on first search, which leads to
 		// SetResultNotFound.
-		if (req.apiResult["user"] != null) {
+		if (req.apiResult.ContainsKey("user") && req.apiResult["user"] != null) {
 			record = req.apiResult["user"] as Dictionary<string, object>;
 			friendCout = ObjectExtensions.ToInt(req.apiResult["friend_count"]);
 		}
