@@ -48,9 +48,8 @@ public class FriendResult : DialogBase {
 				}
 			break;
 		case ResultStatus.Accept:
-			// Unlike Apply this checks for null, not empty; an empty list leaves the label text
-			// unchanged.
-			if (resultDetails != null) {
+			// Like Apply this checks for an empty list; a null list also shows the success text.
+			if (resultDetails != null && resultDetails.Count > 0) {
 				foreach (Dictionary<string,object> record in Util.ConvertListObjectToDictionary(resultDetails)) {
 					switch ((Api.FailedCode)int.Parse(record["detail"].ToString())) {
 						case Api.FailedCode.OwnerFriendMax:
