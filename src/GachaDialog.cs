@@ -75,8 +75,8 @@ public abstract class GachaDialog : GachaDataApply
 		var uiRootObject = GameObject.Find("UI Root");
 		if (uiRootObject == null)
 			return;
-		// GetComponentsInChildren with no argument skips inactive objects.
-		var gachaLocalizeObjects = uiRootObject.transform.GetComponentsInChildren<GachaLocalize>();
+		// Passing true makes GetComponentsInChildren include inactive objects.
+		var gachaLocalizeObjects = uiRootObject.transform.GetComponentsInChildren<GachaLocalize>(true);
 		if (gachaLocalizeObjects.Length == 0)
 			return;
 		foreach (var gachaLocalizeObject in gachaLocalizeObjects)
