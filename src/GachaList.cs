@@ -54,9 +54,11 @@ public class GachaList : GachaBoxPrizeList
         bool refreshUi = false;
         var gachaMasterList = GameData.masterData.GetList("gacha_master");
         var medalDic = gachaMasterList.Find(obj => obj["gacha_type"].ToString() == "medal");
-       	// Close does not return, so the GachaMaster below is still built from medalDic.
+       	// Close does not return by itself, so stop here before a GachaMaster is built from medalDic.
        	if (medalDic == null) {
 			Close(gameObject);
+			isApplyGachaData = false;
+			return;
         }
         var medalGacha = new GachaMaster(medalDic);
         // A different id means the server switched gacha, so the parent screen must refresh too.
@@ -68,6 +70,8 @@ public class GachaList : GachaBoxPrizeList
         var coinDic = gachaMasterList.Find(obj => obj["gacha_type"].ToString() == "coin");
        	if (coinDic == null) {
 			Close(gameObject);
+			isApplyGachaData = false;
+			return;
         }
         var coinGacha = new GachaMaster(coinDic);
         if (coinGacha.id != gachaMasterCoin.id)
