@@ -32,11 +32,11 @@ public class GalaxyMenuExtraSelfClear : DialogBase
     /// </summary>
     protected override void Start()
     {
-        // Nothing new to show, so the dialog closes. Start keeps running after this and still
-        // wires the button; the check below then closes again when the count is zero.
+        // Nothing new to show, so the dialog closes and Start stops here.
         if(clearedAchieveNoFirst >= clearedAchieveNo)
         {
             OnClickClose(gameObject);
+            return;
         }
 
         var next                        = transform.FindChild("BG/Parts/next_l").gameObject;
