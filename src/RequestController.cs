@@ -257,7 +257,18 @@ public class RequestController : MonoBehaviour
 		//
 
 		result = connector.result;
-		apiResult = ResultParam(connector.result);
+		try {
+			apiResult = ResultParam(connector.result);
+		} catch (System.Exception) {
+			apiResult = null;
+		}
+		// A body that does not decode is handled as an HTTP error.
+		if (apiResult == null) {
+			error = true;
+			errorType = RequestError.Type.TimeOut;
+			errorCode = "500";
+			yield break;
+		}
 
 		//
 		// APIエラーチェック

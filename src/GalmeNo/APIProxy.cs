@@ -119,7 +119,21 @@ namespace GalmeNo
                 }
                 else
                 {
-                    var result = ToResultData(request.downloadHandler.text) as Dictionary<string, object>;
+                    Dictionary<string, object> result = null;
+                    try
+                    {
+                        result = ToResultData(request.downloadHandler.text) as Dictionary<string, object>;
+                    }
+                    catch (Exception)
+                    {
+                        result = null;
+                    }
+                    if (result == null)
+                    {
+                        this.Publish(api.errorTopic, 500L, string.Empty);
+                        yield return this.WaitForMessage("Error.Close");
+                        continue;
+                    }
                     var errorCode = result["failed"].ToLong();
                     if (errorCode == 0)
                     {
