@@ -42,8 +42,14 @@ namespace GalmeNo {
             AssetBundleValidator argObject = (AssetBundleValidator)args;
             
             foreach(var checksumPair in argObject.checksums){
-                if(File.Exists(checksumPair.Key) && IsInvalidCheckSum(checksumPair.Key, checksumPair.Value)){
-                    File.Delete(checksumPair.Key);
+                try{
+                    if(File.Exists(checksumPair.Key) && IsInvalidCheckSum(checksumPair.Key, checksumPair.Value)){
+                        File.Delete(checksumPair.Key);
+                    }
+                }
+                catch(IOException){
+                }
+                catch(UnauthorizedAccessException){
                 }
             }
 
