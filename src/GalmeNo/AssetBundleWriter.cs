@@ -60,21 +60,27 @@ namespace GalmeNo {
         {
             AssetBundleWriter argObject = (AssetBundleWriter)args;
             
-            // The old file is deleted before the check, so on a mismatch no file is left and the
-            // next load goes to the server.
-            if(File.Exists(argObject.path)){
-                File.Delete(argObject.path);
+            try{
+                // The old file is deleted before the check, so on a mismatch no file is left and the
+                // next load goes to the server.
+                if(File.Exists(argObject.path)){
+                    File.Delete(argObject.path);
+                }
+                
+                argObject.checksumError = argObject.checksum != CalcCheckSum(argObject.bytes, 0);
+                if(!argObject.checksumError){
+                    File.WriteAllBytes(argObject.path, argObject.bytes);
+                }
             }
-            
-            argObject.checksumError = argObject.checksum != CalcCheckSum(argObject.bytes, 0);
-            if(!argObject.checksumError){
-                File.WriteAllBytes(argObject.path, argObject.bytes);
+            catch(Exception e){
+                Debug.LogException(e);
             }
-            
-            // Dropping the array lets the downloaded bytes be collected while the writer object is
-            // still referenced.
-            argObject.bytes = null;
-            argObject.running = false;
+            finally{
+                // Dropping the array lets the downloaded bytes be collected while the writer object is
+                // still referenced.
+                argObject.bytes = null;
+                argObject.running = false;
+            }
             argObject = null;
         }
 
