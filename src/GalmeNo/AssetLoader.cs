@@ -112,9 +112,16 @@ namespace GalmeNo {
         {
             bundleName = bundleName.ToLower();
             
-            // Topic subscribers of a running download get its result, so a repeat request only
-            // returns.
+            // A repeat request makes the running download publish its topics, once per download.
             if(cacheAgents.ContainsKey(bundleName)){
+                CacheAgent running = cacheAgents[bundleName];
+                if(!running.publishesTopics){
+                    string succeedTopic = Topic.AssetLoader.DiskCacheOnly.Succeed(bundleName);
+                    string failedTopic = Topic.AssetLoader.DiskCacheOnly.Failed(bundleName);
+                    running.succeed.AddListener((bool fromCache) => { Publisher.Publish<bool>(succeedTopic, fromCache); });
+                    running.failed.AddListener((string errorMessage) => { Publisher.Publish<string>(failedTopic, errorMessage); });
+                    running.publishesTopics = true;
+                }
                 return;
             }
 
@@ -185,6 +192,7 @@ namespace GalmeNo {
                 (string errorMessage) => { Publisher.Publish<string>(failedTopic, errorMessage); } 
             );
             if(cacheAgent != null){
+                cacheAgent.publishesTopics = true;
                 cacheAgents.Add(bundleName, cacheAgent);
             }
         }
@@ -232,6 +240,14 @@ namespace GalmeNo {
             }
 
             if(loadAgents.ContainsKey(bundleName)){
+                LoadAgent running = loadAgents[bundleName];
+                if(!running.publishesTopics){
+                    string succeedTopic = Topic.AssetLoader.LoadAsync.Succeed(bundleName);
+                    string failedTopic = Topic.AssetLoader.LoadAsync.Failed(bundleName);
+                    running.succeed.AddListener((AssetBundle bundle, bool fromCache) => { Publisher.Publish<AssetBundle, bool>(succeedTopic, bundle, fromCache); });
+                    running.failed.AddListener((string errorMessage) => { Publisher.Publish<string>(failedTopic, errorMessage); });
+                    running.publishesTopics = true;
+                }
                 return;
             }
 
@@ -314,7 +330,9 @@ namespace GalmeNo {
             if(abcRequest != null)
             {
                 Logout("ディスクキャッシュを使用: " + bundleName);
+                agent.pendingRequest = abcRequest;
                 yield return abcRequest;
+                agent.pendingRequest = null;
                 AssetBundle assetBundle = abcRequest.assetBundle;
                 abcRequest = null;
                 if(assetBundle != null)
@@ -402,6 +420,7 @@ namespace GalmeNo {
                 (AssetBundle bundle, bool fromCache) => { Publisher.Publish<AssetBundle, bool>(succeedTopic, bundle, fromCache); }, 
                 (string errorMessage) => { Publisher.Publish<string>(failedTopic, errorMessage);});
             if(loadAgent != null){
+                loadAgent.publishesTopics = true;
                 loadAgents.Add(bundleName, loadAgent);
             }
         }
@@ -496,6 +515,8 @@ namespace GalmeNo {
             public  FailedEvent     failed { get; private set; }
             
             private Coroutine       coroutine;
+            public  bool            publishesTopics;
+            public  AssetBundleCreateRequest pendingRequest;
 
             private LoadAgent(IEnumerator enumerator, UnityAction<AssetBundle, bool> succeed, UnityAction<string> failed){
                 this.succeed = new SucceedEvent();
@@ -516,6 +537,13 @@ namespace GalmeNo {
 
             public void Cancel()
             {
+                if(pendingRequest != null){
+                    AssetBundle bundle = pendingRequest.assetBundle;
+                    if(bundle != null){
+                        bundle.Unload(false);
+                    }
+                    pendingRequest = null;
+                }
                 if(coroutine != null){
                     CoroutineProxy.Cancel(coroutine);
                     coroutine = null;
@@ -548,6 +576,7 @@ namespace GalmeNo {
             public  FailedEvent          failed { get; private set; }
 
             private Coroutine   coroutine;
+            public  bool        publishesTopics;
 
             private CacheAgent(IEnumerator enumerator, UnityAction<bool> succeed, UnityAction<string> failed){
                 this.succeed = new DownloadSucceedEvent();
