@@ -101,6 +101,11 @@ public class SceneLoadAnimation : MonoBehaviour
         // The background reaches full opacity before the character appears, 0.5 s.
         yield return FadeAlpha(background, 0.0f, 1.0f, 0.5f);
 
+        if (image != null)
+        {
+            Destroy(image.gameObject);
+        }
+
         GameObject characterGameObject = LoadRandomCharacter();
 
         image = characterGameObject.GetComponent<Image>();
@@ -129,10 +134,12 @@ public class SceneLoadAnimation : MonoBehaviour
 
     private IEnumerator FadeOut()
     {
-        // When End comes before FadeIn has loaded a character, there is nothing to fade, and the
-        // background is left as it is.
+        // When End comes before FadeIn has loaded a character, there is nothing to fade but the
+        // background.
         if (image == null || anime == null)
         {
+            yield return FadeAlpha(background, background.color.a, 0.0f, 0.5f);
+            background.enabled = false;
             yield break;
         }
 
@@ -160,6 +167,7 @@ public class SceneLoadAnimation : MonoBehaviour
 
         background.enabled  = false;
 
+        Destroy(image.gameObject);
         anime = null;
         image = null;
     }
