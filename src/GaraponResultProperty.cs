@@ -116,12 +116,13 @@ public class GaraponResultProperty : MonoBehaviour
 			itemTxt.enabled = true;
 			itemTxt.text = text;
 			break;
-		// An unknown reward kind returns early, so smoke and the ball sprite are not set up and
-		// startPlay would fail.
-		default: return;
+		// An unknown reward kind shows no reward image, but smoke and the ball sprite are still
+		// set up so startPlay works.
+		default: reward_object = null; break;
 		}
 
-		reward.SetImageToItemSize (reward_object, RewardView.ImageType.Enable, "l");
+		if (reward_object != null)
+			reward.SetImageToItemSize (reward_object, RewardView.ImageType.Enable, "l");
 
         resultGobj.SetActive(false);
 
