@@ -426,6 +426,8 @@ public class GoogleMobileAdsController : MonoBehaviour
 		private void LoadAd()
 		{
 			this.bannerAd = new BannerView(this.GetBannerID(), this.GetAdSize(), this.GetAdPosition());
+			this.bannerAd.OnAdClosed       += OnAdClosed;
+			this.bannerAd.OnAdFailedToLoad += OnAdFailed;
 			AdRequest request = new AdRequest.Builder().Build();
 			this.bannerAd.LoadAd(request);
 			this.isLoaded = true;

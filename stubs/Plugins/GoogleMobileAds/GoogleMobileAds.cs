@@ -58,9 +58,13 @@ namespace GoogleMobileAds.Api
             this.adUnitId = adUnitId;
         }
 
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
         public void LoadAd(AdRequest request)
         {
             Debug.Log("GoogleMobileAds: no banner for " + adUnitId);
+            PluginDispatcher.Post(() => { if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No fill" }); });
         }
 
         public void Show() { }
