@@ -646,9 +646,11 @@ public class GroundController : MonoBehaviour
         int index = this.appendIndex;
         this.RemoveGroup(index);
 
-        // currentIndex moves on before the wait, so for 0.125 s it can point at a slot that has
-        // not yet been filled.
-        this.currentIndex = (index + 1) % maxGroups;
+        // currentIndex moves on before the wait, but only onto a slot that is already filled.
+        int nextIndex = (index + 1) % maxGroups;
+        if (this.currentGroups[nextIndex] != null) {
+            this.currentIndex = nextIndex;
+        }
 
         yield return new WaitForSeconds(0.125f);
         this.AppendGroup(nextGroup, index);
