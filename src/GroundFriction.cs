@@ -23,8 +23,8 @@ public class GroundFriction
 	{
 		// ステートマシン準備.
 		this.stateMachine = new StateMachine<State>();
-		// Construct stays active until something else changes state; its update keeps retrying
-		// until a collider with a shared physics material is found.
+		// Construct stays active, its update retrying until a collider with a shared physics
+		// material is found, then moves on to Initialize.
 		this.stateMachine.Add(State.Construct, ConstructEnter, ConstructUpdate, ConstructExit);
 		this.stateMachine.Add(State.Initialize, InitializeEnter, InitializeUpdate, null);
 		this.stateMachine.Add(State.Wait, WaitEnter, null, null);
@@ -106,6 +106,7 @@ public class GroundFriction
 
 		// 摩擦値を記憶しておく.
 		this.friction = material.friction;
+		this.stateMachine.SetState(State.Initialize);
 	}
 
 	/// <summary>ConstructExit</summary>
