@@ -48,7 +48,8 @@ public class LinearMoveObjectController : MonoBehaviour {
 	/// 破棄時
 	/// </summary>
 	private void OnDestroy() {
-		// Clears the camera shared by all instances; the next ConstructUpdate looks it up again.
+		// Clears the camera shared by all instances; ConstructUpdate, or RunUpdate of a mover
+		// already running, looks it up again.
 		runCamera = null;
 	}
 
@@ -100,6 +101,12 @@ public class LinearMoveObjectController : MonoBehaviour {
 		// does not advance.
 		if (this.ferromagnetism != null && this.ferromagnetism.activeMagnetic) {
 			return;
+		}
+		if (LinearMoveObjectController.runCamera == null) {
+			LinearMoveObjectController.runCamera = RefCache.Get<CameraController>("CameraController");
+			if (LinearMoveObjectController.runCamera == null) {
+				return;
+			}
 		}
 		float t = this.elapsed / this.dulation;
 		// The path is relative to the camera, and z is forced to 0.
