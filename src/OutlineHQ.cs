@@ -54,11 +54,15 @@ public class OutlineHQ : Outline
     void ModifyMeshImpl(ref List<UIVertex> verts)
     {
         SetupShadows();
+        int start = 0;
+        int end = verts.Count;
         foreach (Vector2 p in shadows)
         {
-            // Each pass appends a copy of the whole current vertex list, so later shadows also
-            // copy earlier ones and the count grows with quality.
-            ApplyShadowZeroAlloc(verts, effectColor, 0, verts.Count, p.x, p.y);
+            // Each pass turns the current original range into a shadow and appends a fresh copy
+            // of it, so the count grows linearly with quality.
+            ApplyShadowZeroAlloc(verts, effectColor, start, end, p.x, p.y);
+            start = end;
+            end = verts.Count;
         }
     }
 
