@@ -19,13 +19,17 @@ public class PartGachaDetailListIn : MonoBehaviour
     public Sprite backgroundImageBlue;
     public Sprite backgroundImageRed;
 
+    private string indexTopic;
+
 	/// <summary>
 	/// Subscribes to this row's index topic before publishing the request, so a reply sent at once
-	/// still gets here. Each call adds a subscription.
+	/// still gets here. Each call replaces the previous subscription.
 	/// </summary>
 	public void OnUpdateItem(int index, GameObject gameObject)
 	{
-		this.Subscribe<Parts.RewardByItemId>(string.Format("Topic.Temp.Result.GachaDetailListIn.{0}", index), (reward) =>
+		if (indexTopic != null) this.Unsubscribe(indexTopic);
+		indexTopic = string.Format("Topic.Temp.Result.GachaDetailListIn.{0}", index);
+		this.Subscribe<Parts.RewardByItemId>(indexTopic, (reward) =>
 			{
 				SetView(reward);
 			});
