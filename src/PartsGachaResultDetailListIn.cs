@@ -20,6 +20,8 @@ public class PartsGachaResultDetailListIn : MonoBehaviour
   public Sprite backgroundImage3p;
 
   GalmeNo.ImageLoader imageLoader;
+  string indexTopic;
+  bool[] initialLevelStates;
 
   public void OnUpdateItem (int index, GameObject gameObject)
   {
@@ -31,8 +33,12 @@ public class PartsGachaResultDetailListIn : MonoBehaviour
 
     // Subscribes to a per-index topic and then publishes the index, asking the owner to answer
     // with that row's data.
+    if (indexTopic != null) {
+      this.Unsubscribe (indexTopic);
+    }
+    indexTopic = string.Format("Topic.Temp.Result.GachaResultDetailListIn.{0}", index);
     this.Subscribe<GachaResultData> (
-      string.Format("Topic.Temp.Result.GachaResultDetailListIn.{0}", index),
+      indexTopic,
       (GachaResultData gachaResultData) => {
         SetView(gachaResultData);
       });
@@ -64,8 +70,17 @@ public class PartsGachaResultDetailListIn : MonoBehaviour
 
     imageLoader.LoadAsync (gachaResultData.assetBundleNameIcon, gachaResultData.textureNameIcon, gachaResultData.spriteNameIcon);
 
-    // The branches set only the objects they change, so a reused item can keep earlier states from
-    // a previous row.
+    // The branches set only the objects they change, on top of the states the item first had.
+    GameObject[] levelObjects = { levelUp, levelMax, levelMaxAfter, levelArrow, levelBefore.gameObject, level.gameObject };
+    if (initialLevelStates == null) {
+      initialLevelStates = new bool[levelObjects.Length];
+      for (int i = 0; i < levelObjects.Length; i++) {
+        initialLevelStates[i] = levelObjects[i].activeSelf;
+      }
+    }
+    for (int i = 0; i < levelObjects.Length; i++) {
+      levelObjects[i].SetActive (initialLevelStates[i]);
+    }
     if (gachaResultData.isLevelMax) {
       levelUp.SetActive (false);
       levelMax.SetActive (true);
