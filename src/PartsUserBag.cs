@@ -110,6 +110,8 @@ public class PartsUserBag : MonoBehaviour
 				labelBag.text = string.Empty;
 			}
 
+			userHpBefore = userHp;
+
 			// Once full, updates stop until the next Refresh.
 			isHpMax = true;
 
