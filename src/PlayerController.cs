@@ -513,7 +513,7 @@ public class PlayerController : MonoBehaviourExtends
 		// ShadowRunController and the tags and layer set to "Shadow". It is built before this
 		// object gets a ShadowController, so the clone does not carry one.
 		GameObject shadowTemplate = UnityEngine.Object.Instantiate(base.gameObject) as GameObject;
-		UnityEngine.Object.Destroy(shadowTemplate.GetComponent<PlayerController>());
+		UnityEngine.Object.DestroyImmediate(shadowTemplate.GetComponent<PlayerController>());
 		shadowTemplate.AddComponent<ShadowRunController>();
 		shadowTemplate.GetComponent<BoxCollider2D>().tag = "Shadow";
 		shadowTemplate.GetComponent<CircleCollider2D>().tag = "Shadow";
