@@ -170,9 +170,8 @@ public class PreBattleSceneController : MonoBehaviour {
 			}
 			var masterData = GameData.masterData;
 			var cosplayListAll = masterData.GetList("battle_mission_setting");
-			// The loop stops at Count - 1, so the last entry in btlMissionSetting never gets a
-			// row.
-			for (int i = 0; i < manager.btlMissionData.btlMissionSetting.Count - 1; ++i) {
+			// Every entry in btlMissionSetting gets a row.
+			for (int i = 0; i < manager.btlMissionData.btlMissionSetting.Count; ++i) {
 				var missionSetting = manager.btlMissionData.getMisisonData (i);
 				missionTypeId.Add(missionSetting.mission_type_id);
 				missionThreshold.Add(missionSetting.threshold);

@@ -109,6 +109,7 @@ tap startButton PreBattleSceneController.PushStartButton
                 StringAssert.IsMatch(@"end: scene Menu, .* 0 errors", output);
             }
             StringAssert.IsMatch(@"PreBattleSceneController/Mission1/text: ""\d+m走ろう！""", guest);
+            StringAssert.IsMatch(@"PreBattleSceneController/Mission3/text: ""\d+m走ろう！""", guest);
             var log = run.ServerLog;
             Assert.That(Regex.Matches(log, "POST battle/start player=1 failed=0").Count, Is.EqualTo(1), log);
             StringAssert.IsMatch(@"battle 1 started: host 1, guests 2", log);
