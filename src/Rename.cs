@@ -27,8 +27,7 @@ public class Rename : DialogBase
 
 	protected override void Start()
 	{
-	    // Found by name in the scene, so it may be absent; later uses check for that except the
-	    // empty-name path.
+	    // Found by name in the scene, so it may be absent; later uses check for that.
 	    ngWordAlert = GameObject.Find("NgWordAlert");
 	    if(ngWordAlert) {
 	        ngWordAlert.SetActive(false);
@@ -55,8 +54,10 @@ public class Rename : DialogBase
                 StartCoroutine("Load", inputName);
             } else {
                 AudioPlayer.PlaySE("Error");
-                ngWordAlert.GetComponent<UILabel>().text = L10n.Get("※なまえがはいってないゾ！");
-                ngWordAlert.SetActive(true);
+                if(ngWordAlert) {
+                    ngWordAlert.GetComponent<UILabel>().text = L10n.Get("※なまえがはいってないゾ！");
+                    ngWordAlert.SetActive(true);
+                }
                 // Re-enabled right away since nothing was sent.
                 buttonOkEnabled = true;
             }
