@@ -60,10 +60,12 @@ public class RewardListSheet : DialogBase
 			view.SetImage(rewardImgObj, RewardView.ImageType.Enable);
 			view.SetRewardNum(rewardNumObj);
 
-			CosplayBase cosplayBase = view.GetMasterCosplayBase();
-			// The rarity sprite comes from the costume master record, so a comp reward without one
-			// fails here.
-			rareObj.spriteName = cosplayBase.imgRare;
+			// The rarity sprite comes from the costume master record, so only a costume (kind 5)
+			// comp reward sets it; other rewards keep the default sprite.
+			if (mission.kind == 5) {
+				CosplayBase cosplayBase = view.GetMasterCosplayBase();
+				rareObj.spriteName = cosplayBase.imgRare;
+			}
 
 			if (mission.IsCleared())
 				this.transform.FindChild("BG/Reward/RewardGet").gameObject.SetActive(true);
