@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 public class BattleSetting : RecordBase<BattleSetting>
 {
@@ -66,11 +67,10 @@ public class BattleSetting : RecordBase<BattleSetting>
         // Ids missing from SettingType still cast without error. A missing key throws
         // KeyNotFoundException and a bad number throws FormatException.
         setting_id = (SettingType)int.Parse(record["setting_id"]);
-        // float.Parse uses the current culture, so the decimal separator in the data must match
-        // it.
-        param1 = float.Parse(record["param1"]);
-        param2 = float.Parse(record["param2"]);
-        param3 = float.Parse(record["param3"]);
+        // float.Parse uses the invariant culture, so "0.5" reads the same in every locale.
+        param1 = float.Parse(record["param1"], CultureInfo.InvariantCulture);
+        param2 = float.Parse(record["param2"], CultureInfo.InvariantCulture);
+        param3 = float.Parse(record["param3"], CultureInfo.InvariantCulture);
     }
 
     public SettingType setting_id { get; private set; }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Master row of effect_view: how one effect is shown (category, texts, parameter scaling).
@@ -45,7 +46,7 @@ public class EffectView : RecordBase<EffectView>
 		skill_text				= record["skill_text"];
 		release_text			= int.Parse(record["release_text"]);
 		view_parameter			= int.Parse(record["view_parameter"]);
-		view_factor				= float.Parse(record["view_factor"]);
+		view_factor				= float.Parse(record["view_factor"], CultureInfo.InvariantCulture);
 	}
 
 	public int effect_view_target_id	{ get; private set; }

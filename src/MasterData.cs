@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -51,12 +52,12 @@ public class MasterData {
 	
 	public float GetFloat(string tableName, string columnName) {
 		List<Dictionary<string, string>> masters = GetList(tableName);
-		return float.Parse(masters[0][columnName]);
+		return float.Parse(masters[0][columnName], CultureInfo.InvariantCulture);
 	}
 
 	public double GetDouble(string tableName, string columnName) {
 		List<Dictionary<string, string>> masters = GetList(tableName);
-		return double.Parse(masters[0][columnName]);
+		return double.Parse(masters[0][columnName], CultureInfo.InvariantCulture);
 	}
 
 	// テーブル名だけでリストを返却する

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 public class RunSetting : RecordBase<RunSetting>
 {
@@ -100,15 +101,15 @@ public class RunSetting : RecordBase<RunSetting>
 	}
 
 	/// <summary>
-	/// The three params are float.Parse'd using the current culture, so a decimal comma locale
-	/// could misread "0.5".
+	/// The three params are float.Parse'd using the invariant culture, so "0.5" reads the same
+	/// in every locale.
 	/// </summary>
 	public RunSetting(Dictionary<string, string> record)
 	{
 		this.setting_id = (SettingType)int.Parse( record["setting_id"] );
-		this.param1		= float.Parse( record["param1"] );
-		this.param2		= float.Parse( record["param2"] );
-		this.param3		= float.Parse( record["param3"] );
+		this.param1		= float.Parse( record["param1"], CultureInfo.InvariantCulture );
+		this.param2		= float.Parse( record["param2"], CultureInfo.InvariantCulture );
+		this.param3		= float.Parse( record["param3"], CultureInfo.InvariantCulture );
 	}
 
 	public SettingType setting_id { get; private set; }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -36,14 +37,14 @@ public class UserRank : RecordBase<UserRank> {
 	}
 
 	/// <summary>
-	/// Every column is required; float.Parse uses the current culture, so a score_bonus like "1.5"
-	/// depends on the device's decimal separator.
+	/// Every column is required; float.Parse uses the invariant culture, so a score_bonus like
+	/// "1.5" reads the same on every device.
 	/// </summary>
 	public UserRank(Dictionary<string, string> record) {
 		no					= int.Parse(record["no"]);
 		rank_name			= record["rank_name"];
 		need_exp			= int.Parse(record["need_exp"]);
-		score_bonus			= float.Parse(record["score_bonus"]);
+		score_bonus			= float.Parse(record["score_bonus"], CultureInfo.InvariantCulture);
 		rankup_bonus		= int.Parse(record["rankup_bonus"]);
 	}
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 // 曜日演出取得
@@ -26,8 +27,8 @@ public class WeekdayEffect : RecordBase<WeekdayEffect> {
 	/// </summary>
 	public WeekdayEffect(Dictionary<string, string> record) {
 		weekday_id				= int.Parse(record["weekday_id"]);
-		medal					= float.Parse(record["medal"]);
-		exp						= float.Parse(record["exp"]);
+		medal					= float.Parse(record["medal"], CultureInfo.InvariantCulture);
+		exp						= float.Parse(record["exp"], CultureInfo.InvariantCulture);
 	}
 	
 	public static implicit operator WeekdayEffect(Dictionary<string, string> record) {
