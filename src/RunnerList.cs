@@ -24,6 +24,11 @@ public class RunnerList : MonoBehaviour {
     private int animationCount;
     private float animationTimer;
 
+    void Awake ()
+    {
+        levelPosOrigin = this.level.gameObject.transform.localPosition;
+    }
+
     /*
      * Use this for initialization.
      */
