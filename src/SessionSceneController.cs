@@ -690,8 +690,8 @@ public class SessionSceneController : MonoBehaviour {
     /// <returns></returns>
     IEnumerator DownloadSupporterLevel() {
 
-        // Coupons must load first. If the coupon request fails, getBattleCoupon stays false and
-        // this loop never ends, so myStatus is never built.
+        // Coupons must load first. If the coupon request fails, GetBattleCoupon sends the player
+        // back to Menu, as the battle result can't be shown without them.
         getBattleCoupon = false;
         StartCoroutine("GetBattleCoupon");
         while (getBattleCoupon == false) {
@@ -855,6 +855,7 @@ public class SessionSceneController : MonoBehaviour {
         // 通信エラー（ネットワーク系）してるならとりあえずreturn
         if (request.error == true)
         {
+            SceneLoader.LoadLevel("Menu", false);
             yield break;
         }
 
