@@ -124,6 +124,11 @@ public class SkillDetail : DialogBase
                 // colour.
                 uiLabelTime.text = string.Format("[e46400]{0}", adultEffect.GetAdultTimeValue(adultLevel));
                 centeringText.Refresh();
+
+                GameObject skillTime = transform.FindChild("BG/EffectTab/LabelParent").gameObject;
+                viewReplaceList.AddReplaceList(new List<GameObject>{skillTime});
+
+                isMaxLevel = true;
             }
             else
             {
