@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using OnlineRunner;
 
@@ -108,12 +109,12 @@ public class MemberStatusPacket : Packet
             writer.Write( info.supporter.character_id.ToString() );
             writer.Write( info.supporter.lv.ToString() );
             writer.Write( info.supporter.price.ToString() );
-            writer.Write( info.supporter.effect1_param.ToString() );
-            writer.Write( info.supporter.effect2_param.ToString() );
-            writer.Write( info.supporter.effect3_param.ToString() );
-            writer.Write( info.supporter.effect4_param.ToString() );
-            writer.Write( info.supporter.effect5_param.ToString() );
-            writer.Write( info.supporter.effect6_param.ToString() );
+            writer.Write( info.supporter.effect1_param.ToString(CultureInfo.InvariantCulture) );
+            writer.Write( info.supporter.effect2_param.ToString(CultureInfo.InvariantCulture) );
+            writer.Write( info.supporter.effect3_param.ToString(CultureInfo.InvariantCulture) );
+            writer.Write( info.supporter.effect4_param.ToString(CultureInfo.InvariantCulture) );
+            writer.Write( info.supporter.effect5_param.ToString(CultureInfo.InvariantCulture) );
+            writer.Write( info.supporter.effect6_param.ToString(CultureInfo.InvariantCulture) );
 
             writer.Write( info.hiPoint );
             writer.Write( info.rankClass );
