@@ -239,6 +239,7 @@ public class SupporterStatus : MonoBehaviour {
 		// isChange starts true and is set true here, so this toggle runs only after something
 		// outside sets it false.
 		if(isChange) {
+			trigger = false;
 			return;
 		}
 		isChange = true;
