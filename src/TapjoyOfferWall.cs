@@ -421,9 +421,11 @@ public class TapjoyOfferWall
                 case TapjoyPlacementType.Video:
                 case TapjoyPlacementType.Mediation: break;
                 case TapjoyPlacementType.OfferWall:
-                    if (resultCallbackOfferWall != null)
+                    Action dismissCallback = resultCallbackOfferWall;
+                    resultCallbackOfferWall = null;
+                    if (dismissCallback != null)
                     {
-                        resultCallbackOfferWall();
+                        dismissCallback();
                     }
 
                     // Requests fresh content so the wall can be shown again. adIsConnected stays
