@@ -76,17 +76,21 @@ public class TextWaveEffect : UIBehaviour, IMeshModifier
 
     void ModifyMeshImpl(ref List<UIVertex> verts)
     {
+        if (null != basePosition && basePosition.Count != verts.Count)
+        {
+            elapsedTime = 0.0f;
+        }
+
         // The first build records the rest positions; later resets put the vertices back at those
         // positions.
         if (elapsedTime == 0.0f)
         {
-            if (null == basePosition)
+            if (null == basePosition || basePosition.Count != verts.Count)
             {
                 basePosition = new List<Vector2>();
                 for (int i = 0; i < verts.Count; ++i)
                 {
-                    // Assumes the vertex count stays the same; new text with more vertices indexes
-                    // past basePosition.
+                    // The rest positions are recorded again whenever the vertex count changes.
                     basePosition.Add(verts[i].position);
                 }
             }
