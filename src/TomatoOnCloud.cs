@@ -14,7 +14,7 @@ public class TomatoOnCloud : MonoBehaviour {
 
 	void OnTriggerEnter2D(Collider2D other) {
 		//触れた時点でのＹ軸取得
-		var pos = transform.position;
+		var pos = transform.parent.position;
 		stayPositionY = pos.y;
 		//親属性を格納する
 		parentTransform = transform.parent;
