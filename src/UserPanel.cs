@@ -33,7 +33,7 @@ public class UserPanel : MonoBehaviour {
 	}
 
     public static GameObject createPanel(string name, int cosplayID, string peerID, GameObject parent) {
-        return createPanel(name, cosplayID, peerID, parent.transform.position, parent.transform.rotation, parent);
+        return createPanel(name, cosplayID, peerID, Vector3.zero, Quaternion.identity, parent);
     }
 
 	/// <summary>
