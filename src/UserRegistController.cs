@@ -135,7 +135,8 @@ public class UserRegistController : MonoBehaviour
 
 		AudioPlayer.PlaySingleSE ("Select");
 				
-		ngWordAlert = GameObject.Find ("NgWordAlert");
+		if (!ngWordAlert)
+			ngWordAlert = GameObject.Find ("NgWordAlert");
 		
 		if (ngWordAlert) {
 			ngWordAlert.SetActive (false);
@@ -160,10 +161,11 @@ public class UserRegistController : MonoBehaviour
 			StartCoroutine ("Load", inputName);
 		} else {
 			AudioPlayer.PlaySingleSE ("Error");
-			// The alert object is looked up when Agree is pressed; this branch uses it without
-			// checking that it was found.
-			ngWordAlert.GetComponent<UILabel> ().text = L10n.Get ("※なまえがはいってないゾ！");
-			ngWordAlert.SetActive (true);
+			// The alert object is found and kept when Agree is first pressed; it may be absent.
+			if (ngWordAlert) {
+				ngWordAlert.GetComponent<UILabel> ().text = L10n.Get ("※なまえがはいってないゾ！");
+				ngWordAlert.SetActive (true);
+			}
 			isRegist = false;
 		}
 	}

@@ -51,7 +51,12 @@ show
         public void RunNewAndReturningPlayer()
         {
             run = new JobRun();
-            newPlayerExit = run.Play(NewPlayerScript, out newPlayer);
+            // Back to the name entry once more, then an empty name: refused on the device.
+            newPlayerExit = run.Play(NewPlayerScript.Replace("tap Kiyaku/BG/ButtonAgree\n", @"tap Kiyaku/BG/ButtonAgree
+tap Regist/BG/ButtonBack UserRegistController.OnClickBack
+tap Regist/BG/ButtonOk
+wait text ※なまえがはいってないゾ！
+"), out newPlayer);
             returningExit = run.Play(ReturningScript, out returning);
         }
 
@@ -84,11 +89,13 @@ show
             StringAssert.IsMatch(@"(?s)> drag .*> wait object Kiyaku/BG/ButtonAgree\s*\n\[Player\] > tap Kiyaku/BG/ButtonAgree\s*\n\[Player\] tapped", newPlayer);
         }
 
-        // J4: a name with an NG word is refused (33101) and the refusal shown once; a good name is
-        // confirmed, registered, and the game logs in again as the new player.
+        // J4: after going back to the name entry, an empty name is refused on the device; a name
+        // with an NG word is refused (33101) and the refusal shown once; a good name is confirmed,
+        // registered, and the game logs in again as the new player.
         [Test]
         public void Register_RefusesNgWordThenRecordsPlayer()
         {
+            StringAssert.IsMatch(@"> wait text ※なまえがはいってないゾ！\s*\n\[Player\] > type InputName badword", newPlayer);
             Assert.That(Count(newPlayer, "NgWordAlert: "), Is.EqualTo(1));
             StringAssert.IsMatch(@"(?s)user/ngword player=0 failed=33101.*user/ngword player=0 failed=0.*registered player 1 ""Shin"".*user/register player=0 failed=0", run.ServerLog);
             StringAssert.IsMatch(@"(?s)user/register.*user/login\?player_id=1 -> 200.*user/info_get\?player_id=1", newPlayer);
