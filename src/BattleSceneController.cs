@@ -822,10 +822,10 @@ public class BattleSceneController : MonoBehaviour
 		if (!session.isServer) {
 			battleParameter.ApplyRunParameter ();
 			stateMachine.SetState (State.AreaInitialize);
-			session.SendPacket (new LoadReadyPacket (8));
+			session.SendPacket (new LoadReadyPacket ((int)State.AreaInitialize));
 		} else if (!applyEnd) {
 			battleParameter.ApplyRunParameter ();
-			LoadReady (8);
+			LoadReady ((int)State.AreaInitialize);
 			applyEnd = true;
 		}
 	}
@@ -879,9 +879,9 @@ public class BattleSceneController : MonoBehaviour
 
 				if (!session.isServer) {
 					stateMachine.SetState (State.PlayersGauge);
-					session.SendPacket (new LoadReadyPacket (7));
+					session.SendPacket (new LoadReadyPacket ((int)State.PlayersGauge));
 				} else if (!areaInitialized) {
-					LoadReady (7);
+					LoadReady ((int)State.PlayersGauge);
 					areaInitialized = true;
 				}
 			}
@@ -1035,9 +1035,9 @@ public class BattleSceneController : MonoBehaviour
 				
 				if (!session.isServer) {
 					stateMachine.SetState (State.RunReady);
-					session.SendPacket (new LoadReadyPacket (10));
+					session.SendPacket (new LoadReadyPacket ((int)State.RunReady));
 				} else if (!initializeEnd) {
-					LoadReady (10);
+					LoadReady ((int)State.RunReady);
 					initializeEnd = true;
 				}
 			}
@@ -2063,9 +2063,7 @@ public class BattleSceneController : MonoBehaviour
 		// The host counts itself and every client's LoadReadyPacket. It advances only when the
 		// count reaches the lobby size, then resets the counter for the next loading step.
 		if (loadReadyCount >= session.lobbyMember.Count) {
-			// The index passed by callers is the target State's numeric value: 8 is
-			// AreaInitialize, 7 is PlayersGauge, 10 is RunReady. Reordering the State enum
-			// changes where the host moves.
+			// The index passed by callers is the target State's numeric value.
 			stateMachine.SetState ((State)index);
 			loadReadyCount = 0;
 		}
