@@ -462,7 +462,7 @@ SupporterScorePoint : SupporterScorePoint
 RunSceneController/loadingUI : Loading
 RunSceneController : RunSceneController AdultRunController SupporterRunController
 ",
-		// J12 online battle
+		// Online battle
 		["Session"] = UI + @"
 UI Root/Camera/Anchor/PanelMain/LoginPanel
 UI Root/Camera/Anchor/PanelMain/Tutorial : FirstBattleTutorial
@@ -500,7 +500,7 @@ BG
 BattleSceneController : BattleSceneController speedList=[10,11,12]
 UI Root : BattleSceneQuit
 ",
-		// J13 garapon: the battle's total result (found by its name), then the garapon whose clips (art) send the events the code waits for
+		// Garapon: the battle's total result (found by its name), then the garapon whose clips (art) send the events the code waits for
 		["BattleResult"] = UI + @"
 UI Root/Camera/Anchor/PanelMain/ResultDialog
 GaraponController : GaraponController
@@ -512,7 +512,7 @@ UI Root/Camera/GaraponCamera/Garapon/garapon_stamp_bg : Animator clipEvents=endA
 UI Root/Camera/GaraponCamera/Garapon : GaraponScript
 ",
 		["Gacha"] = UI + Modals + "GachaController : GachaController GachaApiController\n",
-		// J31: the canvases MarathonController instantiates are prefabs (kept under an inactive holder); the back button to the Menu
+		// The canvases MarathonController instantiates are prefabs (kept under an inactive holder); the back button to the Menu
 		["Marathon"] = UI + @"
 Canvas/ButtonBack : SceneChanger
 !Prefabs
@@ -524,7 +524,7 @@ Prefabs/canvasCosplayRecommend : MarathonCosplayRecommend
 Prefabs/canvasStartRun : MarathonStartRun
 MarathonController : MarathonController ShopApiController
 " + Modals,
-		// J32 the UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters; the back button to the Menu
+		// The UFO event's scene: the panel (GalaxySceneController finds it as "PanelMain") with its digit counters; the back button to the Menu
 		["EventUfo"] = UI + @"
 Canvas/ButtonBack : SceneChanger
 UI Root/Camera/Anchor/PanelMain/Left/All/Record : -ResultController
@@ -534,7 +534,7 @@ UI Root/Camera/Anchor/PanelMain/Left/One/RecordPoint : SpriteCountNumber numberS
 UI Root/Camera/Anchor/PanelMain : GalaxyPanelMain
 GalaxySceneController : GalaxySceneController
 " + Modals,
-		["Tapjoy"] = "TapjoyUnity : TapjoyUnity.TapjoyComponent\n",   // J34: the offer wall SDK's scene
+		["Tapjoy"] = "TapjoyUnity : TapjoyUnity.TapjoyComponent\n",   // the offer wall SDK's scene
 	};
 
 	// What a prefab file holds where the code finds its objects by name from elsewhere (GameObject.Find),
@@ -553,23 +553,23 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/RunDialog/Result"] = string.Join("\n", new[] { "RecordPoint", "list1/ScorePoint", "list2/RankBonusRate", "list2/RankBonusPoint",
 			"list3/ExpAmount", "list3/PlusExpAmount", "list4/MedalAmount", "list4/PlusMedalAmount" }.Select(n => n + " : SpriteCountNumber numberSprite=10"))
 			+ "\nMaxRecordPoint : SpriteNumber numberSprite=10\n : ResultController",
-		// J16-J18 shops
+		// Shops
 		["Prefabs/Dialog/Gold/GoldShop"] = " : GoldShop",
 		["Prefabs/Dialog/Gold/GoldShortage"] = " : GoldShortage",
 		["Prefabs/Dialog/Medal/MedalShop"] = " : MedalShop",
 		["Prefabs/Dialog/Bag/BagShop"] = " : BagShop",
 		["Prefabs/Dialog/Bag/BagShortage"] = " : BagShortage\nbutton2 => BagShortage.OnClickButton2",
-		// J14 gacha dialog and its uGUI modals
+		// Gacha dialog and its uGUI modals
 		["Prefabs/Dialog/Gacha/LocalizeGacha"] = " : GachaApiController L10nGachaController\nButtonCoinOnce : PartsButtonGachaCoin gachaTypeExec=Once\nButtonMedalOnce : PartsButtonGachaMedal gachaTypeExec=Once"
 			+ "\n : DialogBase\nButtonClose => DialogBase.CloseWindow\nHeader : HeaderMenuCurrency"   // a DialogBase, as every dialog DialogController opens, its close button and the uGUI shop's header
-			+ "\nButtonDetail : ButtonModalOpen modal=ModalGachaDetail"   // J14 the prize list
-			+ "\nButtonAdVideo : ButtonModalOpen modal=ModalBonusAdVideo AdVideoButtonController",   // J33 the video bonus and its badge
+			+ "\nButtonDetail : ButtonModalOpen modal=ModalGachaDetail"   // the prize list
+			+ "\nButtonAdVideo : ButtonModalOpen modal=ModalBonusAdVideo AdVideoButtonController",   // the video bonus and its badge
 		["Prefab/ModalGachaConfirmCoin"] = " : Modal.ModalGachaConfirmCoin\nImageBackground/ButtonClose : ButtonModalClose",
 		["Prefab/ModalGachaConfirmMedal"] = " : Modal.ModalGachaConfirmMedal\nImageBackground/ButtonClose : ButtonModalClose",
 		["Prefab/ModalGachaAni"] = "!uwTweenAlphaFinishedNormal : Image ELSARIA.UWTweenAlpha\n!uwTweenAlphaFinishedRare : Image ELSARIA.UWTweenAlpha\n : Modal.ModalGachaAni",
 		["Prefab/ModalGachaResult"] = " : Modal.ModalGachaResult\nresultOnce : Parts.PartsGachaResultOnce\nresultMany : Parts.PartsGachaResultMany\nbuttonOk : ButtonModalCloseAll",
 		["Prefab/ModalItemShortage"] = " : Modal.ModalItemShortage\nbuttonClose : ButtonModalClose",
-		// J14, J31 the uGUI shop (the shortage's OK): each shop modal instantiates the shared shop (its lists with their
+		// The uGUI shop (the shortage's OK): each shop modal instantiates the shared shop (its lists with their
 		// item buttons, tabs and close), then the purchase's age check, confirm and completion; the error modals
 		["Prefab/ModalItemShopCoin"] = ShopModal + "Coin",
 		["Prefab/ModalItemShopMedal"] = ShopModal + "Medal",
@@ -587,7 +587,7 @@ GalaxySceneController : GalaxySceneController
 		["Prefab/ModalItemBuyComplete"] = " : Modal.ModalItemBuyComplete\nbuttonClose : ButtonModalClose",
 		["Prefab/ErrorModalDefault"] = " : GalmeNo.ErrorCanvas\nModal/Inner/Text : Text\nModal/Inner/ButtonClose : GalmeNo.ErrorCloseButton",
 		["Prefab/ErrorModalAPI"] = " : GalmeNo.ErrorCanvas\nModal/Inner/ErrorCode : Text\nModal/Inner/ButtonRetry : GalmeNo.ErrorCloseButton",
-		// J14 the prize list (its rows copies of the list's row template) and its rates, J33 the gacha's video bonus
+		// The prize list (its rows copies of the list's row template) and its rates, the gacha's video bonus
 		["Prefab/ModalGachaDetail"] = "resultList/row : PartGachaDetailListIn\nresultList : InfiniteScroll.InfiniteScroll itemBase=row\n : Modal.ModalGachaDetail"
 			+ "\nbuttonRate : ButtonModalOpen modal=ModalGachaRate\nbuttonClose : ButtonModalClose",
 		["Prefab/ModalGachaRate"] = " : Modal.ModalGachaRate\nbuttonClose : ButtonModalClose",
@@ -609,23 +609,23 @@ GalaxySceneController : GalaxySceneController
 		["Player/Placeholder/FriendInfo.prefabFriend"] = " : FriendList",
 		["Prefabs/Dialog/Cosplay/CosplayBox"] = ": CosplayBox",
 		["Prefabs/Dialog/DailyMission/DailyMission"] = ": DailyMission",
-		// J25 the league's rewards by rank and its classes, J26 the daily missions' next-mission notice
+		// The league's rewards by rank and its classes, the daily missions' next-mission notice
 		["Prefabs/Dialog/Ranking/RankingReward"] = " : RankingReward",
 		["Player/Placeholder/RankingReward.prefabRankingReward"] = " : RewardsList",
 		["Prefabs/Dialog/Ranking/RankingClass"] = " : RankingClass\n!BG/ScrollView/ClassBGAfter\n!BG/ScrollView/ClassComingSoon",
 		["Prefabs/Dialog/DailyMission/DailyNextMission"] = " : DailyNextMission",
 		["Player/Placeholder/DailyNextMission.missionSheetPrefab"] = " : DailyMissionSheet",
-		// J12 online battle
+		// Online battle
 		["Player/Placeholder/BattleSceneController.poolContainerPrefabs"] = ": PoolContainer",
 		["Player/Placeholder/BattleSceneController.groundGeneratorPrefabs"] = @": BattleGroundController firstGroupSettings={""groups"":[{""prefabs"":""Ground"",""weight"":1}]} settings=[{""missionTypeID"":20,""groups"":[{""prefabs"":""Ground"",""weight"":1,""required"":true}],""requiredCount"":1}]",
 		["Prefabs/Battle/PlayerTag"] = " : TagController tags=5",
 		["Prefabs/Battle/CameraRtag"] = " : TagController cameraRMode=true tags=5",
 		["Prefabs/Battle/CameraLtag"] = " : TagController cameraLMode=true tags=5",
 		["Prefabs/Battle/BattleStartAni"] = string.Join("\n", new[] { "shoubWindow", "num1", "num2", "num3", "startImg", "starSet" }.Select(n => n + " : UIWidget")),
-		["Prefabs/Dialog/Battle/Garapon/GaraponMore"] = " : GaraponMore\nBG/Label : UILabel\nButton => GaraponMore.OnClickButton",   // J13 draws left from an earlier battle
+		["Prefabs/Dialog/Battle/Garapon/GaraponMore"] = " : GaraponMore\nBG/Label : UILabel\nButton => GaraponMore.OnClickButton",   // draws left from an earlier battle
 		["Prefabs/Dialog/Battle/BattlePartResult"] = " : BattlePartResult PlayersRanking=Rank1,Rank2,Rank3,Rank4",
 		["Prefabs/Dialog/Session/HostMatching"] = " : HostMatching runnerList=SessionUserList1,SessionUserList2,SessionUserList3,SessionUserList4",
-		// J8 notices, J9 login bonus variants, J19 starter set
+		// Notices, login bonus variants, starter set
 		["Prefabs/Dialog/Option/InfoCutin"] = "WebView : WebViewController url=webview/notice\n : InfoCutin",
 		["Prefabs/Dialog/Option/Info"] = "WebView : WebViewController url=webview/notice\n : Info",
 		["Prefabs/Dialog/ComebackReward"] = "WebView : WebViewController url=webview/comeback\n : ComebackReward",
@@ -634,21 +634,21 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/Set/SetShop"] = " : SetShop",
 		["Prefabs/Dialog/Set/SetBuyConfirm"] = " : SetBuyConfirm",
 		["Prefabs/Dialog/Set/SetBuyComplete"] = " : SetBuyComplete",
-		// J33 video rewards, J11 sharing a result
+		// Video rewards, sharing a result
 		["Prefabs/Dialog/Ad/VideoAds"] = " : VideoAds",
 		["Prefabs/Dialog/Ad/VideoAdsError"] = " : VideoAdsError",
 		["Prefabs/Dialog/Ad/VideoAdsResult"] = " : VideoAdsResult",
 		["Prefabs/Dialog/RunDialog/VideoAds"] = " : RunVideoAds",
 		["Prefabs/Dialog/RunDialog/VideoAdsResult"] = " : RunVideoAdsResult",
 		["Prefabs/Dialog/RunDialog/ResultShare"] = " : ResultShareController",
-		// J15 bargain: the top (opened by path alone), the draw's confirm (found as its abstract base), the
+		// Bargain: the top (opened by path alone), the draw's confirm (found as its abstract base), the
 		// draw's animation with the button it hides by name, and the friend list's search row, where the
 		// search goes while the bargain's gauge has the search box's place
 		["Prefabs/Dialog/Bargain/BargainTop"] = " : BargainTop",
 		["Prefabs/Dialog/Bargain/BargainConfirm"] = " : BargainConfirm",
 		["Prefabs/Dialog/Bargain/BargainAnimationContent"] = "TouchButton",
 		["Player/Placeholder/FriendInfo.prefabSearch"] = "InputSearch : UIInput",
-		// J37, J20 Options' dialogs and the legal page, J38 language change, J39 data migration, J41 debug menus
+		// Options' dialogs and the legal page, language change, data migration, debug menus
 		["Prefabs/Dialog/Option/Help"] = " : Help",
 		["Prefabs/Dialog/Option/Log"] = " : Log\n" + string.Join("\n", new[] { "List/List1/MileageInteger", "List/List1/MileageDecimal", "List/List3/PlayCount",
 			"List/List4/MedalAmount", "Record/RecordPoint", "List/List5/BattleCount" }.Select(n => n + " : SpriteNumber numberSprite=10")),
@@ -667,7 +667,7 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/Dialog/Debug/Debug2"] = " : Debug2Controller" + string.Concat(new[] { "Score", "Cosplay", "Supporter", "BargainPoint", "UserRank" }.Select(n => "\n" + n + "/Input : UIInput")),
 		["Prefabs/Dialog/Debug/Debug3"] = " : Debug3Controller" + string.Concat(new[] { "Adult", "RenameUuid", "AddAllCosplay", "AddAllSupporter", "AddAllAdult", "LastAppVersion" }.Select(n => "\n" + n + "/Input : UIInput")),
 		["Prefabs/Dialog/Debug/Debug4"] = " : Debug4Controller" + string.Concat(new[] { "GalaxyPointSelf", "GalaxyPointAll", "MarathonUpdateDistance", "MarathonUpdateRanking" }.Select(n => "\n" + n + "/Input : UIInput")),
-		// J31 marathon, J26 event and daily missions, J25 league results
+		// Marathon, event and daily missions, league results
 		["Prefab/NGUI/MenuMarathon"] = " : MenuMarathon",
 		["Prefab/ModalMarathonRanking"] = string.Concat(new[] { "rankingRanker", "rankingRankerFriend" }.Select(n => n + "/rankingNo : MarathonRankingNo singleDigitList=10 dubleDigitList=10\n"
 			+ n + "/rankingLevel : MarathonRankingLevel numbers=10\n" + n + " : Marathon" + char.ToUpper(n[0]) + n.Substring(1) + "\n")) + " : ModalMarathonRanking\nbuttonClose : ButtonModalClose",
@@ -685,7 +685,7 @@ GalaxySceneController : GalaxySceneController
 		["Player/Placeholder/EventMissionClearController.missionListExtraPrefab"] = " : EventMissionListExtra\nmissioinCharaYard : MissionCharacterYard mChar=1",
 		["Player/Placeholder/CharacterTabExtra.missionListExtraPrefab"] = " : EventMissionListExtra\nmissioinCharaYard : MissionCharacterYard mChar=1",
 		["Prefabs/Dialog/RunDialog/RankingUp"] = " : RankingUpController",
-		// J10 a run's rank-up: its values, the level's fade whose end turns the flash, close and the three shares
+		// A run's rank-up: its values, the level's fade whose end turns the flash, close and the three shares
 		["Prefabs/Dialog/RunDialog/RankUp"] = string.Join("\n", new[] { "Reward/list1/medalAmount", "Reward/list3/rankBonus", "level/levelNum" }.Select(n => n + " : SpriteNumber numberSprite=10"))
 			+ "\nlevel : TweenAlpha\n!level/flash\n : RankUpController" + string.Concat(Enumerable.Range(1, 4).Select(i => "\nButton" + i + " => RankUpController.OnClickButton" + i)),
 		["Prefabs/SceneLoadAnimation/Character0"] = " : ELSARIA.UWSpriteAnimation sprites=1",
@@ -693,13 +693,13 @@ GalaxySceneController : GalaxySceneController
 		["Prefabs/SceneLoadAnimation/Character2"] = " : ELSARIA.UWSpriteAnimation sprites=1",
 		["Prefabs/SceneLoadAnimation/Character3"] = " : ELSARIA.UWSpriteAnimation sprites=1",
 		["Prefabs/SceneLoadAnimation/Character4"] = " : ELSARIA.UWSpriteAnimation sprites=1",
-		// J32 the UFO event: its help (also the marathon's), the points help, the run's UFO results
+		// The UFO event: its help (also the marathon's), the points help, the run's UFO results
 		["Prefab/ModalTutorial"] = " : Modal.ModalTutorial",
 		["Prefabs/Dialog/EventUfo/HowToUfoPoint"] = " : GalaxyHowToUfoPoint",
 		["Prefabs/Dialog/RunDialog/ResultUfoPoint1"] = string.Join("\n", new[] { "RecordPoint", "list2/ScorePoint", "list3/ScorePoint", "list4/ScorePoint" }.Select(n => n + " : SpriteCountNumber numberSprite=10"))
 			+ "\n : GalaxyRunResult -ResultController",
 		["Prefabs/Dialog/RunDialog/ResultUfoPointOne"] = " : GalaxyRewardSelfClear",
-		// J28-J30 supporters' level-up, the mutate revive, yell seats
+		// Supporters' level-up, the mutate revive, yell seats
 		["Prefabs/Dialog/Medal/MedalShortage"] = " : MedalShortage",
 		["Prefabs/Dialog/Mutate/MutateMode"] = " : MutateModeController",
 		["Prefabs/Dialog/Yell/ReleaseResult"] = " : YellReleaseResult",

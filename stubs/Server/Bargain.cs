@@ -1,4 +1,4 @@
-// Stand-in for the game's server, the bargain (J15): the tension gauge's points, earned as the
+// Stand-in for the game's server, the bargain: the tension gauge's points, earned as the
 // bargain_point rows of master.json say and reset at the daily switch, and the silver and gold draws
 // from each player's own box of gacha_box_prize rows, paid with those points.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the game server's online battle (J12) and garapon (J13): the lobby's coupon table,
+// Stand-in for the game server's online battle and garapon: the lobby's coupon table,
 // the missions of a battle, its start, rounds and end as the host device reports them, and the
 // garapon draws that the coupons of a battle buy.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the game server's daily missions (J26): master.json "daily_mission" holds the day's
+// Stand-in for the game server's daily missions: master.json "daily_mission" holds the day's
 // rivals, one a rank, each naming the run_finish field of its mission type and the threshold one run
 // must reach. Each player is on one rank a day (the day turns at reset_time); a run that reaches its
 // rank's threshold clears it, sends the reward to the present box and makes the next rank current,

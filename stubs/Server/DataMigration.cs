@@ -1,4 +1,4 @@
-// Stand-in for the game server's data migration (J39): a device asks for a migration code
+// Stand-in for the game server's data migration: a device asks for a migration code
 // (option/get_authorization_code), which the game keeps as its check_auth_code; another device enters
 // the code (option/enter_authorization_code) and is shown the code's player, then takes the data over
 // (option/transfer_user). The player is then bound to the new device and its check code, so the old

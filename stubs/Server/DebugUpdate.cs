@@ -1,4 +1,4 @@
-// Stand-in for the game's debug server (J41): debug/update changes the player's values as the debug
+// Stand-in for the game's debug server: debug/update changes the player's values as the debug
 // menus' pattern (ptn) says, with the pattern's params; the reply carries the changed status and coins
 // (the debug buy of the coin store reads coin_purchase, coin_give, coin_sum). Refused with failed 1:
 // the patterns of values the stand-in does not keep (adult characters' levels, the galaxy community

@@ -1,4 +1,4 @@
-// Stand-in for the game server's event missions (J26): one event (master.json "event_mission") for
+// Stand-in for the game server's event missions: one event (master.json "event_mission") for
 // each month of the server's clock, whose missions count what the runs report (the run_finish field
 // a mission names) over the month, each player's counts kept, a mission cleared when its count
 // reaches the goal and a category's bingo when all its missions are; rewards go to the present box.

@@ -1,4 +1,4 @@
-// Stand-in for the game server's galaxy / UFO event (J32): the event's period (this week, from the
+// Stand-in for the game server's galaxy / UFO event: the event's period (this week, from the
 // server's clock), each player's UFO points kept across runs, the community total of all players,
 // and the achievement steps both reach (master.json "galaxy_masters", settings in "galaxy_data").
 // On only when GAME_SERVER_EVENTS names "galaxy" (README).

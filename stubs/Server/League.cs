@@ -1,4 +1,4 @@
-// Stand-in for the game server's weekly leagues (J25): the league room of a player (the players of
+// Stand-in for the game server's weekly leagues: the league room of a player (the players of
 // its league, best score first), the result of the last closed week in which the player ran,
 // computed from the runs registered in that week, with its prize (master.json league_reward) sent to
 // the present box, and the room again when a run moves the player up. A week lasts
@@ -9,7 +9,7 @@ using System.Linq;
 
 public static partial class Program
 {
-	// A run registered by run_finish (J25, J31).
+	// A run registered by run_finish.
 	class Run
 	{
 		public DateTime at;
@@ -21,7 +21,7 @@ public static partial class Program
 	// The start of the league week holding t: weeks counted from Monday 2001-01-01 0:00.
 	static DateTime WeekStart(DateTime t) { return PeriodStart(t, new DateTime(2001, 1, 1), weekSeconds); }
 
-	// The start of the period of the given seconds holding t, periods counted from a time (J25, J31).
+	// The start of the period of the given seconds holding t, periods counted from a time.
 	static DateTime PeriodStart(DateTime t, DateTime from, double seconds)
 	{
 		return from.AddSeconds(Math.Floor((t - from).TotalSeconds / seconds) * seconds);

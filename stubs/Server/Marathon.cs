@@ -1,4 +1,4 @@
-// Stand-in for the game server's marathon event (J31): one marathon for each month of the server's
+// Stand-in for the game server's marathon event: one marathon for each month of the server's
 // clock (or of GAME_SERVER_MARATHON seconds, README), open until the month's end, in which every
 // run's distance counts, then aggregated and its result shown (3 hours each) before the next one
 // opens; the players' best distances ranked into the groups of master.json "marathon", whose

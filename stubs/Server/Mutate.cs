@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the transform mode and the mutate revive (J29). The transform mode
+// Stand-in for the game's server: the transform mode and the mutate revive. The transform mode
 // opens to a player whose league reaches the cheetah class (MutateDetail; master.json "mutate" league),
 // announced once by the login check (InfoMutate) with a prize drawn from the "mutate" gacha's pool;
 // the prize is the player's first mutate card; then the player can choose another (CosplayDetail's

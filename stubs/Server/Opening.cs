@@ -1,5 +1,5 @@
 // Stand-in for the game's server, continued (see Program.cs): the Menu's opening pop-ups and offers.
-// J8 notices, J9 comeback, newcomer, battle and weekday bonuses, J19 the starter set (package deal) and
+// Notices, comeback, newcomer, battle and weekday bonuses, the starter set (package deal) and
 // the coin campaign, all from master.json and the player's state; and the plain pages their web views load.
 using System;
 using System.Collections.Generic;
@@ -10,7 +10,7 @@ using System.Text;
 
 public static partial class Program
 {
-	// user/login_check (J8): the notices of master.json newer than the last one the device has shown
+	// user/login_check: the notices of master.json newer than the last one the device has shown
 	// (the request's notice_id and notice_extra_id), keyed by id as the Menu reads them.
 	static Dictionary<string, object> Notices(Dictionary<string, object> req)
 	{
@@ -24,7 +24,7 @@ public static partial class Program
 		return reply;
 	}
 
-	// user/login_check (J9, J19), before the day's login bonus. The first check of a day brings the
+	// user/login_check, before the day's login bonus. The first check of a day brings the
 	// comeback reward (the last check was comeback_reward.days or more ago) and the newcomer reward of the
 	// nth day since registration (while newcomer_reward has rows); each battle_bonus row is granted once
 	// the battles played reach it; the weekday bonus is today's weekday_bonus row; the starter set on
@@ -82,7 +82,7 @@ public static partial class Program
 		Console.WriteLine("player {0} {1}: {2} x{3}", p.id, mes, item, num);
 	}
 
-	// user/package_deal, login_check (J19): the first package_deal row the player has not bought, while
+	// user/package_deal, login_check: the first package_deal row the player has not bought, while
 	// its days since registration last (limit_time, Unix seconds); nothing once none is left.
 	static Dictionary<string, object> PackageDeal(Player p)
 	{
@@ -91,7 +91,7 @@ public static partial class Program
 			With(new Dictionary<string, object>(row), "limit_time", new DateTimeOffset(p.registered.Date.AddDays(ToInt(row["days"]))).ToUnixTimeSeconds()));
 	}
 
-	// history/package_deal (J19): the set on offer, paid with coins (free ones first; 31401 when they are
+	// history/package_deal: the set on offer, paid with coins (free ones first; 31401 when they are
 	// short, as for the other coin purchases), its contents granted.
 	static Dictionary<string, object> BuyPackageDeal(Player p, int id)
 	{
@@ -103,10 +103,10 @@ public static partial class Program
 		p.packageDeals.Add(id);
 		Console.WriteLine("player {0} bought package deal {1} for {2} coins", p.id, id, set["price"]);
 		return With(With(With(With(Ok(), Status(p)), Coins(p)), "card", Owned(p.cards, true), "character", Owned(p.supporters, true), "item", Owned(p.items, false)),
-			YellSeatsBought(p));   // J30 an adult character in the set opens the yell seats
+			YellSeatsBought(p));   // an adult character in the set opens the yell seats
 	}
 
-	// user/coin_addition, login_check (J19): the coin campaign of master.json, open until the end of today.
+	// user/coin_addition, login_check: the coin campaign of master.json, open until the end of today.
 	static Dictionary<string, object> CoinAddition()
 	{
 		return With(new Dictionary<string, object>(), "coin_addition",
@@ -114,7 +114,7 @@ public static partial class Program
 	}
 
 	// GET of a page a web view loads (the web-view stand-in only prints the URL): a notice (?id=, ?extraId=)
-	// or all of them (Options > Info), the comeback reward, a starter set, the coin store's legal pages (J20),
+	// or all of them (Options > Info), the comeback reward, a starter set, the coin store's legal pages,
 	// a gacha's rates; plain pages, null for another path.
 	static byte[] Page(string path, NameValueCollection q)
 	{
@@ -125,7 +125,7 @@ public static partial class Program
 		else if (path == "webview/comeback") rows = new[] { (Dictionary<string, object>)data["comeback_reward"] };
 		else if (path == "package_deal.php") rows = Rows(data["package_deal"]).Where(r => r["id"].ToString() == q["img_id"]);
 		else if (path.StartsWith("legal_")) rows = Rows(data["legal"]).Where(r => r["page"].ToString() == path);
-		else if (path == "webview/gacha/rate") rows = GachaRates(ToInt(q["gacha_id"]));   // J14 the gacha's rates
+		else if (path == "webview/gacha/rate") rows = GachaRates(ToInt(q["gacha_id"]));   // the gacha's rates
 		else return null;
 		Console.WriteLine("GET {0}", path);
 		return Encoding.UTF8.GetBytes("<html><body>" + string.Concat(rows.Select(r => "<h1>" + WebUtility.HtmlEncode(Field(r, "title") + Field(r, "name")) + "</h1><p>" + WebUtility.HtmlEncode(Field(r, "text")) + "</p>")) + "</body></html>");

@@ -25,34 +25,34 @@ public static partial class Program
 		public Dictionary<int, int> items = new Dictionary<int, int>();       // item id -> count
 		public List<Dictionary<string, object>> presents = new List<Dictionary<string, object>>();
 		public List<int> friends = new List<int>();
-		public List<int> requests = new List<int>();   // players this one asked to be friends (J24)
-		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed (J23)
-		public int pushOk = 1;                          // push notices wanted (J37)
-		public long runKey;                             // onetime_key of the run under way (J10)
-		public DateTime registered = DateTime.Now;      // the newcomer bonus's days and the starter sets' periods count from here (J9, J19)
-		public int battleCount;                         // battles played (J12); the battle bonus reads it (J9)
-		public int garaponCoupons;                      // garapon draws won in battles, not yet drawn (J12, J13)
-		public int battleBonusAt;                       // battle_count of the last battle bonus granted (J9)
-		public List<int> packageDeals = new List<int>(); // starter sets bought (J19)
-		public DateTime videoDay;                       // the day of the video views counted (J33)
-		public int videoViews, runVideoViews;           // the day's views of the Menu's and the run's video (J33)
-		public Bargain bargain = new Bargain();         // bargain points, counts and boxes (J15)
-		public long authCodeEnd;                        // when the migration code in authCode runs out (J39)
-		public List<Run> runs = new List<Run>();        // the runs registered (J25 league weeks, J31 marathon)
-		public DateTime leagueResultWeek;               // the league week whose result was sent (J25)
-		public DateTime marathonResult;                 // the end of the marathon whose group reward was sent (J31)
-		public Dictionary<string, int> missionCounts = new Dictionary<string, int>();  // event-mission counts by run_finish field (J26)
-		public int missionEvent;                        // the event (yyyyMM) of those counts (J26)
-		public int missionExtra;                        // the extra challenges cleared in that event (J26)
-		public long galaxyPoint;                        // UFO points in the galaxy event (J32)
-		public bool ufoRun;                             // the run under way is a UFO run, not yet registered (J32)
-		public int mutated;                             // 1 once the transform mode is open to the player (J29)
-		public HashSet<int> yellSeats = new HashSet<int>();   // yell seats released with coins (J30)
-		public Dictionary<int, int[]> seated = new Dictionary<int, int[]>();   // yell seat -> {adult_id, item_id} of its occupant (J30)
-		public List<int> adults = new List<int>();      // adult characters, as item ids 300000 + adult_id + item_id (J30)
-		public int dailyRank;                           // the daily-mission rank under way, those below it cleared (J26)
-		public DateTime dailyDay;                       // the mission day of that rank (J26)
-		public bool dailyNotice;                        // a run cleared a daily mission since the last login_check (J26)
+		public List<int> requests = new List<int>();   // players this one asked to be friends
+		public Dictionary<int, DateTime> bagOpen = new Dictionary<int, DateTime>();  // friend id -> next bag allowed
+		public int pushOk = 1;                          // push notices wanted
+		public long runKey;                             // onetime_key of the run under way
+		public DateTime registered = DateTime.Now;      // the newcomer bonus's days and the starter sets' periods count from here
+		public int battleCount;                         // battles played; the battle bonus reads it
+		public int garaponCoupons;                      // garapon draws won in battles, not yet drawn
+		public int battleBonusAt;                       // battle_count of the last battle bonus granted
+		public List<int> packageDeals = new List<int>(); // starter sets bought
+		public DateTime videoDay;                       // the day of the video views counted
+		public int videoViews, runVideoViews;           // the day's views of the Menu's and the run's video
+		public Bargain bargain = new Bargain();         // bargain points, counts and boxes
+		public long authCodeEnd;                        // when the migration code in authCode runs out
+		public List<Run> runs = new List<Run>();        // the runs registered (league weeks, the marathon)
+		public DateTime leagueResultWeek;               // the league week whose result was sent
+		public DateTime marathonResult;                 // the end of the marathon whose group reward was sent
+		public Dictionary<string, int> missionCounts = new Dictionary<string, int>();  // event-mission counts by run_finish field
+		public int missionEvent;                        // the event (yyyyMM) of those counts
+		public int missionExtra;                        // the extra challenges cleared in that event
+		public long galaxyPoint;                        // UFO points in the galaxy event
+		public bool ufoRun;                             // the run under way is a UFO run, not yet registered
+		public int mutated;                             // 1 once the transform mode is open to the player
+		public HashSet<int> yellSeats = new HashSet<int>();   // yell seats released with coins
+		public Dictionary<int, int[]> seated = new Dictionary<int, int[]>();   // yell seat -> {adult_id, item_id} of its occupant
+		public List<int> adults = new List<int>();      // adult characters, as item ids 300000 + adult_id + item_id
+		public int dailyRank;                           // the daily-mission rank under way, those below it cleared
+		public DateTime dailyDay;                       // the mission day of that rank
+		public bool dailyNotice;                        // a run cleared a daily mission since the last login_check
 	}
 
 	const int MaxHp = 5, HealSeconds = 900, NameMax = 12, FriendMax = 30;
@@ -105,7 +105,7 @@ public static partial class Program
 		}
 		else if (ctx.Request.HttpMethod == "GET")
 		{
-			// The pages of the notices, the comeback reward, the starter sets and the legal notices (J8, J9, J19, J20).
+			// The pages of the notices, the comeback reward, the starter sets and the legal notices.
 			if ((body = Page(path, ctx.Request.QueryString)) == null) { ctx.Response.StatusCode = 404; return; }
 			ctx.Response.ContentType = "text/html";
 		}
@@ -180,7 +180,7 @@ public static partial class Program
 		// get_login_strat_data is the call that hands the code out, so it is not checked.
 		if (p != null && auth != "" && auth != p.authCode && endpoint != "user/get_login_strat_data")
 		{
-			if (p.uuid != uuid) byUuid.Remove(uuid);   // J39: the device the data left is told once, then is a new device
+			if (p.uuid != uuid) byUuid.Remove(uuid);   // the device the data left is told once, then is a new device
 			return Fail(10, "this device's data was moved to another device");
 		}
 
@@ -217,7 +217,7 @@ public static partial class Program
 			return Ok();
 		}
 
-		// J39 data migration (the entering device may be a new one)
+		// data migration (the entering device may be a new one)
 		switch (endpoint)
 		{
 		case "option/get_authorization_code":
@@ -246,7 +246,7 @@ public static partial class Program
 				"ralbenor_id", null, "card", Owned(p.cards, true), "character", Owned(p.supporters, true), "item", Owned(p.items, false), "adult_character", Adults(p));
 		case "user/login_check":
 			if (ToInt(req["master_version"]) != ToInt(data["master_version"])) return Fail(7, "master data updated");
-			return With(LoginCheck(p), Notices(req));   // J8 notices
+			return With(LoginCheck(p), Notices(req));   // notices
 		case "master/server":
 			return ToInt(req["master_version"]) != ToInt(data["master_version"]) ? Fail(7, "master data updated") : Ok();
 		case "present/inquiry":
@@ -282,7 +282,7 @@ public static partial class Program
 			Console.WriteLine("player {0} push {1}", p.id, p.pushOk);
 			return Ok();
 		case "user/package_deal":
-			return With(Ok(), PackageDeal(p));   // J19
+			return With(Ok(), PackageDeal(p));
 		case "user/check_over_date":
 			return p.lastLogin.Date != DateTime.Now.Date ? Fail(11, "the date has changed") : Ok();
 		case "user/equip_update":
@@ -296,13 +296,13 @@ public static partial class Program
 			return With(Ok(), "cosplay", Table("cosplay_effect").Cast<Dictionary<string, object>>().Where(e => ToInt(e["card_id"]) == p.equipCard)
 				.ToDictionary(e => e["effect_id"].ToString(), e => (object)new Dictionary<string, object> { { "param", ToInt(e["effect_param_base"]) + ToInt(e["effect_param_lv"]) * (p.cards[p.equipCard] - 1) } }));
 		}
-		// J14 gacha, J16 coin store, J17 medal shop, J18 bag shop
+		// gacha, coin store, medal shop, bag shop
 		switch (endpoint)
 		{
 		case "maintenance/status":
 			return With(Ok(), "message", "");   // the store is open
 		case "user/coin_addition":
-			return With(Ok(), CoinAddition());   // J19
+			return With(Ok(), CoinAddition());
 		case "history/consume_coin":
 			return ConsumeCoin(p, ToInt(req["id"]));
 		case "scene/gacha/start":
@@ -313,7 +313,7 @@ public static partial class Program
 		case "scene/gacha/rate":
 			return GachaPrizes(p, ToInt(req["gachaId"]), endpoint.EndsWith("prize"));
 		}
-		// J31 marathon
+		// marathon
 		switch (endpoint)
 		{
 		case "scene/marathon/start":
@@ -321,7 +321,7 @@ public static partial class Program
 		case "scene/marathon/end":
 			return Ok();
 		}
-		// J28 supporters
+		// supporters
 		switch (endpoint)
 		{
 		case "user/supporter_condition":   // whether the unlock condition (medal route) is met, for each supporter not owned
@@ -334,7 +334,7 @@ public static partial class Program
 		case "history/consume_coin_supporter":
 			return UnlockSupporter(p, ToInt(req["id"]), false);
 		}
-		// J29 mutate revive, J30 yell seats
+		// mutate revive, yell seats
 		switch (endpoint)
 		{
 		case "history/mutate":
@@ -344,13 +344,13 @@ public static partial class Program
 		case "history/consume_coin_yell_seat":
 			return YellSeatRelease(p, Field(req, "condition"));
 		}
-		// J19 starter set
+		// starter set
 		switch (endpoint)
 		{
 		case "history/package_deal":
 			return BuyPackageDeal(p, ToInt(req["id"]));
 		}
-		// J33 video rewards
+		// video rewards
 		switch (endpoint)
 		{
 		case "video/start":
@@ -360,7 +360,7 @@ public static partial class Program
 		case "video/run_watch_complete":
 			return VideoAnswer(p, endpoint, req);
 		}
-		// J15 bargain
+		// bargain
 		switch (endpoint)
 		{
 		case "bargain/condition2":
@@ -372,13 +372,13 @@ public static partial class Program
 		case "gacha/gacha_data":
 			return Ok();
 		}
-		// J41 debug menus
+		// debug menus
 		switch (endpoint)
 		{
 		case "debug/update":
 			return DebugUpdate(p, Field(req, "ptn"), req["params"] as Dictionary<string, object> ?? new Dictionary<string, object>());
 		}
-		// J32 galaxy / UFO event
+		// galaxy / UFO event
 		switch (endpoint)
 		{
 		case "galaxy/data":
@@ -390,7 +390,7 @@ public static partial class Program
 		case "galaxy/extra_clear":
 			return With(Ok(), "galaxy_extra_cleared_count", GalaxyExtraCleared(p.galaxyPoint), "galaxy_extra_cleared_count_first", GalaxyExtraCleared(p.galaxyPoint));
 		}
-		// J12 online battle, J13 garapon
+		// online battle, garapon
 		switch (endpoint)
 		{
 		case "master/battle_coupon":
@@ -489,12 +489,12 @@ public static partial class Program
 		var reply = With(With(Ok(), Status(p)), "gacha_pack_enable", false, "item", Owned(p.items, false));
 		reply = With(reply, BattleLoginCheck(p));
 		reply = With(reply, VideoStatus(p));
-		reply = With(reply, "is_galaxy_enable", EventOn("galaxy") ? "1" : "0");   // J32: the galaxy event (its period is open now, GalaxyData)
-		// The weekly league room (J25) and today's daily missions (J26).
+		reply = With(reply, "is_galaxy_enable", EventOn("galaxy") ? "1" : "0");   // the galaxy event (its period is open now, GalaxyData)
+		// The weekly league room and today's daily missions.
 		reply = With(reply, "user_league", League(p), "ranking", Ranking(p));
 		reply = With(reply, LeagueResult(p));
 		reply = With(reply, DailyMissionLogin(p));
-		reply = With(reply, OpeningBonuses(p));   // J9 comeback, newcomer, battle and weekday bonuses; J19 starter set, coin campaign
+		reply = With(reply, OpeningBonuses(p));   // comeback, newcomer, battle and weekday bonuses; starter set, coin campaign
 		reply = With(reply, EventMissionLogin(p));
 		reply = With(reply, MarathonLogin(p));
 		// The first check of a day hands out the next login_reward row into the present box.
@@ -510,13 +510,13 @@ public static partial class Program
 			}
 		}
 		reply = With(reply, BargainLogin(p));
-		reply = With(reply, MutateLogin(p));   // J29
-		reply = With(reply, YellSeats(p));     // J30
+		reply = With(reply, MutateLogin(p));
+		reply = With(reply, YellSeats(p));
 		return reply;
 	}
 
-	// user/equip_update and run/start: the outfit, supporter, mutate card (J27, J29) and the yell seats'
-	// occupants (J30) the player chose, kept when owned; false when not.
+	// user/equip_update and run/start: the outfit, supporter, mutate card and the yell seats'
+	// occupants the player chose, kept when owned; false when not.
 	static bool Equip(Player p, Dictionary<string, object> req)
 	{
 		int card = ToInt(req["equip_card_id"]), chara = ToInt(req["equip_character_id"]), mutate = ToInt(req["mutate_card_id"]);
@@ -528,7 +528,7 @@ public static partial class Program
 		return true;
 	}
 
-	// run/start (J10): a run costs one HP (34101 when none is left) and the rocket or barrier item the
+	// run/start: a run costs one HP (34101 when none is left) and the rocket or barrier item the
 	// player takes along; the onetime_key it hands out must come back with the result.
 	static Dictionary<string, object> RunStart(Player p, Dictionary<string, object> req)
 	{
@@ -547,14 +547,14 @@ public static partial class Program
 		p.runKey = new Random().Next(1, int.MaxValue);
 		Console.WriteLine("run started player {0}: hp {1}, card {2}", p.id, p.hp, p.equipCard);
 		var reply = With(Ok(), "onetime_key", p.runKey.ToString(), "hp", p.hp.ToString(), "last_heal_time", p.lastHealTime.ToString(), "mission_kind", "0");
-		reply = With(reply, DailyMissionRunStart(p));   // J26
-		reply = With(reply, MutateRunStart(p));   // J29
+		reply = With(reply, DailyMissionRunStart(p));
+		reply = With(reply, MutateRunStart(p));
 		reply = With(reply, EventMissionRunStart(p));
 		reply = With(reply, MarathonRunStart(p));
 		return With(reply, GalaxyRunStart(p));
 	}
 
-	// run/run_finish (J10): the run's score, distance, exp and medals are recorded once per onetime_key;
+	// run/run_finish: the run's score, distance, exp and medals are recorded once per onetime_key;
 	// the high score, rank (user_rank by need_exp; a new one grants its rankup_bonus medals) and the previous high score come back.
 	static Dictionary<string, object> RunFinish(Player p, Dictionary<string, object> req)
 	{
@@ -568,7 +568,7 @@ public static partial class Program
 		p.hiPoint = Math.Max(p.hiPoint, point);
 		p.hiDistance = Math.Max(p.hiDistance, distance);
 		p.hiMedal = Math.Max(p.hiMedal, medal);
-		var run = new Run { at = DateTime.Now, point = point, distance = distance };   // J25, J31
+		var run = new Run { at = DateTime.Now, point = point, distance = distance };
 		p.runs.Add(run);
 		var rank = Table("user_rank").Cast<Dictionary<string, object>>().Where(r => ToInt(r["need_exp"]) <= p.exp).OrderBy(r => ToInt(r["no"])).LastOrDefault();
 		if (rank != null && ToInt(rank["no"]) > p.level) { p.level = ToInt(rank["no"]); p.medal += ToInt(rank["rankup_bonus"]); }   // the rank-up's medals (RankUp)
@@ -579,7 +579,7 @@ public static partial class Program
 		reply = With(reply, BargainEarn(p, BargainRun));
 		reply = With(reply, LeagueRunFinish(p, prevHi));
 		reply = With(reply, MarathonRunFinish(p, run));
-		reply = With(reply, DailyMissionRunFinish(p, req));   // J26
+		reply = With(reply, DailyMissionRunFinish(p, req));
 		return With(reply, EventMissionRunFinish(p, req));
 	}
 
@@ -629,7 +629,7 @@ public static partial class Program
 			"receive", byId.Values.Where(f => f.requests.Contains(p.id)).Select(f => Friend(p, f, 2)).ToList(), "friend_max", FriendMax);
 	}
 
-	// present/send (J23): a bag to a friend's present box, once a day per friend (send_open_at);
+	// present/send: a bag to a friend's present box, once a day per friend (send_open_at);
 	// 32301 when no longer friends, 32302 before the next send opens.
 	static Dictionary<string, object> SendBag(Player p, int friendId, int item, int num)
 	{
@@ -705,7 +705,7 @@ public static partial class Program
 		else if (item == 2002) p.coinPurchase += num;
 		else if (item == 3001) p.medal += num;
 		else if (item == 4001 || item == 4002) { p.items.TryGetValue(item, out have); p.items[item] = have + num; }
-		else if (item > 300000) p.adults.Add(item);   // J30 an adult character (300000 + adult_id + item_id)
+		else if (item > 300000) p.adults.Add(item);   // an adult character (300000 + adult_id + item_id)
 		else return false;
 		return true;
 	}

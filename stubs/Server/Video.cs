@@ -1,4 +1,4 @@
-// The game server's video rewards (J33): the video ad the Menu offers (video/*) and the one offered
+// The game server's video rewards: the video ad the Menu offers (video/*) and the one offered
 // at a run's end when the run used the player's last bag (video/run_*). Each counts the day's views
 // (the day turns at 6:00, as the game's dialogs say) against its own limit of master.json "video",
 // refuses past it, and sends the view's rewards from there to the present box.

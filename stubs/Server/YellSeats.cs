@@ -1,4 +1,4 @@
-// Stand-in for the game's server: yell seats for the adult characters (J30). The seats (master.json
+// Stand-in for the game's server: yell seats for the adult characters. The seats (master.json
 // "yell_seats") open to a player who owns an adult character (Api.Key.AdultEnable, "the special pack
 // unlocked"): one comes in the starter set (history/package_deal). A seat with a coin price stays
 // locked until history/consume_coin_yell_seat pays it for the seat's condition. The player's adult
