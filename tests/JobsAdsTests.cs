@@ -3,7 +3,7 @@ using NUnit.Framework;
 
 namespace Game.Tests
 {
-    // J33, J34 and J11 on one device: the Menu's video is watched up to the day's limit and then
+    // On one device: the Menu's video is watched up to the day's limit and then
     // refused; the offer wall opens and is closed; the first run's result is shared to LINE, Twitter
     // and Facebook; the fifth run uses the last bag, and the video offered at its end gives a bag.
     [TestFixture]
@@ -92,7 +92,7 @@ wait log friend/Inquiry
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J33: two videos from the Menu, each played to its end, each sending its medals to the
+        // Two videos from the Menu, each played to its end, each sending its medals to the
         // present box while the day's count goes down; the third tap is refused for today. The
         // fifth run takes the last bag, and the video then offered gives a bag.
         [Test]
@@ -109,7 +109,7 @@ wait log friend/Inquiry
             Assert.That(exit, Is.EqualTo(0), output);
         }
 
-        // J34: the offer wall connected at start; it shows and is dismissed with no offer completed,
+        // The offer wall connected at start; it shows and is dismissed with no offer completed,
         // and no error modal opens.
         [Test]
         public void OfferWall_OpensAndCloses()
@@ -118,7 +118,7 @@ wait log friend/Inquiry
             Assert.That(output, Does.Not.Contain("ModalTapjoyError"));
         }
 
-        // J11: the first run's new record goes to LINE (with the game's URL) and Twitter (with its
+        // The first run's new record goes to LINE (with the game's URL) and Twitter (with its
         // hashtags); Facebook's sign-in says no one is signed in, so nothing is posted there, and
         // a second tap tries the sign-in again.
         [Test]

@@ -4,10 +4,10 @@ using NUnit.Framework;
 
 namespace Game.Tests
 {
-    // J23 with two devices against one server: after the friends fixture's request and accept, Shin
+    // With two devices against one server: after the friends fixture's request and accept, Shin
     // sends Masao a bag from the friend list row (then that row waits for its next send and send-all
     // has no one left); Masao finds the bag in the present box and sends bags to all friends. Shin then
-    // uses the five bags in five runs and, with none left, meets the bag shortage (J10, J18).
+    // uses the five bags in five runs and, with none left, meets the bag shortage.
     [TestFixture]
     public class BagJobTests
     {
@@ -27,7 +27,7 @@ tap ViewFriend/Friend/ButtonSendAll MenuController.OnClickPresentSendFriendAll
 wait 1
 " + FiveRuns + Shortage;
 
-        // J10, J18: five runs use the five bags; the video then offered is closed.
+        // Five runs use the five bags; the video then offered is closed.
         const string FiveRuns = AdsAndShareJobTests.Run + AdsAndShareJobTests.BackToMenu + AdsAndShareJobTests.Run + AdsAndShareJobTests.BackToMenu
             + AdsAndShareJobTests.Run + AdsAndShareJobTests.BackToMenu + AdsAndShareJobTests.Run + AdsAndShareJobTests.BackToMenu + AdsAndShareJobTests.Run + @"
 tap Result(Clone)/Button1 ResultController.OnClickButton1
@@ -102,7 +102,7 @@ show ViewFriend/Friend
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J10, J18: Shin, with no bags left, taps VS and then Start: each opens the shortage with its two
+        // Shin, with no bags left, taps VS and then Start: each opens the shortage with its two
         // lines; No closes it, the other button opens the bag shop, a bag is bought and the run starts.
         [Test]
         public void NoBags_ShortageLeadsToBagShop()

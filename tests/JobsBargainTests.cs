@@ -4,7 +4,7 @@ using NUnit.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// The bargain (J15) run as a player would (server stand-in and Player, see JobsTests): the Menu's
+    /// The bargain run as a player would (server stand-in and Player, see JobsTests): the Menu's
     /// tension gauge, its points growing with a solo run, the bargain opened from the gauge, one silver
     /// draw paid with the points its confirm shows, the result, and then the gold draw the player can no
     /// longer pay for. One registration, then one run from the Menu.

@@ -5,7 +5,7 @@ using NUnit.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// J12 online battle and J13 garapon, two devices at once against one server: Shin leads a
+    /// Online battle and garapon, two devices at once against one server: Shin leads a
     /// battle from the Session lobby and Masao, after a look at the garapon's prizes, looks for
     /// leaders and joins him; both go through PreBattle and the three rounds of Battle to
     /// BattleResult, where Masao closes the total result with Android's back key (both devices are
@@ -96,7 +96,7 @@ tap startButton PreBattleSceneController.PushStartButton
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J12: the guest lists the leader and joins; the lobby holds both, the leader starts and both
+        // The guest lists the leader and joins; the lobby holds both, the leader starts and both
         // play the same three missions; the leader registers the battle once, each round and the end.
         [Test]
         public void Battle_HostAndGuestPlayThreeRoundsToTheResult()
@@ -121,7 +121,7 @@ tap startButton PreBattleSceneController.PushStartButton
             Assert.That(guestExit, Is.EqualTo(0), guest);
         }
 
-        // J13: the lobby lists the garapon's prizes; after the battle each player draws as many times
+        // The lobby lists the garapon's prizes; after the battle each player draws as many times
         // as its place gave coupons, and the medals drawn are the player's on the server and in the
         // Menu it returns to.
         [Test]

@@ -6,9 +6,9 @@ namespace Game.Tests
 {
     /// <summary>
     /// The Menu's collection jobs run as a player would: a new player registers (JobsTests'
-    /// script), then returns to the Menu and ranks in the league tab (J25), opens the daily
-    /// missions (J26), chooses another owned cosplay (J27) and clears the first daily mission with a
-    /// rocket run in it (J26), whose next mission is noticed back in the Menu, once.
+    /// script), then returns to the Menu and ranks in the league tab, opens the daily
+    /// missions, chooses another owned cosplay and clears the first daily mission with a
+    /// rocket run in it, whose next mission is noticed back in the Menu, once.
     /// </summary>
     [TestFixture]
     public class JobsCollectionTests
@@ -113,7 +113,7 @@ show
             run.Dispose();
         }
 
-        // J25: the ranking tab lists the league room from user/login_check, with the player's row,
+        // The ranking tab lists the league room from user/login_check, with the player's row,
         // the league's name and the time left in the week.
         [Test]
         public void Ranking_ShowsLeagueRoomFromServer()
@@ -123,7 +123,7 @@ show
             StringAssert.IsMatch(@"ViewFriend/Ranking/Interval: ""ランキング締切 あと[^""]+""", menu);
         }
 
-        // J25: the ranking's detail button shows the league's rewards by rank (master.json league_reward);
+        // The ranking's detail button shows the league's rewards by rank (master.json league_reward);
         // its class button shows the class, the next one and the score it needs, whose reward button
         // goes back to the rewards; each closes back to the Menu.
         [Test]
@@ -144,7 +144,7 @@ show
             }
         }
 
-        // J26: the mission button counts the open daily missions and opens the daily board on the
+        // The mission button counts the open daily missions and opens the daily board on the
         // current rival's sheet; a rocket run passes its distance, the clear dialog shows the distance,
         // and then the reward is in the present box and the board opens on the next rival.
         [Test]
@@ -157,7 +157,7 @@ show
             StringAssert.IsMatch(@"(?s)Button2Mission/Feed/Label: ""2"".*RivalName: ""ミッション2 Mona"".*dialog .*\[DailyMission\].*Label1: ""Daily mission: Run 50 m in one run.""", after);
         }
 
-        // J26: back in the Menu after the clearing run, the next mission's notice shows once, with its
+        // Back in the Menu after the clearing run, the next mission's notice shows once, with its
         // rank's goal and the reset time; its button closes it and the opening goes on (the mission
         // button answers); the next login has no notice.
         [Test]
@@ -174,7 +174,7 @@ show
             Assert.That(returnExit, Is.EqualTo(0), returning);
         }
 
-        // J27: the detail of another owned card equips it, and the Menu shows the new card and
+        // The detail of another owned card equips it, and the Menu shows the new card and
         // loads its model; the run wears it (run/start keeps it, user/get_effects answers for it),
         // and the Menu's login check after the run keeps it.
         [Test]

@@ -6,7 +6,7 @@ using NUnit.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// J31: with the marathon on (GAME_SERVER_EVENTS=marathon), two players in turn enter it from the
+    /// With the marathon on (GAME_SERVER_EVENTS=marathon), two players in turn enter it from the
     /// Menu's marathon tab and run; each sees its new best and today's challenge reward, and back in
     /// the Menu its distance and its rank among the two. The marathon opens as the server starts and
     /// lasts an hour (GAME_SERVER_MARATHON), whatever the date. Then, in a debug build, the second
@@ -171,7 +171,7 @@ wait log run/start
             Assert.That(bagExit, Is.EqualTo(0), bags);
         }
 
-        // J31: the ranking shows the player's row (the group above it to be reached, or the top group),
+        // The ranking shows the player's row (the group above it to be reached, or the top group),
         // then the two runners; the rewards show the player's rank and each group's reward; both close.
         [Test]
         public void Marathon_RankingAndRewards()
@@ -187,7 +187,7 @@ wait log run/start
     }
 
     /// <summary>
-    /// J31 with marathons of a few seconds (GAME_SERVER_MARATHON): a player's run counts while the
+    /// With marathons of a few seconds (GAME_SERVER_MARATHON): a player's run counts while the
     /// marathon is open; once it has ended, the Menu and the Marathon scene show its aggregate board,
     /// then its result with the player's final rank, and the group reward is in the present box.
     /// </summary>
@@ -255,7 +255,7 @@ show canvasMainRanking(Clone)
     }
 
     /// <summary>
-    /// J26: with event missions on (GAME_SERVER_EVENTS=event_mission), a new player sees the month's
+    /// With event missions on (GAME_SERVER_EVENTS=event_mission), a new player sees the month's
     /// bingo sheets in place of the daily missions, runs, sees the mission the run cleared and the
     /// counts by mission type, and back in the Menu one mission fewer open. A second run completes every
     /// bingo and opens the extra challenge, which a third run clears.
@@ -361,7 +361,7 @@ show DialogChild
     }
 
     /// <summary>
-    /// J25 with league weeks of a few seconds (GAME_SERVER_LEAGUE_WEEK): a player's run moves it past
+    /// With league weeks of a few seconds (GAME_SERVER_LEAGUE_WEEK): a player's run moves it past
     /// the other player of its room (RankingUp); once the week has closed, its next visit to the Menu
     /// shows the week's result with the prize, the room's list and the next week's league, and the
     /// prize is in the present box.

@@ -4,7 +4,7 @@ using NUnit.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// J32 the galaxy / UFO event (GAME_SERVER_EVENTS=galaxy) run as a player would: Shin accepts
+    /// The galaxy / UFO event (GAME_SERVER_EVENTS=galaxy) run as a player would: Shin accepts
     /// Masao as a friend (the friends fixture's scripts), sees the UFO tab in the Menu, enters
     /// EventUfo (its help opens once and is closed), starts a UFO run there, then a second one from
     /// the Menu (its UFO start in the place of the solo start); each run's points (the friend bonus)

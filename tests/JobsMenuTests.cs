@@ -5,8 +5,8 @@ using NUnit.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// Menu jobs run as a player would (server stand-in and Player, see JobsTests): J22 present box,
-    /// J36 rename, J37 options, J24 friends (two devices against one server). Each fixture registers
+    /// Menu jobs run as a player would (server stand-in and Player, see JobsTests): present box,
+    /// rename, options, friends (two devices against one server). Each fixture registers
     /// its players with JobsTests.NewPlayerScript and then plays its own script from the Menu.
     /// </summary>
     public static class MenuScripts
@@ -18,7 +18,7 @@ wait 1.5
 tap DialogChild/BG/Button
 ";
 
-        // A new player's first Menu opens with the notice and the newcomer bonus (J8, J9), then
+        // A new player's first Menu opens with the notice and the newcomer bonus, then
         // the login bonus of the day's first visit.
         public const string Opening = @"
 wait scene Menu
@@ -44,7 +44,7 @@ tap PanelRight/ButtonStart MenuController.OnClickToStart
 ";
     }
 
-    // J22 and J36 on one device: the login bonus present is received, then the player is renamed.
+    // On one device: the login bonus present is received, then the player is renamed.
     [TestFixture]
     public class PresentAndRenameJobTests
     {
@@ -91,7 +91,7 @@ show PanelMenu/ViewCharacter
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J22: the box lists the login bonus; receiving it adds the medals, empties the box and
+        // The box lists the login bonus; receiving it adds the medals, empties the box and
         // clears the menu badge.
         [Test]
         public void PresentBox_ReceivesLoginBonus()
@@ -105,7 +105,7 @@ show PanelMenu/ViewCharacter
             Assert.That(after, Does.Not.Contain("Button3Present/Feed/Label"));
         }
 
-        // J36: a name with an NG word is refused in the dialog; a good one is confirmed, recorded,
+        // A name with an NG word is refused in the dialog; a good one is confirmed, recorded,
         // and the game returns to Title and logs in again under the new name.
         [Test]
         public void Rename_RefusesNgWordThenRenames()
@@ -118,7 +118,7 @@ show PanelMenu/ViewCharacter
         }
     }
 
-    // J37: push switched off on the server, sound and run effects off in PlayerPrefs, then the cache
+    // Push switched off on the server, sound and run effects off in PlayerPrefs, then the cache
     // is cleared and the game downloads again from Title.
     [TestFixture]
     public class OptionsJobTests
@@ -181,7 +181,7 @@ wait log friend/Inquiry
         }
     }
 
-    // J24 with two devices against one server: Masao finds Shin by name and asks; Shin accepts from
+    // With two devices against one server: Masao finds Shin by name and asks; Shin accepts from
     // the inbox, sees Masao in the friend list and, looking Masao up by player id, is offered removal.
     // Both search from the friend list's search row (the bargain's gauge has the search box's place).
     [TestFixture]

@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// The Menu's opening pop-ups run as a new player sees them (server stand-in and Player, see
-    /// JobsTests): J8 the notice, cut in as the Menu opens and listed again in Options > Info; J9 the
+    /// JobsTests): the notice, cut in as the Menu opens and listed again in Options > Info; the
     /// newcomer bonus before the login bonus, and the weekday bonus in the top bar and on a run's result.
     /// </summary>
     [TestFixture]
@@ -59,7 +59,7 @@ show Result(Clone)
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J8: login_check hands the new player the notice, whose page the cut-in loads (and the device
+        // login_check hands the new player the notice, whose page the cut-in loads (and the device
         // remembers it shown); Options > Info loads the page of all notices.
         [Test]
         public void Notice_CutInAtMenuThenInInfo()
@@ -69,7 +69,7 @@ show Result(Clone)
             StringAssert.IsMatch(@"""lastNoticeId"": \[\s*""s"",\s*""1""", File.ReadAllText(Path.Combine(run.DataPath, "PlayerPrefs.json")));
         }
 
-        // J9: day 1 of the newcomer bonus (a rocket, into the items at once) shows before the login bonus;
+        // Day 1 of the newcomer bonus (a rocket, into the items at once) shows before the login bonus;
         // today's weekday bonus lights the top bar's label and multiplies the run's result.
         [Test]
         public void NewcomerAndWeekdayBonus_ShownAndReceived()
@@ -85,7 +85,7 @@ show Result(Clone)
     }
 
     /// <summary>
-    /// J19 as a new player: the Menu offers the starter set in place of the coin button; it is bought
+    /// As a new player: the Menu offers the starter set in place of the coin button; it is bought
     /// with the player's coins, the next set is then offered and refused for want of coins, and the
     /// coin store the refusal leads to shows the coin campaign.
     /// </summary>

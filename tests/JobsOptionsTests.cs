@@ -3,7 +3,7 @@ using NUnit.Framework;
 
 namespace Game.Tests
 {
-    // J37 and J20 from the Options dialog after a solo run: Help opens and closes, the play log
+    // From the Options dialog after a solo run: Help opens and closes, the play log
     // shows the run's record, Buy the coins, each links on to the next, and Tutorial replays the run
     // tutorial (the battle is on, so SelectTutorial asks which tutorial first: the normal run's); then
     // the coin store's legal notices.
@@ -88,7 +88,7 @@ show DialogChild
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J37: Help opens over Options and closes; Tutorial asks which tutorial (the battle is on): the
+        // Help opens over Options and closes; Tutorial asks which tutorial (the battle is on): the
         // battle's opens over the choice and closes back to it, and opens again, where taps step its
         // panels to the fifth with the Bluetooth text; the normal run's loads the run tutorial, which
         // ends in the Menu.
@@ -107,7 +107,7 @@ show DialogChild
             Assert.That(exit, Is.EqualTo(0), output);
         }
 
-        // J20: the play log shows the run just recorded (distance in tenths, plays, medals, high score)
+        // The play log shows the run just recorded (distance in tenths, plays, medals, high score)
         // and the player ID; Buy shows the paid and free coins; Buy leads back to Options; the coin
         // store's legal notices show both pages and close back to the store.
         [Test]
@@ -125,7 +125,7 @@ show DialogChild
         }
     }
 
-    // J38: the player switches to Spanish from Options; the game restarts from Title in Spanish (the
+    // The player switches to Spanish from Options; the game restarts from Title in Spanish (the
     // server's dictionary for it), then switches back to English.
     [TestFixture]
     public class LanguageJobTests
@@ -175,7 +175,7 @@ show DialogChild/ButtonL10n/Version
         }
     }
 
-    // J39 with two devices against one server: Shin's device shows a migration code; on Masao's
+    // With two devices against one server: Shin's device shows a migration code; on Masao's
     // device a wrong code is refused, Shin's code shows Shin and takes the data over, and the game
     // restarts as Shin; Shin's old device is then refused and starts as a new device.
     [TestFixture]
@@ -281,9 +281,9 @@ wait scene UserRegist
         }
     }
 
-    // J41 in a debug build: the Menu keeps its debug link, the debug menu adds 10000 medals on the
+    // In a debug build: the Menu keeps its debug link, the debug menu adds 10000 medals on the
     // server (debug/update) and the game restarts with them; a pattern the server refuses shows the
-    // error dialog. J10: one exp short of the next rank (update_level_next_eve), a run raises the
+    // error dialog. One exp short of the next rank (update_level_next_eve), a run raises the
     // level and its rank-up dialog goes on to the Menu.
     [TestFixture]
     public class DebugMenuJobTests

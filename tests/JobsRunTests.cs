@@ -5,7 +5,7 @@ using NUnit.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// The first-run tutorial (J5) and the solo run (J10) played as a player would: a new player
+    /// The first-run tutorial and the solo run played as a player would: a new player
     /// registers, the tutorial run starts and is skipped, the Download scene leads to the Menu; then,
     /// against the same server, the player starts a run from the Menu, the runner (no ground to hold
     /// it) falls and the run ends, the result is registered and the result dialog leads back to the Menu;
@@ -73,7 +73,7 @@ wait scene Menu
             run.Dispose();
         }
 
-        // J5: after registration the tutorial run loads and starts (its helper view comes up) without
+        // After registration the tutorial run loads and starts (its helper view comes up) without
         // run/start or a result; Skip goes to Download, which caches the bundles and goes on to the Menu.
         [Test]
         public void Tutorial_RunsThenSkipGoesThroughDownloadToMenu()
@@ -85,7 +85,7 @@ wait scene Menu
             Assert.That(tutorialExit, Is.EqualTo(0), tutorial);
         }
 
-        // J10: the run costs one HP, the runner falls and the run ends; score, distance, exp and
+        // The run costs one HP, the runner falls and the run ends; score, distance, exp and
         // medals are registered once with the run's key, and the result dialog leads back to the Menu,
         // which shows them.
         [Test]
@@ -107,7 +107,7 @@ wait scene Menu
             Assert.That(soloExit, Is.EqualTo(0), solo);
         }
 
-        // J10: a touch is the runner's jump, which keeps it up longer, so the run goes further.
+        // A touch is the runner's jump, which keeps it up longer, so the run goes further.
         [Test]
         public void SoloRun_TouchesJumpAndGoFurther()
         {

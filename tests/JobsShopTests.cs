@@ -4,9 +4,9 @@ using NUnit.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// Shop jobs run as a player would (server stand-in and Player, see JobsTests): J18 a stamina bag
-    /// and J17 medals bought with coins, J16 coins bought with real money (the store stand-in answers
-    /// unpaid, so nothing is granted), J14 gacha draws with medals and with coins, then a medal draw
+    /// Shop jobs run as a player would (server stand-in and Player, see JobsTests): a stamina bag
+    /// and medals bought with coins, coins bought with real money (the store stand-in answers
+    /// unpaid, so nothing is granted), gacha draws with medals and with coins, then a medal draw
     /// the player can no longer pay for; in the gacha dialog's uGUI shop (opened by the shortage's OK)
     /// 100 medals for a coin and a coin pack the store refuses, then the dialog closed. One
     /// registration, then one run from the Menu.
@@ -32,7 +32,7 @@ tap ModalGachaResult/buttonOk
 wait 1
 ";
 
-        // J14 the prize list (the coin gacha's, the dialog's current one) and its rates, closed; J33 the
+        // The prize list (the coin gacha's, the dialog's current one) and its rates, closed; the
         // gacha's video bonus watched twice (its badge on once a video is ready), then refused at the day's limit.
         const string Video = @"
 wait object DialogChild/ButtonAdVideo/badge
@@ -188,7 +188,7 @@ show
             return Regex.Match(output, "(?s)" + Regex.Escape(from) + ".*?" + Regex.Escape(to)).Value;
         }
 
-        // J18: a bag for one coin; the top bar shows the bag above the full five.
+        // A bag for one coin; the top bar shows the bag above the full five.
         [Test]
         public void BagShop_BuysStaminaBag()
         {
@@ -199,7 +199,7 @@ show
             Assert.That(after, Does.Contain("バッグ [ffd800]1[-]こを購入しました！"));
         }
 
-        // J17: 100 medals for one coin.
+        // 100 medals for one coin.
         [Test]
         public void MedalShop_ExchangesCoinsForMedals()
         {
@@ -210,7 +210,7 @@ show
             Assert.That(after, Does.Contain("メダル [ffd800]100[-]枚を購入しました！"));
         }
 
-        // J16: the store does not take the payment: the failure is reported, shown as cancelled, and
+        // The store does not take the payment: the failure is reported, shown as cancelled, and
         // no coins are granted.
         [Test]
         public void GoldShop_UnpaidPurchaseGrantsNothing()
@@ -223,7 +223,7 @@ show
             Assert.That(run.ServerLog, Does.Not.Contain("POST receipt/item_buy "));
         }
 
-        // J14: the prize list shows the coin gacha's cards with their rarity marks, its rate button
+        // The prize list shows the coin gacha's cards with their rarity marks, its rate button
         // loads the rate page; both close.
         [Test]
         public void Gacha_PrizeListAndRates()
@@ -236,7 +236,7 @@ show
             Assert.That(Between("> show DialogChild", "> "), Does.Not.Contain("modal "));
         }
 
-        // J33: the gacha's video plays to its end and its 50 medals arrive, twice; the third is refused
+        // The gacha's video plays to its end and its 50 medals arrive, twice; the third is refused
         // with the day's-limit text.
         [Test]
         public void Gacha_VideoBonusUpToDayLimit()
@@ -247,7 +247,7 @@ show
             StringAssert.IsMatch(@"ModalBonusAdVideoError \[ModalBonusAdVideoError\]\s+text1\s+text3\s+buttonFreeItemGet", output);
         }
 
-        // J14: a medal draw and a coin draw each show the drawn card and charge the price on the
+        // A medal draw and a coin draw each show the drawn card and charge the price on the
         // server; a second medal draw is refused on the client as a medal shortage.
         [Test]
         public void Gacha_DrawsWithMedalsAndCoinsThenShortage()
@@ -264,7 +264,7 @@ show
             Assert.That(exit, Is.EqualTo(0), output);
         }
 
-        // J14: the draw's confirm and the shortage close by their close buttons, no draw made.
+        // The draw's confirm and the shortage close by their close buttons, no draw made.
         [Test]
         public void Gacha_ConfirmAndShortageCloseWithoutDrawing()
         {
@@ -277,7 +277,7 @@ show
             Assert.That(Regex.Matches(run.ServerLog, "POST scene/gacha/type_exec").Count, Is.EqualTo(2));
         }
 
-        // J14, J17: the shortage's OK opens the uGUI medal shop; 100 medals for a coin, the
+        // The shortage's OK opens the uGUI medal shop; 100 medals for a coin, the
         // completion shown, and back in the gacha its header shows the new amounts.
         [Test]
         public void Gacha_ShortageOpensMedalShop()
@@ -290,7 +290,7 @@ show
             Assert.That(back, Does.Contain("textAmountMedal: \"200\"").And.Contain("textAmountCoin: \"2\"").And.Not.Contain("modal "));
         }
 
-        // J16: the uGUI coin shop's pack is not paid: the error modal shows the message and closes.
+        // The uGUI coin shop's pack is not paid: the error modal shows the message and closes.
         [Test]
         public void Gacha_CoinShopPackRefusedShowsError()
         {

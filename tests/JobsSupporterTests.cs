@@ -3,7 +3,7 @@ using NUnit.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// J28 supporters run as a player would: a new player (who owns Buddy and Pal) registers, then
+    /// Supporters run as a player would: a new player (who owns Buddy and Pal) registers, then
     /// opens the supporter list from the Menu, views Pal's level info (master/otomo) and equips Pal;
     /// the Menu then shows Pal and loads its model.
     /// </summary>
@@ -43,7 +43,7 @@ show ViewCharacter
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J28: the list shows both owned supporters (of four), the level dialog shows Pal's effect now,
+        // The list shows both owned supporters (of four), the level dialog shows Pal's effect now,
         // at the next level and at the top level with the level-up price, and equipping Pal shows it in
         // the Menu.
         [Test]

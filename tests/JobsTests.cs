@@ -8,8 +8,8 @@ namespace Game.Tests
     /// <summary>
     /// The start, registration and menu jobs run as a player would: the server stand-in on
     /// 127.0.0.1 and the Player (Title scene onwards) with a script of taps, once as a new player
-    /// (J2 language, J3 terms, J4 registration) and then, against the same server, as a returning
-    /// player (J1 login, J6 download, J7 menu sync). Each test reads its job's part of what the two
+    /// (language, terms, registration) and then, against the same server, as a returning
+    /// player (login, download, menu sync). Each test reads its job's part of what the two
     /// runs printed.
     /// </summary>
     [TestFixture]
@@ -71,7 +71,7 @@ wait text ※なまえがはいってないゾ！
             return Regex.Matches(text, pattern).Count;
         }
 
-        // J2: an unknown device goes to the language choice; English loads the dictionary and the
+        // An unknown device goes to the language choice; English loads the dictionary and the
         // registration screen follows, in English.
         [Test]
         public void ChooseLanguage_LoadsDictionaryThenRegistration()
@@ -81,7 +81,7 @@ wait text ※なまえがはいってないゾ！
             StringAssert.IsMatch(@"(?s)user/ngword.*Regist/BG/2D Sprite/InputName/Label", newPlayer);
         }
 
-        // J3: the terms come from terms/info and Agree appears only once they are scrolled through.
+        // The terms come from terms/info and Agree appears only once they are scrolled through.
         [Test]
         public void Terms_ShownAndAgreedAfterScrolling()
         {
@@ -89,7 +89,7 @@ wait text ※なまえがはいってないゾ！
             StringAssert.IsMatch(@"(?s)> drag .*> wait object Kiyaku/BG/ButtonAgree\s*\n\[Player\] > tap Kiyaku/BG/ButtonAgree\s*\n\[Player\] tapped", newPlayer);
         }
 
-        // J4: after going back to the name entry, an empty name is refused on the device; a name
+        // After going back to the name entry, an empty name is refused on the device; a name
         // with an NG word is refused (33101) and the refusal shown once; a good name is confirmed,
         // registered, and the game logs in again as the new player.
         [Test]
@@ -102,7 +102,7 @@ wait text ※なまえがはいってないゾ！
             Assert.That(newPlayerExit, Is.EqualTo(0), newPlayer);
         }
 
-        // J1: a returning player logs in: language data, login, the three master parts, user info.
+        // A returning player logs in: language data, login, the three master parts, user info.
         [Test]
         public void Login_ReadsMasterPartsAndUserInfo()
         {
@@ -110,7 +110,7 @@ wait text ※なまえがはいってないゾ！
             Assert.That(returning, Does.Not.Contain("user/get_login_strat_data"));
         }
 
-        // J6: the asset bundles of the master's list are downloaded, validated and cached.
+        // The asset bundles of the master's list are downloaded, validated and cached.
         [Test]
         public void Download_CachesBundlesBeforeMenu()
         {
@@ -118,7 +118,7 @@ wait text ※なまえがはいってないゾ！
             Assert.That(File.Exists(Path.Combine(run.DataPath, "cache", "bg1.ab")));
         }
 
-        // J7: the menu's daily sync completes and the menu shows the player and the login bonus.
+        // The menu's daily sync completes and the menu shows the player and the login bonus.
         [Test]
         public void Menu_SyncsAndShowsPlayer()
         {

@@ -4,7 +4,7 @@ using NUnit.Framework;
 namespace Game.Tests
 {
     /// <summary>
-    /// J28 supporters' unlock and level-up and J30 yell seats, on one device as a player would: a new
+    /// Supporters' unlock and level-up and yell seats, on one device as a player would: a new
     /// player unlocks Chum with medals, levels it up and is refused the next level for want of medals;
     /// then buys the starter set with its coins, whose adult character opens the yell seats in the
     /// place of the items, and releases a yell seat with coins.
@@ -110,7 +110,7 @@ show PanelRight/ViewYell
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J28: Chum (its condition met: Pal owned) is unlocked for 800 medals and levelled up for 100;
+        // Chum (its condition met: Pal owned) is unlocked for 800 medals and levelled up for 100;
         // the next level (200) is refused with the medal shortage, nothing more is spent.
         [Test]
         public void Supporters_UnlockWithMedalsLevelUpThenShortOfMedals()
@@ -123,7 +123,7 @@ show PanelRight/ViewYell
             Assert.That(Regex.Matches(run.ServerLog, "POST history/consume_medal").Count, Is.EqualTo(2), run.ServerLog);
         }
 
-        // J30: the starter set (8 of the 10 coins) brings Hiroshi, and the yell seats show in the place
+        // The starter set (8 of the 10 coins) brings Hiroshi, and the yell seats show in the place
         // of the items; the seat list shows the adults (one of three seats open) and seats Hiroshi; the
         // third seat's release costs the 2 coins left, paid on the server, and the Menu shows the release
         // result and no coins left; the second seat's release is then refused by the game's own
@@ -152,7 +152,7 @@ show PanelRight/ViewYell
     }
 
     /// <summary>
-    /// J29 in a debug build: before the transform mode is open, the cosplay detail's transform button
+    /// In a debug build: before the transform mode is open, the cosplay detail's transform button
     /// explains at which class it opens. The mode opens at the cheetah class, which no run here
     /// reaches, so the debug menu gives the player that high score; back in the Menu the transform
     /// mode's notice draws its prize, Ninja, the player's first mutate card, listed in its rarity's
@@ -254,7 +254,7 @@ show ViewCharacter
         [OneTimeTearDown]
         public void Stop() { run.Dispose(); }
 
-        // J29: before the cheetah class the transform button explains it and closes; the cheetah class
+        // Before the cheetah class the transform button explains it and closes; the cheetah class
         // opens the transform mode (InfoMutate, its prize Ninja, listed); with Runner as the mutate
         // card, Ninja equipped, the fallen runner is offered the revive (5 coins of the 10 held), pays,
         // and the run ends and registers; the Menu still shows Ninja.
