@@ -646,7 +646,8 @@ public class BattleSceneController : MonoBehaviour
 				}
 
 				PlayerFactory pf = base.GetComponent<PlayerFactory> ();
-				pf.CreateBattleAsync (_player.cosplayID ,delegate(GameObject instance) {
+				// A failed load falls back to the default runner (1000), registered the same way.
+				PlayerFactory.Completed completed = delegate(GameObject instance) {
 					BattlePlayerController con = instance.GetComponent<BattlePlayerController>();
 					con.slot = _player.slot;
 					// A slot of 0 falls back to creation order. no is counted in callback order,
@@ -661,21 +662,9 @@ public class BattleSceneController : MonoBehaviour
 						playerController = con;
 						RefCache.Set("PlayerController", playerController);
 					}
-				}, delegate(string errorMessage) {
-					GameObject instance = GetComponent<PlayerFactory>().Create(1000);	
-					// プレイヤー情報取得.
-					BattlePlayerController con = instance.GetComponent<BattlePlayerController>();
-					con.slot = _player.slot;
-					if (con.slot == 0) {
-						con.slot = no;
-					}
-					no++;
-					battleSetting.AddPlayerControllers(_player.peerID, con);
-					if (_player.peerID.Equals (battleSetting.myStatus.peerID)) {
-						con.isMyPlayer = true;
-						playerController = con;
-						RefCache.Set("PlayerController", playerController);
-					}
+				};
+				pf.CreateBattleAsync (_player.cosplayID, completed, delegate(string errorMessage) {
+					completed(GetComponent<PlayerFactory>().Create(1000));
 				});
 			}
 		}
