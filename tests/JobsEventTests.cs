@@ -332,7 +332,7 @@ show DialogChild
         public void EventMissions_RunCountsProgress()
         {
             StringAssert.IsMatch(@"(?s)Button2EventMission/Feed/Label: ""3"".*TabCharacter_1/Tab/LabelBingoCount: ""0/2"".*MissionCondition: ""Run 1 m in all."".*BG/Title/Sub/Label: ""Sweets Bingo"".*LabelInterval: ""期間：(\d+)/1 0:00 ～ \1/\d+ 23:59"".*dialog .*\[EventMissionTop2\]", output);
-            var counts = Regex.Match(run.ServerLog, @"event missions player 1: event_mission_distance (\d+), event_mission_medal (\d+); 1 cleared");
+            var counts = Regex.Match(run.ServerLog, @"event missions player 1: event_mission_distance (\d+), event_mission_score (\d+); 1 cleared");
             Assert.That(counts.Success, run.ServerLog);
             StringAssert.IsMatch(@"(?s)EventMissionClear\(Clone\)/ScrollView/Grid/MissionList_110001/Status: ""1/2"".*MissionList_110002/MissionCondition: ""Run 1 m in all.""", output);
             StringAssert.IsMatch(@"(?s)> show EventMissionScore\(Clone\).*missionScorePrefab\(Clone\)/Label: """ + counts.Groups[1].Value + @""".*missionScorePrefab\(Clone\)/Label: """ + counts.Groups[2].Value + @"""", output);
