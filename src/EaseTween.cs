@@ -87,9 +87,6 @@ public class EaseTween
                 }
                 else
                 {
-                    // nowCount was already raised above, so each pass through this branch adds
-                    // two.
-                    nowCount++;
                     easeReset();
                     easeSelect();
                 }
