@@ -7,17 +7,9 @@ public class EnemyPositionCorrectionY : MonoBehaviour
     public float correctionValue;
 
     /// <summary>
-    /// The offset is applied in Start and again on every OnEnable, including the first. It
-    /// accumulates across each reuse of the object.
+    /// The offset is applied once, in Start; a pooled enemy keeps it when it is enabled again.
     /// </summary>
     private void Start()
-    {
-        Vector3 position = base.transform.position;
-        position.y += this.correctionValue;
-        base.transform.position = position;
-    }
-
-    private void OnEnable()
     {
         Vector3 position = base.transform.position;
         position.y += this.correctionValue;
