@@ -232,6 +232,10 @@ public class GameData : MonoBehaviour
 
         // 言語選択
         yield return StartCoroutine(RequestLanguage(parentDialog));
+        if (language == null)
+        {
+            yield break;
+        }
 
         // loading
         loadingStatus.UpdateProgress(1);
@@ -851,6 +855,8 @@ public class GameData : MonoBehaviour
 		yield return StartCoroutine(req.SendRequest());
 
 		if(req.error){
+			// Tells Login that the request failed, so that it stops.
+			language = null;
 			req.OpenErrorDailog();
 			yield break;
 		}
