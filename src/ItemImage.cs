@@ -62,7 +62,7 @@ public class ItemImage {
 		}
 
 		public string SpriteNameIcon() {
-			return "itemico_medal";
+			return "itemico_gball";
 		}
 
 		public string SpriteNameM() {
