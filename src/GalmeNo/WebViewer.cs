@@ -87,11 +87,9 @@ namespace GalmeNo
 		/// </summary>
 		public void Show()
 		{
-			UpdatePosition ();
-
-			// Show may run before Start sets the viewer; UpdatePosition runs first and needs the
-			// viewer set.
+			// Show may run before Start sets the viewer; UpdatePosition needs it set.
 			if (viewer == null) { return; }
+			UpdatePosition ();
 			viewer.SetVisibility (true);
 		}
 
