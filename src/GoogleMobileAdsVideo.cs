@@ -167,8 +167,7 @@ public class GoogleMobileAdsVideo : IAdVideo{
         AdShow(zone);
     }
     private static void AdClose(AdVideoManager.Zone zone) {
-        // The callback is cleared only while the zone is loaded; otherwise it stays set.
-        if (AdIsAvailable(zone) == false) {
+        if (adIsInitialized == false) {
             return;
         }
         showResultCallback = null;
