@@ -549,6 +549,11 @@ public class PreBattleSceneController : MonoBehaviour {
 		RequestController request = RequestController.Create(Api.RequestApi.GetSupporterLevel,form);
 		request.errorDialogParent = RefCache.Get<GameObject>("UI Root");
 		yield return StartCoroutine(request.SendRequest());
+		// A failed request keeps the earlier status, and the next companion change asks again.
+		if (request.error == true || !request.apiResult.ContainsKey("current")) {
+			connecting = false;
+			yield break;
+		}
 		
 		Dictionary<String,object> current = (Dictionary<String,object>)request.apiResult["current"];
 		SupporterLevel temp = new SupporterLevel(Util.ConvertDictionaryObjectToString(current));

@@ -740,7 +740,13 @@ public class SessionSceneController : MonoBehaviour {
 
         yield return this.StartCoroutine(request.SendRequest());
 
-        // Assumes the response has a "current" dictionary. Errors are not checked here.
+        // Without the player's own supporter the battle can't be set up, so the player is sent
+        // back to Menu, as a failed coupon request does.
+        if (request.error == true || !request.apiResult.ContainsKey("current"))
+        {
+            SceneLoader.LoadLevel("Menu", false);
+            yield break;
+        }
         Dictionary<string, object> result = request.apiResult["current"] as Dictionary<string, object>;
         SupporterLevel mySupporter = new SupporterLevel(Util.ConvertDictionaryObjectToString(result));
 		manager.myStatus = new StatusInfo(session.myPeerInfo.peerID, cosplayID, cosplayLV, userID, mySupporter, hiPoint.ToString(), rankClass);
